@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Windows.Forms;
+using Configuration;
+using Microsoft.VisualBasic.CompilerServices;
+
+namespace LabelPrinting
+{
+	internal partial class MainForm : Form
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void BuildCostReport()
+		{
+			float totalArea = 0f;
+			float totalCost = 0f;
+			int totalQuantity = 0;
+			this.ReportText = "";
+			int partCount = this.Data.Columns - 1;
+			for (int i = 0; i <= partCount; i++)
+			{
+				float cost = 0f;
+				float area = 0f;
+				int quantity = Convert.ToInt32(this.InfoGrid.Cell(this.Data.PartInfos[i].t6b0bqhytb, 4).Text) - this.Data.PartInfos[i].agV0NQ8A4B;
+				this.InfoGrid.Cell(this.Data.PartInfos[i].t6b0bqhytb, 5).Text = quantity.ToString();
+				int lineCount = this.Data.StockCount - 1;
+				for (int j = 0; j <= lineCount; j++)
+				{
+					if (this.Data.LineCells[j, 2002].Egg0vGJC0S != 5 && this.Data.PartInfos[this.Data.LineCells[j, 2001].Egg0vGJC0S - 1].t6b0bqhytb == this.Data.PartInfos[i].t6b0bqhytb)
+					{
+						cost = checked(this.Data.AltPartInfos[this.Data.PartInfos[i].t6b0bqhytb - 1].Mjs0ZPFHut * this.Data.AltPartInfos[this.Data.PartInfos[i].t6b0bqhytb - 1].imf0petZtp) * this.Data.LineCells[j, 2000].iKM07CyMcQ * this.Data.LineCells[j, 2003].SAn03qNPwP / 1E+08f + cost;
+					}
+				}
+				area = (float)((double)quantity * (double)this.Data.AltPartInfos[this.Data.PartInfos[i].t6b0bqhytb - 1].Mjs0ZPFHut * this.Data.AltPartInfos[this.Data.PartInfos[i].t6b0bqhytb - 1].imf0petZtp / 1000000.0);
+				this.InfoGrid.Cell(this.Data.PartInfos[i].t6b0bqhytb, 6).Text = (cost / area).ToString(Resources2.StringTable.S4wXiBrYAx(36996));
+				this.PrimaryRows[i][4] = (cost / area).ToString(Resources2.StringTable.S4wXiBrYAx(37004));
+				this.PrimaryRows[i][5] = this.InfoGrid.Cell(this.Data.PartInfos[i].t6b0bqhytb, 5).Text;
+				this.Data.PartInfos[i].qdd0YhChxH = cost / area;
+				totalArea += area;
+				totalQuantity += quantity;
+				totalCost += cost;
+				this.ReportText = string.Concat(new object[]
+				{
+					this.ReportText,
+					this.Data.AltPartInfos[this.Data.PartInfos[i].t6b0bqhytb - 1].Mjs0ZPFHut.ToString(),
+					Resources2.StringTable.S4wXiBrYAx(37012),
+					this.Data.AltPartInfos[this.Data.PartInfos[i].t6b0bqhytb - 1].imf0petZtp.ToString(),
+					Resources2.StringTable.S4wXiBrYAx(37018),
+					quantity,
+					Resources2.StringTable.S4wXiBrYAx(37024),
+					area.ToString(Resources2.StringTable.S4wXiBrYAx(37032)),
+					Resources2.StringTable.S4wXiBrYAx(37040)
+				});
+			}
+			int stockTypeCount = this.Data.IiU6maytfi - 1;
+			for (int k = 0; k <= stockTypeCount; k++)
+			{
+				float stockCost = 0f;
+				float stockArea = 0f;
+				int stockQuantity = Convert.ToInt32(this.InputGrid.Cell(this.Data.StockInfos[k].ToK0X31vfT, 4).Text) - this.Data.StockInfos[k].Kpe00n1ujR;
+				this.InputGrid.Cell(this.Data.StockInfos[k].ToK0X31vfT, 5).Text = stockQuantity.ToString();
+				int lineCount = this.Data.StockCount - 1;
+				for (int l = 0; l <= lineCount; l++)
+				{
+					if (this.Data.LineCells[l, 2002].Egg0vGJC0S == 5 && this.Data.StockInfos[this.Data.LineCells[l, 2001].Egg0vGJC0S - 1].ToK0X31vfT == this.Data.StockInfos[k].ToK0X31vfT)
+					{
+						stockCost = this.Data.AltStockInfos[this.Data.StockInfos[k].ToK0X31vfT - 1].fHD0FjFBHF * this.Data.AltStockInfos[this.Data.StockInfos[k].ToK0X31vfT - 1].OHl06aNFZN * this.Data.LineCells[l, 2000].iKM07CyMcQ * this.Data.LineCells[l, 2003].SAn03qNPwP / 1E+08f + stockCost;
+					}
+				}
+				stockArea = (float)((double)stockQuantity * (double)this.Data.AltStockInfos[this.Data.StockInfos[k].ToK0X31vfT - 1].fHD0FjFBHF * this.Data.AltStockInfos[this.Data.StockInfos[k].ToK0X31vfT - 1].OHl06aNFZN / 1000000.0);
+				this.InputGrid.Cell(this.Data.StockInfos[k].ToK0X31vfT, 6).Text = (stockCost / stockArea).ToString(Resources2.StringTable.S4wXiBrYAx(37050));
+				this.ReportText = string.Concat(new object[]
+				{
+					this.ReportText,
+					this.Data.AltStockInfos[this.Data.StockInfos[k].ToK0X31vfT - 1].fHD0FjFBHF.ToString(),
+					Resources2.StringTable.S4wXiBrYAx(37058),
+					this.Data.AltStockInfos[this.Data.StockInfos[k].ToK0X31vfT - 1].OHl06aNFZN.ToString(),
+					Resources2.StringTable.S4wXiBrYAx(37064),
+					stockQuantity,
+					Resources2.StringTable.S4wXiBrYAx(37070),
+					stockArea.ToString(Resources2.StringTable.S4wXiBrYAx(37078)),
+					Resources2.StringTable.S4wXiBrYAx(37086)
+				});
+				totalArea += stockArea;
+				totalCost += stockCost;
+				totalQuantity += stockQuantity;
+			}
+			this.summaryLabel.Text = totalQuantity.ToString() + Resources2.StringTable.S4wXiBrYAx(37108) + this.Data.StockCount.ToString();
+			this.ReportFields[16] = this.summaryLabel.Text;
+			this.sourceGrid2.Rows++;
+			this.sourceGrid2.Range(this.sourceGrid2.Rows - 1, 1, this.sourceGrid2.Rows - 1, 3).Merge();
+			this.sourceGrid2.Cell(this.sourceGrid2.Rows - 1, 1).Text = string.Format(Resources2.StringTable.S4wXiBrYAx(37114), new object[]
+			{
+				this.Data.StockCount,
+				totalQuantity,
+				totalArea.ToString(Resources2.StringTable.S4wXiBrYAx(37206)),
+				totalCost.ToString(Resources2.StringTable.S4wXiBrYAx(37214)),
+				(totalCost / totalArea).ToString(Resources2.StringTable.S4wXiBrYAx(37222))
+			});
+			this.sourceGrid2.Cell(this.sourceGrid2.Rows - 1, 1).WrapText = true;
+			this.ReportMode = 2;
+			string text = this.TitlePrefixLabel.Text;
+			string text2 = this.QuantityLabel.Text;
+			string text3 = Resources2.StringTable.S4wXiBrYAx(37230);
+			DateTime now = DateTime.Now;
+			string text4 = text + text2 + text3 + now.ToLongTimeString().ToString();
+			string text5 = string.Concat(new string[]
+			{
+				Resources2.StringTable.S4wXiBrYAx(37236),
+				this.FirstValueLabel.Text,
+				Resources2.StringTable.S4wXiBrYAx(37250),
+				this.FirstHeaderLabel.Text,
+				Resources2.StringTable.S4wXiBrYAx(37268),
+				Conversions.ToString(totalQuantity),
+				Resources2.StringTable.S4wXiBrYAx(37286),
+				this.CostTotalLabel.Text,
+				Resources2.StringTable.S4wXiBrYAx(37304)
+			});
+			if (this.logBox.TextLength > 0)
+			{
+				this.AppendColored(Color.Red, Resources2.StringTable.S4wXiBrYAx(37322));
+			}
+			this.AppendColored(Color.Blue, text4);
+			this.AppendColored(Color.Red, Resources2.StringTable.S4wXiBrYAx(37412));
+			this.AppendColored(Color.Black, text5);
+			this.logBox.SelectionColor = Color.Blue;
+			this.logBox.AppendText(this.vuCN0dSTIZ.Text + Resources2.StringTable.S4wXiBrYAx(37424) + this.Data.StockCount);
+			this.AppendColored(Color.Black, this.ReportText);
+			if (this.QuantityLabel.Text != "" && this.SaveDetailsCheckBox.Checked)
+			{
+				string text6 = string.Join(Resources2.StringTable.S4wXiBrYAx(37438), this.ReportFields);
+				StringBuilder stringBuilder = new StringBuilder();
+				StringBuilder stringBuilder2 = new StringBuilder();
+				for (int m = 0; m < this.PrimaryRows.Count; m++)
+				{
+					string row = string.Join(Resources2.StringTable.S4wXiBrYAx(37444), (IEnumerable<string>)this.PrimaryRows[m]);
+					stringBuilder.Append(row);
+					stringBuilder.Append(Resources2.StringTable.S4wXiBrYAx(37450));
+				}
+				for (int n = 0; n < this.SecondaryRows.Count; n++)
+				{
+					string row2 = string.Join(Resources2.StringTable.S4wXiBrYAx(37456), (IEnumerable<string>)this.SecondaryRows[n]);
+					stringBuilder2.Append(row2);
+					stringBuilder2.Append(Resources2.StringTable.S4wXiBrYAx(37462));
+				}
+				string formatString = Resources2.StringTable.S4wXiBrYAx(37468);
+				object[] array = new object[4]
+				{
+					stringBuilder,
+					stringBuilder2,
+					text6,
+					int.Parse(this.QuantityLabel.Text)
+				};
+				string text7 = string.Format(formatString, array);
+				if (!Database.ExecuteCommand(text7))
+				{
+					MessageBox.Show(Resources2.StringTable.S4wXiBrYAx(37620), Resources2.StringTable.S4wXiBrYAx(37648));
+				}
+			}
+			this.PrintCounter = 0;
+		}
+	}
+}

@@ -1,0 +1,325 @@
+namespace LabelPrinting;
+
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+using CutPlanner.Engine;
+using VelvoLix;
+using Microsoft.VisualBasic.CompilerServices;
+
+internal partial class MainForm : Form
+{
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    internal void DrawChart(Graphics b, int g, int o, int r)
+    {
+        Pen pen = new(Color.Navy, 1f);
+        Pen pen2 = new(Color.Blue, 1f);
+        SolidBrush solidBrush = new(Color.Red);
+        Font font = new(Resources2.StringTable.S4wXiBrYAx(36258), 10f);
+        Font font2 = new(Resources2.StringTable.S4wXiBrYAx(36266), 14.5f);
+        SolidBrush brush = new(Color.Black);
+        SolidBrush solidBrush2 = new(Color.Magenta);
+        float num = 0f;
+        float num2 = 0f;
+        try
+        {
+            if (r != 0)
+            {
+                double num3 = Math.Min((double)o / (double)Data.PartInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].Mjs0ZPFHut, (double)g / (double)Data.PartInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].imf0petZtp);
+                if (Data.LineCells[r - 1, 2002].Egg0vGJC0S != 5)
+                {
+                    if (Data.LineCells[r - 1, 0].Egg0vGJC0S > 0)
+                    {
+                        num = (float)num3 * Data.PartInfos[checked(Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1)].Mjs0ZPFHut;
+                        num2 = (float)num3 * Data.PartInfos[checked(Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1)].imf0petZtp;
+                    }
+                }
+                else if (Data.LineCells[r - 1, 0].Egg0vGJC0S > 0)
+                {
+                    num3 = Math.Min((double)o / (double)Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].fHD0FjFBHF, (double)g / (double)Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].OHl06aNFZN);
+                    num = (float)num3 * Data.StockInfos[checked(Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1)].fHD0FjFBHF;
+                    num2 = (float)num3 * Data.StockInfos[checked(Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1)].OHl06aNFZN;
+                }
+                b.DrawRectangle(pen2, 0f, 0f, num, num2);
+                if (Data.Mode == 5 || r % 2 == 1)
+                {
+                    StringFormat stringFormat = new();
+                    float height = b.MeasureString(Resources2.StringTable.S4wXiBrYAx(36282), font).Height;
+                    stringFormat.FormatFlags = StringFormatFlags.DirectionVertical;
+                    if (Convert.ToBoolean(configValues[6]) || r % 2 == 1)
+                    {
+                        for (int i = 0; i <= 21; i = checked(i + 1))
+                        {
+                            if (Data.LineCells[r - 1, 2002].Egg0vGJC0S != 5)
+                            {
+                                if (Data.EdgeCells[r - 1, 1].tWK0mY21X6 > 0f && Data.EdgeCells[r - 1, i].Fx20tiqubr == 1)
+                                {
+                                    float num4 = (float)(Data.EdgeCells[r - 1, i].Lb60IjtvVN * num3);
+                                    float num5 = (float)checked(num2 - (double)Data.EdgeCells[r - 1, i].uOG0Tl47Wn * num3 - (double)Data.EdgeCells[r - 1, i].r7P0y8Rj2V * num3);
+                                    float num6 = (float)((double)Data.EdgeCells[r - 1, i].pv20BHbJFY * num3);
+                                    float num7 = (float)((double)Data.EdgeCells[r - 1, i].r7P0y8Rj2V * num3);
+                                    b.FillRectangle(SecondaryBrush, num4, num5, num6, num7);
+                                    b.DrawRectangle(pen2, num4, num5, num6, num7);
+                                    if (Data.EdgeCells[r - 1, i].pv20BHbJFY >= float.Parse(ThresholdTextBox.Text) && Data.EdgeCells[r - 1, i].r7P0y8Rj2V >= float.Parse(ThresholdTextBox.Text))
+                                    {
+                                        b.DrawString(Resources2.StringTable.S4wXiBrYAx(36290), font, solidBrush, (float)((double)num4 + 3.0), (float)((double)num5 + (double)num7 - (double)height - 2.0));
+                                        b.DrawString(Math.Round(Data.EdgeCells[r - 1, i].pv20BHbJFY).ToString(), font, solidBrush, (float)((double)num4 + (double)num6 / 3.0), (float)((double)num5 + (double)num7 / 30.0));
+                                        b.DrawString(Math.Round(Data.EdgeCells[r - 1, i].r7P0y8Rj2V).ToString(), font, solidBrush, (float)((double)num4 + (double)num6 - (double)height - 2.0), (float)((double)num5 + (double)num7 / 3.0), stringFormat);
+                                    }
+                                }
+                            }
+                            else if (Data.EdgeCells[r - 1, 1].tWK0mY21X6 > 0f && Data.EdgeCells[r - 1, i].Fx20tiqubr == 1)
+                            {
+                                float num4 = (float)(Data.EdgeCells[r - 1, i].Lb60IjtvVN * num3);
+                                float num5 = (float)checked(num2 - (double)Data.EdgeCells[r - 1, i].uOG0Tl47Wn * num3 - (double)Data.EdgeCells[r - 1, i].r7P0y8Rj2V * num3);
+                                float num6 = (float)((double)Data.EdgeCells[r - 1, i].pv20BHbJFY * num3);
+                                float num7 = (float)((double)Data.EdgeCells[r - 1, i].r7P0y8Rj2V * num3);
+                                b.FillRectangle(SecondaryBrush, num4, num5, num6, num7);
+                                b.DrawRectangle(pen2, num4, num5, num6, num7);
+                                if (Data.EdgeCells[r - 1, i].pv20BHbJFY >= float.Parse(ThresholdTextBox.Text) && Data.EdgeCells[r - 1, i].r7P0y8Rj2V >= float.Parse(ThresholdTextBox.Text))
+                                {
+                                    b.DrawString(Resources2.StringTable.S4wXiBrYAx(36298), font, solidBrush, (float)((double)num4 + (double)num6 / 3.0), (float)((double)num5 + (double)num7 - (double)height - 2.0));
+                                    b.DrawString(Conversions.ToString(Data.EdgeCells[r - 1, i].pv20BHbJFY), font, solidBrush, (float)((double)num4 + (double)num6 / 3.0), (float)((double)num5 + (double)num7 / 30.0));
+                                    b.DrawString(Conversions.ToString(Data.EdgeCells[r - 1, i].r7P0y8Rj2V), font, solidBrush, (float)((double)num4 + (double)num6 - (double)height - 2.0), (float)((double)num5 + (double)num7 / 3.0), stringFormat);
+                                }
+                            }
+                        }
+                        Dictionary<int, int> dictionary = new Dictionary<int, int>();
+                        string text = "";
+                        for (int i = 0; i <= 2000; i = checked(i + 1))
+                        {
+                            if (Data.LineCells[r - 1, i].Egg0vGJC0S <= 0)
+                            {
+                                continue;
+                            }
+                            if (Data.LineCells[r - 1, 2002].Egg0vGJC0S != 5)
+                            {
+                                if (Data.LineCells[r - 1, i].Bk90SlXkMS == 0)
+                                {
+                                    if (Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X == Groups[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X)
+                                    {
+                                        text = Resources2.StringTable.S4wXiBrYAx(36306);
+                                    }
+                                    else
+                                    {
+                                        text = Resources2.StringTable.S4wXiBrYAx(36314);
+                                    }
+                                    float num4 = (float)(Data.LineCells[r - 1, i].Ywm0eNxxeK * num3);
+                                    float num5 = (float)checked(num2 - (double)Data.LineCells[r - 1, i].itp0ng0aHf * num3 - (double)Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Y * num3);
+                                    float num6 = (float)((double)Data.ActivePieces[checked(Data.LineCells[r - 1, i].Egg0vGJC0S - 1)].X * num3);
+                                    float num7 = (float)((double)Data.ActivePieces[checked(Data.LineCells[r - 1, i].Egg0vGJC0S - 1)].Y * num3);
+                                    b.FillRectangle(PrimaryBrush, num4, num5, num6, num7);
+                                    b.DrawRectangle(pen, num4, num5, num6, num7);
+                                    string s = Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Height + text + Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Text;
+                                    SizeF sizeF = b.MeasureString(s, font);
+                                    b.DrawString(s, font, brush, num4 + 2f, (float)((double)num5 + (double)num7 - (double)sizeF.Height - 2.0));
+                                    if (!dictionary.ContainsKey(Data.LineCells[r - 1, i].Egg0vGJC0S - 1))
+                                    {
+                                        s = Data.ActivePieces[checked(Data.LineCells[r - 1, i].Egg0vGJC0S - 1)].X.ToString();
+                                        sizeF = b.MeasureString(s, font);
+                                        RectangleF layoutRectangle = new(num4 + num6 / 2f - sizeF.Width / 2f, num5 + 1f, sizeF.Width, sizeF.Height);
+                                        b.DrawString(s, font, brush, layoutRectangle);
+                                        s = Data.ActivePieces[checked(Data.LineCells[r - 1, i].Egg0vGJC0S - 1)].Y.ToString();
+                                        sizeF = b.MeasureString(s, font);
+                                        layoutRectangle = new RectangleF(num4 + num6 - sizeF.Height - 1f, num5 + num7 / 2f - sizeF.Width / 2f, sizeF.Height, sizeF.Width);
+                                        b.DrawString(s, font, brush, layoutRectangle, stringFormat);
+                                        dictionary.Add(Data.LineCells[r - 1, i].Egg0vGJC0S - 1, i);
+                                    }
+                                }
+                                else if (Data.LineCells[r - 1, i].Bk90SlXkMS == 1)
+                                {
+                                    if (Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Y == Groups[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X)
+                                    {
+                                        text = Resources2.StringTable.S4wXiBrYAx(36322);
+                                    }
+                                    else
+                                    {
+                                        text = Resources2.StringTable.S4wXiBrYAx(36330);
+                                    }
+                                    float num4 = (float)(Data.LineCells[r - 1, i].Ywm0eNxxeK * num3);
+                                    float num5 = (float)checked(num2 - (double)Data.LineCells[r - 1, i].itp0ng0aHf * num3 - (double)Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X * num3);
+                                    float num6 = (float)((double)Data.ActivePieces[checked(Data.LineCells[r - 1, i].Egg0vGJC0S - 1)].Y * num3);
+                                    float num7 = (float)((double)Data.ActivePieces[checked(Data.LineCells[r - 1, i].Egg0vGJC0S - 1)].X * num3);
+                                    b.FillRectangle(PrimaryBrush, num4, num5, num6, num7);
+                                    b.DrawRectangle(pen, num4, num5, num6, num7);
+                                    string s = Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Height + text + Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Text;
+                                    SizeF sizeF = b.MeasureString(s, font);
+                                    b.DrawString(s, font, brush, (float)((double)num4 + 2.0), (float)((double)num5 + (double)num7 - (double)sizeF.Height - 2.0));
+                                    if (!dictionary.ContainsKey(Data.LineCells[r - 1, i].Egg0vGJC0S - 1))
+                                    {
+                                        s = Data.ActivePieces[checked(Data.LineCells[r - 1, i].Egg0vGJC0S - 1)].Y.ToString();
+                                        sizeF = b.MeasureString(s, font);
+                                        RectangleF layoutRectangle = new(num4 + num6 / 2f - sizeF.Width / 2f, num5 + 1f, sizeF.Width, sizeF.Height);
+                                        b.DrawString(s, font, brush, layoutRectangle);
+                                        s = Data.ActivePieces[checked(Data.LineCells[r - 1, i].Egg0vGJC0S - 1)].X.ToString();
+                                        sizeF = b.MeasureString(s, font);
+                                        layoutRectangle = new RectangleF(num4 + num6 - sizeF.Height - 1f, num5 + num7 / 2f - sizeF.Width / 2f, sizeF.Height, sizeF.Width);
+                                        b.DrawString(s, font, brush, layoutRectangle, stringFormat);
+                                        dictionary.Add(Data.LineCells[r - 1, i].Egg0vGJC0S - 1, i);
+                                    }
+                                }
+                                continue;
+                            }
+                            if (Data.LineCells[r - 1, i].Bk90SlXkMS == 0)
+                            {
+                                if (Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X == Groups[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X)
+                                {
+                                    text = Resources2.StringTable.S4wXiBrYAx(36338);
+                                }
+                                else
+                                {
+                                    text = Resources2.StringTable.S4wXiBrYAx(36346);
+                                }
+                                float num4 = Data.LineCells[r - 1, i].Ywm0eNxxeK * num / Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].fHD0FjFBHF;
+                                float num5 = num2 - Data.LineCells[r - 1, i].itp0ng0aHf * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].OHl06aNFZN - Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Y * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].OHl06aNFZN;
+                                float num6 = Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X * num / Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].fHD0FjFBHF;
+                                float num7 = Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Y * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].OHl06aNFZN;
+                                b.FillRectangle(PrimaryBrush, num4, num5, num6, num7);
+                                b.DrawRectangle(pen, num4, num5, num6, num7);
+                                string s = Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Height + text + Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Text;
+                                SizeF sizeF = b.MeasureString(s, font);
+                                b.DrawString(s, font, brush, num4 + 2f, (float)((double)num5 + (double)num7 - (double)sizeF.Height - 2.0));
+                                b.DrawString(Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X.ToString(), font, brush, (float)((double)num4 + (double)num6 / 3.0), (float)((double)num5 + (double)num7 / 30.0));
+                                b.DrawString(Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Y.ToString(), font, brush, num4 + num6 - height - 2f, (float)((double)num5 + (double)num7 / 3.0), stringFormat);
+                            }
+                            else
+                            {
+                                if (Data.LineCells[r - 1, i].Bk90SlXkMS != 1)
+                                {
+                                    continue;
+                                }
+                                if (Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Y == Groups[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X)
+                                {
+                                    text = Resources2.StringTable.S4wXiBrYAx(36354);
+                                }
+                                else
+                                {
+                                    text = Resources2.StringTable.S4wXiBrYAx(36362);
+                                }
+                                float num4 = Data.LineCells[r - 1, i].Ywm0eNxxeK * num / Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].fHD0FjFBHF;
+                                float num5 = num2 - Data.LineCells[r - 1, i].itp0ng0aHf * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].OHl06aNFZN - Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].OHl06aNFZN;
+                                float num6 = Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Y * num / Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].fHD0FjFBHF;
+                                float num7 = Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].OHl06aNFZN;
+                                b.FillRectangle(PrimaryBrush, num4, num5, num6, num7);
+                                b.DrawRectangle(pen, num4, num5, num6, num7);
+                                string s = Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Height + text + Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Text;
+                                SizeF sizeF = b.MeasureString(s, font);
+                                b.DrawString(s, font, brush, num4 + 2f, (float)((double)num5 + (double)num7 - (double)sizeF.Height - 2.0));
+                                b.DrawString(Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Y.ToString(), font, brush, (float)((double)num4 + (double)num6 / 3.0), (float)((double)num5 + (double)num7 / 30.0));
+                                b.DrawString(Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X.ToString(), font, brush, num4 + num6 - height - 2f, (float)((double)num5 + (double)num7 / 3.0), stringFormat);
+                            }
+                        }
+                    }
+                }
+                else
+                {
+                    b.DrawString(Resources2.StringTable.S4wXiBrYAx(36370), font2, solidBrush2, 20f, 30f);
+                }
+            }
+        }
+        catch (Exception)
+        {
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    internal void TransformTextBoxes()
+    {
+        string text = OffsetTextBox.Text;
+        string text2 = l6hZa8DBRA(text);
+        OffsetTextBox.Text = text2;
+        text = DepthTextBox.Text;
+        text2 = l6hZa8DBRA(text);
+        DepthTextBox.Text = text2;
+        text = eXbNley80j.Text;
+        text2 = l6hZa8DBRA(text);
+        eXbNley80j.Text = text2;
+        text = MarginTextBox.Text;
+        text2 = l6hZa8DBRA(text);
+        MarginTextBox.Text = text2;
+        text = HeightTextBox2.Text;
+        text2 = l6hZa8DBRA(text);
+        HeightTextBox2.Text = text2;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void StartCalculation()
+    {
+        Data = new CutData();
+        if (SolveWorker.IsBusy)
+        {
+            return;
+        }
+        Data.Gap = 1;
+        elapsedTime = 0f;
+        Data.orc6ByPurt = 0;
+        if (isRunning)
+        {
+            directionIndex = 1;
+        }
+        else
+        {
+            directionIndex = 0;
+        }
+        Mode = 0f;
+        Period = 2.5f;
+        if (fitToPage)
+        {
+            Mode = 0f;
+        }
+        else
+        {
+            Mode = 1f;
+        }
+        if (columnWidthScale == 0f)
+        {
+            columnWidthScale = 0.1f;
+        }
+        Exposures = new float[22];
+        CumulativeReturns = new float[22];
+        Counts = new int[22];
+        LiluFN6smD = new float[22];
+        RiskWeights = new float[22];
+        Totals = new float[22];
+        TotalReturns = new float[22];
+        pieceOrder = new int[22];
+        NetReturns = new float[22];
+        NetRisks = new float[22];
+        barScales = new float[22];
+        LoadReportData();
+        for (int i = 0; i <= 999; i = checked(i + 1))
+        {
+            if (Data.AltLineCells[i, 2001].Egg0vGJC0S <= 0)
+            {
+                break;
+            }
+            for (int j = 0; j <= 1999; j = checked(j + 1))
+            {
+                if (Data.AltLineCells[i, j].Egg0vGJC0S <= 0)
+                {
+                    break;
+                }
+                Data.AltLineCells[i, j].Egg0vGJC0S = 0;
+            }
+            for (int j = 0; j <= 498; j = checked(j + 1))
+            {
+                Data.AltLineCells[i, checked(j + 2001)].iKM07CyMcQ = 0;
+            }
+            for (int j = 2000; j <= 2008; j = checked(j + 1))
+            {
+                Data.AltLineCells[i, j].Egg0vGJC0S = 0;
+            }
+        }
+        FASu0FNMAR = 0f;
+        layoutProgress = new progress();
+        layoutProgress.Button1.Enabled = false;
+        SolveWorker.RunWorkerAsync();
+        layoutProgress.Show(this);
+        if (Convert.ToBoolean(configValues[6]))
+        {
+            Data.Mode = 5;
+        }
+    }
+}

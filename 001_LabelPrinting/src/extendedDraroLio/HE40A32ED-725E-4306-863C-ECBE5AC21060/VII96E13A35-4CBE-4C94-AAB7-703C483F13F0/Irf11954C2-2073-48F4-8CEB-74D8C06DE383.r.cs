@@ -1,0 +1,885 @@
+using System;
+using System.Collections;
+
+namespace CuttingPlanner
+{
+    class CuttingOptimizer
+    {
+	private ArrayList sheets;
+	private ArrayList parts;
+	private double completionThreshold;
+	private double wasteTolerance;
+	private Model.Candidate bestLayout;
+	private int totalQuantity;
+	private int maxIterations;
+
+	internal CuttingOptimizer(ArrayList sheets, ArrayList parts)
+	{
+	    this.sheets = new ArrayList();
+	    this.parts = new ArrayList();
+	    wasteTolerance = 10;
+	    bestLayout = new Model.Candidate();
+	    maxIterations = 40000;
+	    this.sheets = sheets;
+	    this.parts = parts;
+	    for (int i = 0; i <= this.parts.Count - 1; i++)
+	    {
+		totalQuantity += ((Combat.Item)this.parts[i]).GetCategory();
+	    }
+	}
+
+	internal double GetCompletionThreshold()
+	{
+	    return completionThreshold;
+	}
+
+	internal void SetCompletionThreshold(double value)
+	{
+	    completionThreshold = value;
+	}
+
+	private int GetRemainingQuantity(Combat.Item part, Model.Candidate layout)
+	{
+	    Combat.Item copy = new Combat.Item(part);
+	    int used = 0;
+	    for (int i = 0; i <= layout.GetElements().Count - 1; i++)
+	    {
+		Combat.Item placed = (Combat.Item)layout.GetElements()[i];
+		if (placed.GetId() == copy.GetId())
+		{
+		    used += placed.GetCategory();
+		}
+	    }
+	    return copy.GetCategory() - used;
+	}
+
+	private ArrayList ExpandCandidate(Model.Candidate layout, ArrayList partList, int start)
+	{
+	    int rows = 0;
+	    int columns = 0;
+	    double widthWaste = 0;
+	    double heightWaste = 0;
+	    double rotatedWidthWaste = 0;
+	    double rotatedHeightWaste = 0;
+	    double bestWaste = 0;
+	    layout.Clone2();
+	    Geometry.Unit first;
+	    Geometry.Unit second;
+	    Model.Candidate next = new Model.Candidate();
+	    ArrayList results = new ArrayList();
+	    Combat.Item part = null;
+	    Geometry.Unit segment = (Geometry.Unit)layout.GetSegments()[0];
+	    int widthPartId = -1;
+	    int heightPartId = -1;
+	    int rotatedWidthPartId = -1;
+	    int rotatedHeightPartId = -1;
+	    for (int i = start; i <= partList.Count - 1; i++)
+	    {
+		part = ((Combat.Item)partList[i]).Clone();
+		part.SetCategory(GetRemainingQuantity(part, layout));
+		if (part.GetCategory() != 0)
+		{
+		    if (i > Microsoft.VisualBasic.Conversion.Int((partList.Count - start) / 3d) && (widthPartId != -1 || heightPartId != -1 || rotatedWidthPartId != -1 || rotatedHeightPartId != -1))
+		    {
+			break;
+		    }
+		    if (segment.TryGetRange(part, false, ref rows, ref columns))
+		    {
+			if (widthPartId == -1)
+			{
+			    widthPartId = part.GetId();
+			    widthWaste = segment.GetWidth() - columns * (part.GetLength() + segment.GetAttack());
+			}
+			else if (segment.GetWidth() - columns * (part.GetLength() + segment.GetAttack()) < widthWaste)
+			{
+			    widthPartId = part.GetId();
+			    widthWaste = segment.GetWidth() - columns * (part.GetLength() + segment.GetAttack());
+			}
+			if (heightPartId == -1)
+			{
+			    heightPartId = part.GetId();
+			    heightWaste = segment.GetHeight() - rows * (part.GetWidth() + segment.GetAttack());
+			}
+			else if (segment.GetHeight() - rows * (part.GetWidth() + segment.GetAttack()) < heightWaste)
+			{
+			    heightPartId = part.GetId();
+			    heightWaste = segment.GetHeight() - rows * (part.GetWidth() + segment.GetAttack());
+			}
+		    }
+		    if (part.GetEnabled() && segment.TryGetRange(part, true, ref rows, ref columns))
+		    {
+			if (rotatedWidthPartId == -1)
+			{
+			    rotatedWidthPartId = part.GetId();
+			    rotatedWidthWaste = segment.GetWidth() - columns * (part.GetWidth() + segment.GetAttack());
+			}
+			else if (segment.GetWidth() - columns * (part.GetWidth() + segment.GetAttack()) < rotatedWidthWaste)
+			{
+			    rotatedWidthPartId = part.GetId();
+			    rotatedWidthWaste = segment.GetWidth() - columns * (part.GetWidth() + segment.GetAttack());
+			}
+			if (rotatedHeightPartId == -1)
+			{
+			    rotatedHeightPartId = part.GetId();
+			    rotatedHeightWaste = segment.GetHeight() - rows * (part.GetLength() + segment.GetAttack());
+			}
+			else if (segment.GetHeight() - rows * (part.GetLength() + segment.GetAttack()) < rotatedHeightWaste)
+			{
+			    rotatedHeightPartId = part.GetId();
+			    rotatedHeightWaste = segment.GetHeight() - rows * (part.GetLength() + segment.GetAttack());
+			}
+		    }
+		}
+	    }
+	    int choice = -1;
+	    if (widthPartId != -1)
+	    {
+		choice = 0;
+		bestWaste = widthWaste;
+		part = FindPart(partList, widthPartId).Clone();
+	    }
+	    if (choice != -1 && heightPartId != -1)
+	    {
+		if (heightWaste < bestWaste)
+		{
+		    choice = 1;
+		    bestWaste = heightWaste;
+		    part = FindPart(partList, heightPartId).Clone();
+		}
+	    }
+	    else if (choice == -1 && heightPartId != -1)
+	    {
+		choice = 1;
+		bestWaste = heightWaste;
+		part = FindPart(partList, heightPartId).Clone();
+	    }
+	    if (choice != -1 && rotatedWidthPartId != -1)
+	    {
+		if (rotatedWidthWaste < bestWaste)
+		{
+		    choice = 2;
+		    bestWaste = rotatedWidthWaste;
+		    part = FindPart(partList, rotatedWidthPartId).Clone();
+		}
+	    }
+	    else if (choice == -1 && rotatedWidthPartId != -1)
+	    {
+		choice = 2;
+		bestWaste = rotatedWidthWaste;
+		part = FindPart(partList, rotatedWidthPartId).Clone();
+	    }
+	    if (choice != -1 && rotatedHeightPartId != -1)
+	    {
+		if (rotatedHeightWaste < bestWaste)
+		{
+		    choice = 3;
+		    bestWaste = rotatedHeightWaste;
+		    part = FindPart(partList, rotatedHeightPartId).Clone();
+		}
+	    }
+	    else if (choice == -1 && rotatedHeightPartId != -1)
+	    {
+		choice = 3;
+		bestWaste = rotatedHeightWaste;
+		part = FindPart(partList, rotatedHeightPartId).Clone();
+	    }
+	    part.SetCategory(GetRemainingQuantity(part, layout));
+	    switch (choice)
+	    {
+		case 0:
+		    segment.TryGetRange(part, false, ref rows, ref columns);
+		    if (rows > Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)columns))
+		    {
+			rows = (int)Math.Round(Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)columns));
+		    }
+		    if (bestWaste > wasteTolerance)
+		    {
+			part.SetWeight(segment.GetBonus());
+			part.SetCost(segment.GetPenalty());
+			part.SetPriority(rows);
+			part.SetQuantity(columns);
+			part.SetCategory(rows * columns);
+			part.SetLocked(false);
+			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetAttack()), rows * (part.GetWidth() + segment.GetAttack()) - segment.GetAttack(), 1, segment.GetAttack(), segment.GetDefense());
+			first.SetBonus(segment.GetBonus() + columns * (part.GetLength() + segment.GetAttack()));
+			first.SetPenalty(segment.GetPenalty());
+			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (part.GetWidth() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
+			second.SetBonus(segment.GetBonus());
+			second.SetPenalty(segment.GetPenalty() + rows * (part.GetWidth() + segment.GetAttack()));
+			next = new Model.Candidate(layout);
+			next.GetSegments().RemoveAt(0);
+			next.AddElement(part);
+			if (!((first.GetWidth() <= 0) || (first.GetHeight() <= 0)))
+			{
+			    next.AddSegment(first);
+			}
+			if (!((second.GetWidth() <= 0) || (second.GetHeight() <= 0)))
+			{
+			    next.AddSegment(second);
+			}
+			results.Add(next.Clone2());
+			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetAttack()), segment.GetHeight(), 1, segment.GetAttack(), segment.GetDefense());
+			first.SetBonus(segment.GetBonus() + columns * (part.GetLength() + segment.GetAttack()));
+			first.SetPenalty(segment.GetPenalty());
+			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), columns * (part.GetLength() + segment.GetAttack()) - segment.GetAttack(), segment.GetHeight() - rows * (part.GetWidth() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
+			second.SetBonus(segment.GetBonus());
+			second.SetPenalty(segment.GetPenalty() + rows * (part.GetWidth() + segment.GetAttack()));
+			next = new Model.Candidate(layout);
+			next.GetSegments().RemoveAt(0);
+			next.AddElement(part);
+			if (!((first.GetWidth() <= 0) || (first.GetHeight() <= 0)))
+			{
+			    next.AddSegment(first);
+			}
+			if (!((second.GetWidth() <= 0) || (second.GetHeight() <= 0)))
+			{
+			    next.AddSegment(second);
+			}
+			results.Add(next.Clone2());
+			return results;
+		    }
+		    first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetAttack()), rows * (part.GetWidth() + segment.GetAttack()) - segment.GetAttack(), 1, segment.GetAttack(), segment.GetDefense());
+		    first.SetBonus(segment.GetBonus() + columns * (part.GetLength() + segment.GetAttack()));
+		    first.SetPenalty(segment.GetPenalty());
+		    second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (part.GetWidth() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
+		    second.SetBonus(segment.GetBonus());
+		    second.SetPenalty(segment.GetPenalty() + rows * (part.GetWidth() + segment.GetAttack()));
+		    part.SetWeight(segment.GetBonus());
+		    part.SetCost(segment.GetPenalty());
+		    part.SetPriority(rows);
+		    part.SetQuantity(columns);
+		    part.SetCategory(rows * columns);
+		    part.SetLocked(false);
+		    next = new Model.Candidate(layout);
+		    next.GetSegments().RemoveAt(0);
+		    next.AddElement(part);
+		    if (!((first.GetWidth() <= 0) || (first.GetHeight() <= 0)))
+		    {
+			next.AddSegment(first);
+		    }
+		    if (!((second.GetWidth() <= 0) || (second.GetHeight() <= 0)))
+		    {
+			next.AddSegment(second);
+		    }
+		    results.Add(next.Clone2());
+		    return results;
+		case 1:
+		    segment.TryGetRange(part, false, ref rows, ref columns);
+		    if (columns > Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)rows))
+		    {
+			columns = (int)Math.Round(Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)rows));
+		    }
+		    if (bestWaste > wasteTolerance)
+		    {
+			part.SetWeight(segment.GetBonus());
+			part.SetCost(segment.GetPenalty());
+			part.SetPriority(rows);
+			part.SetQuantity(columns);
+			part.SetCategory(rows * columns);
+			part.SetLocked(false);
+			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetAttack()), rows * (part.GetWidth() + segment.GetAttack()) - segment.GetAttack(), 1, segment.GetAttack(), segment.GetDefense());
+			first.SetBonus(segment.GetBonus() + columns * (part.GetLength() + segment.GetAttack()));
+			first.SetPenalty(segment.GetPenalty());
+			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (part.GetWidth() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
+			second.SetBonus(segment.GetBonus());
+			second.SetPenalty(segment.GetPenalty() + rows * (part.GetWidth() + segment.GetAttack()));
+			next = new Model.Candidate(layout);
+			next.GetSegments().RemoveAt(0);
+			next.AddElement(part);
+			if (!((first.GetWidth() <= 0) || (first.GetHeight() <= 0)))
+			{
+			    next.AddSegment(first);
+			}
+			if (!((second.GetWidth() <= 0) || (second.GetHeight() <= 0)))
+			{
+			    next.AddSegment(second);
+			}
+			results.Add(next.Clone2());
+			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetAttack()), segment.GetHeight(), 1, segment.GetAttack(), segment.GetDefense());
+			first.SetBonus(segment.GetBonus() + columns * (part.GetLength() + segment.GetAttack()));
+			first.SetPenalty(segment.GetPenalty());
+			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), columns * (part.GetLength() + segment.GetAttack()) - segment.GetAttack(), segment.GetHeight() - rows * (part.GetWidth() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
+			second.SetBonus(segment.GetBonus());
+			second.SetPenalty(segment.GetPenalty() + rows * (part.GetWidth() + segment.GetAttack()));
+			next = new Model.Candidate(layout);
+			next.GetSegments().RemoveAt(0);
+			next.AddElement(part);
+			if (!((first.GetWidth() <= 0) || (first.GetHeight() <= 0)))
+			{
+			    next.AddSegment(first);
+			}
+			if (!((second.GetWidth() <= 0) || (second.GetHeight() <= 0)))
+			{
+			    next.AddSegment(second);
+			}
+			results.Add(next.Clone2());
+			return results;
+		    }
+		    first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetAttack()), segment.GetHeight(), 1, segment.GetAttack(), segment.GetDefense());
+		    first.SetBonus(segment.GetBonus() + columns * (part.GetLength() + segment.GetAttack()));
+		    first.SetPenalty(segment.GetPenalty());
+		    second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), columns * (part.GetLength() + segment.GetAttack()) - segment.GetAttack(), segment.GetHeight() - rows * (part.GetWidth() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
+		    second.SetBonus(segment.GetBonus());
+		    second.SetPenalty(segment.GetPenalty() + rows * (part.GetWidth() + segment.GetAttack()));
+		    part.SetWeight(segment.GetBonus());
+		    part.SetCost(segment.GetPenalty());
+		    part.SetPriority(rows);
+		    part.SetQuantity(columns);
+		    part.SetCategory(rows * columns);
+		    part.SetLocked(false);
+		    next = new Model.Candidate(layout);
+		    next.GetSegments().RemoveAt(0);
+		    next.AddElement(part);
+		    if (!((first.GetWidth() <= 0) || (first.GetHeight() <= 0)))
+		    {
+			next.AddSegment(first);
+		    }
+		    if (!((second.GetWidth() <= 0) || (second.GetHeight() <= 0)))
+		    {
+			next.AddSegment(second);
+		    }
+		    results.Add(next.Clone2());
+		    return results;
+		case 2:
+		    segment.TryGetRange(part, true, ref rows, ref columns);
+		    if (rows > Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)columns))
+		    {
+			rows = (int)Math.Round(Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)columns));
+		    }
+		    if (bestWaste > wasteTolerance)
+		    {
+			part.SetWeight(segment.GetBonus());
+			part.SetCost(segment.GetPenalty());
+			part.SetPriority(rows);
+			part.SetQuantity(columns);
+			part.SetCategory(rows * columns);
+			part.SetLocked(true);
+			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetAttack()), rows * (part.GetLength() + segment.GetAttack()) - segment.GetAttack(), 1, segment.GetAttack(), segment.GetDefense());
+			first.SetBonus(segment.GetBonus() + columns * (part.GetWidth() + segment.GetAttack()));
+			first.SetPenalty(segment.GetPenalty());
+			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (part.GetLength() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
+			second.SetBonus(segment.GetBonus());
+			second.SetPenalty(segment.GetPenalty() + rows * (part.GetLength() + segment.GetAttack()));
+			next = new Model.Candidate(layout);
+			next.GetSegments().RemoveAt(0);
+			next.AddElement(part);
+			if (!((first.GetWidth() <= 0) || (first.GetHeight() <= 0)))
+			{
+			    next.AddSegment(first);
+			}
+			if (!((second.GetWidth() <= 0) || (second.GetHeight() <= 0)))
+			{
+			    next.AddSegment(second);
+			}
+			results.Add(next.Clone2());
+			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetAttack()), segment.GetHeight(), 1, segment.GetAttack(), segment.GetDefense());
+			first.SetBonus(segment.GetBonus() + columns * (part.GetWidth() + segment.GetAttack()));
+			first.SetPenalty(segment.GetPenalty());
+			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), columns * (part.GetWidth() + segment.GetAttack()) - segment.GetAttack(), segment.GetHeight() - rows * (part.GetLength() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
+			second.SetBonus(segment.GetBonus());
+			second.SetPenalty(segment.GetPenalty() + rows * (part.GetLength() + segment.GetAttack()));
+			next = new Model.Candidate(layout);
+			next.GetSegments().RemoveAt(0);
+			next.AddElement(part);
+			if (!((first.GetWidth() <= 0) || (first.GetHeight() <= 0)))
+			{
+			    next.AddSegment(first);
+			}
+			if (!((second.GetWidth() <= 0) || (second.GetHeight() <= 0)))
+			{
+			    next.AddSegment(second);
+			}
+			results.Add(next.Clone2());
+			return results;
+		    }
+		    first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetAttack()), rows * (part.GetLength() + segment.GetAttack()) - segment.GetAttack(), 1, segment.GetAttack(), segment.GetDefense());
+		    first.SetBonus(segment.GetBonus() + columns * (part.GetWidth() + segment.GetAttack()));
+		    first.SetPenalty(segment.GetPenalty());
+		    second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (part.GetLength() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
+		    second.SetBonus(segment.GetBonus());
+		    second.SetPenalty(segment.GetPenalty() + rows * (part.GetLength() + segment.GetAttack()));
+		    part.SetWeight(segment.GetBonus());
+		    part.SetCost(segment.GetPenalty());
+		    part.SetPriority(rows);
+		    part.SetQuantity(columns);
+		    part.SetCategory(rows * columns);
+		    part.SetLocked(true);
+		    next = new Model.Candidate(layout);
+		    next.GetSegments().RemoveAt(0);
+		    next.AddElement(part);
+		    if (!((first.GetWidth() <= 0) || (first.GetHeight() <= 0)))
+		    {
+			next.AddSegment(first);
+		    }
+		    if (!((second.GetWidth() <= 0) || (second.GetHeight() <= 0)))
+		    {
+			next.AddSegment(second);
+		    }
+		    results.Add(next.Clone2());
+		    return results;
+		case 3:
+		    segment.TryGetRange(part, true, ref rows, ref columns);
+		    if (columns > Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)rows))
+		    {
+			columns = (int)Math.Round(Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)rows));
+		    }
+		    if (bestWaste <= wasteTolerance)
+		    {
+			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetAttack()), segment.GetHeight(), 1, segment.GetAttack(), segment.GetDefense());
+			first.SetBonus(segment.GetBonus() + columns * (part.GetWidth() + segment.GetAttack()));
+			first.SetPenalty(segment.GetPenalty());
+			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), columns * (part.GetWidth() + segment.GetAttack()) - segment.GetAttack(), segment.GetHeight() - rows * (part.GetLength() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
+			second.SetBonus(segment.GetBonus());
+			second.SetPenalty(segment.GetPenalty() + rows * (part.GetLength() + segment.GetAttack()));
+			part.SetWeight(segment.GetBonus());
+			part.SetCost(segment.GetPenalty());
+			part.SetPriority(rows);
+			part.SetQuantity(columns);
+			part.SetCategory(rows * columns);
+			part.SetLocked(true);
+			next = new Model.Candidate(layout);
+			next.GetSegments().RemoveAt(0);
+			next.AddElement(part);
+			if (!((first.GetWidth() <= 0) || (first.GetHeight() <= 0)))
+			{
+			    next.AddSegment(first);
+			}
+			if (!((second.GetWidth() <= 0) || (second.GetHeight() <= 0)))
+			{
+			    next.AddSegment(second);
+			}
+			results.Add(next.Clone2());
+			return results;
+		    }
+		    part.SetWeight(segment.GetBonus());
+		    part.SetCost(segment.GetPenalty());
+		    part.SetPriority(rows);
+		    part.SetQuantity(columns);
+		    part.SetCategory(rows * columns);
+		    part.SetLocked(true);
+		    first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetAttack()), rows * (part.GetLength() + segment.GetAttack()) - segment.GetAttack(), 1, segment.GetAttack(), segment.GetDefense());
+		    first.SetBonus(segment.GetBonus() + columns * (part.GetWidth() + segment.GetAttack()));
+		    first.SetPenalty(segment.GetPenalty());
+		    second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (part.GetLength() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
+		    second.SetBonus(segment.GetBonus());
+		    second.SetPenalty(segment.GetPenalty() + rows * (part.GetLength() + segment.GetAttack()));
+		    next = new Model.Candidate(layout);
+		    next.GetSegments().RemoveAt(0);
+		    next.AddElement(part);
+		    if (!((first.GetWidth() <= 0) || (first.GetHeight() <= 0)))
+		    {
+			next.AddSegment(first);
+		    }
+		    if (!((second.GetWidth() <= 0) || (second.GetHeight() <= 0)))
+		    {
+			next.AddSegment(second);
+		    }
+		    results.Add(next.Clone2());
+		    first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetAttack()), segment.GetHeight(), 1, segment.GetAttack(), segment.GetDefense());
+		    first.SetBonus(segment.GetBonus() + columns * (part.GetWidth() + segment.GetAttack()));
+		    first.SetPenalty(segment.GetPenalty());
+		    second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), columns * (part.GetWidth() + segment.GetAttack()) - segment.GetAttack(), segment.GetHeight() - rows * (part.GetLength() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
+		    second.SetBonus(segment.GetBonus());
+		    second.SetPenalty(segment.GetPenalty() + rows * (part.GetLength() + segment.GetAttack()));
+		    next = new Model.Candidate(layout);
+		    next.GetSegments().RemoveAt(0);
+		    next.AddElement(part);
+		    if (!((first.GetWidth() <= 0) || (first.GetHeight() <= 0)))
+		    {
+			next.AddSegment(first);
+		    }
+		    if (!((second.GetWidth() <= 0) || (second.GetHeight() <= 0)))
+		    {
+			next.AddSegment(second);
+		    }
+		    results.Add(next.Clone2());
+		    return results;
+		default:
+		    next = new Model.Candidate(layout);
+		    first = new Geometry.Unit(segment);
+		    next.GetSegments().RemoveAt(0);
+		    if (!((first.GetWidth() <= 0) || (first.GetHeight() <= 0)))
+		    {
+			next.AddSegment(first.Clone());
+		    }
+		    results.Add(next.Clone2());
+		    return results;
+	    }
+	}
+
+	private void SortParts(double width, double height, int total, short mode)
+	{
+	    for (int i = 0; i <= parts.Count - 2; i++)
+	    {
+		for (int j = i + 1; j <= parts.Count - 1; j++)
+		{
+		    Combat.Item swap;
+		    Combat.Item later = ((Combat.Item)parts[j]).Clone();
+		    Combat.Item earlier = ((Combat.Item)parts[i]).Clone();
+		    switch (mode)
+		    {
+			case 0:
+			    if (earlier.GetLength() * earlier.GetWidth() / (width * height) + (double)earlier.GetCategory() / (double)total < later.GetLength() * later.GetWidth() / (width * height) + (double)later.GetCategory() / (double)total)
+			    {
+				swap = later.Clone();
+				parts[j] = earlier.Clone();
+				parts[i] = swap.Clone();
+			    }
+			    break;
+			case 1:
+			    if (earlier.GetLength() * earlier.GetWidth() < later.GetLength() * later.GetWidth())
+			    {
+				swap = later.Clone();
+				parts[j] = earlier.Clone();
+				parts[i] = swap.Clone();
+			    }
+			    break;
+			case 2:
+			    if (earlier.GetLength() * earlier.GetWidth() / (width * height) < later.GetLength() * later.GetWidth() / (width * height))
+			    {
+				swap = later.Clone();
+				parts[j] = earlier.Clone();
+				parts[i] = swap.Clone();
+			    }
+			    break;
+			case 3:
+			    if ((double)earlier.GetCategory() / (double)total < (double)later.GetCategory() / (double)total)
+			    {
+				swap = later.Clone();
+				parts[j] = earlier.Clone();
+				parts[i] = swap.Clone();
+			    }
+			    break;
+			case 4:
+			    if (earlier.GetLength() * earlier.GetWidth() / (width * height) * 2d + (double)earlier.GetCategory() / (double)total < later.GetLength() * later.GetWidth() / (width * height) * 2d + (double)later.GetCategory() / (double)total)
+			    {
+				swap = later.Clone();
+				parts[j] = earlier.Clone();
+				parts[i] = swap.Clone();
+			    }
+			    break;
+		    }
+		}
+	    }
+	}
+
+	internal int GetMaxIterations()
+	{
+	    return maxIterations;
+	}
+
+	internal void SetMaxIterations(int value)
+	{
+	    maxIterations = value;
+	}
+
+	internal double GetWasteTolerance()
+	{
+	    return wasteTolerance;
+	}
+
+	internal void SetWasteTolerance(double value)
+	{
+	    wasteTolerance = value;
+	}
+
+	internal Model.Candidate GetBestLayout()
+	{
+	    return bestLayout;
+	}
+
+	internal void Optimize()
+	{
+	    int sheetIndex;
+	    ArrayList[] layouts = new ArrayList[sheets.Count - 1 + 1];
+	    Model.Candidate[] best = new Model.Candidate[sheets.Count - 1 + 1];
+	    for (sheetIndex = 0; sheetIndex <= sheets.Count - 1; sheetIndex++)
+	    {
+		int startIndex = 0;
+		int rows = 0;
+		int columns = 0;
+		Geometry.Unit sheet = (Geometry.Unit)sheets[sheetIndex];
+		layouts[sheetIndex] = new ArrayList();
+		int iterations = 0;
+		SortParts(sheet.GetWidth(), sheet.GetHeight(), totalQuantity, 1);
+		Combat.Item firstPart = (Combat.Item)parts[0];
+		if (!sheet.TryGetRange(firstPart, false, ref rows, ref columns))
+		{
+		    if (!firstPart.GetEnabled())
+		    {
+			continue;
+		    }
+		}
+		else
+		{
+		    int rowLimit = rows;
+		    for (int row = 1; row <= rowLimit; row++)
+		    {
+			int columnLimit = columns;
+			for (int column = 1; column <= columnLimit; column++)
+			{
+			    if (firstPart.GetCategory() >= column * row)
+			    {
+				Model.Candidate candidate = new Model.Candidate();
+				Combat.Item placed = new Combat.Item(firstPart);
+				placed.SetCategory(column * row);
+				placed.SetPriority(row);
+				placed.SetQuantity(column);
+				placed.SetWeight(0f);
+				placed.SetCost(0f);
+				placed.SetLocked(false);
+				Geometry.Unit top = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth(), sheet.GetHeight() - row * (firstPart.GetWidth() + sheet.GetAttack()), 1, sheet.GetAttack(), sheet.GetDefense());
+				top.SetBonus(0f);
+				top.SetPenalty(row * (firstPart.GetWidth() + sheet.GetAttack()));
+				Geometry.Unit side = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth() - column * (firstPart.GetLength() + sheet.GetAttack()), row * (firstPart.GetWidth() + sheet.GetAttack()) - sheet.GetAttack(), 1, sheet.GetAttack(), sheet.GetDefense());
+				side.SetBonus(column * (firstPart.GetLength() + sheet.GetAttack()));
+				side.SetPenalty(0f);
+				candidate.SetTotal(sheet);
+				candidate.AddElement(placed);
+				if (!((top.GetWidth() <= 0) || (top.GetHeight() <= 0)))
+				{
+				    candidate.AddSegment(top);
+				}
+				if (!((side.GetWidth() <= 0) || (side.GetHeight() <= 0)))
+				{
+				    candidate.AddSegment(side);
+				}
+				layouts[sheetIndex].Add(candidate.Clone2());
+				if (candidate.Residual() >= completionThreshold)
+				{
+				    candidate.SetIsComplete(true);
+				    best[sheetIndex] = candidate.Clone2();
+				}
+				else
+				{
+				    top = new Geometry.Unit(0, sheet.GetLabel(), column * (firstPart.GetLength() + sheet.GetAttack()) - sheet.GetAttack(), sheet.GetHeight() - row * (firstPart.GetWidth() + sheet.GetAttack()), 1, sheet.GetAttack(), sheet.GetDefense());
+				    top.SetBonus(0f);
+				    top.SetPenalty(row * (firstPart.GetWidth() + sheet.GetAttack()));
+				    side = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth() - column * (firstPart.GetLength() + sheet.GetAttack()), sheet.GetHeight(), 1, sheet.GetAttack(), sheet.GetDefense());
+				    side.SetBonus(column * (firstPart.GetLength() + sheet.GetAttack()));
+				    side.SetPenalty(0f);
+				    candidate = new Model.Candidate();
+				    candidate.SetTotal(sheet);
+				    candidate.AddElement(placed);
+				    if (!((top.GetWidth() <= 0) || (top.GetHeight() <= 0)))
+				    {
+					candidate.AddSegment(top);
+				    }
+				    if (!((side.GetWidth() <= 0) || (side.GetHeight() <= 0)))
+				    {
+					candidate.AddSegment(side);
+				    }
+				    layouts[sheetIndex].Add(candidate.Clone2());
+				    if (candidate.Residual() >= completionThreshold)
+				    {
+					candidate.SetIsComplete(true);
+					best[sheetIndex] = candidate.Clone2();
+				    }
+				}
+			    }
+			}
+		    }
+		}
+		if (firstPart.GetEnabled() && sheet.TryGetRange(firstPart, true, ref rows, ref columns))
+		{
+		    int rowLimit = rows;
+		    for (int row = 1; row <= rowLimit; row++)
+		    {
+			int columnLimit = columns;
+			for (int column = 1; column <= columnLimit; column++)
+			{
+			    if (firstPart.GetCategory() >= column * row)
+			    {
+				Model.Candidate candidate = new Model.Candidate();
+				Combat.Item placed = new Combat.Item(firstPart);
+				placed.SetCategory(column * row);
+				placed.SetPriority(row);
+				placed.SetQuantity(column);
+				placed.SetWeight(0f);
+				placed.SetCost(0f);
+				placed.SetLocked(true);
+				Geometry.Unit top = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth(), sheet.GetHeight() - row * (firstPart.GetLength() + sheet.GetAttack()), 1, sheet.GetAttack(), sheet.GetDefense());
+				top.SetBonus(0f);
+				top.SetPenalty(row * (firstPart.GetLength() + sheet.GetAttack()));
+				Geometry.Unit side = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth() - column * (firstPart.GetWidth() + sheet.GetAttack()), row * (firstPart.GetLength() + sheet.GetAttack()) - sheet.GetAttack(), 1, sheet.GetAttack(), sheet.GetDefense());
+				side.SetBonus(column * (firstPart.GetWidth() + sheet.GetAttack()));
+				side.SetPenalty(0f);
+				candidate.SetTotal(sheet);
+				candidate.AddElement(placed);
+				if (!((top.GetWidth() <= 0) || (top.GetHeight() <= 0)))
+				{
+				    candidate.AddSegment(top);
+				}
+				if (!((side.GetWidth() <= 0) || (side.GetHeight() <= 0)))
+				{
+				    candidate.AddSegment(side);
+				}
+				layouts[sheetIndex].Add(candidate.Clone2());
+				if (candidate.Residual() >= completionThreshold)
+				{
+				    candidate.SetIsComplete(true);
+				    best[sheetIndex] = candidate.Clone2();
+				}
+				else
+				{
+				    top = new Geometry.Unit(0, sheet.GetLabel(), column * (firstPart.GetWidth() + sheet.GetAttack()) - sheet.GetAttack(), sheet.GetHeight() - row * (firstPart.GetLength() + sheet.GetAttack()), 1, sheet.GetAttack(), sheet.GetDefense());
+				    top.SetBonus(0f);
+				    top.SetPenalty(row * (firstPart.GetLength() + sheet.GetAttack()));
+				    side = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth() - column * (firstPart.GetWidth() + sheet.GetAttack()), sheet.GetHeight(), 1, sheet.GetAttack(), sheet.GetDefense());
+				    side.SetBonus(column * (firstPart.GetWidth() + sheet.GetAttack()));
+				    side.SetPenalty(0f);
+				    candidate = new Model.Candidate();
+				    candidate.SetTotal(sheet);
+				    candidate.AddElement(placed);
+				    if (!((top.GetWidth() <= 0) || (top.GetHeight() <= 0)))
+				    {
+					candidate.AddSegment(top);
+				    }
+				    if (!((side.GetWidth() <= 0) || (side.GetHeight() <= 0)))
+				    {
+					candidate.AddSegment(side);
+				    }
+				    layouts[sheetIndex].Add(candidate.Clone2());
+				    if (candidate.Residual() >= completionThreshold)
+				    {
+					candidate.SetIsComplete(true);
+					best[sheetIndex] = candidate.Clone2();
+				    }
+				}
+			    }
+			}
+		    }
+		}
+		if (layouts[sheetIndex].Count != 0)
+		{
+		    ArrayList current = (ArrayList)layouts[sheetIndex].Clone();
+		    iterations = layouts[sheetIndex].Count;
+		    bool pending = true;
+		    while (pending)
+		    {
+			ArrayList expanded = new ArrayList();
+			startIndex = 1;
+			if (parts.Count == 1)
+			{
+			    startIndex = 0;
+			}
+			int lastIndex = current.Count - 1;
+			for (int k = 0; k <= lastIndex; k++)
+			{
+			    Model.Candidate candidate = (Model.Candidate)current[k];
+			    if (candidate.IsComplete())
+			    {
+				expanded.Add(candidate.Clone2());
+			    }
+			    else if (NoPartFits(candidate, parts, startIndex))
+			    {
+				candidate.SetIsComplete(true);
+				expanded.Add(candidate.Clone2());
+			    }
+			    else
+			    {
+				ArrayList children = ExpandCandidate(candidate, parts, startIndex);
+				for (int c = 0; c <= children.Count - 1; c++)
+				{
+				    Model.Candidate child = (Model.Candidate)children[c];
+				    expanded.Add(child.Clone2());
+				}
+				iterations++;
+			    }
+			}
+			current.Clear();
+			current = (ArrayList)expanded.Clone();
+			pending = false;
+			for (int k = 0; k <= current.Count - 1; k++)
+			{
+			    if (!((Model.Candidate)current[k]).IsComplete())
+			    {
+				pending = true;
+				break;
+			    }
+			}
+			if (pending && iterations >= maxIterations)
+			{
+			    pending = false;
+			}
+		    }
+		    Model.Candidate chosen = (Model.Candidate)current[0];
+		    int topIndex = 0;
+		    double topResidual = chosen.Residual();
+		    for (int k = 1; k <= current.Count - 1; k++)
+		    {
+			chosen = (Model.Candidate)current[k];
+			if (chosen.Residual() > topResidual)
+			{
+			    topIndex = k;
+			    topResidual = chosen.Residual();
+			}
+		    }
+		    best[sheetIndex] = ((Model.Candidate)current[topIndex]).Clone2();
+		}
+	    }
+	    int firstIndex = 0;
+	    while (firstIndex < best.Length && best[firstIndex] == null)
+	    {
+		firstIndex++;
+	    }
+	    if (firstIndex == best.Length)
+	    {
+		bestLayout = null;
+		return;
+	    }
+	    double bestResidual = best[firstIndex].Residual();
+	    int bestIndex = firstIndex;
+	    for (sheetIndex = firstIndex; sheetIndex <= best.Length - 1; sheetIndex++)
+	    {
+		if (best[sheetIndex] != null)
+		{
+		    if (best[sheetIndex].Residual() > bestResidual)
+		    {
+			bestIndex = sheetIndex;
+			bestResidual = best[sheetIndex].Residual();
+		    }
+		    else if (best[sheetIndex].Residual() == bestResidual && !(best[sheetIndex].GetTotal().GetArea() >= best[bestIndex].GetTotal().GetArea()))
+		    {
+			bestIndex = sheetIndex;
+			bestResidual = best[sheetIndex].Residual();
+		    }
+		}
+	    }
+	    bestLayout = best[bestIndex];
+	}
+
+	private bool NoPartFits(Model.Candidate layout, ArrayList partList, int start)
+	{
+	    for (int i = start; i <= partList.Count - 1; i++)
+	    {
+		Combat.Item part = (Combat.Item)partList[i];
+		if (GetRemainingQuantity(part, layout) > 0)
+		{
+		    for (int j = 0; j <= layout.GetSegments().Count - 1; j++)
+		    {
+			Geometry.Unit segment = (Geometry.Unit)layout.GetSegments()[j];
+			if (segment.CanReach(part))
+			{
+			    return false;
+			}
+		    }
+		}
+	    }
+	    return true;
+	}
+
+	private Combat.Item FindPart(ArrayList partList, int id)
+	{
+	    for (int i = 0; i <= partList.Count - 1; i++)
+	    {
+		Combat.Item part = (Combat.Item)partList[i];
+		if (part.GetId() == id)
+		{
+		    return part;
+		}
+	    }
+	    return null;
+	}
+    }
+}

@@ -1,0 +1,331 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Collections;
+using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+
+namespace Geometry
+{
+	internal class Unit
+	{
+		private float width;
+
+		private float height;
+
+		private float attack;
+
+		private float defense;
+
+		private float bonus;
+
+		private float penalty;
+
+		private int id;
+
+		private int limit;
+
+		private string label;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal Unit()
+		{
+			this.bonus = 0f;
+			this.penalty = 0f;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal Unit(Unit source)
+		{
+			this.bonus = 0f;
+			this.penalty = 0f;
+			Unit unit = this;
+			unit.SetId(source.GetId());
+			unit.SetLabel(source.GetLabel());
+			unit.SetWidth(source.GetWidth());
+			unit.SetHeight(source.GetHeight());
+			unit.SetLimit(source.GetLimit());
+			unit.SetAttack(source.GetAttack());
+			unit.SetDefense(source.GetDefense());
+			unit.SetBonus(source.GetBonus());
+			unit.SetPenalty(source.GetPenalty());
+			unit = null;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal Unit(int id, string label, float width, float height, int limit, float attack, float defense)
+		{
+			this.bonus = 0f;
+			this.penalty = 0f;
+			this.id = id;
+			this.label = label;
+			this.width = width;
+			this.height = height;
+			this.limit = limit;
+			this.attack = attack;
+			this.defense = defense;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal Unit Clone()
+		{
+			return new Unit(this);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal int GetId()
+		{
+			return this.id;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal void SetId(int value)
+		{
+			this.id = value;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal float GetAttack()
+		{
+			return this.attack;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal void SetAttack(float value)
+		{
+			this.attack = value;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal float GetDefense()
+		{
+			return this.defense;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal void SetDefense(float value)
+		{
+			this.defense = value;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal float GetBonus()
+		{
+			return this.bonus;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal void SetBonus(float value)
+		{
+			this.bonus = value;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal float GetPenalty()
+		{
+			return this.penalty;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal void SetPenalty(float value)
+		{
+			this.penalty = value;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal double GetHorizontalReach()
+		{
+			return (double)(this.GetWidth() + this.GetAttack() + this.GetDefense());
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal double GetVerticalReach()
+		{
+			return (double)(this.GetHeight() + this.GetAttack() + this.GetDefense());
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal string GetLabel()
+		{
+			return this.label;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal bool TryGetRange(Combat.Item item, bool rotated, ref int rows, ref int columns)
+		{
+			if (item.GetCategory() == 0)
+			{
+				bool result = false;
+				return result;
+			}
+			int num3;
+			int num4;
+			if (rotated)
+			{
+				num3 = (int)Math.Round(Conversion.Int(this.GetHorizontalReach() / (item.GetWidth() + (double)this.GetAttack())));
+				if (num3 > item.GetCategory())
+				{
+					num3 = item.GetCategory();
+				}
+				num4 = (int)Math.Round(Conversion.Int(this.GetVerticalReach() / (item.GetLength() + (double)this.GetAttack())));
+				if (num4 > item.GetCategory())
+				{
+					num4 = item.GetCategory();
+				}
+				rows = num4;
+				columns = num3;
+			}
+			else
+			{
+				num3 = (int)Math.Round(Conversion.Int(this.GetHorizontalReach() / (item.GetLength() + (double)this.GetAttack())));
+				if (num3 > item.GetCategory())
+				{
+					num3 = item.GetCategory();
+				}
+				num4 = (int)Math.Round(Conversion.Int(this.GetVerticalReach() / (item.GetWidth() + (double)this.GetAttack())));
+				if (num4 > item.GetCategory())
+				{
+					num4 = item.GetCategory();
+				}
+				rows = num4;
+				columns = num3;
+			}
+			if (num4 <= 0 || num3 <= 0)
+			{
+				bool result = false;
+				return result;
+			}
+			return true;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal bool CanReachAny(ArrayList items)
+		{
+			int num = items.Count - 1;
+			for (int i = 0; i <= num; i++)
+			{
+				int num2 = 0;
+				int num3 = 0;
+				if (Conversions.ToBoolean(NewLateBinding.LateGet(items[i], null, "ObOmHep7Sw", new object[0], null, null, null)))
+				{
+					if (!this.TryGetRange((Combat.Item)items[i], true, ref num2, ref num3) & !this.TryGetRange((Combat.Item)items[i], false, ref num2, ref num3))
+					{
+						continue;
+					}
+					bool result = true;
+					return result;
+				}
+				else
+				{
+					if (this.TryGetRange((Combat.Item)items[i], false, ref num2, ref num3))
+					{
+						bool result = true;
+						return result;
+					}
+					continue;
+				}
+			}
+			return false;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal bool CanReach(Combat.Item item)
+		{
+			int num = 0;
+			int num2 = 0;
+			if (item.GetEnabled())
+			{
+				if (!this.TryGetRange(item, true, ref num, ref num2) & !this.TryGetRange(item, false, ref num, ref num2))
+				{
+					return false;
+				}
+				return true;
+			}
+			if (this.TryGetRange(item, false, ref num, ref num2))
+			{
+				return true;
+			}
+			return false;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal double GetArea()
+		{
+			return (double)(this.GetWidth() * this.GetHeight());
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal void SetLabel(string value)
+		{
+			this.label = value;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal float GetWidth()
+		{
+			return this.width;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal void SetWidth(float value)
+		{
+			this.width = value;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal float GetHeight()
+		{
+			return this.height;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal void SetHeight(float value)
+		{
+			this.height = value;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal int GetLimit()
+		{
+			return this.limit;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal void SetLimit(int value)
+		{
+			this.limit = value;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal virtual void WriteState(ref BinaryWriter writer)
+		{
+			BinaryWriter binaryWriter = writer;
+			binaryWriter.Write(this.id);
+			binaryWriter.Write(this.label);
+			binaryWriter.Write(this.width);
+			binaryWriter.Write(this.height);
+			binaryWriter.Write(this.limit);
+			binaryWriter.Write(this.attack);
+			binaryWriter.Write(this.defense);
+			binaryWriter.Write(this.bonus);
+			binaryWriter.Write(this.penalty);
+			binaryWriter = null;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal virtual void ReadState(ref BinaryReader reader)
+		{
+			BinaryReader binaryReader = reader;
+			this.id = binaryReader.ReadInt32();
+			this.label = binaryReader.ReadString();
+			this.width = binaryReader.ReadSingle();
+			this.height = binaryReader.ReadSingle();
+			this.limit = binaryReader.ReadInt32();
+			this.attack = binaryReader.ReadSingle();
+			this.defense = binaryReader.ReadSingle();
+			this.bonus = binaryReader.ReadSingle();
+			this.penalty = binaryReader.ReadSingle();
+			binaryReader = null;
+		}
+	}
+}

@@ -1,0 +1,423 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+namespace PrilaRo
+{
+    [ComVisible(false)]
+    public class GuillotineSheetLayout : StripNesting
+    {
+		private int edgeTolerance = 6;
+
+		private PartCollection cutOffParts;
+
+		// indexes of the committed parts
+		protected IntVector committedParts = new IntVector();
+
+		protected List<PlacementRectangle> CandidateParts = new List<PlacementRectangle>();
+
+		private IntVector trialState = new IntVector();
+
+		private IntVector storedState = new IntVector();
+
+		protected IntVector activeState = new IntVector();
+		
+		protected SegmentCollection extraSegments = new SegmentCollection();
+		protected PartCollection extraParts = new PartCollection();
+
+		protected LinearLayoutOptimizer linearOptimizer = new LinearLayoutOptimizer();
+
+		protected bool IsCompleted;
+
+		protected int PartLimit;
+        protected double SheetLength;
+		protected double UsedLength;
+		protected double MaxLength;
+		protected bool IsLocked;
+		protected int MinPartY;
+		protected int CurrentPass;
+		protected bool IsDirty;
+		protected SegmentCollection sheet;
+		protected CutNode2 rootCut;
+		protected CutNode2 currentCut;
+		protected CutNode2 previousCut;
+		protected PlacementRectangle[] candidateSnapshot;
+		protected int MinWidthUnits;
+		protected int MinHeightUnits;
+		protected int CutIndex;
+		protected IntVector partStack;
+
+
+		private void UpdateMinimumUnits()
+		{
+			if (method_28() != CutMode.Unrestricted)
+			{
+				MinWidthUnits = (int)Math.Round(method_30() / double_4);
+				MinHeightUnits = (int)Math.Round(method_32() / double_4);
+				return;
+			}
+			MinWidthUnits = 0;
+			MinHeightUnits = 0;
+		}
+		protected override void ResetState()
+		{
+			base.ResetState();
+			trialState.Clear();
+			activeState.Clear();
+			storedState.Clear();
+		}
+
+		protected override void ExtendSkyline()
+		{
+			int num = gclass115_1.positionY + gclass115_1.height;
+			for (int i = gclass115_1.positionX + gclass115_1.width - 1; i >= gclass115_1.positionX; i--)
+			{
+				int_12[i] = num;
+			}
+			if (num > int_10)
+			{
+				int_10 = num;
+			}
+		}
+
+		protected override void AddUsedLength()
+		{
+			base.AddUsedLength();
+			UsedLength += (double)gclass115_1.GetArea();
+		}
+		protected override void RemoveUsedLength()
+		{
+			base.RemoveUsedLength();
+			UsedLength -= (double)gclass115_1.GetArea();
+		}
+
+		protected void FlushCurrentCut()
+		{
+			previousCut.method_5(currentCut);
+			currentCut.method_12(null);
+			currentCut.method_9(null);
+		}
+
+		/// <summary>
+		/// Applies the positions of the placed parts within the active area.
+		/// </summary>
+		protected virtual void CommitPlacements()
+		{
+			committedParts.SetCount(0);
+			for (int i = 0; i < method_18().method_12(); i++)
+			{
+				PlacementRectangle gclass = gclass115_0[i];
+				if (gclass.isPlaced)
+				{
+					if (IsWithinActiveArea(gclass))
+					{
+						Piece gclass2 = (Piece)method_18().method_11(i);	// part shape
+						if (bitArray_0[i] != gclass2.method_29())
+						{
+							gclass2.method_26();
+						}
+
+						gclass2.method_5((double)gclass.positionX * double_4);
+						gclass2.method_7((double)gclass.positionY * double_4);
+						if (gclass.IsRotated())
+						{
+							gclass2.method_26();
+						}
+
+						committedParts.Add(i);
+
+						gclass2.method_35(method_78(gclass.positionX, gclass.positionY, gclass.width, gclass.height));
+					}
+                }
+            }
+
+			FlushCurrentCut();
+			SnapshotCandidateParts();
+			StoreTrialState();
+		}
+
+		protected void StoreTrialState()
+		{
+			storedState.AssignFrom(trialState);
+		}
+		protected void RestoreTrialState()
+		{
+			activeState.AssignFrom(storedState);
+		}
+		protected void SnapshotCandidateParts()
+		{
+			candidateSnapshot = new PlacementRectangle[CandidateParts.Count];
+			for (int i = 0; i < CandidateParts.Count; i++)
+			{
+				candidateSnapshot[i] = CandidateParts[i];
+			}
+		}
+
+		/// <summary>
+		/// Generates a shape instance for each candidate part.
+		/// </summary>
+		/// <param name="sheetIndex">Sheet</param>
+		/// <param name="offsetY">Margin</param>
+		protected void DrawCandidateParts(int sheetIndex, double offsetY)
+		{
+			if (GetCutOffParts() != null && candidateSnapshot != null)
+			{
+				for (int i = 0; i < candidateSnapshot.Length; i++)
+				{
+					PlacementRectangle gclass = candidateSnapshot[i];
+					Piece gclass2 = new Piece((double)gclass.width * double_4, (double)gclass.height * double_4);
+					gclass2.method_5((double)gclass.positionX * double_4);
+					gclass2.method_7((double)gclass.positionY * double_4 - offsetY);
+					gclass2.method_33(false);
+					gclass2.method_31(sheetIndex);
+					gclass2.method_37(true);
+					GetCutOffParts().method_1(gclass2);
+					gclass2.method_28(GetCutOffParts().method_12().ToString());
+				}
+			}
+		}
+		protected void UnmarkPlacedParts()
+		{
+			for (int i = 0; i < committedParts.GetCount(); i++)
+			{
+				int num = committedParts.Values[i];
+				PlacementRectangle gclass = gclass115_0[num];
+				if (!gclass.isPlaced)
+				{
+					gclass.isPlaced = true;
+					int_4--;
+				}
+			}
+		}
+		protected bool IsWithinActiveArea(PlacementRectangle rectangle)
+		{
+			return rectangle.positionY >= MinPartY && rectangle.positionX >= method_45() && rectangle.positionX < method_47();
+		}
+		protected void RestorePartsInArea()
+		{
+			for (int i = 0; i < gclass115_0.Length; i++)
+			{
+				PlacementRectangle gclass = gclass115_0[i];
+				if (gclass.isPlaced && IsWithinActiveArea(gclass))
+				{
+					gclass.ResetPosition();
+					int_4++;
+				}
+			}
+		}
+		protected bool Initialize()
+		{
+			CurrentPass = 0;
+			MinPartY = 0;
+			if (base.Solve())
+			{
+				UpdateMinimumUnits();
+				return true;
+			}
+			return false;
+		}
+		private bool HasCoveringCut(CutGeometry geometry, bool vertical, int sheetIndex, double x1, double y1, double x2, double y2)
+		{
+			int num = 0;
+			int num2;
+			if (sheetIndex == -1)
+			{
+				num2 = geometry.method_9();
+			}
+			else
+			{
+				num2 = geometry.method_3(sheetIndex);
+			}
+			for (int i = 0; i < num2; i++)
+			{
+				double num3;
+				double num4;
+				double num5;
+				double num6;
+				if (sheetIndex == -1)
+				{
+					geometry.method_5(i, out num, out num3, out num4, out num5, out num6);
+				}
+				else
+				{
+					geometry.method_4(sheetIndex, i, out num3, out num4, out num5, out num6);
+				}
+				bool flag = MathUtil.AlmostEqualsWithin(num3, num5, 0.0001);
+				if (vertical == flag)
+				{
+					if (flag)
+					{
+						if (MathUtil.AlmostEqualsWithin(x1, num3, 0.0001) && y1 + 0.0001 >= num4 && y2 <= num6 + 0.0001)
+						{
+							return true;
+						}
+					}
+					else
+					{
+						if (MathUtil.AlmostEqualsWithin(y1, num4, 0.0001) && x1 + 0.0001 >= num3 && x2 <= num5 + 0.0001)
+						{
+							return true;
+						}
+					}
+				}
+			}
+			return false;
+		}
+		private bool CheckEdgeOnCut(int sheetIndex, double x1, double y1, double x2, double y2, string side)
+		{
+			bool flag;
+			double num;
+			if (flag = MathUtil.AlmostEqualsWithin(x1, x2, 0.0001))
+			{
+				if (MathUtil.AlmostEqualsWithin(x1, 0.0, 0.0001) || MathUtil.AlmostEqualsWithin(x2, method_20().method_12(), 0.0001))
+				{
+					return true;
+				}
+			}
+			else
+			{
+				num = method_17().method_10();
+				if (method_20().method_43() > 0)
+				{
+					num = method_20().method_10();
+				}
+				if (MathUtil.AlmostEqualsWithin(y1, 0.0, 0.0001) || MathUtil.AlmostEqualsWithin(y2, num, 0.0001))
+				{
+					return true;
+				}
+			}
+
+			if (HasCoveringCut(GetSheet().GetOutput(), flag, sheetIndex, x1, y1, x2, y2))
+			{
+				return true;
+			}
+
+			string_0 = string.Format("{4} side: X1={0}; X2={1}; Y1={2}; Y2={3}", x1, x2, y1, y2, side);
+			return false;
+		}
+		private bool CheckPartCuts(int partIndex, Piece piece, CutGeometry geometry, string partKind, string cutKind)
+		{
+			int num = geometry.method_3(piece.method_30());
+			string text = piece.method_27();
+			if (text == null || text == string.Empty)
+			{
+				text = partIndex.ToString();
+			}
+			for (int i = 0; i < num; i++)
+			{
+				double x1;
+				double y1;
+				double x2;
+				double y2;
+				geometry.method_4(piece.method_30(), i, out x1, out y1, out x2, out y2);
+				if (method_13(piece, piece.method_30(), x1, y1, x2, y2))
+				{
+					string_0 = string.Format("{0} part {1} and guillotine {4} cut intersection error. Sheet: {2}; Cut: {3}.\n X1={5}; Y1={6}; X2={7}; Y2={8}\n Please contact the vender.", new object[]
+						{
+							partKind,
+							text,
+							piece.method_30(),
+							i,
+							cutKind,
+							x1,
+							y1,
+							x2,
+							y2
+						});
+
+                    return false;
+				}
+			}
+			return true;
+		}
+
+
+		protected override bool ValidateLayout()
+		{
+			if (!base.ValidateLayout())
+			{
+				return false;
+			}
+			for (int i = 0; i < method_18().method_12(); i++)
+			{
+				Piece @class = (Piece)method_18().method_11(i);
+				if (@class.method_36() && !CheckPartCuts(i, @class, GetSheet().GetOutput(), "Actual", "Regular"))
+				{
+					return false;
+				}
+			}
+			if (GetCutOffParts() != null)
+			{
+				for (int i = 0; i < GetCutOffParts().method_12(); i++)
+				{
+					Piece cutOffPiece = (Piece)GetCutOffParts().method_11(i);
+					if (!CheckPartCuts(i, cutOffPiece, GetSheet().GetOutput(), "Cut-off", "Regular"))
+					{
+						return false;
+					}
+				}
+			}
+			string partId = string.Empty;
+			for (int i = 0; i < method_18().method_12(); i++)
+			{
+				Piece @class = (Piece)method_18().method_11(i);
+				if (@class.method_36())
+				{
+					if (method_20().method_43() > 0)
+					{
+						method_20().method_38(@class.method_30());
+						method_4(method_20().method_37());
+					}
+					else
+					{
+						method_4(@class.method_30());
+					}
+					if (!CheckEdgeOnCut(@class.method_30(), @class.method_4(), @class.method_6(), @class.method_4(), @class.method_6() + @class.method_10(), "left") || !CheckEdgeOnCut(@class.method_30(), @class.method_4(), @class.method_6() + @class.method_10(), @class.method_4() + @class.method_12(), @class.method_6() + @class.method_10(), "top") || !CheckEdgeOnCut(@class.method_30(), @class.method_4() + @class.method_12(), @class.method_6(), @class.method_4() + @class.method_12(), @class.method_6() + @class.method_10(), "right") || !CheckEdgeOnCut(@class.method_30(), @class.method_4(), @class.method_6(), @class.method_4() + @class.method_12(), @class.method_6(), "bottom"))
+					{
+						if (@class.method_27() != null)
+						{
+							partId = @class.method_27();
+						}
+						else
+						{
+							partId = i.ToString();
+						}
+						string_0 = string.Format("Lack of guillotine cutting plane. Part ID={0}, Sheet={1}: {2}. Please contact the vender.", partId, @class.method_30(), string_0);
+						return false;
+					}
+				}
+			}
+			return true;
+		}
+
+		public SegmentCollection GetSheet()
+		{
+			return sheet;
+		}
+
+		public void SetSheet(SegmentCollection value)
+		{
+			sheet = value;
+		}
+
+		public PartCollection GetCutOffParts()
+		{
+			return cutOffParts;
+		}
+
+		public void SetCutOffParts(PartCollection value)
+		{
+			cutOffParts = value;
+		}
+
+		public int GetEdgeTolerance()
+		{
+			return edgeTolerance;
+		}
+
+		public void SetEdgeTolerance(int value)
+		{
+			edgeTolerance = value;
+		}
+    }
+}

@@ -1,0 +1,9 @@
+using System.Runtime.InteropServices;
+
+namespace PrilaRo
+{
+	[ComVisible(false)]
+	public sealed class EmptyMarker
+	{
+	}
+}

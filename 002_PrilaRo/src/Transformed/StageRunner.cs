@@ -1,0 +1,69 @@
+using System.Runtime.InteropServices;
+
+namespace PrilaRo
+{
+	[ComVisible(false)]
+	public sealed class StageRunner : OptimizerBase
+	{
+		private void RunStage(OptimizerBase stage)
+		{
+			this.gclass28_0.vmethod_2();
+			stage.gclass28_0 = this.gclass28_0;
+			stage.method_4();
+			if (this.gclass28_0.method_37())
+			{
+				this.gclass28_0.method_39();
+			}
+		}
+
+		private void RunStages()
+		{
+			this.RunStage(this.firstStage);
+			this.RunStage(this.secondStage);
+			this.RunStage(this.thirdStage);
+			this.RunStage(this.fourthStage);
+			this.RunStage(this.fifthStage);
+		}
+
+		protected override void Execute()
+		{
+			this.RunStages();
+			this.gclass28_0.method_40();
+		}
+
+		public OptimizerBase GetFirstStage()
+		{
+			return this.firstStage;
+		}
+
+		public OptimizerBase GetSecondStage()
+		{
+			return this.secondStage;
+		}
+
+		public OptimizerBase GetThirdStage()
+		{
+			return this.thirdStage;
+		}
+
+		public OptimizerBase GetFourthStage()
+		{
+			return this.fourthStage;
+		}
+
+		public OptimizerBase GetFifthStage()
+		{
+			return this.fifthStage;
+		}
+
+		private OptimizerBase firstStage = new ReassignOptimizer();
+
+		private OptimizerBase secondStage = new LinkRebuilder();
+
+		private OptimizerBase thirdStage = new LinkRelaxer();
+
+		private OptimizerBase fourthStage = new SwapOptimizer();
+
+		private OptimizerBase fifthStage = new PartPlacer();
+	}
+}

@@ -1,0 +1,2 @@
+[System.Runtime.InteropServices.ComVisible(false)]
+public delegate int IntComparison(int left, int right);

@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+[ComVisible(false)]
+public sealed class WidgetGroup : Widget {
+  [ComVisible(false)]
+  private sealed class PositionComparer : IComparer<Widget> {
+    private sbyte direction = 1;
+
+    public PositionComparer(bool ascending) {
+      if (!ascending) {
+        this.direction = -1;
+      }
+    }
+
+    public int Compare(Widget first, Widget second) {
+      int num = Math.Sign(first.GetY() - second.GetY()) * this.direction;
+      if (num == 0) {
+        num = Math.Sign(first.GetX() - second.GetX()) * this.direction;
+      }
+      return num;
+    }
+  }
+
+  private double weight;
+
+  private int sortDirection;
+
+  private PartCollection children = new PartCollection();
+
+  private string title = string.Empty;
+
+  private int selectedIndex = -1;
+
+  private string name = string.Empty;
+
+  public WidgetGroup(double width, double height, int sortDirection, string name) : base(0.0, 0.0, width, height) {
+    this.SetSortDirection(sortDirection);
+    this.name = name;
+  }
+
+  public override Widget CreateNew() {
+    return new WidgetGroup(0.0, 0.0, 0, string.Empty);
+  }
+
+  public override void CopyFrom(Widget source) {
+    this.Clear();
+    base.CopyFrom(source);
+    this.SetVisible(source.IsVisible());
+    WidgetGroup group = (WidgetGroup)source;
+    this.SetTitle(group.GetTitle());
+    this.SetWeight(group.GetWeight());
+    this.SetSortDirection(group.GetSortDirection());
+    for (int i = 0; i < group.GetChildCount(); i++) {
+      Widget child = group.GetChild(i);
+      this.AddChildWithVisibility(child.GetX(), child.GetY(), child.GetWidth(), child.GetHeight(), child.IsVisible());
+    }
+  }
+
+  public void Clear() {
+    this.children.method_0();
+    this.SetWidth(0.0);
+    this.SetHeight(0.0);
+    this.SetSortDirection(0);
+  }
+
+  public void AddChild(double x, double y, double width, double height) {
+    this.AddChildWithVisibility(x, y, width, height, true);
+  }
+
+  public void AddChildWithVisibility(double x, double y, double width, double height, bool visible) {
+    Widget child = new Widget(x, y, width, height);
+    child.SetVisible(visible);
+    this.children.method_1(child);
+  }
+
+  public void SortChildren(bool ascending) {
+    this.children.method_10(new WidgetGroup.PositionComparer(ascending));
+  }
+
+  public override void Rotate() {
+    base.Rotate();
+    for (int i = 0; i < this.GetChildCount(); i++) {
+      this.GetChild(i).Rotate();
+    }
+  }
+
+  public Widget GetChild(int index) {
+    return this.children.method_11(index);
+  }
+
+  public int GetChildCount() {
+    return this.children.method_12();
+  }
+
+  public string GetTitle() {
+    return this.title;
+  }
+
+  public void SetTitle(string value) {
+    this.title = value;
+  }
+
+  public double GetWeight() {
+    return this.weight;
+  }
+
+  public void SetWeight(double value) {
+    this.weight = value;
+  }
+
+  public int GetSelectedIndex() {
+    return this.selectedIndex;
+  }
+
+  public void SetSelectedIndex(int value) {
+    this.selectedIndex = value;
+  }
+
+  public int GetSortDirection() {
+    return this.sortDirection;
+  }
+
+  public void SetSortDirection(int value) {
+    this.sortDirection = value;
+  }
+
+  public string GetName() {
+    return this.name;
+  }
+
+  public void SetName(string value) {
+    this.name = value;
+  }
+}
