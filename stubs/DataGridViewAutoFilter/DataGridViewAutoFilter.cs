@@ -1,0 +1,159 @@
+// Stands in for the DataGridViewAutoFilter library (the auto-filter DataGridView column): a header that lists the
+// column's values and filters the grid's bound list (BindingSource.Filter or the DataTable's view), and
+// RemoveFilter(DataGridView) as Form1.cs calls it.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows.Forms;
+
+namespace DataGridViewAutoFilter
+{
+	/// <summary>A text box column whose header filters the grid by one of the column's values.</summary>
+	public class DataGridViewAutoFilterTextBoxColumn : DataGridViewTextBoxColumn
+	{
+		public DataGridViewAutoFilterTextBoxColumn()
+		{
+			this.HeaderCell = new DataGridViewAutoFilterColumnHeaderCell();
+			this.SortMode = DataGridViewColumnSortMode.Programmatic;
+		}
+
+		protected override void OnDataGridViewChanged()
+		{
+			base.OnDataGridViewChanged();
+			if (this.DataGridView != null)
+			{
+				this.DataGridView.ColumnHeaderMouseClick -= DataGridViewAutoFilterColumnHeaderCell.ShowDropDown;
+				this.DataGridView.ColumnHeaderMouseClick += DataGridViewAutoFilterColumnHeaderCell.ShowDropDown;
+			}
+		}
+	}
+
+	public class DataGridViewAutoFilterColumnHeaderCell : DataGridViewColumnHeaderCell
+	{
+		private const string AllItem = "(All)";
+		private const string BlanksItem = "(Blanks)";
+
+		/// <summary>This column's part of the filter ("" when it filters nothing).</summary>
+		internal string FilterPart = "";
+
+		/// <summary>Clears every filter of the grid's bound list.</summary>
+		public static void RemoveFilter(DataGridView dataGridView)
+		{
+			foreach (DataGridViewColumn column in dataGridView.Columns)
+			{
+				DataGridViewAutoFilterColumnHeaderCell cell = column.HeaderCell as DataGridViewAutoFilterColumnHeaderCell;
+				if (cell != null)
+				{
+					cell.FilterPart = "";
+				}
+			}
+			IBindingListView list = BoundList(dataGridView);
+			if (list != null)
+			{
+				list.RemoveFilter();
+			}
+		}
+
+		private static IBindingListView BoundList(DataGridView dataGridView)
+		{
+			object source = dataGridView.DataSource;
+			if (source is IListSource && !(source is BindingSource))
+			{
+				source = ((IListSource)source).GetList();
+			}
+			return source as IBindingListView;
+		}
+
+		internal static void ShowDropDown(object sender, DataGridViewCellMouseEventArgs e)
+		{
+			DataGridView grid = (DataGridView)sender;
+			if (e.Button != MouseButtons.Left || e.ColumnIndex < 0)
+			{
+				return;
+			}
+			DataGridViewColumn column = grid.Columns[e.ColumnIndex];
+			DataGridViewAutoFilterColumnHeaderCell cell = column.HeaderCell as DataGridViewAutoFilterColumnHeaderCell;
+			IBindingListView list = BoundList(grid);
+			if (cell == null || list == null || column.DataPropertyName == "")
+			{
+				return;
+			}
+			// the values now shown in this column, sorted, below "(All)" (and "(Blanks)" where there are empty ones)
+			SortedSet<string> values = new SortedSet<string>(StringComparer.CurrentCulture);
+			bool blanks = false;
+			PropertyDescriptor property = null;
+			foreach (object item in list)
+			{
+				if (property == null)
+				{
+					property = TypeDescriptor.GetProperties(item)[column.DataPropertyName];
+					if (property == null)
+					{
+						return;
+					}
+				}
+				object value = property.GetValue(item);
+				string text = value == null || value is DBNull ? "" : value.ToString();
+				if (text == "")
+				{
+					blanks = true;
+				}
+				else
+				{
+					values.Add(text);
+				}
+			}
+			ContextMenuStrip menu = new ContextMenuStrip();
+			menu.Items.Add(AllItem);
+			if (blanks)
+			{
+				menu.Items.Add(BlanksItem);
+			}
+			foreach (string value in values)
+			{
+				menu.Items.Add(value);
+			}
+			menu.ItemClicked += delegate(object s, ToolStripItemClickedEventArgs a)
+			{
+				cell.ApplyFilter(grid, list, a.ClickedItem.Text);
+			};
+			menu.Closed += delegate { menu.Dispose(); };
+			menu.Show(grid, grid.GetCellDisplayRectangle(e.ColumnIndex, -1, false).Left, grid.ColumnHeadersHeight);
+		}
+
+		/// <summary>Filters this column by the chosen item and keeps the other columns' filters.</summary>
+		internal void ApplyFilter(DataGridView grid, IBindingListView list, string item)
+		{
+			string name = "Convert([" + this.OwningColumn.DataPropertyName.Replace("]", "\\]") + "], 'System.String')";
+			if (item == AllItem)
+			{
+				this.FilterPart = "";
+			}
+			else if (item == BlanksItem)
+			{
+				this.FilterPart = "(" + name + " IS NULL OR " + name + " = '')";
+			}
+			else
+			{
+				this.FilterPart = name + " = '" + item.Replace("'", "''") + "'";
+			}
+			List<string> parts = new List<string>();
+			foreach (DataGridViewColumn column in grid.Columns)
+			{
+				DataGridViewAutoFilterColumnHeaderCell cell = column.HeaderCell as DataGridViewAutoFilterColumnHeaderCell;
+				if (cell != null && cell.FilterPart != "")
+				{
+					parts.Add(cell.FilterPart);
+				}
+			}
+			if (parts.Count == 0)
+			{
+				list.RemoveFilter();
+			}
+			else
+			{
+				list.Filter = string.Join(" AND ", parts.ToArray());
+			}
+		}
+	}
+}
