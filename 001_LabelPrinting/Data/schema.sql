@@ -11,12 +11,12 @@ INSERT INTO antiquesms (collnum, validateCode) VALUES (1, '');
 
 -- Sheet lengths and edge lines (OrderEntry.MainForm, "Levha Metrajları"); grid columns 1-6, key in the hidden column 7.
 CREATE TABLE Levha (
-    Metraj     REAL NOT NULL,
+    Metraj     REAL,
     O_Hat      REAL,
     K_Hat      REAL,
     P_Hat      REAL,
     B_Hat      REAL,
-    kesimindex BOOLEAN NOT NULL DEFAULT 0,
+    kesimindex BOOLEAN DEFAULT 0,
     ID         INTEGER PRIMARY KEY AUTOINCREMENT
 );
 
@@ -27,7 +27,7 @@ CREATE TABLE SheetCode (
     MT_Level  INTEGER,
     MT_Remark TEXT,
     MT_Number REAL,
-    MT_Select BOOLEAN NOT NULL DEFAULT 0,
+    MT_Select BOOLEAN DEFAULT 0,
     MT_ID     INTEGER PRIMARY KEY AUTOINCREMENT
 );
 
