@@ -1,0 +1,121 @@
+// Stands in for Microsoft.VisualBasic.CompilerServices.Conversions (ToString, ToDouble, ToSingle, ToBoolean):
+// Debian's Mono has no Microsoft.VisualBasic assembly.
+using System;
+using System.Globalization;
+
+namespace Microsoft.VisualBasic.CompilerServices
+{
+	public sealed class Conversions
+	{
+		private Conversions()
+		{
+		}
+
+		public static string ToString(bool Value)
+		{
+			return Value ? "True" : "False";
+		}
+
+		public static string ToString(int Value)
+		{
+			return Value.ToString(null, CultureInfo.CurrentCulture);
+		}
+
+		public static string ToString(float Value)
+		{
+			return Value.ToString(null, CultureInfo.CurrentCulture);
+		}
+
+		public static string ToString(double Value)
+		{
+			return Value.ToString("G", CultureInfo.CurrentCulture);
+		}
+
+		/// <summary>Reads a number in the current culture (or "&amp;H"/"&amp;O"); null is 0, any other text that is no number
+		/// (the empty one too) throws InvalidCastException.</summary>
+		public static double ToDouble(string Value)
+		{
+			if (Value == null)
+			{
+				return 0;
+			}
+			double result;
+			if (Conversions.TryParseDouble(Value, out result))
+			{
+				return result;
+			}
+			throw new InvalidCastException(string.Format("Conversion from string \"{0}\" to type 'Double' is not valid.", Value));
+		}
+
+		public static float ToSingle(string Value)
+		{
+			if (Value == null)
+			{
+				return 0;
+			}
+			double result;
+			if (!Conversions.TryParseDouble(Value, out result))
+			{
+				throw new InvalidCastException(string.Format("Conversion from string \"{0}\" to type 'Single' is not valid.", Value));
+			}
+			if (result < float.MinValue || result > float.MaxValue)
+			{
+				throw new OverflowException("Arithmetic operation resulted in an overflow.");
+			}
+			return (float)result;
+		}
+
+		/// <summary>Nothing is False; a number is True unless 0; a text is "True"/"False" or a number.</summary>
+		public static bool ToBoolean(object Value)
+		{
+			if (Value == null)
+			{
+				return false;
+			}
+			if (Value is bool)
+			{
+				return (bool)Value;
+			}
+			string text = Value as string;
+			if (text != null)
+			{
+				bool flag;
+				if (bool.TryParse(text.Trim(), out flag))
+				{
+					return flag;
+				}
+				double number;
+				if (Conversions.TryParseDouble(text, out number))
+				{
+					return number != 0;
+				}
+				throw new InvalidCastException(string.Format("Conversion from string \"{0}\" to type 'Boolean' is not valid.", text));
+			}
+			if (Value is IConvertible && !(Value is char) && !(Value is DateTime))
+			{
+				return Convert.ToDouble(Value, CultureInfo.CurrentCulture) != 0;
+			}
+			throw new InvalidCastException(string.Format("Conversion from type '{0}' to type 'Boolean' is not valid.", Value.GetType().Name));
+		}
+
+		private static bool TryParseDouble(string text, out double result)
+		{
+			string trimmed = text.Trim();
+			if (trimmed.Length > 2 && trimmed[0] == '&' && "HhOo".IndexOf(trimmed[1]) >= 0)
+			{
+				result = Conversion.Val(trimmed);
+				string digits = trimmed.Substring(2);
+				string allowed = char.ToUpperInvariant(trimmed[1]) == 'H' ? "0123456789ABCDEFabcdef" : "01234567";
+				foreach (char c in digits)
+				{
+					if (allowed.IndexOf(c) < 0)
+					{
+						return false;
+					}
+				}
+				return true;
+			}
+			return double.TryParse(trimmed, NumberStyles.Any, CultureInfo.CurrentCulture, out result);
+		}
+	}
+}
