@@ -62,33 +62,39 @@ namespace Microsoft.VisualBasic
 			return (MsgBoxResult)MessageBox.Show(text, caption, buttons, icon, defaultButton, options);
 		}
 
-		/// <summary>Returns the object of a COM class: here the public type of a loaded assembly whose ProgId is Class.</summary>
+		/// <summary>Returns the object of a COM class: here a new one of the public type, in a loaded assembly, whose ProgId is Class
+		/// (PathName, a file for the object to open, is not used); none found throws as VB does for a class not registered.</summary>
 		public static object GetObject(string PathName = null, string Class = null)
 		{
-			if (!string.IsNullOrEmpty(Class))
+			Type type = string.IsNullOrEmpty(Class) ? null : Interaction.FindProgIdType(Class);
+			if (type == null)
 			{
-				foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+				throw new Exception("Cannot create ActiveX component.");
+			}
+			return Activator.CreateInstance(type);
+		}
+
+		private static Type FindProgIdType(string progId)
+		{
+			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				try
 				{
-					Type[] types;
-					try
+					foreach (Type type in assembly.GetExportedTypes())
 					{
-						types = assembly.GetExportedTypes();
-					}
-					catch (Exception)
-					{
-						continue;
-					}
-					foreach (Type type in types)
-					{
-						ProgIdAttribute progId = (ProgIdAttribute)Attribute.GetCustomAttribute(type, typeof(ProgIdAttribute), false);
-						if (progId != null && string.Equals(progId.Value, Class, StringComparison.OrdinalIgnoreCase))
+						ProgIdAttribute attribute = (ProgIdAttribute)Attribute.GetCustomAttribute(type, typeof(ProgIdAttribute), false);
+						if (attribute != null && string.Equals(attribute.Value, progId, StringComparison.OrdinalIgnoreCase))
 						{
-							return Activator.CreateInstance(type);
+							return type;
 						}
 					}
 				}
+				catch (Exception)
+				{
+					// a dynamic assembly, or one whose types or attributes do not load: it holds no class to create
+				}
 			}
-			throw new Exception("Cannot create ActiveX component.");
+			return null;
 		}
 
 		private static string GetApplicationTitle()
