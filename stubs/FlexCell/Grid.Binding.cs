@@ -80,7 +80,10 @@ namespace FlexCell
                 return;
             }
             this.DataForWrite(0, col).Text = field.ColumnName;
-            this.columnList[col].CellType = field.DataType == typeof(bool) ? CellTypeEnum.CheckBox : this.columnList[col].CellType;
+            if (field.DataType == typeof(bool) || this.columnList[col].CellType == CellTypeEnum.CheckBox)
+            {
+                this.columnList[col].CellType = field.DataType == typeof(bool) ? CellTypeEnum.CheckBox : CellTypeEnum.TextBox;
+            }
             for (int r = 1; r < this.Rows; r++)
             {
                 DataRow dataRow = this.rowList[r].DataRow;

@@ -385,6 +385,7 @@ namespace FlexCell
 
         protected override void OnScroll(ScrollEventArgs se)
         {
+            this.CommitEdit();
             base.OnScroll(se);
             this.Invalidate();
         }
@@ -546,28 +547,22 @@ namespace FlexCell
                         e.SuppressKeyPress = true;
                     }
                     break;
-                case Keys.Delete: this.DeleteKey(); break;
-                case Keys.C:
-                    if (e.Control)
-                    {
-                        this.Selection.CopyData();
-                        e.SuppressKeyPress = true;
-                    }
-                    break;
-                case Keys.V:
-                    if (e.Control && this.AllowUserPaste != ClipboardDataEnum.None && !this.Locked)
+                case Keys.Delete: this.DeleteKey(); e.Handled = true; return;
+                case Keys.C when e.Control:
+                    this.Selection.CopyData();
+                    e.SuppressKeyPress = true;
+                    return;
+                case Keys.V when e.Control:
+                    if (this.AllowUserPaste != ClipboardDataEnum.None && !this.Locked)
                     {
                         this.Selection.PasteData();
-                        e.SuppressKeyPress = true;
                     }
-                    break;
+                    e.SuppressKeyPress = true;
+                    return;
                 default:
                     return;
             }
-            if (e.KeyCode != Keys.Delete && e.KeyCode != Keys.C && e.KeyCode != Keys.V)
-            {
-                this.rowSelect = false;
-            }
+            this.rowSelect = false;
             e.Handled = true;
         }
 
@@ -657,7 +652,7 @@ namespace FlexCell
                 {
                     this.comboEditor = new ComboBox { DropDownStyle = ComboBoxStyle.DropDown, Visible = false };
                     this.comboEditor.KeyDown += this.EditorKeyDown;
-                    this.comboEditor.Leave += (s, e) => this.CommitEdit();
+                    this.comboEditor.Leave += (s, e) => { if (this.editor == this.comboEditor) this.CommitEdit(); };
                     this.Controls.Add(this.comboEditor);
                 }
                 this.comboEditor.Items.Clear();
@@ -678,7 +673,7 @@ namespace FlexCell
                             e.Handled = true;
                         }
                     };
-                    this.textEditor.Leave += (s, e) => this.CommitEdit();
+                    this.textEditor.Leave += (s, e) => { if (this.editor == this.textEditor) this.CommitEdit(); };
                     this.Controls.Add(this.textEditor);
                 }
                 this.editor = this.textEditor;
@@ -736,6 +731,7 @@ namespace FlexCell
             if (open != null)
             {
                 open.Visible = false;
+                this.ActiveControl = null;
                 this.Focus();
             }
         }
@@ -753,6 +749,7 @@ namespace FlexCell
             open.Visible = false;
             if (this.ContainsFocus)
             {
+                this.ActiveControl = null;
                 this.Focus();
             }
             if (this.editRow < this.Rows && this.editCol < this.Cols)

@@ -414,10 +414,6 @@ namespace FlexCell
                 }
                 this.merges[i] = m;
             }
-            if (this.Rows < 2)
-            {
-                this.rowList.Add(this.NewRow());
-            }
             this.EnsureNewRow();
             this.ClampActiveCell();
             this.Redraw();
@@ -444,15 +440,14 @@ namespace FlexCell
                 }
                 return sign * CompareValues(x, y, numeric);
             })).ToList();
-            bool wholeRows = firstCol <= 1 && lastCol >= this.Cols - 1;
-            for (int i = 0; i < sorted.Count; i++)
+            if (firstCol <= 1 && lastCol >= this.Cols - 1)
             {
-                if (wholeRows)
+                for (int i = 0; i < sorted.Count; i++)
                 {
                     this.rowList[firstRow + i] = sorted[i];
                 }
             }
-            if (!wholeRows)
+            else
             {
                 List<List<CellData>> cells = sorted.Select(r => r.Cells.GetRange(firstCol, lastCol - firstCol + 1)).ToList();
                 for (int i = 0; i < cells.Count; i++)
