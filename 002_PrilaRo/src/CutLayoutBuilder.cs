@@ -337,21 +337,21 @@ namespace PrilaRo
             int num = node.GetIndex();
             PlacementRectangle gclass = gclass115_0[num];
 
-            Piece gclass2 = (Piece)Parts.method_11(num);
-            if (RotationFlags[num] != gclass2.method_29())
+            Piece gclass2 = (Piece)Parts.GetItem(num);
+            if (RotationFlags[num] != gclass2.IsRotated())
             {
-                gclass2.method_26();
+                gclass2.ToggleRotation();
             }
-            gclass2.method_5((double)x * Scale);
-            gclass2.method_7((double)y * Scale);
-            gclass2.method_31(currentSheet + SheetOffset);
+            gclass2.SetX((double)x * Scale);
+            gclass2.SetY((double)y * Scale);
+            gclass2.SetSheetIndex(currentSheet + SheetOffset);
 
             if (node.IsMarked())
             {
-                gclass2.method_26();
+                gclass2.ToggleRotation();
             }
             gclass.isPlaced = true;
-            gclass2.method_37(true);
+            gclass2.SetPlaced(true);
             placedCount++;
 
             AddRectangleCutLines(x, y, gclass.width, gclass.height);
@@ -373,13 +373,13 @@ namespace PrilaRo
         private void AddWastePiece(DualValueNode node, int x, int y)
         {
             Piece gclass = new Piece(node.GetFirstValue() * Scale, node.GetSecondValue() * Scale); //width, height
-            gclass.method_5((double)x * Scale); //x
-            gclass.method_7((double)y * Scale); //y
-            gclass.method_31(currentSheet + SheetOffset);
+            gclass.SetX((double)x * Scale); //x
+            gclass.SetY((double)y * Scale); //y
+            gclass.SetSheetIndex(currentSheet + SheetOffset);
 
-            gclass.method_37(true);
-            CutOffParts.method_1(gclass);
-            gclass.method_28(CutOffParts.method_12().ToString());
+            gclass.SetPlaced(true);
+            CutOffParts.Add(gclass);
+            gclass.SetId(CutOffParts.GetCount().ToString());
             // add in done
             AddRectangleCutLines(x, y, node.GetFirstValue(), node.GetSecondValue());
         }
@@ -458,7 +458,7 @@ namespace PrilaRo
         /// <returns>Error mesaage</returns>
         private string CheckInput()
         {
-            if (Parts.method_12() == 0)
+            if (Parts.GetCount() == 0)
                 return "Number of parts must be more than zero";
             if (gclass91_0.method_19() == 0)
                 return "Number of sheet root nodes must be more than zero";

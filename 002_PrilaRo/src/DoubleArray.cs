@@ -64,7 +64,7 @@ public sealed class DoubleArray : SortableCollection
 			PointCollection points = (PointCollection)source;
 			for (int i = 0; i < source.GetCount(); i++)
 			{
-				this.Values[i] = points.GetSortKey(points.gstruct2_0[i]);
+				this.Values[i] = points.GetSortKey(points.points[i]);
 			}
 		}
 	}
@@ -103,7 +103,7 @@ public sealed class DoubleArray : SortableCollection
 			PointCollection points = (PointCollection)source;
 			for (int i = 0; i < source.GetCount(); i++)
 			{
-				this.Values[i] = points.GetSortKey(points.gstruct2_0[indexes.Values[i]]);
+				this.Values[i] = points.GetSortKey(points.points[indexes.Values[i]]);
 			}
 		}
 	}

@@ -50,7 +50,7 @@ namespace PrilaRo
 
 		private void UpdateMinimumUnits()
 		{
-			if (method_28() != CutMode.Unrestricted)
+			if (method_28() != CutMode.Normal)
 			{
 				MinWidthUnits = (int)Math.Round(method_30() / double_4);
 				MinHeightUnits = (int)Math.Round(method_32() / double_4);
@@ -104,29 +104,29 @@ namespace PrilaRo
 		protected virtual void CommitPlacements()
 		{
 			committedParts.SetCount(0);
-			for (int i = 0; i < method_18().method_12(); i++)
+			for (int i = 0; i < method_18().GetCount(); i++)
 			{
 				PlacementRectangle gclass = gclass115_0[i];
 				if (gclass.isPlaced)
 				{
 					if (IsWithinActiveArea(gclass))
 					{
-						Piece gclass2 = (Piece)method_18().method_11(i);	// part shape
-						if (bitArray_0[i] != gclass2.method_29())
+						Piece gclass2 = (Piece)method_18().GetItem(i);	// part shape
+						if (bitArray_0[i] != gclass2.IsRotated())
 						{
-							gclass2.method_26();
+							gclass2.ToggleRotation();
 						}
 
-						gclass2.method_5((double)gclass.positionX * double_4);
-						gclass2.method_7((double)gclass.positionY * double_4);
+						gclass2.SetX((double)gclass.positionX * double_4);
+						gclass2.SetY((double)gclass.positionY * double_4);
 						if (gclass.IsRotated())
 						{
-							gclass2.method_26();
+							gclass2.ToggleRotation();
 						}
 
 						committedParts.Add(i);
 
-						gclass2.method_35(method_78(gclass.positionX, gclass.positionY, gclass.width, gclass.height));
+						gclass2.SetCutLayout(method_78(gclass.positionX, gclass.positionY, gclass.width, gclass.height));
 					}
                 }
             }
@@ -166,13 +166,13 @@ namespace PrilaRo
 				{
 					PlacementRectangle gclass = candidateSnapshot[i];
 					Piece gclass2 = new Piece((double)gclass.width * double_4, (double)gclass.height * double_4);
-					gclass2.method_5((double)gclass.positionX * double_4);
-					gclass2.method_7((double)gclass.positionY * double_4 - offsetY);
-					gclass2.method_33(false);
-					gclass2.method_31(sheetIndex);
-					gclass2.method_37(true);
-					GetCutOffParts().method_1(gclass2);
-					gclass2.method_28(GetCutOffParts().method_12().ToString());
+					gclass2.SetX((double)gclass.positionX * double_4);
+					gclass2.SetY((double)gclass.positionY * double_4 - offsetY);
+					gclass2.SetRotatable(false);
+					gclass2.SetSheetIndex(sheetIndex);
+					gclass2.SetPlaced(true);
+					GetCutOffParts().Add(gclass2);
+					gclass2.SetId(GetCutOffParts().GetCount().ToString());
 				}
 			}
 		}
@@ -297,8 +297,8 @@ namespace PrilaRo
 		}
 		private bool CheckPartCuts(int partIndex, Piece piece, CutGeometry geometry, string partKind, string cutKind)
 		{
-			int num = geometry.method_3(piece.method_30());
-			string text = piece.method_27();
+			int num = geometry.method_3(piece.GetSheetIndex());
+			string text = piece.GetId();
 			if (text == null || text == string.Empty)
 			{
 				text = partIndex.ToString();
@@ -309,14 +309,14 @@ namespace PrilaRo
 				double y1;
 				double x2;
 				double y2;
-				geometry.method_4(piece.method_30(), i, out x1, out y1, out x2, out y2);
-				if (method_13(piece, piece.method_30(), x1, y1, x2, y2))
+				geometry.method_4(piece.GetSheetIndex(), i, out x1, out y1, out x2, out y2);
+				if (method_13(piece, piece.GetSheetIndex(), x1, y1, x2, y2))
 				{
 					string_0 = string.Format("{0} part {1} and guillotine {4} cut intersection error. Sheet: {2}; Cut: {3}.\n X1={5}; Y1={6}; X2={7}; Y2={8}\n Please contact the vender.", new object[]
 						{
 							partKind,
 							text,
-							piece.method_30(),
+							piece.GetSheetIndex(),
 							i,
 							cutKind,
 							x1,
@@ -338,9 +338,9 @@ namespace PrilaRo
 			{
 				return false;
 			}
-			for (int i = 0; i < method_18().method_12(); i++)
+			for (int i = 0; i < method_18().GetCount(); i++)
 			{
-				Piece @class = (Piece)method_18().method_11(i);
+				Piece @class = (Piece)method_18().GetItem(i);
 				if (@class.method_36() && !CheckPartCuts(i, @class, GetSheet().GetOutput(), "Actual", "Regular"))
 				{
 					return false;
@@ -348,9 +348,9 @@ namespace PrilaRo
 			}
 			if (GetCutOffParts() != null)
 			{
-				for (int i = 0; i < GetCutOffParts().method_12(); i++)
+				for (int i = 0; i < GetCutOffParts().GetCount(); i++)
 				{
-					Piece cutOffPiece = (Piece)GetCutOffParts().method_11(i);
+					Piece cutOffPiece = (Piece)GetCutOffParts().GetItem(i);
 					if (!CheckPartCuts(i, cutOffPiece, GetSheet().GetOutput(), "Cut-off", "Regular"))
 					{
 						return false;
@@ -358,9 +358,9 @@ namespace PrilaRo
 				}
 			}
 			string partId = string.Empty;
-			for (int i = 0; i < method_18().method_12(); i++)
+			for (int i = 0; i < method_18().GetCount(); i++)
 			{
-				Piece @class = (Piece)method_18().method_11(i);
+				Piece @class = (Piece)method_18().GetItem(i);
 				if (@class.method_36())
 				{
 					if (method_20().method_43() > 0)

@@ -8,12 +8,12 @@ public sealed class SolverFactory
 		CuttingStepBase planner = new SheetCuttingPlanner();
 		if (cutWidth > 0.0)
 		{
-			planner.method_29(CutMode.const_1);
+			planner.method_29(CutMode.Remnant);
 			planner.method_31(cutWidth);
 		}
 		else
 		{
-			planner.method_29(CutMode.const_0);
+			planner.method_29(CutMode.Normal);
 			planner.method_31(0.0);
 		}
 		planner.method_37(edges);

@@ -135,9 +135,30 @@ public sealed class FeetInches : IComparable
 		this.denominator = fractionDenominator;
 	}
 
+	// The nearest fraction to value whose denominator has at most precision digits and is at most maxDenominator;
+	// of equally near fractions the one with the smallest denominator.
+	public static void ToFraction(double value, int precision, int maxDenominator, ref int num, ref int den)
+	{
+		int limit = Math.Min(maxDenominator, (int)Math.Pow(10.0, (double)precision) - 1);
+		num = (int)Math.Round(value);
+		den = 1;
+		double best = Math.Abs(value - (double)num);
+		for (int d = 2; d <= limit && best > 1e-09; d++)
+		{
+			int n = (int)Math.Round(value * (double)d);
+			double error = Math.Abs(value - (double)n / (double)d);
+			if (error < best - 1e-12)
+			{
+				best = error;
+				num = n;
+				den = d;
+			}
+		}
+	}
+
 	private void SetFromDouble(double value)
 	{
-		FractionConverter.ToFraction(value, this.denominatorPrecision, this.GetMaxDenominator(), ref this.numerator, ref this.denominator);
+		FeetInches.ToFraction(value, this.denominatorPrecision, this.GetMaxDenominator(), ref this.numerator, ref this.denominator);
 	}
 
 	public static bool operator >(FeetInches left, FeetInches right)
@@ -266,6 +287,10 @@ public sealed class FeetInches : IComparable
 			{
 				result = string.Format("{0}\"", inches);
 			}
+		}
+		else if (fractionNumerator != 0)
+		{
+			result = string.Format("{0}/{1}\"", fractionNumerator, fractionDenominator);
 		}
 		else
 		{

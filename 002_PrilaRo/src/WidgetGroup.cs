@@ -59,7 +59,7 @@ public sealed class WidgetGroup : Widget {
   }
 
   public void Clear() {
-    this.children.method_0();
+    this.children.Clear();
     this.SetWidth(0.0);
     this.SetHeight(0.0);
     this.SetSortDirection(0);
@@ -72,11 +72,11 @@ public sealed class WidgetGroup : Widget {
   public void AddChildWithVisibility(double x, double y, double width, double height, bool visible) {
     Widget child = new Widget(x, y, width, height);
     child.SetVisible(visible);
-    this.children.method_1(child);
+    this.children.Add(child);
   }
 
   public void SortChildren(bool ascending) {
-    this.children.method_10(new WidgetGroup.PositionComparer(ascending));
+    this.children.Sort(new WidgetGroup.PositionComparer(ascending));
   }
 
   public override void Rotate() {
@@ -87,11 +87,11 @@ public sealed class WidgetGroup : Widget {
   }
 
   public Widget GetChild(int index) {
-    return this.children.method_11(index);
+    return this.children.GetItem(index);
   }
 
   public int GetChildCount() {
-    return this.children.method_12();
+    return this.children.GetCount();
   }
 
   public string GetTitle() {

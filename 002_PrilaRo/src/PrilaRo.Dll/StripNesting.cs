@@ -137,7 +137,7 @@ public partial class StripNesting : NestingBase {
 			if (this.rectangles[i].isPlaced) {
 				Piece piece = (Piece)((object)this.GetParts().GetItem(i));
 				if (piece.GetSheetIndex() == sheetIndex) {
-					stringBuilder.Append(piece.GetCode());
+					stringBuilder.Append(piece.GetId());
 					stringBuilder.Append('_');
 				}
 			}

@@ -170,7 +170,7 @@ public sealed class PanelNester
           this.GetOptions().GetStockSheet().SetCount(nesting.GetSheetCount());
           this.GetOptions().SetDefaultOffset(nesting.GetDefaultOffset());
           this.lastPlacement = nesting.GetPlacement();
-          this.GetOptions().DrawTrimLines(nesting.GetLayout(), this.GetGridSettings(), this.GetOptions().GetSawWidth(), this.GetOptions().GetOrientation() == CutDirection.ekDirect);
+          this.GetOptions().DrawTrimLines(nesting.GetLayout(), this.GetGridSettings(), this.GetOptions().GetSawWidth(), this.GetOptions().GetOrientation() == CutDirection.Vertical);
           long num2 = DateTime.Now.Ticks - num1;
           this.elapsedSeconds = (double) num2 / 10000000.0;
           this.BuildIndexMaps();

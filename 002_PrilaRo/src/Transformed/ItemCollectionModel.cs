@@ -31,7 +31,7 @@ namespace PrilaRo
 
 		public void ResetItems()
 		{
-			for (int i = 0; i < this.items.method_12(); i++)
+			for (int i = 0; i < this.items.GetCount(); i++)
 			{
 				WidgetGroup group = this.GetItem(i);
 				group.SetVisible(false);
@@ -42,7 +42,7 @@ namespace PrilaRo
 
 		public bool SelectFirstUnused()
 		{
-			for (int i = 0; i < this.items.method_12(); i++)
+			for (int i = 0; i < this.items.GetCount(); i++)
 			{
 				if (this.GetItem(i).IsVisible())
 				{
@@ -55,7 +55,7 @@ namespace PrilaRo
 
 		public bool SelectNextUnused()
 		{
-			for (int i = this.GetSelectedIndex() + 1; i < this.items.method_12(); i++)
+			for (int i = this.GetSelectedIndex() + 1; i < this.items.GetCount(); i++)
 			{
 				if (this.GetItem(i).IsVisible())
 				{
@@ -69,21 +69,21 @@ namespace PrilaRo
 		public void ClearAll()
 		{
 			this.selectedIndex = -1;
-			this.items.method_0();
+			this.items.Clear();
 			this.SetWidth(0.0);
 			this.SetHeight(0.0);
 		}
 
 		public WidgetGroup AddItem(double width, double height)
 		{
-			return this.AddItemWithOptions(width, height, false, 0, this.items.method_12().ToString());
+			return this.AddItemWithOptions(width, height, false, 0, this.items.GetCount().ToString());
 		}
 
 		public WidgetGroup AddItemWithOptions(double width, double height, bool visible, int sortDirection, string name)
 		{
 			WidgetGroup group = new WidgetGroup(width, height, sortDirection, name);
 			group.SetVisible(visible);
-			this.items.method_1(group);
+			this.items.Add(group);
 			if (this.GetWidth() < width)
 			{
 				this.SetWidth(width);
@@ -97,25 +97,25 @@ namespace PrilaRo
 
 		public void SetSortingFlag(bool value)
 		{
-			this.items.method_7(value);
+			this.items.SetSortingFlag(value);
 		}
 
 		public void SortByDescending(bool descending)
 		{
-			this.items.method_10(new ItemCollectionModel.DensityComparer(descending));
+			this.items.Sort(new ItemCollectionModel.DensityComparer(descending));
 		}
 
 		public void SortByScore()
 		{
-			this.items.method_10(new ItemCollectionModel.ScoreComparer());
+			this.items.Sort(new ItemCollectionModel.ScoreComparer());
 		}
 
 		public override void Rotate()
 		{
 			base.Rotate();
-			for (int i = 0; i < this.items.method_12(); i++)
+			for (int i = 0; i < this.items.GetCount(); i++)
 			{
-				this.items.method_11(i).Rotate();
+				this.items.GetItem(i).Rotate();
 			}
 		}
 
@@ -123,7 +123,7 @@ namespace PrilaRo
 		{
 			double num = 0.0;
 			int result = -1;
-			for (int i = 0; i < this.items.method_12(); i++)
+			for (int i = 0; i < this.items.GetCount(); i++)
 			{
 				WidgetGroup group = this.GetItem(i);
 				if (group.IsVisible() || !onlyVisible)
@@ -146,20 +146,20 @@ namespace PrilaRo
 		public void SelectIndex(int index)
 		{
 			this.selectedIndex = index;
-			this.CopyFrom(this.items.method_11(this.selectedIndex));
+			this.CopyFrom(this.items.GetItem(this.selectedIndex));
 		}
 
 		public WidgetGroup GetItem(int index)
 		{
-			return (WidgetGroup)this.items.method_11(index);
+			return (WidgetGroup)this.items.GetItem(index);
 		}
 
 		public double TotalValue()
 		{
 			double num = 0.0;
-			for (int i = 0; i < this.items.method_12(); i++)
+			for (int i = 0; i < this.items.GetCount(); i++)
 			{
-				num += this.items.method_11(i).GetArea();
+				num += this.items.GetItem(i).GetArea();
 			}
 			return num;
 		}
@@ -169,7 +169,7 @@ namespace PrilaRo
 			double num = 0.0;
 			for (int i = 0; i < this.Count(); i++)
 			{
-				WidgetGroup group = (WidgetGroup)this.items.method_11(i);
+				WidgetGroup group = (WidgetGroup)this.items.GetItem(i);
 				if (group.IsVisible())
 				{
 					num += group.GetWeight();
@@ -180,7 +180,7 @@ namespace PrilaRo
 
 		public int Count()
 		{
-			return this.items.method_12();
+			return this.items.GetCount();
 		}
 
 		public int CountSelected()
@@ -188,7 +188,7 @@ namespace PrilaRo
 			int num = 0;
 			for (int i = 0; i < this.Count(); i++)
 			{
-				if (this.items.method_11(i).IsVisible())
+				if (this.items.GetItem(i).IsVisible())
 				{
 					num++;
 				}

@@ -234,7 +234,7 @@ public sealed class IntervalSegmentProvider : SegmentProvider
             this.endX = (int)Math.Round((piece.GetX() + piece.GetWidth()) / cellSize) - 1;
             this.endY = (int)Math.Round((piece.GetY() + piece.GetHeight()) / cellSize) - 1;
             this.category = piece.GetSheetIndex();
-            this.label = piece.GetLabel();
+            this.label = piece.GetId();
         }
 
         public int CountSegments()

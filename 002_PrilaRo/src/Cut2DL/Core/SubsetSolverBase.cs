@@ -118,12 +118,12 @@ public abstract class SubsetSolverBase
 
 	private void FillQueue()
 	{
-		bucketQueue.method_5();
+		bucketQueue.Clear();
 		for (int i = 0; i < PieceCount; i++)
 		{
 			if (!(Selection.Get(i) || !(CanSelect(i))))
 			{
-				bucketQueue.method_0(Sizes.Get(i), i);
+				bucketQueue.AddWithCount(Sizes.Get(i), i);
 			}
 		}
 	}
@@ -134,19 +134,19 @@ public abstract class SubsetSolverBase
 		if (select)
 		{
 			SelectIndex(index);
-			bucketQueue.method_3(Sizes.Get(index), index);
+			bucketQueue.RemoveWithCount(Sizes.Get(index), index);
 			if (partner != -1)
 			{
-				bucketQueue.method_3(Sizes.Get(partner), partner);
+				bucketQueue.RemoveWithCount(Sizes.Get(partner), partner);
 			}
 		}
 		else
 		{
 			DeselectIndex(index);
-			bucketQueue.method_0(Sizes.Get(index), index);
+			bucketQueue.AddWithCount(Sizes.Get(index), index);
 			if (partner != -1)
 			{
-				bucketQueue.method_0(Sizes.Get(partner), partner);
+				bucketQueue.AddWithCount(Sizes.Get(partner), partner);
 				DeselectIndex(partner);
 			}
 		}
@@ -160,7 +160,7 @@ public abstract class SubsetSolverBase
 		}
 		attemptCount++;
 		int found;
-		if (path.GetCount() > 1 && bucketQueue.method_13(sum, out found) == sum)
+		if (path.GetCount() > 1 && bucketQueue.GetFloorWithCount(sum, out found) == sum)
 		{
 			UpdateQueue(found, true);
 			Selection.Set(found, true);

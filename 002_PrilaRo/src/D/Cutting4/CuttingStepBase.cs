@@ -81,16 +81,16 @@ public class CuttingStepBase : GuillotineSheetLayout
 
 	protected override bool ValidatePieceSizes()
 	{
-		for (int i = 0; i < method_18().method_12(); i++)
+		for (int i = 0; i < method_18().GetCount(); i++)
 		{
-			Piece piece = (Piece) method_18().method_11(i);
+			Piece piece = (Piece) method_18().GetItem(i);
 			bool fits = false;
-			for (int k = 0; k < method_20().method_42(); k++)
+			for (int k = 0; k < method_20().Count(); k++)
 			{
-				WidgetGroup sheet = method_20().method_39(k);
+				WidgetGroup sheet = method_20().GetItem(k);
 				if (piece.GetWidth() > sheet.GetWidth() || piece.GetHeight() > sheet.GetHeight())
 				{
-					if (! piece.method_32() || !(piece.GetWidth() <= sheet.GetHeight()) || !(piece.GetHeight() <= sheet.GetWidth()))
+					if (! piece.CanRotate() || !(piece.GetWidth() <= sheet.GetHeight()) || !(piece.GetHeight() <= sheet.GetWidth()))
 					{
 						continue;
 					}
@@ -102,7 +102,7 @@ public class CuttingStepBase : GuillotineSheetLayout
 			}
 			if (!fits)
 			{
-				int number = int.Parse(piece.method_27()) + 1;
+				int number = int.Parse(piece.GetId()) + 1;
 				string_0 = string.Format("成品序号{0}尺寸超过了原板大小", number.ToString());
 				return false;
 			}
@@ -117,7 +117,7 @@ public class CuttingStepBase : GuillotineSheetLayout
 
 	protected void ResetAssignments()
 	{
-		PieceAssignments.SetCount(method_18().method_12());
+		PieceAssignments.SetCount(method_18().GetCount());
 		for (int i = 0; i < PieceAssignments.GetCount(); i++)
 		{
 			PieceAssignments.Set(i, -1);

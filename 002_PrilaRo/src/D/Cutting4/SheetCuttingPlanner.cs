@@ -77,7 +77,7 @@ public sealed class SheetCuttingPlanner : CuttingStepBase
 		int_2 += layoutBuilder.gclass91_0.method_19();
 		for (int i = sheetIndex; i < sheetIndex + layoutBuilder.gclass91_0.method_19(); i++)
 		{
-			method_20().method_39(i).SetVisible(true);
+			method_20().GetItem(i).SetVisible(true);
 		}
 		MarkPatternUsed(layoutBuilder.gclass91_0, true);
 	}
@@ -258,7 +258,7 @@ public sealed class SheetCuttingPlanner : CuttingStepBase
 				}
 				else
 				{
-					value = method_20().method_39(sheetIndex).GetWidth() * method_20().method_39(sheetIndex).GetHeight();
+					value = method_20().GetItem(sheetIndex).GetWidth() * method_20().GetItem(sheetIndex).GetHeight();
 				}
 				target.AddOrUpdate(sheetIndex, group, chain, false, value);
 				MarkPatternUsed(chain, true);
@@ -283,7 +283,7 @@ public sealed class SheetCuttingPlanner : CuttingStepBase
 
 	private void PlaceColony(Colony colony)
 	{
-		int_4 = method_18().method_12();
+		int_4 = method_18().GetCount();
 		for (int i = 0; i < colony.Items.Count; i++)
 		{
 			CandidatePlan plan = colony.Items[i];
@@ -329,7 +329,7 @@ public sealed class SheetCuttingPlanner : CuttingStepBase
 			previous = boundaries.Get(i);
 		}
 		groupStarts.Add(previous);
-		groupCounts.Add(method_20().method_42() - previous);
+		groupCounts.Add(method_20().Count() - previous);
 		groupByLength.Clear();
 		groupLengths.Clear();
 		for (int k = 0; k < groupStarts.GetCount(); k++)
@@ -380,12 +380,12 @@ public sealed class SheetCuttingPlanner : CuttingStepBase
 		ConfigureBuilders();
 		if (GetCutOffParts() != null)
 		{
-			GetCutOffParts().method_0();
+			GetCutOffParts().Clear();
 		}
 		method_36().Clear();
 		bestColony.Clear();
 		GetSheet().method_6();
-		GetSheet().method_5(method_20().method_42());
+		GetSheet().method_5(method_20().Count());
 		RunPlanning();
 		if (bestColony.TotalCapacity() == 0)
 		{

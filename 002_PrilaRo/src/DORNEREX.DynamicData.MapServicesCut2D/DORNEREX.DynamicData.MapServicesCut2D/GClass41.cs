@@ -74,7 +74,7 @@ public sealed class RectangleSubdivider
 		{
 			return;
 		}
-		coordinates.SortByIndexesWithDirection(sortOrder, true);
+		coordinates.SortByIndexesRange(sortOrder, true);
 		for (int j = 0; j < coordinates.GetCount(); j++)
 		{
 			this.order.Add(candidates.Get(sortOrder.Get(j)));
@@ -114,7 +114,7 @@ public sealed class RectangleSubdivider
 		{
 			return;
 		}
-		coordinates.SortByIndexesWithDirection(sortOrder, true);
+		coordinates.SortByIndexesRange(sortOrder, true);
 		for (int j = 0; j < coordinates.GetCount(); j++)
 		{
 			this.order.Add(candidates.Get(sortOrder.Get(j)));

@@ -21,7 +21,7 @@ public sealed class SheetCutter : StripNesting
 				int height = this.rectangles[i].height;
 				if ((width > this.sheetLength & width > this.GetSheetWidth()) | height > this.sheetLength)
 				{
-					int number = int.Parse(((Piece)this.GetPieces().GetItem(i)).GetNumberText()) + 1;
+					int number = int.Parse(((Piece)this.GetPieces().GetItem(i)).GetId()) + 1;
 					this.errorMessage = string.Format("成品序号{0}尺寸超过原板大小。", number.ToString());
 					return false;
 				}
@@ -213,14 +213,14 @@ public sealed class SheetCutter : StripNesting
 				Piece piece = (Piece)this.GetPieces().GetItem(i);
 				if (this.initialRotation[i] != piece.IsRotated())
 				{
-					piece.Rotate();
+					piece.ToggleRotation();
 				}
 				piece.SetX((double)rectangle.positionX * this.gridSize);
 				piece.SetY((double)rectangle.positionY * this.gridSize - offset);
 				piece.SetSheetIndex(this.GetSheetCount());
 				if (rectangle.IsRotated())
 				{
-					piece.Rotate();
+					piece.ToggleRotation();
 				}
 				this.bestPlacement.Add(i);
 				piece.SetCutLayout(this.BuildCutLayout(rectangle.positionX, rectangle.positionY, rectangle.width, rectangle.height));

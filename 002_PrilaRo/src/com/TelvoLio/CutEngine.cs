@@ -126,11 +126,11 @@ namespace TelvoLio
         {
             get
             {
-                if (Manager.GetSourceParts().method_12() == 0)
+                if (Manager.GetSourceParts().GetCount() == 0)
                 {
-                    return StockTask.GetParts().method_36();
+                    return StockTask.GetParts().GetCount();
                 }
-                return Manager.GetSourceParts().method_12();
+                return Manager.GetSourceParts().GetCount();
             }
         }
 
@@ -141,7 +141,7 @@ namespace TelvoLio
         {
             get
             {
-                return this.Manager.GetTargetParts().method_12();
+                return this.Manager.GetTargetParts().GetCount();
             }
         }
 
@@ -152,7 +152,7 @@ namespace TelvoLio
         {
             get
             {
-                return this.Manager.GetBoundSize().method_42();
+                return this.Manager.GetBoundSize().Count();
             }
         }
 
@@ -171,7 +171,7 @@ namespace TelvoLio
         {
             get
             {
-                return this.StockTask.GetStockSheet().method_35();
+                return this.StockTask.GetStockSheet().GetCount();
             }
         }
 
@@ -318,17 +318,17 @@ namespace TelvoLio
 
         public void SetVerticalCutDirection()
         {
-            StockTask.SetOrientation(CutDirection.CD_Vertical);
+            StockTask.SetOrientation(CutDirection.Vertical);
         }
 
         public void SetHorizontalCutDirection()
         {
-            StockTask.SetOrientation(CutDirection.CD_Horizontal);
+            StockTask.SetOrientation(CutDirection.Horizontal);
         }
 
         public void SetAutoCutDirection()
         {
-            StockTask.SetOrientation(CutDirection.CD_Auto);
+            StockTask.SetOrientation(CutDirection.Both);
         }
 
         public bool AddStock(double AWidth, double AHeight, string Id, int aCount)
@@ -440,9 +440,9 @@ namespace TelvoLio
             aHeight = 0.0;
             aActive = false;
             id = "";
-            if (Manager.HasSourceParts() && aStock < Manager.GetBoundSize().method_42())
+            if (Manager.HasSourceParts() && aStock < Manager.GetBoundSize().Count())
             {
-                WidgetGroup stock = Manager.GetBoundSize().method_39(aStock);
+                WidgetGroup stock = Manager.GetBoundSize().GetItem(aStock);
                 aWidth = stock.GetWidth();
                 aHeight = stock.GetHeight();
                 aActive = stock.IsVisible();
@@ -457,9 +457,9 @@ namespace TelvoLio
             aWidth = 0.0;
             aHeight = 0.0;
             aActive = false;
-            if (Manager.HasSourceParts() && aStock < Manager.GetBoundSize().method_42())
+            if (Manager.HasSourceParts() && aStock < Manager.GetBoundSize().Count())
             {
-                WidgetGroup stock = Manager.GetBoundSize().method_39(aStock);
+                WidgetGroup stock = Manager.GetBoundSize().GetItem(aStock);
                 aWidth = stock.GetWidth();
                 aHeight = stock.GetHeight();
                 aActive = stock.IsVisible();

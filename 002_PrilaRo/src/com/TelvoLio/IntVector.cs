@@ -65,7 +65,7 @@ public sealed class IntVector : SortableCollection
             PointCollection points = (PointCollection)source;
             for (int l = 0; l < source.GetCount(); l++)
             {
-                this.Values[l] = (int)points.GetSortKey(points.gstruct2_0[l]);
+                this.Values[l] = (int)points.GetSortKey(points.points[l]);
             }
         }
     }
@@ -104,7 +104,7 @@ public sealed class IntVector : SortableCollection
             PointCollection points = (PointCollection)source;
             for (int l = 0; l < source.GetCount(); l++)
             {
-                this.Values[l] = (int)points.GetSortKey(points.gstruct2_0[indexes.Values[l]]);
+                this.Values[l] = (int)points.GetSortKey(points.points[indexes.Values[l]]);
             }
         }
     }

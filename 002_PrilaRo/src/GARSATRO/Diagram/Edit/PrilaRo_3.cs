@@ -47,7 +47,7 @@ public class CuttingJob : XmlSerializerBase
 
 	private string unitLabel = "cm";
 
-	private CutMode wastePartControl = CutMode.Standard;
+	private CutMode wastePartControl = CutMode.Normal;
 
 	private FlexibleValue wasteSizeMin = new FlexibleValue();
 
@@ -57,7 +57,7 @@ public class CuttingJob : XmlSerializerBase
 
 	private bool completeMode = true;
 
-	private CutDirection orientation = CutDirection.Any;
+	private CutDirection orientation = CutDirection.Both;
 
 	public int Precision = 3;
 
@@ -80,13 +80,13 @@ public class CuttingJob : XmlSerializerBase
 		this.trimBottom.Assign(this.ReadAttribute("TrimBottom"));
 		this.sheetThickness.Assign(this.ReadAttribute("SheetThickness"));
 		this.maxThickness.Assign(this.ReadAttribute("MaxThickness"));
-		this.wastePartControl = (CutMode)this.ReadIntOrDefault("WastePartControl", (int)CutMode.Standard);
+		this.wastePartControl = (CutMode)this.ReadIntOrDefault("WastePartControl", (int)CutMode.Normal);
 		this.wasteSizeMin.Assign(this.ReadAttribute("WasteSizeMin"));
 		this.maxPatternSize = this.ReadInt("MaxPatternSize");
 		this.patternScale.Assign(this.ReadAttribute("PatternScale"));
 		this.useMaxCutLength = this.ReadBoolOrDefault("UseMaxCutLength", false);
 		this.completeMode = this.ReadBoolOrDefault("CompleteMode", true);
-		this.orientation = (CutDirection)this.ReadIntOrDefault("Orientation", (int)CutDirection.Any);
+		this.orientation = (CutDirection)this.ReadIntOrDefault("Orientation", (int)CutDirection.Both);
 		this.maxCutLevel = this.ReadIntOrDefault("MaxCutLevel", int.MaxValue);
 
 	}
@@ -140,13 +140,13 @@ public class CuttingJob : XmlSerializerBase
 		this.trimBottom.SetNumericValue(0.0);
 		this.sheetThickness.SetNumericValue(0.0);
 		this.maxThickness.SetNumericValue(0.0);
-		this.wastePartControl = CutMode.Standard;
+		this.wastePartControl = CutMode.Normal;
 		this.wasteSizeMin.SetNumericValue(0.0);
 		this.patternScale.SetNumericValue(0.0);
 		this.completeMode = true;
 		this.useMaxCutLength = false;
 		this.maxPatternSize = 0;
-		this.orientation = CutDirection.Any;
+		this.orientation = CutDirection.Both;
 		this.maxCutLevel = int.MaxValue;
 		this.cuttingMethod = 3;
 		this.parts.Clear();

@@ -10,7 +10,7 @@ public sealed class FlexibleValue
 	// 字段
 	//=========
 
-	private FractionConverter fractionConverter = new FractionConverter();
+	private FeetInches fractionConverter = new FeetInches();
 
 	private FeetInches feetInches = new FeetInches();
 
@@ -209,12 +209,12 @@ public sealed class FlexibleValue
 		}
 	}
 
-	public FractionConverter GetTable()
+	public FeetInches GetTable()
 	{
 		return this.fractionConverter;
 	}
 
-	public void SetTable(FractionConverter converter)
+	public void SetTable(FeetInches converter)
 	{
 		this.fractionConverter = converter;
 		this.numericValue = this.fractionConverter.ToDouble();
