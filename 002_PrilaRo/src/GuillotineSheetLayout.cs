@@ -341,7 +341,7 @@ namespace PrilaRo
 			for (int i = 0; i < method_18().GetCount(); i++)
 			{
 				Piece @class = (Piece)method_18().GetItem(i);
-				if (@class.method_36() && !CheckPartCuts(i, @class, GetSheet().GetOutput(), "Actual", "Regular"))
+				if (@class.IsPlaced() && !CheckPartCuts(i, @class, GetSheet().GetOutput(), "Actual", "Regular"))
 				{
 					return false;
 				}
@@ -361,28 +361,28 @@ namespace PrilaRo
 			for (int i = 0; i < method_18().GetCount(); i++)
 			{
 				Piece @class = (Piece)method_18().GetItem(i);
-				if (@class.method_36())
+				if (@class.IsPlaced())
 				{
 					if (method_20().method_43() > 0)
 					{
-						method_20().method_38(@class.method_30());
+						method_20().method_38(@class.GetSheetIndex());
 						method_4(method_20().method_37());
 					}
 					else
 					{
-						method_4(@class.method_30());
+						method_4(@class.GetSheetIndex());
 					}
-					if (!CheckEdgeOnCut(@class.method_30(), @class.method_4(), @class.method_6(), @class.method_4(), @class.method_6() + @class.method_10(), "left") || !CheckEdgeOnCut(@class.method_30(), @class.method_4(), @class.method_6() + @class.method_10(), @class.method_4() + @class.method_12(), @class.method_6() + @class.method_10(), "top") || !CheckEdgeOnCut(@class.method_30(), @class.method_4() + @class.method_12(), @class.method_6(), @class.method_4() + @class.method_12(), @class.method_6() + @class.method_10(), "right") || !CheckEdgeOnCut(@class.method_30(), @class.method_4(), @class.method_6(), @class.method_4() + @class.method_12(), @class.method_6(), "bottom"))
+					if (!CheckEdgeOnCut(@class.GetSheetIndex(), @class.GetX(), @class.GetY(), @class.GetX(), @class.GetY() + @class.GetHeight(), "left") || !CheckEdgeOnCut(@class.GetSheetIndex(), @class.GetX(), @class.GetY() + @class.GetHeight(), @class.GetX() + @class.GetWidth(), @class.GetY() + @class.GetHeight(), "top") || !CheckEdgeOnCut(@class.GetSheetIndex(), @class.GetX() + @class.GetWidth(), @class.GetY(), @class.GetX() + @class.GetWidth(), @class.GetY() + @class.GetHeight(), "right") || !CheckEdgeOnCut(@class.GetSheetIndex(), @class.GetX(), @class.GetY(), @class.GetX() + @class.GetWidth(), @class.GetY(), "bottom"))
 					{
-						if (@class.method_27() != null)
+						if (@class.GetId() != null)
 						{
-							partId = @class.method_27();
+							partId = @class.GetId();
 						}
 						else
 						{
 							partId = i.ToString();
 						}
-						string_0 = string.Format("Lack of guillotine cutting plane. Part ID={0}, Sheet={1}: {2}. Please contact the vender.", partId, @class.method_30(), string_0);
+						string_0 = string.Format("Lack of guillotine cutting plane. Part ID={0}, Sheet={1}: {2}. Please contact the vender.", partId, @class.GetSheetIndex(), string_0);
 						return false;
 					}
 				}
