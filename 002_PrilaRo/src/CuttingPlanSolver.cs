@@ -36,9 +36,9 @@ public class CuttingPlanSolver : GuillotinePacker
             }
         }
         groups.SetMinimumGap(minimumGap);
-        optimizer.gclass28_0 = groups;
+        optimizer.groupSet = groups;
         groups.CapturePendingOrder();
-        optimizer.method_4();
+        optimizer.Solve();
         groups.ApplyPendingOrder();
         assignments.SetCount(groups.GetItemCount());
         for (int k = 0; k < groups.GetItemCount(); k++)

@@ -13,29 +13,29 @@ namespace PrilaRo
             sizes.SetCount(0);
             indexes.SetCount(0);
 
-            int num = gclass28_0.method_32();
+            int num = groupSet.GetFirst();
             while (num != -1)
             {
-                sizes.Add(gclass28_0.method_42().method_32(num));
+                sizes.Add(groupSet.GetItemValues().Get(num));
                 indexes.Add(num);
-                num = gclass28_0.vmethod_4(num);
+                num = groupSet.GetNext(num);
             }
         }
         private void SelectNextGroup()
         {
             CollectPieces();
 
-            SubsetSolverBase gclass = SolverFactory2.CreateSolver(sizes, gclass28_0.method_44());
-            gclass.MinSpacing = gclass28_0.method_59();
-            gclass.MaxWidth = gclass28_0.method_61();
+            SubsetSolverBase gclass = SolverFactory2.CreateSolver(sizes, groupSet.GetStartKey());
+            gclass.MinSpacing = groupSet.GetMinimumGap();
+            gclass.MaxWidth = groupSet.GetUserValue();
             gclass.Solve();
 
-            int num = gclass28_0.method_20(0);
+            int num = groupSet.AddGroupForItem(0);
             for (int i = 0; i < gclass.GetPieceCount(); i++)
             {
                 if (gclass.IsSelected(i))
                 {
-                    gclass28_0.method_10(indexes.Get(i), num);
+                    groupSet.AssignToGroup(indexes.Get(i), num);
                 }
             }
         }
@@ -44,11 +44,11 @@ namespace PrilaRo
         /// </summary>
         protected override void Execute()
         {
-            bool_0 = false;
-            sizes.SetCapacity(gclass28_0.method_56());
-            indexes.SetCapacity(gclass28_0.method_56());
+            pending = false;
+            sizes.SetCapacity(groupSet.GetItemCount());
+            indexes.SetCapacity(groupSet.GetItemCount());
             
-            while (gclass28_0.method_34() > 0)
+            while (groupSet.GetUnassignedCount() > 0)
             {
                 SelectNextGroup();
             }

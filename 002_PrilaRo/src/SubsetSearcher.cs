@@ -140,15 +140,15 @@ public sealed class SubsetSearcher : SubsetSearchSolver
 
 	private void PartitionRange(ref int from, ref int to)
 	{
-		int num = this.gclass83_3.Get(this.sorter.GetOrder().Get(this.splitIndex));
-		int num2 = this.gclass83_2.Get(this.sorter.GetOrder().Get(this.splitIndex));
+		int num = this.values.Get(this.sorter.GetOrder().Get(this.splitIndex));
+		int num2 = this.weights.Get(this.sorter.GetOrder().Get(this.splitIndex));
 		if (to < this.splitIndex)
 		{
 			int i = this.lowBound - 1;
 			while (from <= to && i >= 0)
 			{
 				int num3 = this.sorter.GetOrder().Get(to);
-				long num4 = MathUtil.IntegerDeterminant(this.bestFound + 1 - this.baseValue + this.gclass83_3.Get(num3), this.remainingCapacity + this.gclass83_2.Get(num3), num, num2);
+				long num4 = MathUtil.IntegerDeterminant(this.bestFound + 1 - this.baseValue + this.values.Get(num3), this.remainingCapacity + this.weights.Get(num3), num, num2);
 				if (num4 > 0L)
 				{
 					this.sorter.GetOrder().SwapElements(from, to);
@@ -175,7 +175,7 @@ public sealed class SubsetSearcher : SubsetSearchSolver
 		while (from <= to && j < this.GetItemCount())
 		{
 			int num3 = this.sorter.GetOrder().Get(from);
-			long num5 = MathUtil.IntegerDeterminant(this.bestFound + 1 - this.baseValue - this.gclass83_3.Get(num3), this.remainingCapacity - this.gclass83_2.Get(num3), num, num2);
+			long num5 = MathUtil.IntegerDeterminant(this.bestFound + 1 - this.baseValue - this.values.Get(num3), this.remainingCapacity - this.weights.Get(num3), num, num2);
 			if (num5 > 0L)
 			{
 				this.sorter.GetOrder().SwapElements(from, to);
@@ -319,8 +319,8 @@ public sealed class SubsetSearcher : SubsetSearchSolver
 		{
 			if (this.selected[i])
 			{
-				this.BestWeight += this.gclass83_3.Get(i);
-				this.BestValue += this.gclass83_2.Get(i);
+				this.BestWeight += this.values.Get(i);
+				this.BestValue += this.weights.Get(i);
 			}
 		}
 	}
@@ -347,7 +347,7 @@ public sealed class SubsetSearcher : SubsetSearchSolver
 			this.baseValue = this.BestWeight;
 			this.TryQuickImprovements();
 			this.steps = 0;
-			this.minValue = this.gclass83_3.Get(this.gclass83_3.FindMaxIndex());
+			this.minValue = this.values.Get(this.values.FindMaxIndex());
 			this.Search(this.BestWeight, this.BestValue, this.splitIndex - 1, this.splitIndex);
 			this.ApplyChanges();
 		}

@@ -63,19 +63,19 @@ public sealed class ThreadedScheduler : SolverBase
 	{
 		this.tasks.Clear();
 		int index;
-		int size = this.problem.GetSizeSet().GetMax(out index);
+		int size = this.problem.GetKeyIndex().GetMax(out index);
 		while (!SortedMultiSet<int>.IsSentinelInt(size))
 		{
-			int available = this.problem.GetStockCounts().Get(index) - this.problem.GetUsedCounts().Get(index);
+			int available = this.problem.GetKeyCounts().Get(index) - this.problem.GetKeyTotals().Get(index);
 			if (available > 0)
 			{
-				ThreadedScheduler.WorkerTask task = new ThreadedScheduler.WorkerTask(this.problem.CreateSubset(size), available);
+				ThreadedScheduler.WorkerTask task = new ThreadedScheduler.WorkerTask(this.problem.ExtractUpTo(size), available);
 				if (task.groupSet.GetUnassignedCount() > 0)
 				{
 					this.tasks.Add(task);
 				}
 			}
-			size = this.problem.GetSizeSet().GetFloorWithCount(size - 1, out index);
+			size = this.problem.GetKeyIndex().GetFloorWithCount(size - 1, out index);
 		}
 		int start = 0;
 		while (start < this.tasks.Count)
@@ -132,7 +132,7 @@ public sealed class ThreadedScheduler : SolverBase
 			}
 			for (int j = 0; j < column.members.GetCount(); j++)
 			{
-				int item = this.problem.FindFreeItem(column.members.Get(j));
+				int item = this.problem.FindFreeItemForValue(column.members.Get(j));
 				if (item == -1)
 				{
 					this.problem.RemoveLastGroups(1);

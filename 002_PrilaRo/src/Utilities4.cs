@@ -49,7 +49,7 @@ public sealed class BoundCalculator : BoundBase
 	{
 		int large = this.lastLarge;
 		int medium = this.groupSet.GetNext(this.lastLarge);
-		while (large != -1 && medium <= this.lastMedium)
+		while (large != -1 && medium != -1 && medium <= this.lastMedium)
 		{
 			if (this.groupSet.GetItemValues().Get(large) + this.groupSet.GetItemValues().Get(medium) <= this.groupSet.GetStartKey())
 			{
@@ -92,7 +92,7 @@ public sealed class BoundCalculator : BoundBase
 		}
 	}
 
-	protected override void ComputeBound()
+	protected override void Execute()
 	{
 		this.lowerBound = 0;
 		if (this.groupSet.GetUnassignedCount() == 0)

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 [ComVisible(false)]
 public sealed class ReassignOptimizer : OptimizerBase
 {
-	protected override void Optimize()
+	protected override void Execute()
 	{
 		this.pending = false;
 		int item = this.groupSet.GetFirst();

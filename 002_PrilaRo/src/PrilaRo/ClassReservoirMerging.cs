@@ -31,7 +31,7 @@ public sealed class SwapOptimizer : OptimizerBase
 		return first != -1 && second != -1;
 	}
 
-	protected override void Optimize()
+	protected override void Execute()
 	{
 		if (this.groupSet.GetLast() == -1)
 		{

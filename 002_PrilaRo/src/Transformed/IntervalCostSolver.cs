@@ -10,19 +10,19 @@ namespace PrilaRo
 		private void EstimateByAverage()
 		{
 			double num = 0.0;
-			int num2 = this.gclass28_0.method_32();
+			int num2 = this.groupSet.GetFirst();
 			while (num2 != -1)
 			{
-				num += (double)this.gclass28_0.method_42().Get(num2);
-				num2 = this.gclass28_0.vmethod_4(num2);
+				num += (double)this.groupSet.GetItemValues().Get(num2);
+				num2 = this.groupSet.GetNext(num2);
 			}
-			num /= (double)this.gclass28_0.method_44();
-			this.result = (int)Math.Ceiling(num) + this.gclass28_0.method_43();
+			num /= (double)this.groupSet.GetStartKey();
+			this.result = (int)Math.Ceiling(num) + this.groupSet.GetGroupCount();
 		}
 
 		private void EstimateByCount()
 		{
-			this.result = this.gclass28_0.method_34() + this.gclass28_0.method_43();
+			this.result = this.groupSet.GetUnassignedCount() + this.groupSet.GetGroupCount();
 		}
 
 		private int SumRange(int from, int to, out int itemCount)
@@ -31,8 +31,8 @@ namespace PrilaRo
 			int num = 0;
 			while (from != -1 && from <= to)
 			{
-				num += this.gclass28_0.method_42().Get(from);
-				from = this.gclass28_0.vmethod_4(from);
+				num += this.groupSet.GetItemValues().Get(from);
+				from = this.groupSet.GetNext(from);
 				itemCount++;
 			}
 			return num;
@@ -40,11 +40,11 @@ namespace PrilaRo
 
 		private int SumEqualRun(ref int index)
 		{
-			int num = this.gclass28_0.method_42().Get(index);
+			int num = this.groupSet.GetItemValues().Get(index);
 			int num2 = 0;
-			for (int i = index; i != -1; i = this.gclass28_0.vmethod_4(i))
+			for (int i = index; i != -1; i = this.groupSet.GetNext(i))
 			{
-				if (this.gclass28_0.method_42().Get(i) != num)
+				if (this.groupSet.GetItemValues().Get(i) != num)
 				{
 					break;
 				}
@@ -56,7 +56,7 @@ namespace PrilaRo
 
 		private int BoundFor(int total)
 		{
-			double num = (double)(total + this.pairedTotal) / (double)this.gclass28_0.method_44() - (double)this.pairedCount;
+			double num = (double)(total + this.pairedTotal) / (double)this.groupSet.GetStartKey() - (double)this.pairedCount;
 			num = Math.Ceiling(num);
 			return this.baseBound + (int)num;
 		}
@@ -64,10 +64,10 @@ namespace PrilaRo
 		private int FindFirstFitting(int index, int minimum)
 		{
 			int num = index;
-			while (index != -1 && this.gclass28_0.method_42().Get(index) >= minimum)
+			while (index != -1 && this.groupSet.GetItemValues().Get(index) <= minimum)
 			{
 				num = index;
-				index = this.gclass28_0.vmethod_5(index);
+				index = this.groupSet.GetPrevious(index);
 			}
 			return num;
 		}
@@ -75,23 +75,23 @@ namespace PrilaRo
 		private void EstimateMixed()
 		{
 			int num = 0;
-			int num2 = this.gclass28_0.method_8(this.gclass28_0.method_56(), this.gclass28_0.method_44() / 2);
+			int num2 = this.groupSet.SearchForward(this.groupSet.GetItemCount(), this.groupSet.GetStartKey() / 2);
 			if (num2 == -1)
 			{
-				num2 = this.gclass28_0.method_8(this.gclass28_0.method_56(), this.gclass28_0.method_44() / 2);
+				num2 = this.groupSet.SearchForward(this.groupSet.GetItemCount(), this.groupSet.GetStartKey() / 2);
 			}
-			this.baseBound = this.gclass28_0.method_41(num2);
-			this.largeTotal = this.SumRange(num2, this.gclass28_0.method_56() - 1, out num);
-			int i = this.FindFirstFitting(num2, this.gclass28_0.method_44() - this.gclass28_0.method_42().Get(num2));
+			this.baseBound = this.groupSet.CountPrecedingItems(num2);
+			this.largeTotal = this.SumRange(num2, this.groupSet.GetItemCount() - 1, out num);
+			int i = this.FindFirstFitting(num2, this.groupSet.GetStartKey() - this.groupSet.GetItemValues().Get(num2));
 			this.pairedTotal = this.SumRange(i, num2 - 1, out this.pairedCount);
 			int j = num2;
 			this.runTotal = this.SumEqualRun(ref j);
 			int num3 = this.baseBound;
-			i = this.gclass28_0.vmethod_5(i);
+			i = this.groupSet.GetPrevious(i);
 			while (j != -1)
 			{
 				num3 = Math.Max(num3, this.BoundFor(this.runTotal));
-				j = this.gclass28_0.vmethod_4(j);
+				j = this.groupSet.GetNext(j);
 				if (j == -1)
 				{
 					break;
@@ -99,35 +99,35 @@ namespace PrilaRo
 				this.runTotal += this.SumEqualRun(ref j);
 				while (i >= 0)
 				{
-					if (this.gclass28_0.method_42().Get(i) > this.gclass28_0.method_44() - this.gclass28_0.method_42().Get(j))
+					if (this.groupSet.GetItemValues().Get(i) > this.groupSet.GetStartKey() - this.groupSet.GetItemValues().Get(j))
 					{
 						break;
 					}
 					this.pairedCount++;
-					this.pairedTotal += this.gclass28_0.method_42().Get(i);
-					i = this.gclass28_0.vmethod_5(i);
+					this.pairedTotal += this.groupSet.GetItemValues().Get(i);
+					i = this.groupSet.GetPrevious(i);
 				}
 				if (this.BoundFor(this.largeTotal) <= num3)
 				{
 					break;
 				}
 			}
-			this.result = num3 + this.gclass28_0.method_43();
+			this.result = num3 + this.groupSet.GetGroupCount();
 		}
 
-		protected override void Evaluate()
+		protected override void Execute()
 		{
 			this.result = 0;
-			if (this.gclass28_0.method_34() == 0)
+			if (this.groupSet.GetUnassignedCount() == 0)
 			{
 				return;
 			}
-			if (this.gclass28_0.method_42().Get(this.gclass28_0.method_32()) <= this.gclass28_0.method_44() / 2)
+			if (this.groupSet.GetItemValues().Get(this.groupSet.GetFirst()) <= this.groupSet.GetStartKey() / 2)
 			{
 				this.EstimateByAverage();
 				return;
 			}
-			if (this.gclass28_0.method_42().Get(this.gclass28_0.method_33()) > this.gclass28_0.method_44() / 2)
+			if (this.groupSet.GetItemValues().Get(this.groupSet.GetLast()) > this.groupSet.GetStartKey() / 2)
 			{
 				this.EstimateByCount();
 				return;

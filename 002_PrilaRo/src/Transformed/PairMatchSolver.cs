@@ -8,18 +8,18 @@ namespace PrilaRo
 		private int CountFitting(int remaining, int skip)
 		{
 			int num = 0;
-			int index = this.gclass28_0.method_33();
+			int index = this.groupSet.GetLast();
 			while (index != -1 && remaining > 0)
 			{
 				if (index != skip)
 				{
-					remaining -= this.gclass28_0.method_42().Get(index);
+					remaining -= this.groupSet.GetItemValues().Get(index);
 					if (remaining >= 0)
 					{
 						num++;
 					}
 				}
-				index = this.gclass28_0.vmethod_5(index);
+				index = this.groupSet.GetPrevious(index);
 			}
 			return num;
 		}
@@ -31,15 +31,15 @@ namespace PrilaRo
 			int right = second;
 			if (left == skip)
 			{
-				left = this.gclass28_0.vmethod_4(left);
+				left = this.groupSet.GetNext(left);
 			}
 			if (right == skip)
 			{
-				right = this.gclass28_0.vmethod_5(right);
+				right = this.groupSet.GetPrevious(right);
 			}
 			while (left < right)
 			{
-				int num2 = this.gclass28_0.method_42().Get(left) + this.gclass28_0.method_42().Get(right);
+				int num2 = this.groupSet.GetItemValues().Get(left) + this.groupSet.GetItemValues().Get(right);
 				if (num2 == target)
 				{
 					first = left;
@@ -48,10 +48,10 @@ namespace PrilaRo
 				}
 				if (num2 > target)
 				{
-					left = this.gclass28_0.vmethod_4(left);
+					left = this.groupSet.GetNext(left);
 					if (left == skip)
 					{
-						left = this.gclass28_0.vmethod_4(left);
+						left = this.groupSet.GetNext(left);
 					}
 				}
 				else
@@ -62,10 +62,10 @@ namespace PrilaRo
 						first = left;
 						second = right;
 					}
-					right = this.gclass28_0.vmethod_5(right);
+					right = this.groupSet.GetPrevious(right);
 					if (right == skip)
 					{
-						right = this.gclass28_0.vmethod_5(right);
+						right = this.groupSet.GetPrevious(right);
 					}
 				}
 			}
@@ -75,42 +75,42 @@ namespace PrilaRo
 		{
 			this.selected.SetCapacity(3);
 			this.count = 0;
-			int num = this.gclass28_0.method_32();
-			this.gclass28_0.method_35();
+			int num = this.groupSet.GetFirst();
+			this.groupSet.IncrementStamp();
 			while (num != -1)
 			{
 				bool flag = false;
 				this.selected.SetCount(0);
 				int num2 = num;
-				int remaining = this.gclass28_0.method_44() - this.gclass28_0.method_42().Get(num2);
+				int remaining = this.groupSet.GetStartKey() - this.groupSet.GetItemValues().Get(num2);
 				int fitting = this.CountFitting(remaining, num2);
 				if (fitting > 0)
 				{
-					int num3 = this.gclass28_0.method_9(0, this.gclass28_0.method_56(), remaining);
+					int num3 = this.groupSet.SearchForwardInRange(0, this.groupSet.GetItemCount(), remaining);
 					if (num2 == num3)
 					{
-						num3 = this.gclass28_0.vmethod_4(num2);
+						num3 = this.groupSet.GetNext(num2);
 					}
-					if (fitting == 1 || this.gclass28_0.method_42().Get(num2) + this.gclass28_0.method_42().Get(num3) == this.gclass28_0.method_44())
+					if (fitting == 1 || this.groupSet.GetItemValues().Get(num2) + this.groupSet.GetItemValues().Get(num3) == this.groupSet.GetStartKey())
 					{
 						this.selected.Add(num2);
 						this.selected.Add(num3);
 					}
 					else if (fitting == 2)
 					{
-						int first = this.gclass28_0.method_32();
-						int second = this.gclass28_0.method_33();
+						int first = this.groupSet.GetFirst();
+						int second = this.groupSet.GetLast();
 						this.FindBestPair(remaining, num2, ref first, ref second);
-						if (this.gclass28_0.method_42().Get(num3) >= this.gclass28_0.method_42().Get(first) + this.gclass28_0.method_42().Get(second))
+						if (this.groupSet.GetItemValues().Get(num3) >= this.groupSet.GetItemValues().Get(first) + this.groupSet.GetItemValues().Get(second))
 						{
 							this.selected.Add(num2);
 							this.selected.Add(num3);
 						}
 						else
 						{
-							int third = this.gclass28_0.vmethod_5(second);
-							int fourth = this.gclass28_0.vmethod_5(third);
-							if (this.gclass28_0.method_42().Get(num3) == this.gclass28_0.method_42().Get(first) && (fourth <= first || this.gclass28_0.method_42().Get(num2) + this.gclass28_0.method_42().Get(third) + this.gclass28_0.method_42().Get(fourth) > this.gclass28_0.method_44()))
+							int third = this.groupSet.GetPrevious(second);
+							int fourth = this.groupSet.GetPrevious(third);
+							if (this.groupSet.GetItemValues().Get(num3) == this.groupSet.GetItemValues().Get(first) && (fourth <= first || this.groupSet.GetItemValues().Get(num2) + this.groupSet.GetItemValues().Get(third) + this.groupSet.GetItemValues().Get(fourth) > this.groupSet.GetStartKey()))
 							{
 								this.selected.Add(num2);
 								this.selected.Add(first);
@@ -125,22 +125,22 @@ namespace PrilaRo
 				}
 				if (this.selected.GetCount() > 0)
 				{
-					int target = this.gclass28_0.method_20(0);
+					int target = this.groupSet.AddGroupForItem(0);
 					this.count++;
 					for (int i = 0; i < this.selected.GetCount(); i++)
 					{
 						int index = this.selected.Get(i);
 						if (index == num)
 						{
-							num = this.gclass28_0.vmethod_4(num);
+							num = this.groupSet.GetNext(num);
 							flag = true;
 						}
-						this.gclass28_0.method_10(index, target);
+						this.groupSet.AssignToGroup(index, target);
 					}
 				}
 				if (!flag)
 				{
-					num = this.gclass28_0.vmethod_4(num);
+					num = this.groupSet.GetNext(num);
 				}
 			}
 		}

@@ -7,20 +7,20 @@ namespace PrilaRo
 	{
 		protected override void Execute()
 		{
-			this.bool_0 = false;
-			int i = this.gclass28_0.method_32();
+			this.pending = false;
+			int i = this.groupSet.GetFirst();
 			while (i != -1)
 			{
-				int num = this.gclass28_0.method_27(this.gclass28_0.method_42().Get(i));
+				int num = this.groupSet.FindNextGroupFrom(this.groupSet.GetItemValues().Get(i));
 				if (num != -1)
 				{
-					this.gclass28_0.method_10(i, num);
+					this.groupSet.AssignToGroup(i, num);
 				}
 				else
 				{
-					this.gclass28_0.method_10(i, this.gclass28_0.method_20(this.gclass28_0.method_42().Get(i)));
+					this.groupSet.AssignToGroup(i, this.groupSet.AddGroupForItem(this.groupSet.GetItemValues().Get(i)));
 				}
-				i = this.gclass28_0.vmethod_4(i);
+				i = this.groupSet.GetNext(i);
 			}
 		}
 	}

@@ -32,7 +32,7 @@ namespace PrilaRo
 				int index = this.random.Next(this.GetPieceCount() - 1);
 				if (this.CanSelect(index) && this.roundMarks.Get(index) < this.round)
 				{
-					int num = this.gclass83_0.Get(index);
+					int num = this.Sizes.Get(index);
 					if (!this.IsWithinSpacing(this.BestSum + num) || !this.IsWithinWidth(this.chosen.GetCount() + 1))
 					{
 						break;
@@ -47,7 +47,7 @@ namespace PrilaRo
 			{
 				if (this.CanSelect(j) && this.roundMarks.Get(j) < this.round)
 				{
-					int num2 = this.gclass83_0.Get(j);
+					int num2 = this.Sizes.Get(j);
 					if (this.IsWithinSpacing(this.BestSum + num2) && this.IsWithinWidth(this.chosen.GetCount() + 1))
 					{
 						this.BestSum += num2;
@@ -75,7 +75,7 @@ namespace PrilaRo
 		private int FindReplacement(int removedSize)
 		{
 			int num = this.TargetSum - (this.BestSum - removedSize);
-			if (num < this.gclass83_0.Get(this.sortedIndexes.Get(this.GetPieceCount() - 1)))
+			if (num < this.Sizes.Get(this.sortedIndexes.Get(this.GetPieceCount() - 1)))
 			{
 				return -1;
 			}
@@ -84,7 +84,7 @@ namespace PrilaRo
 			int num2;
 			while (value > 0)
 			{
-				num2 = this.gclass83_0.Get(this.sortedIndexes.Get(i));
+				num2 = this.Sizes.Get(this.sortedIndexes.Get(i));
 				if (num2 == num)
 				{
 					break;
@@ -104,13 +104,13 @@ namespace PrilaRo
 			{
 				return -1;
 			}
-			num2 = this.gclass83_0.Get(this.sortedIndexes.Get(i));
+			num2 = this.Sizes.Get(this.sortedIndexes.Get(i));
 			if (num2 > num)
 			{
 				i++;
 			}
 			int num3 = this.sortedIndexes.Get(i);
-			num2 = this.gclass83_0.Get(num3);
+			num2 = this.Sizes.Get(num3);
 			this.CurrentCount--;
 			bool flag = this.CanSelect(num3);
 			this.CurrentCount++;
@@ -127,10 +127,10 @@ namespace PrilaRo
 			{
 				int index = this.random.Next(this.chosen.GetCount() - 1);
 				int num = this.chosen.Get(index);
-				int num2 = this.FindReplacement(this.gclass83_0.Get(num));
+				int num2 = this.FindReplacement(this.Sizes.Get(num));
 				if (num2 != -1)
 				{
-					this.BestSum += this.gclass83_0.Get(num2) - this.gclass83_0.Get(num);
+					this.BestSum += this.Sizes.Get(num2) - this.Sizes.Get(num);
 					this.chosen.Set(index, num2);
 					this.roundMarks.Set(num, -1);
 					this.DeselectIndex(num);
@@ -166,7 +166,7 @@ namespace PrilaRo
 			}
 			this.chosen.SetCapacity(this.GetPieceCount());
 			this.chosen.SetCount(0);
-			this.gclass83_0.SortByIndexesRange(this.sortedIndexes, false);
+			this.Sizes.SortByIndexesRange(this.sortedIndexes, false);
 			int num = 0;
 			this.round = 1;
 			while (this.round <= this.iterationLimit)

@@ -7,12 +7,12 @@ namespace PrilaRo
 	{
 		private void RunStage(OptimizerBase stage)
 		{
-			this.gclass28_0.vmethod_2();
-			stage.gclass28_0 = this.gclass28_0;
-			stage.method_4();
-			if (this.gclass28_0.method_37())
+			this.groupSet.Clear();
+			stage.groupSet = this.groupSet;
+			stage.Solve();
+			if (this.groupSet.ShouldRestore())
 			{
-				this.gclass28_0.method_39();
+				this.groupSet.SaveState();
 			}
 		}
 
@@ -28,7 +28,7 @@ namespace PrilaRo
 		protected override void Execute()
 		{
 			this.RunStages();
-			this.gclass28_0.method_40();
+			this.groupSet.RestoreState();
 		}
 
 		public OptimizerBase GetFirstStage()

@@ -3,22 +3,22 @@ using System.Runtime.InteropServices;
 [ComVisible(false)]
 public sealed class LinkRelaxer : OptimizerBase
 {
-    protected override void Relax()
+    protected override void Execute()
     {
-        this.changed = false;
-        int index = this.graphCounter.GetFirstBranch();
+        this.pending = false;
+        int index = this.groupSet.GetFirst();
         while (index != -1)
         {
-            int num2 = this.graphCounter.GetLengthLeft(this.graphCounter.GetOwnerIndices().Get(index));
+            int num2 = this.groupSet.FindNextGroupFrom(this.groupSet.GetItemValues().Get(index));
             if (num2 != -1)
             {
-                this.graphCounter.SetQuality(index, num2);
+                this.groupSet.AssignToGroup(index, num2);
             }
             else
             {
-                this.graphCounter.SetQuality(index, this.graphCounter.GetTreeSheetSize(this.graphCounter.GetOwnerIndices().Get(index)));
+                this.groupSet.AssignToGroup(index, this.groupSet.AddGroupForItem(this.groupSet.GetItemValues().Get(index)));
             }
-            index = this.graphCounter.GetNextBranch(index);
+            index = this.groupSet.GetNext(index);
         }
     }
 }

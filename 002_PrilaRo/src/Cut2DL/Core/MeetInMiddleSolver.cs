@@ -141,20 +141,20 @@ public sealed class MeetInMiddleSolver : SubsetSolverBase
 		{
 			return true;
 		}
-		Conflicts.method_20();
+		Conflicts.ClearLocks();
 		uint bit = 1;
 		for (int i = 0; i < GetPieceCount(); i++)
 		{
 			if ((leftMask & bit) > 0)
 			{
-				Conflicts.method_4(i);
+				Conflicts.Lock(i);
 			}
 			bit <<= 1;
 		}
 		bit = 1;
 		for (int i = 0; i < GetPieceCount(); i++)
 		{
-			if ((rightMask & bit) > 0 && (! Conflicts.method_0(i)))
+			if ((rightMask & bit) > 0 && (! Conflicts.IsAllowed(i)))
 			{
 				return false;
 			}

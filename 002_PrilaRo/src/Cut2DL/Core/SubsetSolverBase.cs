@@ -40,7 +40,7 @@ public abstract class SubsetSolverBase
 	{
 		if (Conflicts != null)
 		{
-			Conflicts.method_4(index);
+			Conflicts.Lock(index);
 		}
 		CurrentCount += 1;
 	}
@@ -49,7 +49,7 @@ public abstract class SubsetSolverBase
 	{
 		if (Conflicts != null)
 		{
-			Conflicts.method_8(index);
+			Conflicts.Unlock(index);
 		}
 		CurrentCount -= 1;
 	}
@@ -58,7 +58,7 @@ public abstract class SubsetSolverBase
 	{
 		if (Conflicts != null)
 		{
-			Conflicts.method_20();
+			Conflicts.ClearLocks();
 		}
 		CurrentCount = 0;
 	}
@@ -67,9 +67,9 @@ public abstract class SubsetSolverBase
 	{
 		if (Conflicts != null)
 		{
-			Conflicts.method_4(first);
-			bool allowed = Conflicts.method_0(second);
-			Conflicts.method_8(first);
+			Conflicts.Lock(first);
+			bool allowed = Conflicts.IsAllowed(second);
+			Conflicts.Unlock(first);
 			return allowed;
 		}
 		return true;
@@ -77,7 +77,7 @@ public abstract class SubsetSolverBase
 
 	protected bool CanSelect(int index)
 	{
-		return Conflicts == null || Conflicts.method_0(index);
+		return Conflicts == null || Conflicts.IsAllowed(index);
 	}
 
 	protected bool IsWithinSpacing(int sum)
@@ -130,7 +130,7 @@ public abstract class SubsetSolverBase
 
 	private void UpdateQueue(int index, bool select)
 	{
-		int partner = (Conflicts != null) ? Conflicts.method_17(index) : -1;
+		int partner = (Conflicts != null) ? Conflicts.GetPartner(index) : -1;
 		if (select)
 		{
 			SelectIndex(index);

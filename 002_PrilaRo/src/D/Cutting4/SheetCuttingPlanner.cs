@@ -114,8 +114,8 @@ public sealed class SheetCuttingPlanner : CuttingStepBase
 	{
 		KeyedGroupSet groups = BuildGroupSet();
 		groups.CapturePendingOrder();
-		arrangementSolver.gclass29_0 = groups;
-		arrangementSolver.method_1();
+		arrangementSolver.groupSet = groups;
+		arrangementSolver.Solve();
 		groups.ApplyPendingOrder();
 		Colony colony = new Colony();
 		pieceStore.SetMaximumLength(SheetCount);

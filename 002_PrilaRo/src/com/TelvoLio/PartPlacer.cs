@@ -10,48 +10,48 @@ public sealed class PartPlacer : OptimizerBase
 
     private bool TryPlace(int passes)
     {
-        this.gclass28_0.method_36(this.startState);
+        this.groupSet.RollbackToStamp(this.startState);
         while (passes > 0)
         {
-            int item = this.gclass28_0.method_32();
+            int item = this.groupSet.GetFirst();
             if (item == -1)
             {
                 return false;
             }
-            int slot = this.gclass28_0.method_27(this.gclass28_0.method_42().Get(item));
+            int slot = this.groupSet.FindNextGroupFrom(this.groupSet.GetItemValues().Get(item));
             if (slot == -1)
             {
-                slot = this.gclass28_0.method_20(this.gclass28_0.method_42().Get(item));
+                slot = this.groupSet.AddGroupForItem(this.groupSet.GetItemValues().Get(item));
             }
             while (item != -1)
             {
-                if (this.gclass28_0.method_42().Get(item) <= this.gclass28_0.method_46().Get(slot) - this.gclass28_0.method_45().Get(slot))
+                if (this.groupSet.GetItemValues().Get(item) <= this.groupSet.GetGroupLimits().Get(slot) - this.groupSet.GetGroupLoads().Get(slot))
                 {
-                    this.gclass28_0.method_10(item, slot);
+                    this.groupSet.AssignToGroup(item, slot);
                 }
-                item = this.gclass28_0.vmethod_4(item);
+                item = this.groupSet.GetNext(item);
             }
             passes--;
         }
-        return this.gclass28_0.method_32() != -1;
+        return this.groupSet.GetFirst() != -1;
     }
 
-    protected override void RunPass()
+    protected override void Execute()
     {
-        this.bool_0 = false;
-        this.startState = this.gclass28_0.method_58();
-        this.swapOptimizer.gclass28_0 = this.gclass28_0;
+        this.pending = false;
+        this.startState = this.groupSet.GetVersion();
+        this.swapOptimizer.groupSet = this.groupSet;
         for (int i = 1; i <= this.MaxCount; i++)
         {
             if (this.TryPlace(i))
             {
-                this.swapOptimizer.method_4();
-                if (this.gclass28_0.method_37())
+                this.swapOptimizer.Solve();
+                if (this.groupSet.ShouldRestore())
                 {
-                    this.gclass28_0.method_39();
+                    this.groupSet.SaveState();
                 }
             }
         }
-        this.gclass28_0.method_40();
+        this.groupSet.RestoreState();
     }
 }

@@ -152,14 +152,14 @@ public sealed class BinPacker : OptimizerBase
 	private bool stopped;
 	private void LinkSolvers()
 	{
-		this.stageRunner.gclass28_0 = this.gclass28_0;
-		this.pairSolver.gclass28_0 = this.gclass28_0;
-		this.intervalSolver.gclass28_0 = this.gclass28_0;
-		this.boundChecker.gclass28_0 = this.gclass28_0;
-		this.boundChecker.gclass37_0 = this.intervalSolver;
-		this.boundChecker.gclass36_0 = this.pairSolver;
-		this.stageOne.gclass28_0 = this.gclass28_0;
-		this.stageTwo.gclass28_0 = this.gclass28_0;
+		this.stageRunner.groupSet = this.groupSet;
+		this.pairSolver.groupSet = this.groupSet;
+		this.intervalSolver.groupSet = this.groupSet;
+		this.boundChecker.groupSet = this.groupSet;
+		this.boundChecker.intervalSolver = this.intervalSolver;
+		this.boundChecker.pairSolver = this.pairSolver;
+		this.stageOne.groupSet = this.groupSet;
+		this.stageTwo.groupSet = this.groupSet;
 	}
 	private bool IsExhaustiveSearchEnabled()
 	{
@@ -170,21 +170,21 @@ public sealed class BinPacker : OptimizerBase
 		for (int i = 0; i < items.GetCount(); i++)
 		{
 			int item = items.Get(i);
-			this.gclass28_0.AssignToGroup(item, group);
+			this.groupSet.AssignToGroup(item, group);
 		}
 	}
 	private bool BuildItemClasses()
 	{
-		this.itemClasses.SetCount(this.gclass28_0.GetItemCount());
+		this.itemClasses.SetCount(this.groupSet.GetItemCount());
 		int runLength = 0;
-		int item = this.gclass28_0.GetFirst();
+		int item = this.groupSet.GetFirst();
 		int lastValue = -1;
 		int classIndex = -1;
 		while (item != -1)
 		{
-			if (this.gclass28_0.GetItemValues().Get(item) != lastValue)
+			if (this.groupSet.GetItemValues().Get(item) != lastValue)
 			{
-				lastValue = this.gclass28_0.GetItemValues().Get(item);
+				lastValue = this.groupSet.GetItemValues().Get(item);
 				classIndex++;
 				if (runLength > 255)
 				{
@@ -197,20 +197,20 @@ public sealed class BinPacker : OptimizerBase
 				runLength++;
 			}
 			this.itemClasses.Set(item, classIndex);
-			item = this.gclass28_0.GetNext(item);
+			item = this.groupSet.GetNext(item);
 		}
 		return true;
 	}
 	private int CollectRemainingItems()
 	{
 		this.remainingItems.SetCount(0);
-		int item = this.gclass28_0.GetFirst();
+		int item = this.groupSet.GetFirst();
 		int sum = 0;
 		while (item != -1)
 		{
-			sum += this.gclass28_0.GetItemValues().Get(item);
+			sum += this.groupSet.GetItemValues().Get(item);
 			this.remainingItems.Add(item);
-			item = this.gclass28_0.GetNext(item);
+			item = this.groupSet.GetNext(item);
 		}
 		return sum;
 	}
@@ -220,15 +220,15 @@ public sealed class BinPacker : OptimizerBase
 		{
 			return false;
 		}
-		int smallestPair = this.gclass28_0.GetItemValues().Get(candidate.Get(candidate.GetCount() - 1)) + this.gclass28_0.GetItemValues().Get(candidate.Get(candidate.GetCount() - 2));
-		int item = this.gclass28_0.GetFirst();
+		int smallestPair = this.groupSet.GetItemValues().Get(candidate.Get(candidate.GetCount() - 1)) + this.groupSet.GetItemValues().Get(candidate.Get(candidate.GetCount() - 2));
+		int item = this.groupSet.GetFirst();
 		while (item != -1)
 		{
 			if (this.itemMarks.Get(item) < this.markStamp)
 			{
-				return this.gclass28_0.GetItemValues().Get(this.gclass28_0.GetFirst()) >= smallestPair;
+				return this.groupSet.GetItemValues().Get(this.groupSet.GetFirst()) >= smallestPair;
 			}
-			item = this.gclass28_0.GetNext(item);
+			item = this.groupSet.GetNext(item);
 		}
 		return false;
 	}
@@ -250,12 +250,12 @@ public sealed class BinPacker : OptimizerBase
 		{
 			this.itemMarks.Set(other.Get(i), this.markStamp);
 		}
-		int smallestPair = this.gclass28_0.GetItemValues().Get(other.Get(other.GetCount() - 1)) + this.gclass28_0.GetItemValues().Get(other.Get(other.GetCount() - 2));
+		int smallestPair = this.groupSet.GetItemValues().Get(other.Get(other.GetCount() - 1)) + this.groupSet.GetItemValues().Get(other.Get(other.GetCount() - 2));
 		for (int i = 0; i < candidate.GetCount(); i++)
 		{
 			if (this.itemMarks.Get(candidate.Get(i)) != this.markStamp)
 			{
-				return this.gclass28_0.GetItemValues().Get(candidate.Get(i)) >= smallestPair;
+				return this.groupSet.GetItemValues().Get(candidate.Get(i)) >= smallestPair;
 			}
 		}
 		return false;
@@ -330,7 +330,7 @@ public sealed class BinPacker : OptimizerBase
 	}
 	private int GetSmallestUnusedValue(IntVector candidate)
 	{
-		int item = this.gclass28_0.GetLast();
+		int item = this.groupSet.GetLast();
 		for (int i = candidate.GetCount() - 1; i >= 0; i--)
 		{
 			if (item == -1)
@@ -339,9 +339,9 @@ public sealed class BinPacker : OptimizerBase
 			}
 			if (item != candidate.Get(i))
 			{
-				return this.gclass28_0.GetItemValues().Get(item);
+				return this.groupSet.GetItemValues().Get(item);
 			}
-			item = this.gclass28_0.GetPrevious(item);
+			item = this.groupSet.GetPrevious(item);
 		}
 		return 0;
 	}
@@ -360,11 +360,11 @@ public sealed class BinPacker : OptimizerBase
 		while (position < this.remainingItems.GetCount() && candidates.Count < 100000)
 		{
 			int item = this.remainingItems.Get(position);
-			if (this.gclass28_0.GetItemValues().Get(item) <= remainingCapacity)
+			if (this.groupSet.GetItemValues().Get(item) <= remainingCapacity)
 			{
 				int previousCount = candidate.GetCount();
 				candidate.Add(item);
-				int value = this.gclass28_0.GetItemValues().Get(item);
+				int value = this.groupSet.GetItemValues().Get(item);
 				this.EnumerateCandidates(candidates, candidate, remainingCapacity - value, position + 1);
 				candidate.SetCount(previousCount);
 				extended = true;
@@ -385,37 +385,37 @@ public sealed class BinPacker : OptimizerBase
 		int remainingSum = this.CollectRemainingItems();
 		List<IntVector> list = new List<IntVector>();
 		IntVector candidate = new IntVector();
-		if (remainingSum <= this.gclass28_0.GetStartKey())
+		if (remainingSum <= this.groupSet.GetStartKey())
 		{
-			int item = this.gclass28_0.GetFirst();
+			int item = this.groupSet.GetFirst();
 			while (item != -1)
 			{
 				candidate.Add(item);
-				item = this.gclass28_0.GetNext(item);
+				item = this.groupSet.GetNext(item);
 			}
 			list.Add(candidate);
 		}
 		else
 		{
 			candidate.Add(this.remainingItems.Get(0));
-			this.EnumerateCandidates(list, candidate, this.gclass28_0.GetStartKey() - this.SumValues(candidate), 1);
+			this.EnumerateCandidates(list, candidate, this.groupSet.GetStartKey() - this.SumValues(candidate), 1);
 			list = this.FilterCandidates(list);
 		}
 		return list;
 	}
 	private void RecordSolution()
 	{
-		if (this.gclass28_0.ShouldRestore())
+		if (this.groupSet.ShouldRestore())
 		{
-			this.gclass28_0.SaveState();
+			this.groupSet.SaveState();
 		}
-		if (this.gclass28_0.GetGroupCount() <= this.lowerBound)
+		if (this.groupSet.GetGroupCount() <= this.lowerBound)
 		{
 			this.finished = true;
 		}
-		if (this.gclass28_0.GetGroupCount() < this.bestGroupCount)
+		if (this.groupSet.GetGroupCount() < this.bestGroupCount)
 		{
-			this.bestGroupCount = this.gclass28_0.GetGroupCount();
+			this.bestGroupCount = this.groupSet.GetGroupCount();
 		}
 	}
 	private int SumValues(IntVector items)
@@ -423,51 +423,51 @@ public sealed class BinPacker : OptimizerBase
 		int sum = 0;
 		for (int i = 0; i < items.GetCount(); i++)
 		{
-			sum += this.gclass28_0.GetItemValues().Get(items.Get(i));
+			sum += this.groupSet.GetItemValues().Get(items.Get(i));
 		}
 		return sum;
 	}
 	private int GetTotalSlack()
 	{
 		int slack = 0;
-		for (int i = 0; i < this.gclass28_0.GetGroupLoads().GetCount(); i++)
+		for (int i = 0; i < this.groupSet.GetGroupLoads().GetCount(); i++)
 		{
-			slack += this.gclass28_0.GetStartKey() - this.gclass28_0.GetGroupLoads().Get(i);
+			slack += this.groupSet.GetStartKey() - this.groupSet.GetGroupLoads().Get(i);
 		}
 		return slack;
 	}
 	private int GetRemainingLowerBound()
 	{
 		double sum = 0.0;
-		int item = this.gclass28_0.GetFirst();
+		int item = this.groupSet.GetFirst();
 		while (item != -1)
 		{
-			sum += this.gclass28_0.GetItemValues().Get(item);
-			item = this.gclass28_0.GetNext(item);
+			sum += this.groupSet.GetItemValues().Get(item);
+			item = this.groupSet.GetNext(item);
 		}
-		sum = Math.Ceiling(sum / this.gclass28_0.GetStartKey());
+		sum = Math.Ceiling(sum / this.groupSet.GetStartKey());
 		return (int)sum;
 	}
 	private void Search(IntVector candidate, int depth)
 	{
-        this.stopped = this.stopped || base.method_0();
+        this.stopped = this.stopped || base.IsTimeUp();
 		if (this.stopped)
 		{
 			return;
 		}
-		int version = this.gclass28_0.GetVersion();
-		this.gclass28_0.IncrementStamp();
-		this.AssignItems(candidate, this.gclass28_0.AddGroupForItem(0));
-		this.pairSolver.method_2();
-		if (this.gclass28_0.GetUnassignedCount() == 0)
+		int version = this.groupSet.GetVersion();
+		this.groupSet.IncrementStamp();
+		this.AssignItems(candidate, this.groupSet.AddGroupForItem(0));
+		this.pairSolver.Run();
+		if (this.groupSet.GetUnassignedCount() == 0)
 		{
 			this.RecordSolution();
-			this.gclass28_0.RollbackToStamp(version);
+			this.groupSet.RollbackToStamp(version);
 			return;
 		}
-		if (this.gclass28_0.GetGroupCount() + this.GetRemainingLowerBound() >= this.bestGroupCount)
+		if (this.groupSet.GetGroupCount() + this.GetRemainingLowerBound() >= this.bestGroupCount)
 		{
-			this.gclass28_0.RollbackToStamp(version);
+			this.groupSet.RollbackToStamp(version);
 			return;
 		}
 		List<IntVector> list = this.BuildCandidates();
@@ -476,7 +476,7 @@ public sealed class BinPacker : OptimizerBase
 		for (int i = 0; i < list.Count; i++)
 		{
 			sums[i] = this.SumValues(list[i]);
-			if (this.gclass28_0.GetStartKey() - sums[i] <= slack)
+			if (this.groupSet.GetStartKey() - sums[i] <= slack)
 			{
 				this.Search(list[i], depth + 1);
 				if (this.stopped || this.finished)
@@ -487,7 +487,7 @@ public sealed class BinPacker : OptimizerBase
 		}
 		for (int i = 0; i < list.Count; i++)
 		{
-			if (this.gclass28_0.GetStartKey() - sums[i] > slack)
+			if (this.groupSet.GetStartKey() - sums[i] > slack)
 			{
 				this.Search(list[i], depth + 1);
 				if (this.stopped || this.finished)
@@ -498,18 +498,18 @@ public sealed class BinPacker : OptimizerBase
 		}
 		if (!this.finished)
 		{
-			this.gclass28_0.RollbackToStamp(version);
+			this.groupSet.RollbackToStamp(version);
 		}
 	}
 	private void SearchFromRoot()
 	{
-		this.slackBudget = this.lowerBound * this.gclass28_0.GetStartKey() - this.totalSize;
+		this.slackBudget = this.lowerBound * this.groupSet.GetStartKey() - this.totalSize;
 		List<IntVector> list = this.BuildCandidates();
 		int[] sums = new int[list.Count];
 		for (int i = 0; i < list.Count; i++)
 		{
 			sums[i] = this.SumValues(list[i]);
-			if (this.gclass28_0.GetStartKey() - sums[i] <= this.slackBudget)
+			if (this.groupSet.GetStartKey() - sums[i] <= this.slackBudget)
 			{
 				this.Search(list[i], 1);
 				if (this.stopped || this.finished)
@@ -521,7 +521,7 @@ public sealed class BinPacker : OptimizerBase
 		this.lowerBound++;
 		for (int i = 0; i < list.Count; i++)
 		{
-			if (this.gclass28_0.GetStartKey() - sums[i] > this.slackBudget)
+			if (this.groupSet.GetStartKey() - sums[i] > this.slackBudget)
 			{
 				this.Search(list[i], 1);
 				if (this.stopped || this.finished)
@@ -534,73 +534,73 @@ public sealed class BinPacker : OptimizerBase
 	private void ComputeTotalSize()
 	{
 		this.totalSize = 0;
-		for (int i = 0; i < this.gclass28_0.GetItemValues().GetCount(); i++)
+		for (int i = 0; i < this.groupSet.GetItemValues().GetCount(); i++)
 		{
-			this.totalSize += this.gclass28_0.GetItemValues().Get(i);
+			this.totalSize += this.groupSet.GetItemValues().Get(i);
 		}
 	}
 	protected override void Execute()
 	{
 		this.finished = true;
-		this.bool_0 = true;
-		this.method_11(20000);
+		this.pending = true;
+		this.SetTimeLimit(20000);
 		this.LinkSolvers();
 		this.ComputeTotalSize();
-		this.pairSolver.method_2();
-		if (this.gclass28_0.GetUnassignedCount() == 0)
+		this.pairSolver.Run();
+		if (this.groupSet.GetUnassignedCount() == 0)
 		{
 			return;
 		}
-		this.lowerBound = (int)Math.Ceiling((double)this.totalSize / (double)this.gclass28_0.GetStartKey());
-		this.intervalSolver.method_2();
+		this.lowerBound = (int)Math.Ceiling((double)this.totalSize / (double)this.groupSet.GetStartKey());
+		this.intervalSolver.Run();
 		this.lowerBound = Math.Max(this.lowerBound, this.intervalSolver.Result());
-		this.stageRunner.method_4();
-		this.bestGroupCount = this.gclass28_0.GetGroupCount();
+		this.stageRunner.Solve();
+		this.bestGroupCount = this.groupSet.GetGroupCount();
 		if (this.bestGroupCount <= this.lowerBound)
 		{
 			return;
 		}
-		this.gclass28_0.Clear();
-		this.boundChecker.method_2();
-		if (this.boundChecker.method_5())
+		this.groupSet.Clear();
+		this.boundChecker.Run();
+		if (this.boundChecker.IsSolved())
 		{
 			return;
 		}
-		this.lowerBound = Math.Max(this.lowerBound, this.boundChecker.method_4());
+		this.lowerBound = Math.Max(this.lowerBound, this.boundChecker.GetLowerBound());
 		if (this.bestGroupCount <= this.lowerBound)
 		{
-			this.gclass28_0.RestoreState();
+			this.groupSet.RestoreState();
 			return;
 		}
-		this.stageOne.int_12 = this.lowerBound;
-		this.stageOne.int_13 = this.bestGroupCount;
-		this.stageOne.method_4();
-		if (this.stageOne.method_24())
-		{
-			return;
-		}
-		if (this.stageOne.int_13 < this.bestGroupCount)
-		{
-			this.gclass28_0.SaveState();
-			this.bestGroupCount = this.stageOne.int_13;
-		}
-		this.stageTwo.int_12 = this.lowerBound;
-		this.stageTwo.int_13 = this.bestGroupCount;
-		this.stageTwo.method_4();
-		if (this.stageTwo.method_24())
+		this.stageOne.lowerBound = this.lowerBound;
+		this.stageOne.bestGroupCount = this.bestGroupCount;
+		this.stageOne.Solve();
+		if (this.stageOne.IsOptimal())
 		{
 			return;
 		}
-		if (this.stageTwo.int_13 < this.bestGroupCount)
+		if (this.stageOne.bestGroupCount < this.bestGroupCount)
 		{
-			this.gclass28_0.SaveState();
-			this.bestGroupCount = this.stageTwo.int_13;
+			this.groupSet.SaveState();
+			this.bestGroupCount = this.stageOne.bestGroupCount;
+		}
+		this.stageTwo.lowerBound = this.lowerBound;
+		this.stageTwo.bestGroupCount = this.bestGroupCount;
+		this.stageTwo.Solve();
+		if (this.stageTwo.IsOptimal())
+		{
+			return;
+		}
+		if (this.stageTwo.bestGroupCount < this.bestGroupCount)
+		{
+			this.groupSet.SaveState();
+			this.bestGroupCount = this.stageTwo.bestGroupCount;
 		}
 		if (this.IsExhaustiveSearchEnabled())
 		{
 			this.SearchFromRoot();
 		}
-		this.gclass28_0.RestoreState();
+		this.groupSet.RestoreState();
 	}
 	public bool IsSearchFinished()
 	{
