@@ -6,6 +6,7 @@ using Microsoft.VisualBasic;
 using Model;
 namespace CuttingStock
 {
+	using Unit = Geometry.Unit;
 	internal class StockCutter
 	{
 		private ArrayList sheets;

@@ -238,8 +238,8 @@ namespace LabelPrinting
 			{
 				float layoutArea;
 
-				engine.GetLayoutInfo(layoutIndex, ref stockIndex, ref layoutQty);
-				engine.GetStockInfo(stockIndex, ref stockWidth, ref stockHeight, ref stockFlag, ref stockTag);
+				engine.GetLayoutInfo(layoutIndex, out stockIndex, out layoutQty);
+				engine.GetStockInfo(stockIndex, out stockWidth, out stockHeight, out stockFlag, out stockTag);
 				layout = layoutList.AddRectLayout(layoutQty, stockWidth, stockHeight);
 
 				count = engine.GetPartCountOnStock(stockIndex);
@@ -257,7 +257,7 @@ namespace LabelPrinting
 				for (i = 0; i < count; i++)
 				{
 					partIndex = engine.GetPartIndexOnStock(stockIndex, i);
-					engine.GetResultPart(partIndex, ref partId, ref partWidth, ref partHeight, ref partX, ref partY, ref rotated, ref partTag);
+					engine.GetResultPart(partIndex, out partId, out partWidth, out partHeight, out partX, out partY, out rotated, out partTag);
 
 					itemIndex = int.Parse(partTag);
 					if (layoutItems.ContainsKey(itemIndex))
@@ -316,7 +316,7 @@ namespace LabelPrinting
 				for (i = 0; i < count; i++)
 				{
 					partIndex = engine.GetWastePartIndexOnStock(stockIndex, i);
-					engine.GetRemainingPart(partIndex, ref partId, ref partWidth, ref partHeight, ref partX, ref partY);
+					engine.GetRemainingPart(partIndex, out partId, out partWidth, out partHeight, out partX, out partY);
 
 					layout.AddRectWastePart(partX, partY, partWidth, partHeight);
 
