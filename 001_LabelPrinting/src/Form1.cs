@@ -176,7 +176,7 @@ namespace LabelPrinting
                 }
                 if (Data != null)
                 {
-                    Data.CurrentIndex = 0;
+                    Data.StockCount = 0;
                 }
                 if (groupList.Count > 0)
                 {

@@ -28,8 +28,8 @@ namespace LabelPrinting
 				int valueScale = checked((int)System.Math.Round((double)this.sheetValueScale));
 				int bestCount = 10000;
 				CutPlanner.Engine.CutData.PartInfo sheet = part;
-				area.Left = sheet.Width;
-				area.Top = sheet.Height;
+				area.Width = sheet.Width;
+				area.Height = sheet.Height;
 				float originX;
 				float originY;
 				if (this.pieceCount == 2)
@@ -44,16 +44,16 @@ namespace LabelPrinting
 				}
 				for (int line = 0; line <= 1999; line++)
 				{
-					if (this.Data.LongLines[line].PieceIndex > 0)
+					if (this.Data.LongLines[line].Quantity > 0)
 					{
-						this.Data.LongLines[line].PieceIndex = 0;
+						this.Data.LongLines[line].Quantity = 0;
 					}
 					else
 					{
 						break;
 					}
 				}
-				if (area.Left > 0f & area.Top > 0f)
+				if (area.Width > 0f & area.Height > 0f)
 				{
 					int lastRight = this.Data.Trim - 1;
 					for (int i = 0; i <= lastRight; i++)
@@ -62,18 +62,18 @@ namespace LabelPrinting
 						{
 							break;
 						}
-						int pieceIndex = this.Data.RightPieces[i].Index - 1;
-						if (this.Data.RightPieces[i].Height > area.Top)
+						int pieceIndex = this.Data.RightPieces[i].Id - 1;
+						if (this.Data.RightPieces[i].Height > area.Height)
 						{
 							break;
 						}
 						var piece = this.Data.ActivePieces[pieceIndex];
-						if (piece.Width <= area.Left & piece.Height <= area.Top & piece.Quantity > 0)
+						if (piece.Width <= area.Width & piece.Height <= area.Height & piece.Quantity > 0)
 						{
-							int rows = checked((int)System.Math.Round((double)Microsoft.VisualBasic.Conversion.Int((area.Top + this.kerfWidth) / (piece.Height + this.kerfWidth))));
-							int columns = checked((int)System.Math.Round((double)Microsoft.VisualBasic.Conversion.Int((area.Left + this.kerfWidth) / (piece.Width + this.kerfWidth))));
-							int restHeight = checked((int)System.Math.Round((double)((area.Top + this.kerfWidth) % (piece.Height + this.kerfWidth))));
-							int restWidth = checked((int)System.Math.Round((double)((area.Left + this.kerfWidth) % (piece.Width + this.kerfWidth))));
+							int rows = checked((int)System.Math.Round((double)Microsoft.VisualBasic.Conversion.Int((area.Height + this.kerfWidth) / (piece.Height + this.kerfWidth))));
+							int columns = checked((int)System.Math.Round((double)Microsoft.VisualBasic.Conversion.Int((area.Width + this.kerfWidth) / (piece.Width + this.kerfWidth))));
+							int restHeight = checked((int)System.Math.Round((double)((area.Height + this.kerfWidth) % (piece.Height + this.kerfWidth))));
+							int restWidth = checked((int)System.Math.Round((double)((area.Width + this.kerfWidth) % (piece.Width + this.kerfWidth))));
 							if (this.directionIndex == 1 & restHeight >= this.columnWidthScale & restHeight <= this.cutHeight)
 							{
 								rows--;
@@ -99,14 +99,14 @@ namespace LabelPrinting
 										if (System.Math.Floor((double)count / (double)rows) >= 1.0)
 										{
 											columns = checked((int)System.Math.Round(System.Math.Floor((double)count / (double)rows)));
-											restWidth = checked((int)System.Math.Round((double)(area.Left - (piece.Width + this.kerfWidth) * columns)));
+											restWidth = checked((int)System.Math.Round((double)(area.Width - (piece.Width + this.kerfWidth) * columns)));
 										}
 										else
 										{
 											rows = count;
 											columns = 1;
-											restHeight = checked((int)System.Math.Round((double)(area.Top - (piece.Height + this.kerfWidth) * rows)));
-											restWidth = checked((int)System.Math.Round((double)(area.Left - (piece.Width + this.kerfWidth))));
+											restHeight = checked((int)System.Math.Round((double)(area.Height - (piece.Height + this.kerfWidth) * rows)));
+											restWidth = checked((int)System.Math.Round((double)(area.Width - (piece.Width + this.kerfWidth))));
 										}
 									}
 									if (rows > 0)
@@ -119,17 +119,17 @@ namespace LabelPrinting
 									float ratio = pieceArea / (sheet.Width * sheet.Height);
 									float score = (checked((bestCount - count) * valueScale) + pieceArea) / (sheet.Width * sheet.Height);
 									float edgeScore = 0f;
-									if (restHeight >= this.elapsedTime & area.Left > this.elapsedTime)
+									if (restHeight >= this.elapsedTime & area.Width > this.elapsedTime)
 									{
-										edgeScore += area.Left * restHeight;
-										if (restWidth >= this.elapsedTime & area.Top - restHeight > this.elapsedTime)
+										edgeScore += area.Width * restHeight;
+										if (restWidth >= this.elapsedTime & area.Height - restHeight > this.elapsedTime)
 										{
-											edgeScore += (area.Top - restHeight) * restWidth;
+											edgeScore += (area.Height - restHeight) * restWidth;
 										}
 									}
-									else if (restWidth >= this.elapsedTime & area.Top > this.elapsedTime)
+									else if (restWidth >= this.elapsedTime & area.Height > this.elapsedTime)
 									{
-										edgeScore += area.Top * restWidth;
+										edgeScore += area.Height * restWidth;
 									}
 									edgeScore = edgeScore / (sheet.Width * sheet.Height) / 3f;
 									if (this.Mode == 0f)
@@ -143,18 +143,18 @@ namespace LabelPrinting
 										bestRatio = ratio;
 										usedArea = pieceArea;
 										bestEdgeScore = edgeScore;
-										if (restHeight >= this.elapsedTime & area.Left > this.elapsedTime)
+										if (restHeight >= this.elapsedTime & area.Width > this.elapsedTime)
 										{
 											this.candidateItems[0].Active = 1;
-											this.candidateItems[0].Width = area.Left;
+											this.candidateItems[0].Width = area.Width;
 											this.candidateItems[0].Height = restHeight;
 											this.candidateItems[0].X = originX;
 											this.candidateItems[0].Y = originY + rows * (piece.Height + this.kerfWidth);
-											if (restWidth >= this.elapsedTime & area.Top - restHeight > this.elapsedTime)
+											if (restWidth >= this.elapsedTime & area.Height - restHeight > this.elapsedTime)
 											{
 												this.candidateItems[1].Active = 1;
 												this.candidateItems[1].Width = restWidth;
-												this.candidateItems[1].Height = area.Top - restHeight;
+												this.candidateItems[1].Height = area.Height - restHeight;
 												this.candidateItems[1].X = originX + columns * (piece.Width + this.kerfWidth);
 												this.candidateItems[1].Y = originY;
 											}
@@ -166,11 +166,11 @@ namespace LabelPrinting
 										else
 										{
 											this.candidateItems[0].Active = 0;
-											if (restWidth >= this.elapsedTime & area.Top > this.elapsedTime)
+											if (restWidth >= this.elapsedTime & area.Height > this.elapsedTime)
 											{
 												this.candidateItems[1].Active = 1;
 												this.candidateItems[1].Width = restWidth;
-												this.candidateItems[1].Height = area.Top;
+												this.candidateItems[1].Height = area.Height;
 												this.candidateItems[1].X = originX + columns * (piece.Width + this.kerfWidth);
 												this.candidateItems[1].Y = originY;
 											}
@@ -181,9 +181,9 @@ namespace LabelPrinting
 										}
 										for (int line = 0; line <= 1999; line++)
 										{
-											if (this.Data.LongLines[line].PieceIndex > 0)
+											if (this.Data.LongLines[line].Quantity > 0)
 											{
-												this.Data.LongLines[line].PieceIndex = 0;
+												this.Data.LongLines[line].Quantity = 0;
 											}
 											else
 											{
@@ -197,10 +197,10 @@ namespace LabelPrinting
 											{
 												if (count > 0)
 												{
-													this.Data.LongLines[lineIndex].PieceIndex = pieceIndex + 1;
+													this.Data.LongLines[lineIndex].Quantity = pieceIndex + 1;
 													this.Data.LongLines[lineIndex].X = originX + (piece.Width + this.kerfWidth) * column;
 													this.Data.LongLines[lineIndex].Y = originY + (piece.Height + this.kerfWidth) * row;
-													this.Data.LongLines[lineIndex].Rotated = 0;
+													this.Data.LongLines[lineIndex].StartSide = 0;
 													count--;
 													lineIndex++;
 												}
@@ -212,7 +212,7 @@ namespace LabelPrinting
 						}
 					}
 				}
-				if (area.Left > 0f & area.Top > 0f & this.Data.NoRotation == 0)
+				if (area.Width > 0f & area.Height > 0f & this.Data.RotationLocked == 0)
 				{
 					int lastUnrotated = this.Data.Trim - 1;
 					for (int i = 0; i <= lastUnrotated; i++)
@@ -221,18 +221,18 @@ namespace LabelPrinting
 						{
 							break;
 						}
-						int pieceIndex = this.Data.UnrotatedPieces[i].Index - 1;
-						if (this.Data.UnrotatedPieces[i].Width > area.Top && this.Data.UnrotatedPieces[pieceIndex].CanRotate)
+						int pieceIndex = this.Data.UnrotatedPieces[i].Id - 1;
+						if (this.Data.UnrotatedPieces[i].Width > area.Height && this.Data.UnrotatedPieces[pieceIndex].CanRotate)
 						{
 							i = this.Data.Trim + 1;
 						}
 						var piece = this.Data.ActivePieces[pieceIndex];
-						if (piece.CanRotate && (piece.Height <= area.Left & piece.Width <= area.Top & piece.Quantity > 0))
+						if (piece.CanRotate && (piece.Height <= area.Width & piece.Width <= area.Height & piece.Quantity > 0))
 						{
-							int rows = checked((int)System.Math.Round((double)Microsoft.VisualBasic.Conversion.Int((area.Top + this.kerfWidth) / (piece.Width + this.kerfWidth))));
-							int columns = checked((int)System.Math.Round((double)Microsoft.VisualBasic.Conversion.Int((area.Left + this.kerfWidth) / (piece.Height + this.kerfWidth))));
-							int restHeight = checked((int)System.Math.Round((double)((area.Top + this.kerfWidth) % (piece.Width + this.kerfWidth))));
-							int restWidth = checked((int)System.Math.Round((double)((area.Left + this.kerfWidth) % (piece.Height + this.kerfWidth))));
+							int rows = checked((int)System.Math.Round((double)Microsoft.VisualBasic.Conversion.Int((area.Height + this.kerfWidth) / (piece.Width + this.kerfWidth))));
+							int columns = checked((int)System.Math.Round((double)Microsoft.VisualBasic.Conversion.Int((area.Width + this.kerfWidth) / (piece.Height + this.kerfWidth))));
+							int restHeight = checked((int)System.Math.Round((double)((area.Height + this.kerfWidth) % (piece.Width + this.kerfWidth))));
+							int restWidth = checked((int)System.Math.Round((double)((area.Width + this.kerfWidth) % (piece.Height + this.kerfWidth))));
 							if (this.directionIndex == 1 & restHeight >= this.columnWidthScale & restHeight <= this.cutHeight)
 							{
 								rows--;
@@ -258,14 +258,14 @@ namespace LabelPrinting
 										if (System.Math.Floor((double)count / (double)rows) >= 1.0)
 										{
 											columns = checked((int)System.Math.Round(System.Math.Floor((double)count / (double)rows)));
-											restWidth = checked((int)System.Math.Round((double)(area.Left - (piece.Height + this.kerfWidth) * columns)));
+											restWidth = checked((int)System.Math.Round((double)(area.Width - (piece.Height + this.kerfWidth) * columns)));
 										}
 										else
 										{
 											rows = count;
 											columns = 1;
-											restHeight = checked((int)System.Math.Round((double)(area.Top - (piece.Width + this.kerfWidth) * rows)));
-											restWidth = checked((int)System.Math.Round((double)(area.Left - (piece.Height + this.kerfWidth))));
+											restHeight = checked((int)System.Math.Round((double)(area.Height - (piece.Width + this.kerfWidth) * rows)));
+											restWidth = checked((int)System.Math.Round((double)(area.Width - (piece.Height + this.kerfWidth))));
 										}
 									}
 									if (rows > 0)
@@ -278,17 +278,17 @@ namespace LabelPrinting
 									float ratio = pieceArea / (sheet.Width * sheet.Height);
 									float score = (checked((bestCount - count) * valueScale) + pieceArea) / (sheet.Width * sheet.Height);
 									float edgeScore = 0f;
-									if (restHeight >= this.elapsedTime & area.Left > this.elapsedTime)
+									if (restHeight >= this.elapsedTime & area.Width > this.elapsedTime)
 									{
-										edgeScore += area.Left * restHeight;
-										if (restWidth >= this.elapsedTime & area.Top - restHeight > this.elapsedTime)
+										edgeScore += area.Width * restHeight;
+										if (restWidth >= this.elapsedTime & area.Height - restHeight > this.elapsedTime)
 										{
-											edgeScore += (area.Top - restHeight) * restWidth;
+											edgeScore += (area.Height - restHeight) * restWidth;
 										}
 									}
-									else if (restWidth >= this.elapsedTime & area.Top > this.elapsedTime)
+									else if (restWidth >= this.elapsedTime & area.Height > this.elapsedTime)
 									{
-										edgeScore += area.Top * restWidth;
+										edgeScore += area.Height * restWidth;
 									}
 									edgeScore = edgeScore / (sheet.Width * sheet.Height) / 3f;
 									if (this.Mode == 0f)
@@ -302,18 +302,18 @@ namespace LabelPrinting
 										bestRatio = ratio;
 										usedArea = pieceArea;
 										bestEdgeScore = edgeScore;
-										if (restHeight >= this.elapsedTime & area.Left > this.elapsedTime)
+										if (restHeight >= this.elapsedTime & area.Width > this.elapsedTime)
 										{
 											this.candidateItems[0].Active = 1;
-											this.candidateItems[0].Width = area.Left;
+											this.candidateItems[0].Width = area.Width;
 											this.candidateItems[0].Height = restHeight;
 											this.candidateItems[0].X = originX;
 											this.candidateItems[0].Y = originY + rows * (piece.Width + this.kerfWidth);
-											if (restWidth >= this.elapsedTime & area.Top - restHeight > this.elapsedTime)
+											if (restWidth >= this.elapsedTime & area.Height - restHeight > this.elapsedTime)
 											{
 												this.candidateItems[1].Active = 1;
 												this.candidateItems[1].Width = restWidth;
-												this.candidateItems[1].Height = area.Top - restHeight;
+												this.candidateItems[1].Height = area.Height - restHeight;
 												this.candidateItems[1].X = originX + columns * (piece.Height + this.kerfWidth);
 												this.candidateItems[1].Y = originY;
 											}
@@ -325,11 +325,11 @@ namespace LabelPrinting
 										else
 										{
 											this.candidateItems[0].Active = 0;
-											if (restWidth >= this.elapsedTime & area.Top > this.elapsedTime)
+											if (restWidth >= this.elapsedTime & area.Height > this.elapsedTime)
 											{
 												this.candidateItems[1].Active = 1;
 												this.candidateItems[1].Width = restWidth;
-												this.candidateItems[1].Height = area.Top;
+												this.candidateItems[1].Height = area.Height;
 												this.candidateItems[1].X = originX + columns * (piece.Height + this.kerfWidth);
 												this.candidateItems[1].Y = originY;
 											}
@@ -340,9 +340,9 @@ namespace LabelPrinting
 										}
 										for (int line = 0; line <= 1999; line++)
 										{
-											if (this.Data.LongLines[line].PieceIndex > 0)
+											if (this.Data.LongLines[line].Quantity > 0)
 											{
-												this.Data.LongLines[line].PieceIndex = 0;
+												this.Data.LongLines[line].Quantity = 0;
 											}
 											else
 											{
@@ -356,10 +356,10 @@ namespace LabelPrinting
 											{
 												if (count > 0)
 												{
-													this.Data.LongLines[lineIndex].PieceIndex = pieceIndex + 1;
+													this.Data.LongLines[lineIndex].Quantity = pieceIndex + 1;
 													this.Data.LongLines[lineIndex].X = originX + (piece.Height + this.kerfWidth) * column;
 													this.Data.LongLines[lineIndex].Y = originY + (piece.Width + this.kerfWidth) * row;
-													this.Data.LongLines[lineIndex].Rotated = 1;
+													this.Data.LongLines[lineIndex].StartSide = 1;
 													count--;
 													lineIndex++;
 												}

@@ -43,7 +43,7 @@ namespace CutPlanner.Engine
         public int Gap;
         public int Border;
         public int Columns;
-        public int Rows;
+        public int StockInfoCount;
         public int Stocks;
         public int Pieces;
         public string Description;
@@ -56,6 +56,7 @@ namespace CutPlanner.Engine
         public int Priority;
         public int SortOrder;
         public string[] Labels;
+        public int RotationLocked;
 
         public CutData()
         {
@@ -83,13 +84,13 @@ namespace CutPlanner.Engine
             public int Group;
             public float Width;
             public float Height;
-            public float Scale;
+            public float UnitPrice;
         }
 
         internal struct IndexPair
         {
-            public int Row;
-            public int Column;
+            public int PieceNumber;
+            public int Remaining;
         }
 
         [Serializable]
@@ -97,7 +98,7 @@ namespace CutPlanner.Engine
         {
             public float X;
             public float Y;
-            public int State;
+            public int Active;
             public float Width;
             public float Height;
             public float Value;
@@ -115,13 +116,13 @@ namespace CutPlanner.Engine
             public float Length;
             public float Offset;
             public int Id;
-            public float Cost;
+            public float Rate;
         }
 
         internal struct RectMargins
         {
-            public float Left;
-            public float Top;
+            public float Width;
+            public float Height;
             public float Right;
             public float Bottom;
         }
@@ -139,20 +140,20 @@ namespace CutPlanner.Engine
             public int Group;
             public float Weight;
             public float Cost;
-            public float Score;
+            public float UnitPrice;
             public float Offset;
         }
 
         [Serializable]
         internal struct PieceInfo
         {
-            public float X;
-            public float Y;
-            public int Width;
-            public int Height;
+            public float Width;
+            public float Height;
+            public int Quantity;
+            public int Id;
             public string Text;
             public int Sequence;
-            public bool IsRotated;
+            public bool CanRotate;
         }
     }
 }

@@ -44,7 +44,7 @@ namespace CutPlanner.Reporting
                         CutData.CutLine line = new CutData.CutLine();
                         line.StartSide = data.LineCells[i, j].StartSide;
                         line.EndSide = data.LineCells[i, j].EndSide;
-                        line.Cost = data.LineCells[i, j].Cost;
+                        line.Rate = data.LineCells[i, j].Rate;
                         line.Quantity = data.LineCells[i, j].Quantity;
                         line.Id = data.LineCells[i, j].Id;
                         line.Length = data.LineCells[i, j].Length;
@@ -59,7 +59,7 @@ namespace CutPlanner.Reporting
                 List<CutData.CutEdge> edges = new List<CutData.CutEdge>();
                 for (int k = 0; k < 22; k++)
                 {
-                    if (data.EdgeCells[i, 1].Value > 0 && data.EdgeCells[i, k].State == 1)
+                    if (data.EdgeCells[i, 1].Value > 0 && data.EdgeCells[i, k].Active == 1)
                     {
                         CutData.CutEdge edge = data.EdgeCells[i, k];
 

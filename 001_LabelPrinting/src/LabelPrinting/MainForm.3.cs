@@ -27,20 +27,20 @@ internal partial class MainForm : Form
         {
             if (r != 0)
             {
-                double num3 = Math.Min((double)o / (double)Data.PartInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].Mjs0ZPFHut, (double)g / (double)Data.PartInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].imf0petZtp);
-                if (Data.LineCells[r - 1, 2002].Egg0vGJC0S != 5)
+                double num3 = Math.Min((double)o / (double)Data.PartInfos[Data.LineCells[r - 1, 2001].Quantity - 1].Width, (double)g / (double)Data.PartInfos[Data.LineCells[r - 1, 2001].Quantity - 1].Height);
+                if (Data.LineCells[r - 1, 2002].Quantity != 5)
                 {
-                    if (Data.LineCells[r - 1, 0].Egg0vGJC0S > 0)
+                    if (Data.LineCells[r - 1, 0].Quantity > 0)
                     {
-                        num = (float)num3 * Data.PartInfos[checked(Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1)].Mjs0ZPFHut;
-                        num2 = (float)num3 * Data.PartInfos[checked(Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1)].imf0petZtp;
+                        num = (float)num3 * Data.PartInfos[checked(Data.LineCells[r - 1, 2001].Quantity - 1)].Width;
+                        num2 = (float)num3 * Data.PartInfos[checked(Data.LineCells[r - 1, 2001].Quantity - 1)].Height;
                     }
                 }
-                else if (Data.LineCells[r - 1, 0].Egg0vGJC0S > 0)
+                else if (Data.LineCells[r - 1, 0].Quantity > 0)
                 {
-                    num3 = Math.Min((double)o / (double)Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].fHD0FjFBHF, (double)g / (double)Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].OHl06aNFZN);
-                    num = (float)num3 * Data.StockInfos[checked(Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1)].fHD0FjFBHF;
-                    num2 = (float)num3 * Data.StockInfos[checked(Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1)].OHl06aNFZN;
+                    num3 = Math.Min((double)o / (double)Data.StockInfos[Data.LineCells[r - 1, 2001].Quantity - 1].X, (double)g / (double)Data.StockInfos[Data.LineCells[r - 1, 2001].Quantity - 1].Y);
+                    num = (float)num3 * Data.StockInfos[checked(Data.LineCells[r - 1, 2001].Quantity - 1)].X;
+                    num2 = (float)num3 * Data.StockInfos[checked(Data.LineCells[r - 1, 2001].Quantity - 1)].Y;
                 }
                 b.DrawRectangle(pen2, 0f, 0f, num, num2);
                 if (Data.Mode == 5 || r % 2 == 1)
@@ -52,37 +52,37 @@ internal partial class MainForm : Form
                     {
                         for (int i = 0; i <= 21; i = checked(i + 1))
                         {
-                            if (Data.LineCells[r - 1, 2002].Egg0vGJC0S != 5)
+                            if (Data.LineCells[r - 1, 2002].Quantity != 5)
                             {
-                                if (Data.EdgeCells[r - 1, 1].tWK0mY21X6 > 0f && Data.EdgeCells[r - 1, i].Fx20tiqubr == 1)
+                                if (Data.EdgeCells[r - 1, 1].Value > 0f && Data.EdgeCells[r - 1, i].Active == 1)
                                 {
-                                    float num4 = (float)(Data.EdgeCells[r - 1, i].Lb60IjtvVN * num3);
-                                    float num5 = (float)checked(num2 - (double)Data.EdgeCells[r - 1, i].uOG0Tl47Wn * num3 - (double)Data.EdgeCells[r - 1, i].r7P0y8Rj2V * num3);
-                                    float num6 = (float)((double)Data.EdgeCells[r - 1, i].pv20BHbJFY * num3);
-                                    float num7 = (float)((double)Data.EdgeCells[r - 1, i].r7P0y8Rj2V * num3);
+                                    float num4 = (float)(Data.EdgeCells[r - 1, i].X * num3);
+                                    float num5 = (float)checked(num2 - (double)Data.EdgeCells[r - 1, i].Y * num3 - (double)Data.EdgeCells[r - 1, i].Height * num3);
+                                    float num6 = (float)((double)Data.EdgeCells[r - 1, i].Width * num3);
+                                    float num7 = (float)((double)Data.EdgeCells[r - 1, i].Height * num3);
                                     b.FillRectangle(SecondaryBrush, num4, num5, num6, num7);
                                     b.DrawRectangle(pen2, num4, num5, num6, num7);
-                                    if (Data.EdgeCells[r - 1, i].pv20BHbJFY >= float.Parse(ThresholdTextBox.Text) && Data.EdgeCells[r - 1, i].r7P0y8Rj2V >= float.Parse(ThresholdTextBox.Text))
+                                    if (Data.EdgeCells[r - 1, i].Width >= float.Parse(ThresholdTextBox.Text) && Data.EdgeCells[r - 1, i].Height >= float.Parse(ThresholdTextBox.Text))
                                     {
                                         b.DrawString(Resources2.StringTable.S4wXiBrYAx(36290), font, solidBrush, (float)((double)num4 + 3.0), (float)((double)num5 + (double)num7 - (double)height - 2.0));
-                                        b.DrawString(Math.Round(Data.EdgeCells[r - 1, i].pv20BHbJFY).ToString(), font, solidBrush, (float)((double)num4 + (double)num6 / 3.0), (float)((double)num5 + (double)num7 / 30.0));
-                                        b.DrawString(Math.Round(Data.EdgeCells[r - 1, i].r7P0y8Rj2V).ToString(), font, solidBrush, (float)((double)num4 + (double)num6 - (double)height - 2.0), (float)((double)num5 + (double)num7 / 3.0), stringFormat);
+                                        b.DrawString(Math.Round(Data.EdgeCells[r - 1, i].Width).ToString(), font, solidBrush, (float)((double)num4 + (double)num6 / 3.0), (float)((double)num5 + (double)num7 / 30.0));
+                                        b.DrawString(Math.Round(Data.EdgeCells[r - 1, i].Height).ToString(), font, solidBrush, (float)((double)num4 + (double)num6 - (double)height - 2.0), (float)((double)num5 + (double)num7 / 3.0), stringFormat);
                                     }
                                 }
                             }
-                            else if (Data.EdgeCells[r - 1, 1].tWK0mY21X6 > 0f && Data.EdgeCells[r - 1, i].Fx20tiqubr == 1)
+                            else if (Data.EdgeCells[r - 1, 1].Value > 0f && Data.EdgeCells[r - 1, i].Active == 1)
                             {
-                                float num4 = (float)(Data.EdgeCells[r - 1, i].Lb60IjtvVN * num3);
-                                float num5 = (float)checked(num2 - (double)Data.EdgeCells[r - 1, i].uOG0Tl47Wn * num3 - (double)Data.EdgeCells[r - 1, i].r7P0y8Rj2V * num3);
-                                float num6 = (float)((double)Data.EdgeCells[r - 1, i].pv20BHbJFY * num3);
-                                float num7 = (float)((double)Data.EdgeCells[r - 1, i].r7P0y8Rj2V * num3);
+                                float num4 = (float)(Data.EdgeCells[r - 1, i].X * num3);
+                                float num5 = (float)checked(num2 - (double)Data.EdgeCells[r - 1, i].Y * num3 - (double)Data.EdgeCells[r - 1, i].Height * num3);
+                                float num6 = (float)((double)Data.EdgeCells[r - 1, i].Width * num3);
+                                float num7 = (float)((double)Data.EdgeCells[r - 1, i].Height * num3);
                                 b.FillRectangle(SecondaryBrush, num4, num5, num6, num7);
                                 b.DrawRectangle(pen2, num4, num5, num6, num7);
-                                if (Data.EdgeCells[r - 1, i].pv20BHbJFY >= float.Parse(ThresholdTextBox.Text) && Data.EdgeCells[r - 1, i].r7P0y8Rj2V >= float.Parse(ThresholdTextBox.Text))
+                                if (Data.EdgeCells[r - 1, i].Width >= float.Parse(ThresholdTextBox.Text) && Data.EdgeCells[r - 1, i].Height >= float.Parse(ThresholdTextBox.Text))
                                 {
                                     b.DrawString(Resources2.StringTable.S4wXiBrYAx(36298), font, solidBrush, (float)((double)num4 + (double)num6 / 3.0), (float)((double)num5 + (double)num7 - (double)height - 2.0));
-                                    b.DrawString(Conversions.ToString(Data.EdgeCells[r - 1, i].pv20BHbJFY), font, solidBrush, (float)((double)num4 + (double)num6 / 3.0), (float)((double)num5 + (double)num7 / 30.0));
-                                    b.DrawString(Conversions.ToString(Data.EdgeCells[r - 1, i].r7P0y8Rj2V), font, solidBrush, (float)((double)num4 + (double)num6 - (double)height - 2.0), (float)((double)num5 + (double)num7 / 3.0), stringFormat);
+                                    b.DrawString(Conversions.ToString(Data.EdgeCells[r - 1, i].Width), font, solidBrush, (float)((double)num4 + (double)num6 / 3.0), (float)((double)num5 + (double)num7 / 30.0));
+                                    b.DrawString(Conversions.ToString(Data.EdgeCells[r - 1, i].Height), font, solidBrush, (float)((double)num4 + (double)num6 - (double)height - 2.0), (float)((double)num5 + (double)num7 / 3.0), stringFormat);
                                 }
                             }
                         }
@@ -90,15 +90,15 @@ internal partial class MainForm : Form
                         string text = "";
                         for (int i = 0; i <= 2000; i = checked(i + 1))
                         {
-                            if (Data.LineCells[r - 1, i].Egg0vGJC0S <= 0)
+                            if (Data.LineCells[r - 1, i].Quantity <= 0)
                             {
                                 continue;
                             }
-                            if (Data.LineCells[r - 1, 2002].Egg0vGJC0S != 5)
+                            if (Data.LineCells[r - 1, 2002].Quantity != 5)
                             {
-                                if (Data.LineCells[r - 1, i].Bk90SlXkMS == 0)
+                                if (Data.LineCells[r - 1, i].StartSide == 0)
                                 {
-                                    if (Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X == Groups[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X)
+                                    if (Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Width == Groups[Data.LineCells[r - 1, i].Quantity - 1].Width)
                                     {
                                         text = Resources2.StringTable.S4wXiBrYAx(36306);
                                     }
@@ -106,31 +106,31 @@ internal partial class MainForm : Form
                                     {
                                         text = Resources2.StringTable.S4wXiBrYAx(36314);
                                     }
-                                    float num4 = (float)(Data.LineCells[r - 1, i].Ywm0eNxxeK * num3);
-                                    float num5 = (float)checked(num2 - (double)Data.LineCells[r - 1, i].itp0ng0aHf * num3 - (double)Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Y * num3);
-                                    float num6 = (float)((double)Data.ActivePieces[checked(Data.LineCells[r - 1, i].Egg0vGJC0S - 1)].X * num3);
-                                    float num7 = (float)((double)Data.ActivePieces[checked(Data.LineCells[r - 1, i].Egg0vGJC0S - 1)].Y * num3);
+                                    float num4 = (float)(Data.LineCells[r - 1, i].X * num3);
+                                    float num5 = (float)checked(num2 - (double)Data.LineCells[r - 1, i].Y * num3 - (double)Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Height * num3);
+                                    float num6 = (float)((double)Data.ActivePieces[checked(Data.LineCells[r - 1, i].Quantity - 1)].Width * num3);
+                                    float num7 = (float)((double)Data.ActivePieces[checked(Data.LineCells[r - 1, i].Quantity - 1)].Height * num3);
                                     b.FillRectangle(PrimaryBrush, num4, num5, num6, num7);
                                     b.DrawRectangle(pen, num4, num5, num6, num7);
-                                    string s = Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Height + text + Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Text;
+                                    string s = Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Id + text + Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Text;
                                     SizeF sizeF = b.MeasureString(s, font);
                                     b.DrawString(s, font, brush, num4 + 2f, (float)((double)num5 + (double)num7 - (double)sizeF.Height - 2.0));
-                                    if (!dictionary.ContainsKey(Data.LineCells[r - 1, i].Egg0vGJC0S - 1))
+                                    if (!dictionary.ContainsKey(Data.LineCells[r - 1, i].Quantity - 1))
                                     {
-                                        s = Data.ActivePieces[checked(Data.LineCells[r - 1, i].Egg0vGJC0S - 1)].X.ToString();
+                                        s = Data.ActivePieces[checked(Data.LineCells[r - 1, i].Quantity - 1)].Width.ToString();
                                         sizeF = b.MeasureString(s, font);
                                         RectangleF layoutRectangle = new(num4 + num6 / 2f - sizeF.Width / 2f, num5 + 1f, sizeF.Width, sizeF.Height);
                                         b.DrawString(s, font, brush, layoutRectangle);
-                                        s = Data.ActivePieces[checked(Data.LineCells[r - 1, i].Egg0vGJC0S - 1)].Y.ToString();
+                                        s = Data.ActivePieces[checked(Data.LineCells[r - 1, i].Quantity - 1)].Height.ToString();
                                         sizeF = b.MeasureString(s, font);
                                         layoutRectangle = new RectangleF(num4 + num6 - sizeF.Height - 1f, num5 + num7 / 2f - sizeF.Width / 2f, sizeF.Height, sizeF.Width);
                                         b.DrawString(s, font, brush, layoutRectangle, stringFormat);
-                                        dictionary.Add(Data.LineCells[r - 1, i].Egg0vGJC0S - 1, i);
+                                        dictionary.Add(Data.LineCells[r - 1, i].Quantity - 1, i);
                                     }
                                 }
-                                else if (Data.LineCells[r - 1, i].Bk90SlXkMS == 1)
+                                else if (Data.LineCells[r - 1, i].StartSide == 1)
                                 {
-                                    if (Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Y == Groups[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X)
+                                    if (Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Height == Groups[Data.LineCells[r - 1, i].Quantity - 1].Width)
                                     {
                                         text = Resources2.StringTable.S4wXiBrYAx(36322);
                                     }
@@ -138,33 +138,33 @@ internal partial class MainForm : Form
                                     {
                                         text = Resources2.StringTable.S4wXiBrYAx(36330);
                                     }
-                                    float num4 = (float)(Data.LineCells[r - 1, i].Ywm0eNxxeK * num3);
-                                    float num5 = (float)checked(num2 - (double)Data.LineCells[r - 1, i].itp0ng0aHf * num3 - (double)Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X * num3);
-                                    float num6 = (float)((double)Data.ActivePieces[checked(Data.LineCells[r - 1, i].Egg0vGJC0S - 1)].Y * num3);
-                                    float num7 = (float)((double)Data.ActivePieces[checked(Data.LineCells[r - 1, i].Egg0vGJC0S - 1)].X * num3);
+                                    float num4 = (float)(Data.LineCells[r - 1, i].X * num3);
+                                    float num5 = (float)checked(num2 - (double)Data.LineCells[r - 1, i].Y * num3 - (double)Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Width * num3);
+                                    float num6 = (float)((double)Data.ActivePieces[checked(Data.LineCells[r - 1, i].Quantity - 1)].Height * num3);
+                                    float num7 = (float)((double)Data.ActivePieces[checked(Data.LineCells[r - 1, i].Quantity - 1)].Width * num3);
                                     b.FillRectangle(PrimaryBrush, num4, num5, num6, num7);
                                     b.DrawRectangle(pen, num4, num5, num6, num7);
-                                    string s = Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Height + text + Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Text;
+                                    string s = Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Id + text + Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Text;
                                     SizeF sizeF = b.MeasureString(s, font);
                                     b.DrawString(s, font, brush, (float)((double)num4 + 2.0), (float)((double)num5 + (double)num7 - (double)sizeF.Height - 2.0));
-                                    if (!dictionary.ContainsKey(Data.LineCells[r - 1, i].Egg0vGJC0S - 1))
+                                    if (!dictionary.ContainsKey(Data.LineCells[r - 1, i].Quantity - 1))
                                     {
-                                        s = Data.ActivePieces[checked(Data.LineCells[r - 1, i].Egg0vGJC0S - 1)].Y.ToString();
+                                        s = Data.ActivePieces[checked(Data.LineCells[r - 1, i].Quantity - 1)].Height.ToString();
                                         sizeF = b.MeasureString(s, font);
                                         RectangleF layoutRectangle = new(num4 + num6 / 2f - sizeF.Width / 2f, num5 + 1f, sizeF.Width, sizeF.Height);
                                         b.DrawString(s, font, brush, layoutRectangle);
-                                        s = Data.ActivePieces[checked(Data.LineCells[r - 1, i].Egg0vGJC0S - 1)].X.ToString();
+                                        s = Data.ActivePieces[checked(Data.LineCells[r - 1, i].Quantity - 1)].Width.ToString();
                                         sizeF = b.MeasureString(s, font);
                                         layoutRectangle = new RectangleF(num4 + num6 - sizeF.Height - 1f, num5 + num7 / 2f - sizeF.Width / 2f, sizeF.Height, sizeF.Width);
                                         b.DrawString(s, font, brush, layoutRectangle, stringFormat);
-                                        dictionary.Add(Data.LineCells[r - 1, i].Egg0vGJC0S - 1, i);
+                                        dictionary.Add(Data.LineCells[r - 1, i].Quantity - 1, i);
                                     }
                                 }
                                 continue;
                             }
-                            if (Data.LineCells[r - 1, i].Bk90SlXkMS == 0)
+                            if (Data.LineCells[r - 1, i].StartSide == 0)
                             {
-                                if (Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X == Groups[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X)
+                                if (Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Width == Groups[Data.LineCells[r - 1, i].Quantity - 1].Width)
                                 {
                                     text = Resources2.StringTable.S4wXiBrYAx(36338);
                                 }
@@ -172,25 +172,25 @@ internal partial class MainForm : Form
                                 {
                                     text = Resources2.StringTable.S4wXiBrYAx(36346);
                                 }
-                                float num4 = Data.LineCells[r - 1, i].Ywm0eNxxeK * num / Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].fHD0FjFBHF;
-                                float num5 = num2 - Data.LineCells[r - 1, i].itp0ng0aHf * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].OHl06aNFZN - Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Y * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].OHl06aNFZN;
-                                float num6 = Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X * num / Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].fHD0FjFBHF;
-                                float num7 = Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Y * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].OHl06aNFZN;
+                                float num4 = Data.LineCells[r - 1, i].X * num / Data.StockInfos[Data.LineCells[r - 1, 2001].Quantity - 1].X;
+                                float num5 = num2 - Data.LineCells[r - 1, i].Y * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Quantity - 1].Y - Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Height * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Quantity - 1].Y;
+                                float num6 = Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Width * num / Data.StockInfos[Data.LineCells[r - 1, 2001].Quantity - 1].X;
+                                float num7 = Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Height * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Quantity - 1].Y;
                                 b.FillRectangle(PrimaryBrush, num4, num5, num6, num7);
                                 b.DrawRectangle(pen, num4, num5, num6, num7);
-                                string s = Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Height + text + Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Text;
+                                string s = Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Id + text + Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Text;
                                 SizeF sizeF = b.MeasureString(s, font);
                                 b.DrawString(s, font, brush, num4 + 2f, (float)((double)num5 + (double)num7 - (double)sizeF.Height - 2.0));
-                                b.DrawString(Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X.ToString(), font, brush, (float)((double)num4 + (double)num6 / 3.0), (float)((double)num5 + (double)num7 / 30.0));
-                                b.DrawString(Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Y.ToString(), font, brush, num4 + num6 - height - 2f, (float)((double)num5 + (double)num7 / 3.0), stringFormat);
+                                b.DrawString(Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Width.ToString(), font, brush, (float)((double)num4 + (double)num6 / 3.0), (float)((double)num5 + (double)num7 / 30.0));
+                                b.DrawString(Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Height.ToString(), font, brush, num4 + num6 - height - 2f, (float)((double)num5 + (double)num7 / 3.0), stringFormat);
                             }
                             else
                             {
-                                if (Data.LineCells[r - 1, i].Bk90SlXkMS != 1)
+                                if (Data.LineCells[r - 1, i].StartSide != 1)
                                 {
                                     continue;
                                 }
-                                if (Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Y == Groups[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X)
+                                if (Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Height == Groups[Data.LineCells[r - 1, i].Quantity - 1].Width)
                                 {
                                     text = Resources2.StringTable.S4wXiBrYAx(36354);
                                 }
@@ -198,17 +198,17 @@ internal partial class MainForm : Form
                                 {
                                     text = Resources2.StringTable.S4wXiBrYAx(36362);
                                 }
-                                float num4 = Data.LineCells[r - 1, i].Ywm0eNxxeK * num / Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].fHD0FjFBHF;
-                                float num5 = num2 - Data.LineCells[r - 1, i].itp0ng0aHf * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].OHl06aNFZN - Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].OHl06aNFZN;
-                                float num6 = Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Y * num / Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].fHD0FjFBHF;
-                                float num7 = Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Egg0vGJC0S - 1].OHl06aNFZN;
+                                float num4 = Data.LineCells[r - 1, i].X * num / Data.StockInfos[Data.LineCells[r - 1, 2001].Quantity - 1].X;
+                                float num5 = num2 - Data.LineCells[r - 1, i].Y * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Quantity - 1].Y - Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Width * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Quantity - 1].Y;
+                                float num6 = Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Height * num / Data.StockInfos[Data.LineCells[r - 1, 2001].Quantity - 1].X;
+                                float num7 = Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Width * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Quantity - 1].Y;
                                 b.FillRectangle(PrimaryBrush, num4, num5, num6, num7);
                                 b.DrawRectangle(pen, num4, num5, num6, num7);
-                                string s = Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Height + text + Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Text;
+                                string s = Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Id + text + Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Text;
                                 SizeF sizeF = b.MeasureString(s, font);
                                 b.DrawString(s, font, brush, num4 + 2f, (float)((double)num5 + (double)num7 - (double)sizeF.Height - 2.0));
-                                b.DrawString(Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].Y.ToString(), font, brush, (float)((double)num4 + (double)num6 / 3.0), (float)((double)num5 + (double)num7 / 30.0));
-                                b.DrawString(Data.ActivePieces[Data.LineCells[r - 1, i].Egg0vGJC0S - 1].X.ToString(), font, brush, num4 + num6 - height - 2f, (float)((double)num5 + (double)num7 / 3.0), stringFormat);
+                                b.DrawString(Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Height.ToString(), font, brush, (float)((double)num4 + (double)num6 / 3.0), (float)((double)num5 + (double)num7 / 30.0));
+                                b.DrawString(Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Width.ToString(), font, brush, num4 + num6 - height - 2f, (float)((double)num5 + (double)num7 / 3.0), stringFormat);
                             }
                         }
                     }
@@ -254,7 +254,7 @@ internal partial class MainForm : Form
         }
         Data.Gap = 1;
         elapsedTime = 0f;
-        Data.orc6ByPurt = 0;
+        Data.Priority = 0;
         if (isRunning)
         {
             directionIndex = 1;
@@ -291,25 +291,25 @@ internal partial class MainForm : Form
         LoadReportData();
         for (int i = 0; i <= 999; i = checked(i + 1))
         {
-            if (Data.AltLineCells[i, 2001].Egg0vGJC0S <= 0)
+            if (Data.AltLineCells[i, 2001].Quantity <= 0)
             {
                 break;
             }
             for (int j = 0; j <= 1999; j = checked(j + 1))
             {
-                if (Data.AltLineCells[i, j].Egg0vGJC0S <= 0)
+                if (Data.AltLineCells[i, j].Quantity <= 0)
                 {
                     break;
                 }
-                Data.AltLineCells[i, j].Egg0vGJC0S = 0;
+                Data.AltLineCells[i, j].Quantity = 0;
             }
             for (int j = 0; j <= 498; j = checked(j + 1))
             {
-                Data.AltLineCells[i, checked(j + 2001)].iKM07CyMcQ = 0;
+                Data.AltLineCells[i, checked(j + 2001)].Id = 0;
             }
             for (int j = 2000; j <= 2008; j = checked(j + 1))
             {
-                Data.AltLineCells[i, j].Egg0vGJC0S = 0;
+                Data.AltLineCells[i, j].Quantity = 0;
             }
         }
         FASu0FNMAR = 0f;

@@ -29,8 +29,8 @@ namespace LabelPrinting
 			int gridEnd = this.Data.Spacing - 1;
 			for (int i = gridStart; i <= gridEnd; i++)
 			{
-				this.Data.AltIndexGrid[i, 0].Row = this.Data.ActivePieces[i].Height;
-				this.Data.AltIndexGrid[i, 0].Column = this.Data.ActivePieces[i].Width;
+				this.Data.AltIndexGrid[i, 0].PieceNumber = this.Data.ActivePieces[i].Id;
+				this.Data.AltIndexGrid[i, 0].Remaining = this.Data.ActivePieces[i].Quantity;
 			}
 			int outer = 0;
 			int outerEnd = this.Data.Spacing - 2;
@@ -41,14 +41,14 @@ namespace LabelPrinting
 				int innerEnd = this.Data.Spacing - 1;
 				for (int i = innerStart; i <= innerEnd; i++)
 				{
-					bool flag = this.Data.ActivePieces[outer].X == this.Data.ActivePieces[i].X & this.Data.ActivePieces[outer].Y == this.Data.ActivePieces[i].Y & this.Data.ActivePieces[outer].Width > 0;
+					bool flag = this.Data.ActivePieces[outer].Width == this.Data.ActivePieces[i].Width & this.Data.ActivePieces[outer].Height == this.Data.ActivePieces[i].Height & this.Data.ActivePieces[outer].Quantity > 0;
 					if (flag)
 					{
-						this.Data.AltIndexGrid[outer, slot].Row = checked(i + 1);
-						this.Data.AltIndexGrid[outer, slot].Column = this.Data.ActivePieces[i].Width;
+						this.Data.AltIndexGrid[outer, slot].PieceNumber = checked(i + 1);
+						this.Data.AltIndexGrid[outer, slot].Remaining = this.Data.ActivePieces[i].Quantity;
 						ref CutPlanner.Engine.CutData.PieceInfo piece = ref this.Data.ActivePieces[outer];
-						piece.Width += this.Data.ActivePieces[i].Width;
-						this.Data.ActivePieces[i].Width = 0;
+						piece.Quantity += this.Data.ActivePieces[i].Quantity;
+						this.Data.ActivePieces[i].Quantity = 0;
 						slot++;
 					}
 				}
@@ -58,7 +58,7 @@ namespace LabelPrinting
 			int countEnd = this.Data.Spacing - 1;
 			for (int i = countStart; i <= countEnd; i++)
 			{
-				bool flag = this.Data.ActivePieces[i].Width == 0;
+				bool flag = this.Data.ActivePieces[i].Quantity == 0;
 				if (flag)
 				{
 					CutPlanner.Engine.CutData data = this.Data;
@@ -70,7 +70,7 @@ namespace LabelPrinting
 			int keepEnd = this.Data.Spacing - 1;
 			for (int i = keepStart; i <= keepEnd; i++)
 			{
-				bool flag = this.Data.ActivePieces[i].Width > 0;
+				bool flag = this.Data.ActivePieces[i].Quantity > 0;
 				if (flag)
 				{
 					this.Data.TopPieces[kept] = this.Data.ActivePieces[i];
@@ -78,7 +78,7 @@ namespace LabelPrinting
 					int pairEnd = this.Data.Spacing - 1;
 					for (int j = pairStart; j <= pairEnd; j++)
 					{
-						bool flag2 = this.Data.AltIndexGrid[i, j].Column > 0;
+						bool flag2 = this.Data.AltIndexGrid[i, j].Remaining > 0;
 						if (flag2)
 						{
 							this.Data.IndexGrid[kept, j] = this.Data.AltIndexGrid[i, j];
@@ -99,7 +99,7 @@ namespace LabelPrinting
 			for (int i = renumberStart; i <= renumberEnd; i++)
 			{
 				this.Data.ActivePieces[i] = this.Data.TopPieces[i];
-				this.Data.ActivePieces[i].Height = checked(i + 1);
+				this.Data.ActivePieces[i].Id = checked(i + 1);
 			}
 			int areaStart = 0;
 			int areaEnd = this.Data.Trim - 1;
@@ -110,14 +110,14 @@ namespace LabelPrinting
 				int areaInnerEnd = this.Data.Trim - 1;
 				for (int j = areaInnerStart; j <= areaInnerEnd; j++)
 				{
-					bool flag = this.Data.ActivePieces[j].X * this.Data.ActivePieces[j].Y > this.Data.ActivePieces[i].X * this.Data.ActivePieces[i].Y;
+					bool flag = this.Data.ActivePieces[j].Width * this.Data.ActivePieces[j].Height > this.Data.ActivePieces[i].Width * this.Data.ActivePieces[i].Height;
 					if (flag)
 					{
 						this.rankCount = checked(this.rankCount + 1);
 					}
 					else
 					{
-						flag = (this.Data.ActivePieces[j].X * this.Data.ActivePieces[j].Y == this.Data.ActivePieces[i].X * this.Data.ActivePieces[i].Y & j < i);
+						flag = (this.Data.ActivePieces[j].Width * this.Data.ActivePieces[j].Height == this.Data.ActivePieces[i].Width * this.Data.ActivePieces[i].Height & j < i);
 						if (flag)
 						{
 							this.rankCount = checked(this.rankCount + 1);
@@ -135,14 +135,14 @@ namespace LabelPrinting
 				int xInnerEnd = this.Data.Trim - 1;
 				for (int j = xInnerStart; j <= xInnerEnd; j++)
 				{
-					bool flag = this.Data.ActivePieces[j].X > this.Data.ActivePieces[i].X;
+					bool flag = this.Data.ActivePieces[j].Width > this.Data.ActivePieces[i].Width;
 					if (flag)
 					{
 						this.rankCount = checked(this.rankCount + 1);
 					}
 					else
 					{
-						flag = (this.Data.ActivePieces[j].X == this.Data.ActivePieces[i].X & j < i);
+						flag = (this.Data.ActivePieces[j].Width == this.Data.ActivePieces[i].Width & j < i);
 						if (flag)
 						{
 							this.rankCount = checked(this.rankCount + 1);
@@ -166,14 +166,14 @@ namespace LabelPrinting
 				int yInnerEnd = this.Data.Trim - 1;
 				for (int j = yInnerStart; j <= yInnerEnd; j++)
 				{
-					bool flag = this.Data.ActivePieces[j].Y > this.Data.ActivePieces[i].Y;
+					bool flag = this.Data.ActivePieces[j].Height > this.Data.ActivePieces[i].Height;
 					if (flag)
 					{
 						this.rankCount = checked(this.rankCount + 1);
 					}
 					else
 					{
-						flag = (this.Data.ActivePieces[j].Y == this.Data.ActivePieces[i].Y & j < i);
+						flag = (this.Data.ActivePieces[j].Height == this.Data.ActivePieces[i].Height & j < i);
 						if (flag)
 						{
 							this.rankCount = checked(this.rankCount + 1);
@@ -236,7 +236,7 @@ namespace LabelPrinting
 							}
 						}
 					}
-					this.Data.IiU6maytfi = num;
+					this.Data.StockInfoCount = num;
 				}
 				catch (Exception)
 				{

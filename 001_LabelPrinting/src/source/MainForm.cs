@@ -42,7 +42,7 @@ namespace LabelPrinting
 					}
 					int pieceIndex = checked(this.Data.LineCells[i, j].Quantity - 1);
 					pieceCounts[pieceIndex] = checked(pieceCounts[pieceIndex] + repeat);
-					var pieceArea = checked(this.Data.ActivePieces[pieceIndex].PieceWidth * this.Data.ActivePieces[pieceIndex].PieceHeight);
+					var pieceArea = checked(this.Data.ActivePieces[pieceIndex].Width * this.Data.ActivePieces[pieceIndex].Height);
 					this.Exposures[b] = pieceArea * repeat + this.Exposures[b];
 					if (i == lastStock)
 					{

@@ -730,7 +730,7 @@ namespace LabelPrinting
 					}
 				}
 			}
-			if (currentSettings.Width > 0f & currentSettings.Height > 0f & Data.FixedGrain == 0)
+			if (currentSettings.Width > 0f & currentSettings.Height > 0f & Data.RotationLocked == 0)
 			{
 				int lastSheet = checked(Data.Trim - 1);
 				for (bestSheetIndex = 0; bestSheetIndex <= lastSheet; bestSheetIndex = checked(bestSheetIndex + 1))

@@ -36,21 +36,21 @@ namespace LabelPrinting
 			Array.Copy(this.orderLines, this.Data.AltStockInfos, this.Data.AltStockInfos.Length);
 			this.Data.BackPartInfos = (CutData.PartInfo[])Microsoft.VisualBasic.CompilerServices.Utils.CopyArray(this.Data.BackPartInfos, new CutData.PartInfo[checked(this.Data.Stocks + 1)]);
 			this.Data.BackStockInfos = (CutData.StockInfo[])Microsoft.VisualBasic.CompilerServices.Utils.CopyArray(this.Data.BackStockInfos, new CutData.StockInfo[checked(this.Data.Pieces + 1)]);
-			if (this.Data.LayoutMode == 0)
+			if (this.Data.Mode == 0)
 			{
 				num = 0;
 				while (num < Enumerable.Count<CutData.PieceInfo>(this.Data.PlacedPieces))
 				{
-					this.Data.PlacedPieces[num].X = this.Data.PlacedPieces[num].X + this.leftMargin;
-					this.Data.PlacedPieces[num].Y = this.Data.PlacedPieces[num].Y + this.panOffsetX;
+					this.Data.PlacedPieces[num].Width = this.Data.PlacedPieces[num].Width + this.leftMargin;
+					this.Data.PlacedPieces[num].Height = this.Data.PlacedPieces[num].Height + this.panOffsetX;
 
-					if (this.Data.PlacedPieces[num].IsRotated)
+					if (this.Data.PlacedPieces[num].CanRotate)
 					{
-						if (this.Data.PlacedPieces[num].X < this.Data.PlacedPieces[num].Y)
+						if (this.Data.PlacedPieces[num].Width < this.Data.PlacedPieces[num].Height)
 						{
-							double previousX = (double)this.Data.PlacedPieces[num].X;
-							this.Data.PlacedPieces[num].X = this.Data.PlacedPieces[num].Y;
-							this.Data.PlacedPieces[num].Y = (float)previousX;
+							double previousX = (double)this.Data.PlacedPieces[num].Width;
+							this.Data.PlacedPieces[num].Width = this.Data.PlacedPieces[num].Height;
+							this.Data.PlacedPieces[num].Height = (float)previousX;
 						}
 					}
 					num = checked(num + 1);
@@ -82,11 +82,11 @@ namespace LabelPrinting
 				int num10 = num8;
 				while (num10 <= num9)
 				{
-					if (this.Data.ActivePieces[num10].X * this.Data.ActivePieces[num10].Y > this.Data.ActivePieces[num].X * this.Data.ActivePieces[num].Y)
+					if (this.Data.ActivePieces[num10].Width * this.Data.ActivePieces[num10].Height > this.Data.ActivePieces[num].Width * this.Data.ActivePieces[num].Height)
 					{
 						this.rankCount = checked(this.rankCount + 1);
 					}
-					else if (this.Data.ActivePieces[num10].X * this.Data.ActivePieces[num10].Y == this.Data.ActivePieces[num].X * this.Data.ActivePieces[num].Y & num10 < num)
+					else if (this.Data.ActivePieces[num10].Width * this.Data.ActivePieces[num10].Height == this.Data.ActivePieces[num].Width * this.Data.ActivePieces[num].Height & num10 < num)
 					{
 						this.rankCount = checked(this.rankCount + 1);
 					}
@@ -106,11 +106,11 @@ namespace LabelPrinting
 				int num15 = num13;
 				while (num15 <= num14)
 				{
-					if (this.Data.ActivePieces[num15].X > this.Data.ActivePieces[num].X)
+					if (this.Data.ActivePieces[num15].Width > this.Data.ActivePieces[num].Width)
 					{
 						this.rankCount = checked(this.rankCount + 1);
 					}
-					else if (this.Data.ActivePieces[num15].X == this.Data.ActivePieces[num].X & num15 < num)
+					else if (this.Data.ActivePieces[num15].Width == this.Data.ActivePieces[num].Width & num15 < num)
 					{
 						this.rankCount = checked(this.rankCount + 1);
 					}
@@ -138,11 +138,11 @@ namespace LabelPrinting
 				int num22 = num20;
 				while (num22 <= num21)
 				{
-					if (this.Data.ActivePieces[num22].Y > this.Data.ActivePieces[num].Y)
+					if (this.Data.ActivePieces[num22].Height > this.Data.ActivePieces[num].Height)
 					{
 						this.rankCount = checked(this.rankCount + 1);
 					}
-					else if (this.Data.ActivePieces[num22].Y == this.Data.ActivePieces[num].Y & num22 < num)
+					else if (this.Data.ActivePieces[num22].Height == this.Data.ActivePieces[num].Height & num22 < num)
 					{
 						this.rankCount = checked(this.rankCount + 1);
 					}

@@ -23,30 +23,30 @@ namespace LabelPrinting
 			{
 				float cost = 0f;
 				float area = 0f;
-				int quantity = Convert.ToInt32(this.InfoGrid.Cell(this.Data.PartInfos[i].t6b0bqhytb, 4).Text) - this.Data.PartInfos[i].agV0NQ8A4B;
-				this.InfoGrid.Cell(this.Data.PartInfos[i].t6b0bqhytb, 5).Text = quantity.ToString();
+				int quantity = Convert.ToInt32(this.InfoGrid.Cell(this.Data.PartInfos[i].Rotation, 4).Text) - this.Data.PartInfos[i].Number;
+				this.InfoGrid.Cell(this.Data.PartInfos[i].Rotation, 5).Text = quantity.ToString();
 				int lineCount = this.Data.StockCount - 1;
 				for (int j = 0; j <= lineCount; j++)
 				{
-					if (this.Data.LineCells[j, 2002].Egg0vGJC0S != 5 && this.Data.PartInfos[this.Data.LineCells[j, 2001].Egg0vGJC0S - 1].t6b0bqhytb == this.Data.PartInfos[i].t6b0bqhytb)
+					if (this.Data.LineCells[j, 2002].Quantity != 5 && this.Data.PartInfos[this.Data.LineCells[j, 2001].Quantity - 1].Rotation == this.Data.PartInfos[i].Rotation)
 					{
-						cost = checked(this.Data.AltPartInfos[this.Data.PartInfos[i].t6b0bqhytb - 1].Mjs0ZPFHut * this.Data.AltPartInfos[this.Data.PartInfos[i].t6b0bqhytb - 1].imf0petZtp) * this.Data.LineCells[j, 2000].iKM07CyMcQ * this.Data.LineCells[j, 2003].SAn03qNPwP / 1E+08f + cost;
+						cost = checked(this.Data.AltPartInfos[this.Data.PartInfos[i].Rotation - 1].Width * this.Data.AltPartInfos[this.Data.PartInfos[i].Rotation - 1].Height) * this.Data.LineCells[j, 2000].Id * this.Data.LineCells[j, 2003].Rate / 1E+08f + cost;
 					}
 				}
-				area = (float)((double)quantity * (double)this.Data.AltPartInfos[this.Data.PartInfos[i].t6b0bqhytb - 1].Mjs0ZPFHut * this.Data.AltPartInfos[this.Data.PartInfos[i].t6b0bqhytb - 1].imf0petZtp / 1000000.0);
-				this.InfoGrid.Cell(this.Data.PartInfos[i].t6b0bqhytb, 6).Text = (cost / area).ToString(Resources2.StringTable.S4wXiBrYAx(36996));
+				area = (float)((double)quantity * (double)this.Data.AltPartInfos[this.Data.PartInfos[i].Rotation - 1].Width * this.Data.AltPartInfos[this.Data.PartInfos[i].Rotation - 1].Height / 1000000.0);
+				this.InfoGrid.Cell(this.Data.PartInfos[i].Rotation, 6).Text = (cost / area).ToString(Resources2.StringTable.S4wXiBrYAx(36996));
 				this.PrimaryRows[i][4] = (cost / area).ToString(Resources2.StringTable.S4wXiBrYAx(37004));
-				this.PrimaryRows[i][5] = this.InfoGrid.Cell(this.Data.PartInfos[i].t6b0bqhytb, 5).Text;
-				this.Data.PartInfos[i].qdd0YhChxH = cost / area;
+				this.PrimaryRows[i][5] = this.InfoGrid.Cell(this.Data.PartInfos[i].Rotation, 5).Text;
+				this.Data.PartInfos[i].UnitPrice = cost / area;
 				totalArea += area;
 				totalQuantity += quantity;
 				totalCost += cost;
 				this.ReportText = string.Concat(new object[]
 				{
 					this.ReportText,
-					this.Data.AltPartInfos[this.Data.PartInfos[i].t6b0bqhytb - 1].Mjs0ZPFHut.ToString(),
+					this.Data.AltPartInfos[this.Data.PartInfos[i].Rotation - 1].Width.ToString(),
 					Resources2.StringTable.S4wXiBrYAx(37012),
-					this.Data.AltPartInfos[this.Data.PartInfos[i].t6b0bqhytb - 1].imf0petZtp.ToString(),
+					this.Data.AltPartInfos[this.Data.PartInfos[i].Rotation - 1].Height.ToString(),
 					Resources2.StringTable.S4wXiBrYAx(37018),
 					quantity,
 					Resources2.StringTable.S4wXiBrYAx(37024),
@@ -54,29 +54,29 @@ namespace LabelPrinting
 					Resources2.StringTable.S4wXiBrYAx(37040)
 				});
 			}
-			int stockTypeCount = this.Data.IiU6maytfi - 1;
+			int stockTypeCount = this.Data.StockInfoCount - 1;
 			for (int k = 0; k <= stockTypeCount; k++)
 			{
 				float stockCost = 0f;
 				float stockArea = 0f;
-				int stockQuantity = Convert.ToInt32(this.InputGrid.Cell(this.Data.StockInfos[k].ToK0X31vfT, 4).Text) - this.Data.StockInfos[k].Kpe00n1ujR;
-				this.InputGrid.Cell(this.Data.StockInfos[k].ToK0X31vfT, 5).Text = stockQuantity.ToString();
+				int stockQuantity = Convert.ToInt32(this.InputGrid.Cell(this.Data.StockInfos[k].Index, 4).Text) - this.Data.StockInfos[k].Number;
+				this.InputGrid.Cell(this.Data.StockInfos[k].Index, 5).Text = stockQuantity.ToString();
 				int lineCount = this.Data.StockCount - 1;
 				for (int l = 0; l <= lineCount; l++)
 				{
-					if (this.Data.LineCells[l, 2002].Egg0vGJC0S == 5 && this.Data.StockInfos[this.Data.LineCells[l, 2001].Egg0vGJC0S - 1].ToK0X31vfT == this.Data.StockInfos[k].ToK0X31vfT)
+					if (this.Data.LineCells[l, 2002].Quantity == 5 && this.Data.StockInfos[this.Data.LineCells[l, 2001].Quantity - 1].Index == this.Data.StockInfos[k].Index)
 					{
-						stockCost = this.Data.AltStockInfos[this.Data.StockInfos[k].ToK0X31vfT - 1].fHD0FjFBHF * this.Data.AltStockInfos[this.Data.StockInfos[k].ToK0X31vfT - 1].OHl06aNFZN * this.Data.LineCells[l, 2000].iKM07CyMcQ * this.Data.LineCells[l, 2003].SAn03qNPwP / 1E+08f + stockCost;
+						stockCost = this.Data.AltStockInfos[this.Data.StockInfos[k].Index - 1].X * this.Data.AltStockInfos[this.Data.StockInfos[k].Index - 1].Y * this.Data.LineCells[l, 2000].Id * this.Data.LineCells[l, 2003].Rate / 1E+08f + stockCost;
 					}
 				}
-				stockArea = (float)((double)stockQuantity * (double)this.Data.AltStockInfos[this.Data.StockInfos[k].ToK0X31vfT - 1].fHD0FjFBHF * this.Data.AltStockInfos[this.Data.StockInfos[k].ToK0X31vfT - 1].OHl06aNFZN / 1000000.0);
-				this.InputGrid.Cell(this.Data.StockInfos[k].ToK0X31vfT, 6).Text = (stockCost / stockArea).ToString(Resources2.StringTable.S4wXiBrYAx(37050));
+				stockArea = (float)((double)stockQuantity * (double)this.Data.AltStockInfos[this.Data.StockInfos[k].Index - 1].X * this.Data.AltStockInfos[this.Data.StockInfos[k].Index - 1].Y / 1000000.0);
+				this.InputGrid.Cell(this.Data.StockInfos[k].Index, 6).Text = (stockCost / stockArea).ToString(Resources2.StringTable.S4wXiBrYAx(37050));
 				this.ReportText = string.Concat(new object[]
 				{
 					this.ReportText,
-					this.Data.AltStockInfos[this.Data.StockInfos[k].ToK0X31vfT - 1].fHD0FjFBHF.ToString(),
+					this.Data.AltStockInfos[this.Data.StockInfos[k].Index - 1].X.ToString(),
 					Resources2.StringTable.S4wXiBrYAx(37058),
-					this.Data.AltStockInfos[this.Data.StockInfos[k].ToK0X31vfT - 1].OHl06aNFZN.ToString(),
+					this.Data.AltStockInfos[this.Data.StockInfos[k].Index - 1].Y.ToString(),
 					Resources2.StringTable.S4wXiBrYAx(37064),
 					stockQuantity,
 					Resources2.StringTable.S4wXiBrYAx(37070),

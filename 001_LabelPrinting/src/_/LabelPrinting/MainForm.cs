@@ -216,7 +216,7 @@ namespace LabelPrinting
 								this.Data.LineCells[target, cell].Quantity = piece;
 								this.Data.LineCells[target, 2000 + piece].Id = checked(this.Data.LineCells[target, 2000 + piece].Id + 1);
 								this.Data.IndexGrid[group, k].Remaining = checked(this.Data.IndexGrid[group, k].Remaining - 1);
-								this.Data.PlacedPieces[piece - 1].Width = checked(this.Data.PlacedPieces[piece - 1].Width - 1);
+								this.Data.PlacedPieces[piece - 1].Quantity = checked(this.Data.PlacedPieces[piece - 1].Quantity - 1);
 								break;
 							}
 						}
@@ -226,7 +226,7 @@ namespace LabelPrinting
 					{
 						if (this.Data.LineCells[target, k + 2001].Id > 0)
 						{
-							int possible = checked((int)Math.Round(Conversion.Int((double)this.Data.PlacedPieces[k].Width / (double)this.Data.LineCells[target, k + 2001].Id)));
+							int possible = checked((int)Math.Round(Conversion.Int((double)this.Data.PlacedPieces[k].Quantity / (double)this.Data.LineCells[target, k + 2001].Id)));
 							if (possible < repeat)
 							{
 								repeat = possible;
@@ -261,7 +261,7 @@ namespace LabelPrinting
 								{
 									this.Data.IndexGrid[group, k].Remaining = checked(this.Data.IndexGrid[group, k].Remaining - 1);
 									int piece = this.Data.IndexGrid[group, k].PieceNumber;
-									this.Data.PlacedPieces[piece - 1].Width = checked(this.Data.PlacedPieces[piece - 1].Width - 1);
+									this.Data.PlacedPieces[piece - 1].Quantity = checked(this.Data.PlacedPieces[piece - 1].Quantity - 1);
 									break;
 								}
 							}

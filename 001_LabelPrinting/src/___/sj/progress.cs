@@ -72,7 +72,7 @@ namespace VelvoLix
             MainForm base3 = (MainForm)this.Owner;
             if (this.labYhl.Text != "")
             {
-                base3.Data.IterationCount = 0;
+                base3.Data.Gap = 0;
             }
             else
             {

@@ -30,27 +30,27 @@ namespace LabelPrinting
             }
             for (int i = 0; i < this.Data.StockCount; i++)
             {
-                if (this.Data.LineCells[i, 2002].Index != 5)
+                if (this.Data.LineCells[i, 2002].Quantity != 5)
                 {
                     FlexCell.Cell cell = this.sourceGrid2.Cell(i + 1, 1);
-                    string text = Conversions.ToString(this.Data.PartInfos[this.Data.LineCells[i, 2001].Index - 1].Width) + Resources2.StringTable.GetString(36846) + Conversions.ToString(this.Data.PartInfos[this.Data.LineCells[i, 2001].Index - 1].Height);
+                    string text = Conversions.ToString(this.Data.PartInfos[this.Data.LineCells[i, 2001].Quantity - 1].Width) + Resources2.StringTable.GetString(36846) + Conversions.ToString(this.Data.PartInfos[this.Data.LineCells[i, 2001].Quantity - 1].Height);
                     string[] cellParts = new string[]
 					{
 						text,
 						Resources2.StringTable.GetString(36852),
-						Conversions.ToString(this.Data.LineCells[i, 2000].Quantity)
+						Conversions.ToString(this.Data.LineCells[i, 2000].Id)
 					};
                     cell.Text = string.Concat(cellParts);
                 }
                 else
                 {
                     FlexCell.Cell cell = this.sourceGrid2.Cell(i + 1, 1);
-                    string text2 = Conversions.ToString(this.Data.StockInfos[this.Data.LineCells[i, 2001].Index - 1].Width) + Resources2.StringTable.GetString(36858) + Conversions.ToString(this.Data.StockInfos[this.Data.LineCells[i, 2001].Index - 1].Height);
+                    string text2 = Conversions.ToString(this.Data.StockInfos[this.Data.LineCells[i, 2001].Quantity - 1].X) + Resources2.StringTable.GetString(36858) + Conversions.ToString(this.Data.StockInfos[this.Data.LineCells[i, 2001].Quantity - 1].Y);
                     string[] stockParts = new string[]
 					{
 						text2,
 						Resources2.StringTable.GetString(36864),
-						Conversions.ToString(this.Data.LineCells[i, 2000].Quantity)
+						Conversions.ToString(this.Data.LineCells[i, 2000].Id)
 					};
                     cell.Text = string.Concat(stockParts);
                 }
@@ -58,22 +58,22 @@ namespace LabelPrinting
                 float lineArea = 0f;
                 for (int j = 0; j <= 1999; j++)
                 {
-                    if (this.Data.LineCells[i, j].Index == 0)
+                    if (this.Data.LineCells[i, j].Quantity == 0)
                     {
                         break;
                     }
-                    lineCounts[this.Data.LineCells[i, j].Index - 1] += this.Data.LineCells[i, 2000].Quantity;
-                    totalCounts[this.Data.LineCells[i, j].Index - 1] += this.Data.LineCells[i, 2000].Quantity;
-                    lineArea = checked(this.Data.ActivePieces[this.Data.LineCells[i, j].Index - 1].X * this.Data.ActivePieces[this.Data.LineCells[i, j].Index - 1].Y) * this.Data.LineCells[i, 2000].Quantity + lineArea;
+                    lineCounts[this.Data.LineCells[i, j].Quantity - 1] += this.Data.LineCells[i, 2000].Id;
+                    totalCounts[this.Data.LineCells[i, j].Quantity - 1] += this.Data.LineCells[i, 2000].Id;
+                    lineArea = checked(this.Data.ActivePieces[this.Data.LineCells[i, j].Quantity - 1].Width * this.Data.ActivePieces[this.Data.LineCells[i, j].Quantity - 1].Height) * this.Data.LineCells[i, 2000].Id + lineArea;
                 }
                 float lineRate;
-                if (this.Data.LineCells[i, 2002].Index != 5)
+                if (this.Data.LineCells[i, 2002].Quantity != 5)
                 {
-                    lineRate = checked(lineArea / (float)this.Data.LineCells[i, 2000].Quantity / (float)this.Data.PartInfos[this.Data.LineCells[i, 2001].Index - 1].Width / (float)this.Data.PartInfos[this.Data.LineCells[i, 2001].Index - 1].Height * 100f);
+                    lineRate = checked(lineArea / (float)this.Data.LineCells[i, 2000].Id / (float)this.Data.PartInfos[this.Data.LineCells[i, 2001].Quantity - 1].Width / (float)this.Data.PartInfos[this.Data.LineCells[i, 2001].Quantity - 1].Height * 100f);
                 }
                 else
                 {
-                    lineRate = checked(lineArea / (float)this.Data.LineCells[i, 2000].Quantity / (float)this.Data.StockInfos[this.Data.LineCells[i, 2001].Index - 1].Width / (float)this.Data.StockInfos[this.Data.LineCells[i, 2001].Index - 1].Height * 100f);
+                    lineRate = checked(lineArea / (float)this.Data.LineCells[i, 2000].Id / (float)this.Data.StockInfos[this.Data.LineCells[i, 2001].Quantity - 1].X / (float)this.Data.StockInfos[this.Data.LineCells[i, 2001].Quantity - 1].Y * 100f);
                 }
                 this.Data.LineCells[i, 2003].Rate = lineRate;
                 this.sourceGrid2.Cell(i + 1, 2).Text = Strings.Format(lineRate, Resources2.StringTable.GetString(36870));
@@ -86,9 +86,9 @@ namespace LabelPrinting
                         FlexCell.Cell partsCell = this.sourceGrid2.Cell(i + 1, 3);
                         string[] groupParts = new string[7];
                         groupParts[0] = this.sourceGrid2.Cell(i + 1, 3).Text;
-                        groupParts[1] = Conversions.ToString(this.Groups[k].X);
+                        groupParts[1] = Conversions.ToString(this.Groups[k].Width);
                         groupParts[2] = Resources2.StringTable.GetString(36882);
-                        groupParts[3] = Conversions.ToString(this.Groups[k].Y);
+                        groupParts[3] = Conversions.ToString(this.Groups[k].Height);
                         groupParts[4] = Resources2.StringTable.GetString(36888);
                         groupParts[5] = Conversions.ToString(lineCounts[k]);
                         groupParts[6] = Resources2.StringTable.GetString(36894);
@@ -105,8 +105,8 @@ namespace LabelPrinting
                         splitCell.Text = string.Concat(splitParts);
                         if (this.SplitGrid.Cell(k + 1, 1).Text == "")
                         {
-                            this.SplitGrid.Cell(k + 1, 1).Text = this.Groups[k].X.ToString();
-                            this.SplitGrid.Cell(k + 1, 2).Text = this.Groups[k].Y.ToString();
+                            this.SplitGrid.Cell(k + 1, 1).Text = this.Groups[k].Width.ToString();
+                            this.SplitGrid.Cell(k + 1, 2).Text = this.Groups[k].Height.ToString();
                         }
                     }
                 }
@@ -119,24 +119,24 @@ namespace LabelPrinting
                     this.RowMembers.Add(i, members);
                 }
                 usedArea += lineArea;
-                if (this.Data.LineCells[i, 2002].Index != 5)
+                if (this.Data.LineCells[i, 2002].Quantity != 5)
                 {
-                    stockArea += checked(this.Data.PartInfos[this.Data.LineCells[i, 2001].Index - 1].Height * this.Data.PartInfos[this.Data.LineCells[i, 2001].Index - 1].Width) * this.Data.LineCells[i, 2000].Quantity;
-                    totalCost += checked(this.Data.PartInfos[this.Data.LineCells[i, 2001].Index - 1].Height * this.Data.PartInfos[this.Data.LineCells[i, 2001].Index - 1].Width * this.Data.LineCells[i, 2000].Quantity * this.Data.PartInfos[this.Data.LineCells[i, 2001].Index - 1].UnitPrice);
+                    stockArea += checked(this.Data.PartInfos[this.Data.LineCells[i, 2001].Quantity - 1].Height * this.Data.PartInfos[this.Data.LineCells[i, 2001].Quantity - 1].Width) * this.Data.LineCells[i, 2000].Id;
+                    totalCost += checked(this.Data.PartInfos[this.Data.LineCells[i, 2001].Quantity - 1].Height * this.Data.PartInfos[this.Data.LineCells[i, 2001].Quantity - 1].Width * this.Data.LineCells[i, 2000].Id * this.Data.PartInfos[this.Data.LineCells[i, 2001].Quantity - 1].UnitPrice);
                 }
                 else
                 {
-                    stockArea += checked(this.Data.StockInfos[this.Data.LineCells[i, 2001].Index - 1].Height * this.Data.StockInfos[this.Data.LineCells[i, 2001].Index - 1].Width) * this.Data.LineCells[i, 2000].Quantity;
-                    totalCost += checked(this.Data.StockInfos[this.Data.LineCells[i, 2001].Index - 1].Height * this.Data.StockInfos[this.Data.LineCells[i, 2001].Index - 1].Width * this.Data.LineCells[i, 2000].Quantity * this.Data.StockInfos[this.Data.LineCells[i, 2001].Index - 1].UnitPrice);
+                    stockArea += checked(this.Data.StockInfos[this.Data.LineCells[i, 2001].Quantity - 1].Y * this.Data.StockInfos[this.Data.LineCells[i, 2001].Quantity - 1].X) * this.Data.LineCells[i, 2000].Id;
+                    totalCost += checked(this.Data.StockInfos[this.Data.LineCells[i, 2001].Quantity - 1].Y * this.Data.StockInfos[this.Data.LineCells[i, 2001].Quantity - 1].X * this.Data.LineCells[i, 2000].Id * this.Data.StockInfos[this.Data.LineCells[i, 2001].Quantity - 1].UnitPrice);
                 }
                 for (int l = 0; l <= 21; l++)
                 {
-                    if (this.Data.EdgeCells[i, 1].Value > 0f && this.Data.EdgeCells[i, l].Kind == 1)
+                    if (this.Data.EdgeCells[i, 1].Value > 0f && this.Data.EdgeCells[i, l].Active == 1)
                     {
                         CutPlanner.Engine.CutData.CutEdge edge = this.Data.EdgeCells[i, l];
                         if (edge.Width >= float.Parse(this.ThresholdTextBox.Text) && edge.Height >= float.Parse(this.ThresholdTextBox.Text))
                         {
-                            edge.Value = this.Data.LineCells[i, 2000].Quantity;
+                            edge.Value = this.Data.LineCells[i, 2000].Id;
                             edges.Add(edge);
                         }
                     }
@@ -171,8 +171,8 @@ namespace LabelPrinting
             for (int n = 0; n < totalCounts.Length; n++)
             {
                 this.sourceGrid.Cell(n + 1, 5).Text = totalCounts[n].ToString();
-                this.sourceGrid.Cell(n + 1, 6).Text = checked(this.Groups[n].Width - totalCounts[n]).ToString();
-                this.SplitGrid.Cell(n + 1, 3).Text = this.Groups[n].Width.ToString();
+                this.sourceGrid.Cell(n + 1, 6).Text = checked(this.Groups[n].Quantity - totalCounts[n]).ToString();
+                this.SplitGrid.Cell(n + 1, 3).Text = this.Groups[n].Quantity.ToString();
                 this.Data.ActivePieces[n].Sequence = totalCounts[n];
                 totalPieces += totalCounts[n];
             }

@@ -11,17 +11,17 @@ namespace LabelPrinting
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private float OptimizeLayout(int startIndex, CutData.PartInfo region, CutData.PartInfo stock, float targetRatio, float usedArea, float baseScore, float tolerance)
 		{
-			cutResults[0].Used = 0;
-			cutResults[1].Used = 0;
-			cutResults[2].Used = 0;
-			cutResults[3].Used = 0;
-			cutResults[4].Used = 0;
-			cutResults[5].Used = 0;
-			cutResults[6].Used = 0;
-			cutResults[7].Used = 0;
+			cutResults[0].Active = 0;
+			cutResults[1].Active = 0;
+			cutResults[2].Active = 0;
+			cutResults[3].Active = 0;
+			cutResults[4].Active = 0;
+			cutResults[5].Active = 0;
+			cutResults[6].Active = 0;
+			cutResults[7].Active = 0;
 			if (region.Width >= elapsedTime & region.Height >= elapsedTime)
 			{
-				cutResults[0].Used = 1;
+				cutResults[0].Active = 1;
 				cutResults[0].Width = region.Width;
 				cutResults[0].Height = region.Height;
 				cutResults[0].X = 0f;
@@ -57,8 +57,8 @@ namespace LabelPrinting
 			topTrim = 0;
 			CutData.PartInfo bounds = region;
 			CutData.RectMargins area = default(CutData.RectMargins);
-			area.Left = bounds.Width;
-			area.Top = bounds.Height;
+			area.Width = bounds.Width;
+			area.Height = bounds.Height;
 			area.Right = bounds.Weight;
 			area.Bottom = bounds.Cost;
 			leftTrim = 0;
@@ -73,14 +73,14 @@ namespace LabelPrinting
 				}
 				for (i = 0; i <= 7; i++)
 				{
-					resultItems[i].Used = 0;
+					resultItems[i].Active = 0;
 				}
 				float fillArea = 0f;
 
-				if (area.Left > minLeft & area.Top > 0f)
+				if (area.Width > minLeft & area.Height > 0f)
 				{
-					int maxCount = checked((int)Math.Round((double)Conversion.Int((float)(area.Top + kerfWidth) / (float)(Data.ActivePieces[pieceIndex].SizeY + kerfWidth))));
-					if (area.Left >= Data.ActivePieces[pieceIndex].SizeX)
+					int maxCount = checked((int)Math.Round((double)Conversion.Int((float)(area.Height + kerfWidth) / (float)(Data.ActivePieces[pieceIndex].Height + kerfWidth))));
+					if (area.Width >= Data.ActivePieces[pieceIndex].Width)
 					{
 						if (maxCount > columnCount)
 						{
@@ -90,34 +90,34 @@ namespace LabelPrinting
 						{
 							for (i = 0; i < Data.Trim; i++)
 							{
-								Data.WastePieces[i].Count = 0;
+								Data.WastePieces[i].Quantity = 0;
 							}
-							int stockCount = Data.StockPieces[pieceIndex].Count;
-							if (checked(Data.ActivePieces[pieceIndex].Count - stockCount) >= count)
+							int stockCount = Data.StockPieces[pieceIndex].Quantity;
+							if (checked(Data.ActivePieces[pieceIndex].Quantity - stockCount) >= count)
 							{
-								Data.WastePieces[pieceIndex].Count = count;
+								Data.WastePieces[pieceIndex].Quantity = count;
 								float freeArea = 0f;
-								parts[1].Width = (float)(area.Left - Data.ActivePieces[pieceIndex].SizeX - kerfWidth);
-								parts[1].Height = (float)(count * (Data.ActivePieces[pieceIndex].SizeY + kerfWidth) - kerfWidth);
-								parts[1].Weight = (float)(Data.ActivePieces[pieceIndex].SizeX + kerfWidth);
+								parts[1].Width = (float)(area.Width - Data.ActivePieces[pieceIndex].Width - kerfWidth);
+								parts[1].Height = (float)(count * (Data.ActivePieces[pieceIndex].Height + kerfWidth) - kerfWidth);
+								parts[1].Weight = (float)(Data.ActivePieces[pieceIndex].Width + kerfWidth);
 								parts[1].Cost = 0f;
-								parts[2].Width = area.Left;
-								parts[2].Height = (float)(area.Top - count * (Data.ActivePieces[pieceIndex].SizeY + kerfWidth));
+								parts[2].Width = area.Width;
+								parts[2].Height = (float)(area.Height - count * (Data.ActivePieces[pieceIndex].Height + kerfWidth));
 								parts[2].Weight = 0f;
-								parts[2].Cost = (float)(count * (Data.ActivePieces[pieceIndex].SizeY + kerfWidth));
+								parts[2].Cost = (float)(count * (Data.ActivePieces[pieceIndex].Height + kerfWidth));
 								if (directionIndex == 0 | (parts[1].Width < columnWidthScale | parts[1].Width > cutHeight) & (parts[1].Height < columnWidthScale | parts[1].Height > cutHeight) & (parts[2].Width < columnWidthScale | parts[2].Width > cutHeight) & (parts[2].Height < columnWidthScale | parts[2].Height > cutHeight))
 								{
-									resultItems[0].Used = 0;
-									resultItems[1].Used = 0;
-									resultItems[2].Used = 0;
-									resultItems[3].Used = 0;
-									resultItems[4].Used = 0;
-									resultItems[5].Used = 0;
-									resultItems[6].Used = 0;
-									resultItems[7].Used = 0;
+									resultItems[0].Active = 0;
+									resultItems[1].Active = 0;
+									resultItems[2].Active = 0;
+									resultItems[3].Active = 0;
+									resultItems[4].Active = 0;
+									resultItems[5].Active = 0;
+									resultItems[6].Active = 0;
+									resultItems[7].Active = 0;
 									if (parts[1].Width >= elapsedTime & parts[1].Height >= elapsedTime)
 									{
-										resultItems[0].Used = 1;
+										resultItems[0].Active = 1;
 										resultItems[0].Width = parts[1].Width;
 										resultItems[0].Height = parts[1].Height;
 										resultItems[0].X = parts[1].Weight;
@@ -125,7 +125,7 @@ namespace LabelPrinting
 									}
 									if (parts[2].Width >= elapsedTime & parts[2].Height >= elapsedTime)
 									{
-										resultItems[4].Used = 1;
+										resultItems[4].Active = 1;
 										resultItems[4].Width = parts[2].Width;
 										resultItems[4].Height = parts[2].Height;
 										resultItems[4].X = parts[2].Weight;
@@ -133,11 +133,11 @@ namespace LabelPrinting
 									}
 									pieceHeight = sheetWidth + sheetHeight + pieceWidth;
 									int placedCount = count;
-									if (parts[1].Width < Data.RightPieces[0].SizeY | parts[1].Height < Data.RightPieces[0].SizeY)
+									if (parts[1].Width < Data.RightPieces[0].Height | parts[1].Height < Data.RightPieces[0].Height)
 									{
 										freeArea = parts[1].Width * parts[1].Height;
 									}
-									if (parts[2].Width < Data.RightPieces[0].SizeY | parts[2].Height < Data.RightPieces[0].SizeY)
+									if (parts[2].Width < Data.RightPieces[0].Height | parts[2].Height < Data.RightPieces[0].Height)
 									{
 										freeArea = freeArea + parts[2].Width * parts[2].Height;
 									}
@@ -161,9 +161,9 @@ namespace LabelPrinting
 										}
 										Data.VerticalLines[2004].Quantity = 0;
 										int lineCount = count;
-										if (checked(Data.ActivePieces[pieceIndex].Count - stockCount) < lineCount)
+										if (checked(Data.ActivePieces[pieceIndex].Quantity - stockCount) < lineCount)
 										{
-											lineCount = checked(Data.ActivePieces[pieceIndex].Count - stockCount);
+											lineCount = checked(Data.ActivePieces[pieceIndex].Quantity - stockCount);
 										}
 										leftTrim = lineCount;
 										gridColumns = pieceIndex;
@@ -174,13 +174,13 @@ namespace LabelPrinting
 											{
 												mainLines[i].Quantity = checked(pieceIndex + 1);
 												mainLines[i].X = 0f;
-												mainLines[i].Y = (float)((Data.ActivePieces[pieceIndex].SizeY + kerfWidth) * i);
+												mainLines[i].Y = (float)((Data.ActivePieces[pieceIndex].Height + kerfWidth) * i);
 												mainLines[i].StartSide = 0;
 											}
 										}
 										for (i = 0; i < lineCount; i++)
 										{
-											lineArea = (float)(lineArea + checked(Data.ActivePieces[mainLines[i].Quantity - 1].SizeX * Data.ActivePieces[mainLines[i].Quantity - 1].SizeY));
+											lineArea = (float)(lineArea + checked(Data.ActivePieces[mainLines[i].Quantity - 1].Width * Data.ActivePieces[mainLines[i].Quantity - 1].Height));
 										}
 										for (i = 0; i <= 1999; i++)
 										{
@@ -201,7 +201,7 @@ namespace LabelPrinting
 										seedValue = 0;
 										iterationCount = 0;
 										timeLimitSeconds = 0;
-										if (checked(parts[1].Width >= Data.LeftPieces[Data.Trim - 1].SizeY & parts[1].Height >= Data.LeftPieces[Data.Trim - 1].SizeY & parts[1].Width * parts[1].Height >= Data.TopPieces[Data.Trim - 1].SizeX * Data.TopPieces[Data.Trim - 1].SizeY))
+										if (checked(parts[1].Width >= Data.LeftPieces[Data.Trim - 1].Height & parts[1].Height >= Data.LeftPieces[Data.Trim - 1].Height & parts[1].Width * parts[1].Height >= Data.TopPieces[Data.Trim - 1].Width * Data.TopPieces[Data.Trim - 1].Height))
 										{
 											fillArea = ComputeBestFill(parts[1], stock, targetRatio, used, score, tolerance);
 											fillTotal = fillTotal + fillArea;
@@ -225,7 +225,7 @@ namespace LabelPrinting
 													firstLines[i] = Data.ShortLines[i];
 													checked
 													{
-														Data.WastePieces[firstLines[i].Quantity - 1].Count = Data.WastePieces[firstLines[i].Quantity - 1].Count + 1;
+														Data.WastePieces[firstLines[i].Quantity - 1].Quantity = Data.WastePieces[firstLines[i].Quantity - 1].Quantity + 1;
 													}
 													score = (float)(score + sheetWidths[checked(firstLines[i].Quantity - 1)]);
 												}
@@ -250,7 +250,7 @@ namespace LabelPrinting
 										freeArea = freeArea + parts[1].Width * parts[1].Height - fillArea;
 										if (1f - used / (stock.Width * stock.Height) + score + 1E-07 >= targetRatio + tolerance & 1f - (checked((placedCount - bestCount) * countWeight) + freeArea) / (bounds.Width * bounds.Height) + 1E-07 >= bestRatio | Mode == 1f)
 										{
-											if (checked(parts[2].Width >= Data.LeftPieces[Data.Trim - 1].SizeY & parts[2].Height >= Data.LeftPieces[Data.Trim - 1].SizeY & parts[2].Width * parts[2].Height >= Data.TopPieces[Data.Trim - 1].SizeX * Data.TopPieces[Data.Trim - 1].SizeY))
+											if (checked(parts[2].Width >= Data.LeftPieces[Data.Trim - 1].Height & parts[2].Height >= Data.LeftPieces[Data.Trim - 1].Height & parts[2].Width * parts[2].Height >= Data.TopPieces[Data.Trim - 1].Width * Data.TopPieces[Data.Trim - 1].Height))
 											{
 												fillTotal = fillTotal + ComputeBestFill(parts[2], stock, targetRatio, used, score, tolerance);
 												resultItems[4] = bestItems[0];
@@ -265,7 +265,7 @@ namespace LabelPrinting
 														secondLines[i] = Data.ShortLines[i];
 														checked
 														{
-															Data.WastePieces[secondLines[i].Quantity - 1].Count = Data.WastePieces[secondLines[i].Quantity - 1].Count + 1;
+															Data.WastePieces[secondLines[i].Quantity - 1].Quantity = Data.WastePieces[secondLines[i].Quantity - 1].Quantity + 1;
 														}
 													}
 													else
@@ -282,7 +282,7 @@ namespace LabelPrinting
 										int edgeCount = 0;
 										for (i = 0; i <= 7; i++)
 										{
-											if (resultItems[i].Used == 1)
+											if (resultItems[i].Active == 1)
 											{
 												edgeArea = edgeArea + resultItems[i].Width * resultItems[i].Height;
 												edgeCount = checked(edgeCount + 1);
@@ -363,11 +363,11 @@ namespace LabelPrinting
 					}
 				}
 
-				if (area.Left > minLeft & area.Top > 0f & Data.RotationLocked == 0)
+				if (area.Width > minLeft & area.Height > 0f & Data.RotationLocked == 0)
 				{
-					int maxCount = checked((int)Math.Round((double)Conversion.Int((float)(area.Left + kerfWidth) / (float)(Data.ActivePieces[pieceIndex].SizeY + kerfWidth))));
+					int maxCount = checked((int)Math.Round((double)Conversion.Int((float)(area.Width + kerfWidth) / (float)(Data.ActivePieces[pieceIndex].Height + kerfWidth))));
 					bool canPlace;
-					if (area.Top >= Data.ActivePieces[pieceIndex].SizeX)
+					if (area.Height >= Data.ActivePieces[pieceIndex].Width)
 					{
 						canPlace = Data.ActivePieces[pieceIndex].CanRotate;
 					}
@@ -385,33 +385,33 @@ namespace LabelPrinting
 						{
 							for (i = 0; i < Data.Trim; i++)
 							{
-								Data.WastePieces[i].Count = 0;
+								Data.WastePieces[i].Quantity = 0;
 							}
-							int stockCount = Data.StockPieces[pieceIndex].Count;
-							if (checked(Data.ActivePieces[pieceIndex].Count - stockCount) >= count)
+							int stockCount = Data.StockPieces[pieceIndex].Quantity;
+							if (checked(Data.ActivePieces[pieceIndex].Quantity - stockCount) >= count)
 							{
-								Data.WastePieces[pieceIndex].Count = count;
-								parts[1].Width = (float)(count * (Data.ActivePieces[pieceIndex].SizeY + kerfWidth) - kerfWidth);
-								parts[1].Height = (float)(area.Top - Data.ActivePieces[pieceIndex].SizeX - kerfWidth);
+								Data.WastePieces[pieceIndex].Quantity = count;
+								parts[1].Width = (float)(count * (Data.ActivePieces[pieceIndex].Height + kerfWidth) - kerfWidth);
+								parts[1].Height = (float)(area.Height - Data.ActivePieces[pieceIndex].Width - kerfWidth);
 								parts[1].Weight = 0f;
-								parts[1].Cost = (float)(Data.ActivePieces[pieceIndex].SizeX + kerfWidth);
-								parts[2].Width = (float)(area.Left - count * (Data.ActivePieces[pieceIndex].SizeY + kerfWidth));
-								parts[2].Height = area.Top;
-								parts[2].Weight = (float)(count * (Data.ActivePieces[pieceIndex].SizeY + kerfWidth));
+								parts[1].Cost = (float)(Data.ActivePieces[pieceIndex].Width + kerfWidth);
+								parts[2].Width = (float)(area.Width - count * (Data.ActivePieces[pieceIndex].Height + kerfWidth));
+								parts[2].Height = area.Height;
+								parts[2].Weight = (float)(count * (Data.ActivePieces[pieceIndex].Height + kerfWidth));
 								parts[2].Cost = 0f;
 								if (directionIndex == 0 | (parts[1].Width < columnWidthScale | parts[1].Width > cutHeight) & (parts[1].Height < columnWidthScale | parts[1].Height > cutHeight) & (parts[2].Width < columnWidthScale | parts[2].Width > cutHeight) & (parts[2].Height < columnWidthScale | parts[2].Height > cutHeight))
 								{
-									resultItems[0].Used = 0;
-									resultItems[1].Used = 0;
-									resultItems[2].Used = 0;
-									resultItems[3].Used = 0;
-									resultItems[4].Used = 0;
-									resultItems[5].Used = 0;
-									resultItems[6].Used = 0;
-									resultItems[7].Used = 0;
+									resultItems[0].Active = 0;
+									resultItems[1].Active = 0;
+									resultItems[2].Active = 0;
+									resultItems[3].Active = 0;
+									resultItems[4].Active = 0;
+									resultItems[5].Active = 0;
+									resultItems[6].Active = 0;
+									resultItems[7].Active = 0;
 									if (parts[1].Width >= elapsedTime & parts[1].Height >= elapsedTime)
 									{
-										resultItems[0].Used = 1;
+										resultItems[0].Active = 1;
 										resultItems[0].Width = parts[1].Width;
 										resultItems[0].Height = parts[1].Height;
 										resultItems[0].X = parts[1].Weight;
@@ -419,7 +419,7 @@ namespace LabelPrinting
 									}
 									if (parts[2].Width >= elapsedTime & parts[2].Height >= elapsedTime)
 									{
-										resultItems[4].Used = 1;
+										resultItems[4].Active = 1;
 										resultItems[4].Width = parts[2].Width;
 										resultItems[4].Height = parts[2].Height;
 										resultItems[4].X = parts[2].Weight;
@@ -428,11 +428,11 @@ namespace LabelPrinting
 									pieceHeight = sheetWidth + sheetHeight + pieceWidth;
 									float freeArea = 0f;
 									int placedCount = count;
-									if (parts[1].Width < Data.RightPieces[0].SizeY | parts[1].Height < Data.RightPieces[0].SizeY)
+									if (parts[1].Width < Data.RightPieces[0].Height | parts[1].Height < Data.RightPieces[0].Height)
 									{
 										freeArea = parts[1].Width * parts[1].Height;
 									}
-									if (parts[2].Width < Data.RightPieces[0].SizeY | parts[2].Height < Data.RightPieces[0].SizeY)
+									if (parts[2].Width < Data.RightPieces[0].Height | parts[2].Height < Data.RightPieces[0].Height)
 									{
 										freeArea = freeArea + parts[2].Width * parts[2].Height;
 									}
@@ -456,9 +456,9 @@ namespace LabelPrinting
 										}
 										Data.VerticalLines[2004].Quantity = 0;
 										int lineCount = count;
-										if (checked(Data.ActivePieces[pieceIndex].Count - stockCount) < lineCount)
+										if (checked(Data.ActivePieces[pieceIndex].Quantity - stockCount) < lineCount)
 										{
-											lineCount = checked(Data.ActivePieces[pieceIndex].Count - stockCount);
+											lineCount = checked(Data.ActivePieces[pieceIndex].Quantity - stockCount);
 										}
 										leftTrim = lineCount;
 										gridColumns = pieceIndex;
@@ -468,14 +468,14 @@ namespace LabelPrinting
 											for (i = 0; i < lineCount; i++)
 											{
 												mainLines[i].Quantity = checked(pieceIndex + 1);
-												mainLines[i].X = (float)((Data.ActivePieces[pieceIndex].SizeY + kerfWidth) * i);
+												mainLines[i].X = (float)((Data.ActivePieces[pieceIndex].Height + kerfWidth) * i);
 												mainLines[i].Y = 0f;
 												mainLines[i].StartSide = 1;
 											}
 										}
 										for (i = 0; i < lineCount; i++)
 										{
-											lineArea = (float)(lineArea + checked(Data.ActivePieces[mainLines[i].Quantity - 1].SizeX * Data.ActivePieces[mainLines[i].Quantity - 1].SizeY));
+											lineArea = (float)(lineArea + checked(Data.ActivePieces[mainLines[i].Quantity - 1].Width * Data.ActivePieces[mainLines[i].Quantity - 1].Height));
 										}
 										for (i = 0; i <= 1999; i++)
 										{
@@ -496,7 +496,7 @@ namespace LabelPrinting
 										seedValue = 0;
 										iterationCount = 0;
 										timeLimitSeconds = 0;
-										if (checked(parts[1].Width >= Data.LeftPieces[Data.Trim - 1].SizeY & parts[1].Height >= Data.LeftPieces[Data.Trim - 1].SizeY & parts[1].Width * parts[1].Height >= Data.TopPieces[Data.Trim - 1].SizeX * Data.TopPieces[Data.Trim - 1].SizeY))
+										if (checked(parts[1].Width >= Data.LeftPieces[Data.Trim - 1].Height & parts[1].Height >= Data.LeftPieces[Data.Trim - 1].Height & parts[1].Width * parts[1].Height >= Data.TopPieces[Data.Trim - 1].Width * Data.TopPieces[Data.Trim - 1].Height))
 										{
 											fillArea = ComputeBestFill(parts[1], stock, targetRatio, used, score, tolerance);
 											fillTotal = fillTotal + fillArea;
@@ -520,7 +520,7 @@ namespace LabelPrinting
 													firstLines[i] = Data.ShortLines[i];
 													checked
 													{
-														Data.WastePieces[firstLines[i].Quantity - 1].Count = Data.WastePieces[firstLines[i].Quantity - 1].Count + 1;
+														Data.WastePieces[firstLines[i].Quantity - 1].Quantity = Data.WastePieces[firstLines[i].Quantity - 1].Quantity + 1;
 													}
 													score = (float)(score + sheetWidths[checked(firstLines[i].Quantity - 1)]);
 												}
@@ -545,7 +545,7 @@ namespace LabelPrinting
 										freeArea = freeArea + parts[1].Width * parts[1].Height - fillArea;
 										if (1f - used / (stock.Width * stock.Height) + baseScore + 1E-07 >= targetRatio + tolerance & 1f - (checked((placedCount - bestCount) * countWeight) + freeArea) / (bounds.Width * bounds.Height) + 1E-07 >= bestRatio | Mode == 1f)
 										{
-											if (checked(parts[2].Width >= Data.LeftPieces[Data.Trim - 1].SizeY & parts[2].Height >= Data.LeftPieces[Data.Trim - 1].SizeY & parts[2].Width * parts[2].Height >= Data.TopPieces[Data.Trim - 1].SizeX * Data.TopPieces[Data.Trim - 1].SizeY))
+											if (checked(parts[2].Width >= Data.LeftPieces[Data.Trim - 1].Height & parts[2].Height >= Data.LeftPieces[Data.Trim - 1].Height & parts[2].Width * parts[2].Height >= Data.TopPieces[Data.Trim - 1].Width * Data.TopPieces[Data.Trim - 1].Height))
 											{
 												fillTotal = fillTotal + ComputeBestFill(parts[2], stock, targetRatio, used, score, tolerance);
 												resultItems[4] = bestItems[0];
@@ -560,7 +560,7 @@ namespace LabelPrinting
 														secondLines[i] = Data.ShortLines[i];
 														checked
 														{
-															Data.WastePieces[secondLines[i].Quantity - 1].Count = Data.WastePieces[secondLines[i].Quantity - 1].Count + 1;
+															Data.WastePieces[secondLines[i].Quantity - 1].Quantity = Data.WastePieces[secondLines[i].Quantity - 1].Quantity + 1;
 														}
 													}
 													else
@@ -577,7 +577,7 @@ namespace LabelPrinting
 										int edgeCount = 0;
 										for (i = 0; i <= 7; i++)
 										{
-											if (resultItems[i].Used == 1)
+											if (resultItems[i].Active == 1)
 											{
 												edgeArea = edgeArea + resultItems[i].Width * resultItems[i].Height;
 												edgeCount = checked(edgeCount + 1);
@@ -658,11 +658,11 @@ namespace LabelPrinting
 					}
 				}
 
-				if (area.Left > minLeft & area.Top > 0f & Data.RotationLocked == 0)
+				if (area.Width > minLeft & area.Height > 0f & Data.RotationLocked == 0)
 				{
-					int maxCount = checked((int)Math.Round((double)Conversion.Int((float)(area.Top + kerfWidth) / (float)(Data.ActivePieces[pieceIndex].SizeX + kerfWidth))));
+					int maxCount = checked((int)Math.Round((double)Conversion.Int((float)(area.Height + kerfWidth) / (float)(Data.ActivePieces[pieceIndex].Width + kerfWidth))));
 					bool canPlace;
-					if (area.Left >= Data.ActivePieces[pieceIndex].SizeY)
+					if (area.Width >= Data.ActivePieces[pieceIndex].Height)
 					{
 						canPlace = Data.ActivePieces[pieceIndex].CanRotate;
 					}
@@ -680,34 +680,34 @@ namespace LabelPrinting
 						{
 							for (i = 0; i < Data.Trim; i++)
 							{
-								Data.WastePieces[i].Count = 0;
+								Data.WastePieces[i].Quantity = 0;
 							}
-							int stockCount = Data.StockPieces[pieceIndex].Count;
-							if (checked(Data.ActivePieces[pieceIndex].Count - stockCount) >= count)
+							int stockCount = Data.StockPieces[pieceIndex].Quantity;
+							if (checked(Data.ActivePieces[pieceIndex].Quantity - stockCount) >= count)
 							{
-								Data.WastePieces[pieceIndex].Count = count;
+								Data.WastePieces[pieceIndex].Quantity = count;
 								float freeArea = 0f;
-								parts[1].Width = (float)(area.Left - Data.ActivePieces[pieceIndex].SizeY - kerfWidth);
-								parts[1].Height = (float)(count * (Data.ActivePieces[pieceIndex].SizeX + kerfWidth) - kerfWidth);
-								parts[1].Weight = (float)(Data.ActivePieces[pieceIndex].SizeY + kerfWidth);
+								parts[1].Width = (float)(area.Width - Data.ActivePieces[pieceIndex].Height - kerfWidth);
+								parts[1].Height = (float)(count * (Data.ActivePieces[pieceIndex].Width + kerfWidth) - kerfWidth);
+								parts[1].Weight = (float)(Data.ActivePieces[pieceIndex].Height + kerfWidth);
 								parts[1].Cost = 0f;
-								parts[2].Width = area.Left;
-								parts[2].Height = (float)(area.Top - count * (Data.ActivePieces[pieceIndex].SizeX + kerfWidth));
+								parts[2].Width = area.Width;
+								parts[2].Height = (float)(area.Height - count * (Data.ActivePieces[pieceIndex].Width + kerfWidth));
 								parts[2].Weight = 0f;
-								parts[2].Cost = (float)(count * (Data.ActivePieces[pieceIndex].SizeX + kerfWidth));
+								parts[2].Cost = (float)(count * (Data.ActivePieces[pieceIndex].Width + kerfWidth));
 								if (directionIndex == 0 | (parts[1].Width < columnWidthScale | parts[1].Width > cutHeight) & (parts[1].Height < columnWidthScale | parts[1].Height > cutHeight) & (parts[2].Width < columnWidthScale | parts[2].Width > cutHeight) & (parts[2].Height < columnWidthScale | parts[2].Height > cutHeight))
 								{
-									resultItems[0].Used = 0;
-									resultItems[1].Used = 0;
-									resultItems[2].Used = 0;
-									resultItems[3].Used = 0;
-									resultItems[4].Used = 0;
-									resultItems[5].Used = 0;
-									resultItems[6].Used = 0;
-									resultItems[7].Used = 0;
+									resultItems[0].Active = 0;
+									resultItems[1].Active = 0;
+									resultItems[2].Active = 0;
+									resultItems[3].Active = 0;
+									resultItems[4].Active = 0;
+									resultItems[5].Active = 0;
+									resultItems[6].Active = 0;
+									resultItems[7].Active = 0;
 									if (parts[1].Width >= elapsedTime & parts[1].Height >= elapsedTime)
 									{
-										resultItems[0].Used = 1;
+										resultItems[0].Active = 1;
 										resultItems[0].Width = parts[1].Width;
 										resultItems[0].Height = parts[1].Height;
 										resultItems[0].X = parts[1].Weight;
@@ -715,7 +715,7 @@ namespace LabelPrinting
 									}
 									if (parts[2].Width >= elapsedTime & parts[2].Height >= elapsedTime)
 									{
-										resultItems[4].Used = 1;
+										resultItems[4].Active = 1;
 										resultItems[4].Width = parts[2].Width;
 										resultItems[4].Height = parts[2].Height;
 										resultItems[4].X = parts[2].Weight;
@@ -723,11 +723,11 @@ namespace LabelPrinting
 									}
 									pieceHeight = sheetWidth + sheetHeight + pieceWidth;
 									int placedCount = count;
-									if (parts[1].Width < Data.RightPieces[0].SizeY | parts[1].Height < Data.RightPieces[0].SizeY)
+									if (parts[1].Width < Data.RightPieces[0].Height | parts[1].Height < Data.RightPieces[0].Height)
 									{
 										freeArea = parts[1].Width * parts[1].Height;
 									}
-									if (parts[2].Width < Data.RightPieces[0].SizeY | parts[2].Height < Data.RightPieces[0].SizeY)
+									if (parts[2].Width < Data.RightPieces[0].Height | parts[2].Height < Data.RightPieces[0].Height)
 									{
 										freeArea = freeArea + parts[2].Width * parts[2].Height;
 									}
@@ -751,9 +751,9 @@ namespace LabelPrinting
 										}
 										Data.VerticalLines[2004].Quantity = 0;
 										int lineCount = count;
-										if (checked(Data.ActivePieces[pieceIndex].Count - stockCount) < lineCount)
+										if (checked(Data.ActivePieces[pieceIndex].Quantity - stockCount) < lineCount)
 										{
-											lineCount = checked(Data.ActivePieces[pieceIndex].Count - stockCount);
+											lineCount = checked(Data.ActivePieces[pieceIndex].Quantity - stockCount);
 										}
 										leftTrim = lineCount;
 										gridColumns = pieceIndex;
@@ -764,13 +764,13 @@ namespace LabelPrinting
 											{
 												mainLines[i].Quantity = checked(pieceIndex + 1);
 												mainLines[i].X = 0f;
-												mainLines[i].Y = (float)((Data.ActivePieces[pieceIndex].SizeX + kerfWidth) * i);
+												mainLines[i].Y = (float)((Data.ActivePieces[pieceIndex].Width + kerfWidth) * i);
 												mainLines[i].StartSide = 1;
 											}
 										}
 										for (i = 0; i < lineCount; i++)
 										{
-											lineArea = (float)(lineArea + checked(Data.ActivePieces[mainLines[i].Quantity - 1].SizeX * Data.ActivePieces[mainLines[i].Quantity - 1].SizeY));
+											lineArea = (float)(lineArea + checked(Data.ActivePieces[mainLines[i].Quantity - 1].Width * Data.ActivePieces[mainLines[i].Quantity - 1].Height));
 										}
 										for (i = 0; i <= 1999; i++)
 										{
@@ -791,7 +791,7 @@ namespace LabelPrinting
 										seedValue = 0;
 										iterationCount = 0;
 										timeLimitSeconds = 0;
-										if (checked(parts[1].Width >= Data.LeftPieces[Data.Trim - 1].SizeY & parts[1].Height >= Data.LeftPieces[Data.Trim - 1].SizeY & parts[1].Width * parts[1].Height >= Data.TopPieces[Data.Trim - 1].SizeX * Data.TopPieces[Data.Trim - 1].SizeY))
+										if (checked(parts[1].Width >= Data.LeftPieces[Data.Trim - 1].Height & parts[1].Height >= Data.LeftPieces[Data.Trim - 1].Height & parts[1].Width * parts[1].Height >= Data.TopPieces[Data.Trim - 1].Width * Data.TopPieces[Data.Trim - 1].Height))
 										{
 											fillArea = ComputeBestFill(parts[1], stock, targetRatio, used, score, tolerance);
 											fillTotal = fillTotal + fillArea;
@@ -815,7 +815,7 @@ namespace LabelPrinting
 													firstLines[i] = Data.ShortLines[i];
 													checked
 													{
-														Data.WastePieces[firstLines[i].Quantity - 1].Count = Data.WastePieces[firstLines[i].Quantity - 1].Count + 1;
+														Data.WastePieces[firstLines[i].Quantity - 1].Quantity = Data.WastePieces[firstLines[i].Quantity - 1].Quantity + 1;
 													}
 													score = (float)(score + sheetWidths[checked(firstLines[i].Quantity - 1)]);
 												}
@@ -840,7 +840,7 @@ namespace LabelPrinting
 										freeArea = freeArea + parts[1].Width * parts[1].Height - fillArea;
 										if (1f - used / (stock.Width * stock.Height) + score + 1E-07 >= targetRatio + tolerance & 1f - (checked((placedCount - bestCount) * countWeight) + freeArea) / (bounds.Width * bounds.Height) + 1E-07 >= bestRatio | Mode == 1f)
 										{
-											if (checked(parts[2].Width >= Data.LeftPieces[Data.Trim - 1].SizeY & parts[2].Height >= Data.LeftPieces[Data.Trim - 1].SizeY & parts[2].Width * parts[2].Height >= Data.TopPieces[Data.Trim - 1].SizeX * Data.TopPieces[Data.Trim - 1].SizeY))
+											if (checked(parts[2].Width >= Data.LeftPieces[Data.Trim - 1].Height & parts[2].Height >= Data.LeftPieces[Data.Trim - 1].Height & parts[2].Width * parts[2].Height >= Data.TopPieces[Data.Trim - 1].Width * Data.TopPieces[Data.Trim - 1].Height))
 											{
 												fillTotal = fillTotal + ComputeBestFill(parts[2], stock, targetRatio, used, score, tolerance);
 												resultItems[4] = bestItems[0];
@@ -855,7 +855,7 @@ namespace LabelPrinting
 														secondLines[i] = Data.ShortLines[i];
 														checked
 														{
-															Data.WastePieces[secondLines[i].Quantity - 1].Count = Data.WastePieces[secondLines[i].Quantity - 1].Count + 1;
+															Data.WastePieces[secondLines[i].Quantity - 1].Quantity = Data.WastePieces[secondLines[i].Quantity - 1].Quantity + 1;
 														}
 													}
 													else
@@ -872,7 +872,7 @@ namespace LabelPrinting
 										int edgeCount = 0;
 										for (i = 0; i <= 7; i++)
 										{
-											if (resultItems[i].Used == 1)
+											if (resultItems[i].Active == 1)
 											{
 												edgeArea = edgeArea + resultItems[i].Width * resultItems[i].Height;
 												edgeCount = checked(edgeCount + 1);
@@ -953,10 +953,10 @@ namespace LabelPrinting
 					}
 				}
 
-				if (area.Left > minLeft & area.Top > 0f)
+				if (area.Width > minLeft & area.Height > 0f)
 				{
-					int maxCount = checked((int)Math.Round((double)Conversion.Int((float)(area.Left + kerfWidth) / (float)(Data.ActivePieces[pieceIndex].SizeX + kerfWidth))));
-					if (area.Top >= Data.ActivePieces[pieceIndex].SizeY)
+					int maxCount = checked((int)Math.Round((double)Conversion.Int((float)(area.Width + kerfWidth) / (float)(Data.ActivePieces[pieceIndex].Width + kerfWidth))));
+					if (area.Height >= Data.ActivePieces[pieceIndex].Height)
 					{
 						if (maxCount > columnCount)
 						{
@@ -966,34 +966,34 @@ namespace LabelPrinting
 						{
 							for (i = 0; i < Data.Trim; i++)
 							{
-								Data.WastePieces[i].Count = 0;
+								Data.WastePieces[i].Quantity = 0;
 							}
-							int stockCount = Data.StockPieces[pieceIndex].Count;
-							if (checked(Data.ActivePieces[pieceIndex].Count - stockCount) >= count)
+							int stockCount = Data.StockPieces[pieceIndex].Quantity;
+							if (checked(Data.ActivePieces[pieceIndex].Quantity - stockCount) >= count)
 							{
-								Data.WastePieces[pieceIndex].Count = count;
+								Data.WastePieces[pieceIndex].Quantity = count;
 								float freeArea = 0f;
-								parts[1].Width = (float)(count * (Data.ActivePieces[pieceIndex].SizeX + kerfWidth) - kerfWidth);
-								parts[1].Height = (float)(area.Top - Data.ActivePieces[pieceIndex].SizeY - kerfWidth);
+								parts[1].Width = (float)(count * (Data.ActivePieces[pieceIndex].Width + kerfWidth) - kerfWidth);
+								parts[1].Height = (float)(area.Height - Data.ActivePieces[pieceIndex].Height - kerfWidth);
 								parts[1].Weight = 0f;
-								parts[1].Cost = (float)(Data.ActivePieces[pieceIndex].SizeY + kerfWidth);
-								parts[2].Width = (float)(area.Left - count * (Data.ActivePieces[pieceIndex].SizeX + kerfWidth));
-								parts[2].Height = area.Top;
-								parts[2].Weight = (float)(count * (Data.ActivePieces[pieceIndex].SizeX + kerfWidth));
+								parts[1].Cost = (float)(Data.ActivePieces[pieceIndex].Height + kerfWidth);
+								parts[2].Width = (float)(area.Width - count * (Data.ActivePieces[pieceIndex].Width + kerfWidth));
+								parts[2].Height = area.Height;
+								parts[2].Weight = (float)(count * (Data.ActivePieces[pieceIndex].Width + kerfWidth));
 								parts[2].Cost = 0f;
 								if (directionIndex == 0 | (parts[1].Width < columnWidthScale | parts[1].Width > cutHeight) & (parts[1].Height < columnWidthScale | parts[1].Height > cutHeight) & (parts[2].Width < columnWidthScale | parts[2].Width > cutHeight) & (parts[2].Height < columnWidthScale | parts[2].Height > cutHeight))
 								{
-									resultItems[0].Used = 0;
-									resultItems[1].Used = 0;
-									resultItems[2].Used = 0;
-									resultItems[3].Used = 0;
-									resultItems[4].Used = 0;
-									resultItems[5].Used = 0;
-									resultItems[6].Used = 0;
-									resultItems[7].Used = 0;
+									resultItems[0].Active = 0;
+									resultItems[1].Active = 0;
+									resultItems[2].Active = 0;
+									resultItems[3].Active = 0;
+									resultItems[4].Active = 0;
+									resultItems[5].Active = 0;
+									resultItems[6].Active = 0;
+									resultItems[7].Active = 0;
 									if (parts[1].Width >= elapsedTime & parts[1].Height >= elapsedTime)
 									{
-										resultItems[0].Used = 1;
+										resultItems[0].Active = 1;
 										resultItems[0].Width = parts[1].Width;
 										resultItems[0].Height = parts[1].Height;
 										resultItems[0].X = parts[1].Weight;
@@ -1001,7 +1001,7 @@ namespace LabelPrinting
 									}
 									if (parts[2].Width >= elapsedTime & parts[2].Height >= elapsedTime)
 									{
-										resultItems[4].Used = 1;
+										resultItems[4].Active = 1;
 										resultItems[4].Width = parts[2].Width;
 										resultItems[4].Height = parts[2].Height;
 										resultItems[4].X = parts[2].Weight;
@@ -1009,11 +1009,11 @@ namespace LabelPrinting
 									}
 									pieceHeight = sheetWidth + sheetHeight + pieceWidth;
 									int placedCount = count;
-									if (parts[1].Width < Data.RightPieces[0].SizeY | parts[1].Height < Data.RightPieces[0].SizeY)
+									if (parts[1].Width < Data.RightPieces[0].Height | parts[1].Height < Data.RightPieces[0].Height)
 									{
 										freeArea = parts[1].Width * parts[1].Height;
 									}
-									if (parts[2].Width < Data.RightPieces[0].SizeY | parts[2].Height < Data.RightPieces[0].SizeY)
+									if (parts[2].Width < Data.RightPieces[0].Height | parts[2].Height < Data.RightPieces[0].Height)
 									{
 										freeArea = freeArea + parts[2].Width * parts[2].Height;
 									}
@@ -1037,9 +1037,9 @@ namespace LabelPrinting
 										}
 										Data.VerticalLines[2004].Quantity = 0;
 										int lineCount = count;
-										if (checked(Data.ActivePieces[pieceIndex].Count - stockCount) < lineCount)
+										if (checked(Data.ActivePieces[pieceIndex].Quantity - stockCount) < lineCount)
 										{
-											lineCount = checked(Data.ActivePieces[pieceIndex].Count - stockCount);
+											lineCount = checked(Data.ActivePieces[pieceIndex].Quantity - stockCount);
 										}
 										leftTrim = lineCount;
 										gridColumns = pieceIndex;
@@ -1049,14 +1049,14 @@ namespace LabelPrinting
 											for (i = 0; i < lineCount; i++)
 											{
 												mainLines[i].Quantity = checked(pieceIndex + 1);
-												mainLines[i].X = (float)((Data.ActivePieces[pieceIndex].SizeX + kerfWidth) * i);
+												mainLines[i].X = (float)((Data.ActivePieces[pieceIndex].Width + kerfWidth) * i);
 												mainLines[i].Y = 0f;
 												mainLines[i].StartSide = 0;
 											}
 										}
 										for (i = 0; i < lineCount; i++)
 										{
-											lineArea = (float)(lineArea + checked(Data.ActivePieces[mainLines[i].Quantity - 1].SizeX * Data.ActivePieces[mainLines[i].Quantity - 1].SizeY));
+											lineArea = (float)(lineArea + checked(Data.ActivePieces[mainLines[i].Quantity - 1].Width * Data.ActivePieces[mainLines[i].Quantity - 1].Height));
 										}
 										for (i = 0; i <= 1999; i++)
 										{
@@ -1077,7 +1077,7 @@ namespace LabelPrinting
 										seedValue = 0;
 										iterationCount = 0;
 										timeLimitSeconds = 0;
-										if (checked(parts[1].Width >= Data.LeftPieces[Data.Trim - 1].SizeY & parts[1].Height >= Data.LeftPieces[Data.Trim - 1].SizeY & parts[1].Width * parts[1].Height >= Data.TopPieces[Data.Trim - 1].SizeX * Data.TopPieces[Data.Trim - 1].SizeY))
+										if (checked(parts[1].Width >= Data.LeftPieces[Data.Trim - 1].Height & parts[1].Height >= Data.LeftPieces[Data.Trim - 1].Height & parts[1].Width * parts[1].Height >= Data.TopPieces[Data.Trim - 1].Width * Data.TopPieces[Data.Trim - 1].Height))
 										{
 											fillArea = ComputeBestFill(parts[1], stock, targetRatio, used, score, tolerance);
 											fillTotal = fillTotal + fillArea;
@@ -1101,7 +1101,7 @@ namespace LabelPrinting
 													firstLines[i] = Data.ShortLines[i];
 													checked
 													{
-														Data.WastePieces[firstLines[i].Quantity - 1].Count = Data.WastePieces[firstLines[i].Quantity - 1].Count + 1;
+														Data.WastePieces[firstLines[i].Quantity - 1].Quantity = Data.WastePieces[firstLines[i].Quantity - 1].Quantity + 1;
 													}
 													score = (float)(score + sheetWidths[checked(firstLines[i].Quantity - 1)]);
 												}
@@ -1126,7 +1126,7 @@ namespace LabelPrinting
 										freeArea = freeArea + parts[1].Width * parts[1].Height - fillArea;
 										if (1f - used / (stock.Width * stock.Height) + score + 1E-07 >= targetRatio + tolerance & 1f - (checked((placedCount - bestCount) * countWeight) + freeArea) / (bounds.Width * bounds.Height) + 1E-07 >= bestRatio | Mode == 1f)
 										{
-											if (checked(parts[2].Width >= Data.LeftPieces[Data.Trim - 1].SizeY & parts[2].Height >= Data.LeftPieces[Data.Trim - 1].SizeY & parts[2].Width * parts[2].Height >= Data.TopPieces[Data.Trim - 1].SizeX * Data.TopPieces[Data.Trim - 1].SizeY))
+											if (checked(parts[2].Width >= Data.LeftPieces[Data.Trim - 1].Height & parts[2].Height >= Data.LeftPieces[Data.Trim - 1].Height & parts[2].Width * parts[2].Height >= Data.TopPieces[Data.Trim - 1].Width * Data.TopPieces[Data.Trim - 1].Height))
 											{
 												fillTotal = fillTotal + ComputeBestFill(parts[2], stock, targetRatio, used, score, tolerance);
 												resultItems[4] = bestItems[0];
@@ -1141,7 +1141,7 @@ namespace LabelPrinting
 														secondLines[i] = Data.ShortLines[i];
 														checked
 														{
-															Data.WastePieces[secondLines[i].Quantity - 1].Count = Data.WastePieces[secondLines[i].Quantity - 1].Count + 1;
+															Data.WastePieces[secondLines[i].Quantity - 1].Quantity = Data.WastePieces[secondLines[i].Quantity - 1].Quantity + 1;
 														}
 													}
 													else
@@ -1158,7 +1158,7 @@ namespace LabelPrinting
 										int edgeCount = 0;
 										for (i = 0; i <= 7; i++)
 										{
-											if (resultItems[i].Used == 1)
+											if (resultItems[i].Active == 1)
 											{
 												edgeArea = edgeArea + resultItems[i].Width * resultItems[i].Height;
 												edgeCount = checked(edgeCount + 1);

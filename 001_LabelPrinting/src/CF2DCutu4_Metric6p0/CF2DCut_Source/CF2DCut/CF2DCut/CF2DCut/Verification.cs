@@ -13,16 +13,16 @@ namespace LabelPrinting
             int i = checked(s + 1);
             if (i > 0)
             {
-                if (Data.LineCells[i - 1, 2001].siz > 0)
+                if (Data.LineCells[i - 1, 2001].Quantity > 0)
                 {
-                    if (Data.LineCells[i - 1, 2002].siz != 5)
+                    if (Data.LineCells[i - 1, 2002].Quantity != 5)
                     {
 
-                        TargetTextBox.Text = Data.PartInfos[Data.LineCells[i - 1, 2001].siz - 1].lng.ToString() + " × " + Data.PartInfos[Data.LineCells[i - 1, 2001].siz - 1].wid.ToString() + "   " + Data.LineCells[i - 1, 2000].wgt.ToString();
+                        TargetTextBox.Text = Data.PartInfos[Data.LineCells[i - 1, 2001].Quantity - 1].Width.ToString() + " × " + Data.PartInfos[Data.LineCells[i - 1, 2001].Quantity - 1].Height.ToString() + "   " + Data.LineCells[i - 1, 2000].Id.ToString();
                     }
                     else
                     {
-                        TargetTextBox.Text = Data.StockInfos[Data.LineCells[i - 1, 2001].siz - 1].lng.ToString() + " × " + Data.StockInfos[Data.LineCells[i - 1, 2001].siz - 1].wid.ToString() + "   " + Data.LineCells[i - 1, 2000].wgt.ToString() + "本";
+                        TargetTextBox.Text = Data.StockInfos[Data.LineCells[i - 1, 2001].Quantity - 1].X.ToString() + " × " + Data.StockInfos[Data.LineCells[i - 1, 2001].Quantity - 1].Y.ToString() + "   " + Data.LineCells[i - 1, 2000].Id.ToString() + "本";
                     }
                 }
                 var g = ThirdPanel.CreateGraphics();

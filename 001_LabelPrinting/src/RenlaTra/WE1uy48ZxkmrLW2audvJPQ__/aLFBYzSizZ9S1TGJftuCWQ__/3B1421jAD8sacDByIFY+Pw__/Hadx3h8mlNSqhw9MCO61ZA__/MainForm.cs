@@ -294,24 +294,24 @@ namespace LabelPrinting
             {
                 if (sourceGrid.Cell(imgCount + 1, 1) == null || sourceGrid.Cell(imgCount + 1, 1).Text == "")
                     break;
-                Groups[imgCount].Height = imgCount + 1;
-                Groups[imgCount].X = (float)Conversion.Val(sourceGrid.Cell(imgCount + 1, 1).Text);
-                Groups[imgCount].Y = (float)Conversion.Val(sourceGrid.Cell(imgCount + 1, 2).Text);
-                Groups[imgCount].Width = (int)Math.Round(
+                Groups[imgCount].Id = imgCount + 1;
+                Groups[imgCount].Width = (float)Conversion.Val(sourceGrid.Cell(imgCount + 1, 1).Text);
+                Groups[imgCount].Height = (float)Conversion.Val(sourceGrid.Cell(imgCount + 1, 2).Text);
+                Groups[imgCount].Quantity = (int)Math.Round(
                     Conversion.Val(sourceGrid.Cell(imgCount + 1, 3).Text));
                 Groups[imgCount].Text = sourceGrid.Cell(imgCount + 1, 4).Text;
                 Groups[imgCount].Sequence = 0;
-                Groups[imgCount].IsRotated = sourceGrid.Cell(imgCount + 1, 7).BooleanValue;
+                Groups[imgCount].CanRotate = sourceGrid.Cell(imgCount + 1, 7).BooleanValue;
                 ItemRows.Add(new List<string>
                                {
-                                   Groups[imgCount].X.ToString(), 
-                                   Groups[imgCount].Y.ToString(), 
                                    Groups[imgCount].Width.ToString(), 
+                                   Groups[imgCount].Height.ToString(), 
+                                   Groups[imgCount].Quantity.ToString(), 
                                    Groups[imgCount].Text.ToString(), 
                                    StringTable.S4wXiBrYAx(36074), 
                                    sourceGrid.Cell(imgCount + 1, 7).Text
                                });
-                AbsJNtTeUk = AbsJNtTeUk + Groups[imgCount].Width;
+                AbsJNtTeUk = AbsJNtTeUk + Groups[imgCount].Quantity;
             }
             if (imgCount == 0)
             {
@@ -338,7 +338,7 @@ namespace LabelPrinting
                     sourceSegments[imgCount].Width = (float)Conversion.Val(InfoGrid.Cell(imgCount + 1, 2).Text);
                     sourceSegments[imgCount].Height = (float)Conversion.Val(InfoGrid.Cell(imgCount + 1, 3).Text);
                     sourceSegments[imgCount].Number = tempInt32;
-                    sourceSegments[imgCount].Score = (float)Conversion.Val(InfoGrid.Cell(imgCount + 1, 8).Text);
+                    sourceSegments[imgCount].UnitPrice = (float)Conversion.Val(InfoGrid.Cell(imgCount + 1, 8).Text);
                     sourceSegments[imgCount].Label = InfoGrid.Cell(imgCount + 1, 7).BooleanValue.ToString();
                     PrimaryRows.Add(new List<string>
                                    {
@@ -372,7 +372,7 @@ namespace LabelPrinting
                     orderLines[imgCount].Number = (int)Math.Round(
                         Conversion.Val(InputGrid.Cell(imgCount + 1, 4).Text));
                     orderLines[imgCount].Offset = 0;
-                    orderLines[imgCount].Scale = (float)Conversion.Val(InputGrid.Cell(imgCount + 1, 8).Text);
+                    orderLines[imgCount].UnitPrice = (float)Conversion.Val(InputGrid.Cell(imgCount + 1, 8).Text);
                     orderLines[imgCount].Label = InputGrid.Cell(imgCount + 1, 7).BooleanValue.ToString();
                     SecondaryRows.Add(new List<string>
                                    {
