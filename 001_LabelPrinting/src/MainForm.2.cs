@@ -203,8 +203,8 @@ namespace LabelPrinting
 				renderer.GetImage();
 				Candidate candidate =
 					(Candidate)groupList[k];
-				double width = candidate.GetTotal().fZwF2D7H12();
-				double height = candidate.GetTotal().CPoFuLwKEV();
+				double width = candidate.GetTotal().GetWidth();
+				double height = candidate.GetTotal().GetHeight();
 				double ratio = Math.Min(((double)(pictureBox2.Width - pagewidth) / width), ((double)(pictureBox2.Height - 5) / height));
 				float textX = (float)(width * ratio);
 				float textY = 2f;

@@ -206,7 +206,7 @@ namespace Geometry
 			{
 				int num2 = 0;
 				int num3 = 0;
-				if (Conversions.ToBoolean(NewLateBinding.LateGet(items[i], null, "ObOmHep7Sw", new object[0], null, null, null)))
+				if (Conversions.ToBoolean(NewLateBinding.LateGet(items[i], null, "GetEnabled", new object[0], null, null, null)))
 				{
 					if (!this.TryGetRange((Combat.Item)items[i], true, ref num2, ref num3) & !this.TryGetRange((Combat.Item)items[i], false, ref num2, ref num3))
 					{

@@ -31,6 +31,25 @@ namespace Microsoft.VisualBasic.CompilerServices
 			return Value.ToString("G", CultureInfo.CurrentCulture);
 		}
 
+		/// <summary>Text as is (Nothing stays Nothing), a bool as True/False, a number or date in the current culture;
+		/// any other value throws InvalidCastException.</summary>
+		public static string ToString(object Value)
+		{
+			if (Value == null || Value is string)
+			{
+				return (string)Value;
+			}
+			if (Value is bool)
+			{
+				return ToString((bool)Value);
+			}
+			if (Value is IConvertible && !(Value is DBNull))
+			{
+				return ((IConvertible)Value).ToString(CultureInfo.CurrentCulture);
+			}
+			throw new InvalidCastException(string.Format("Conversion from type '{0}' to type 'String' is not valid.", Value.GetType().Name));
+		}
+
 		/// <summary>Reads a number in the current culture (or "&amp;H"/"&amp;O"); null is 0, any other text that is no number
 		/// (the empty one too) throws InvalidCastException.</summary>
 		public static double ToDouble(string Value)

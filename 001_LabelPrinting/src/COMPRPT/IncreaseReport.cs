@@ -129,7 +129,7 @@ namespace Combat
             id = value;
         }
 
-        internal bool GetEnabled()
+        public bool GetEnabled()
         {
             return enabled;
         }

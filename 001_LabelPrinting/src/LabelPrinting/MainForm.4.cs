@@ -179,11 +179,11 @@ namespace LabelPrinting
 			{
 				var optimizer = new CuttingPlanner.CuttingOptimizer(remainingPieces[fuaJAXAS83 + 1], remainingItems[fuaJAXAS83 + 1]);
 				var options = optimizer;
-				options.eZnqBhhuR0(averageYield);
-				options.Dx2qf3uniQ(0d);
-				options.ELfqcVPu39(columnWidthIndex);
-				options.l0JqjRsJCa();
-				var sheet = optimizer.dISq8r4RNF();
+				options.SetCompletionThreshold(averageYield);
+				options.SetWasteTolerance(0d);
+				options.SetMaxIterations(columnWidthIndex);
+				options.Optimize();
+				var sheet = optimizer.GetBestLayout();
 				if (sheet == null)
 				{
 					break;
@@ -212,11 +212,11 @@ namespace LabelPrinting
 			{
 				var optimizer = new CuttingPlanner.CuttingOptimizer(remainingPieces[fuaJAXAS83 + 2], remainingItems[fuaJAXAS83 + 2]);
 				var options = optimizer;
-				options.eZnqBhhuR0(0.9);
-				options.Dx2qf3uniQ(20d);
-				options.ELfqcVPu39(columnWidthIndex);
-				options.l0JqjRsJCa();
-				var sheet = optimizer.dISq8r4RNF();
+				options.SetCompletionThreshold(0.9);
+				options.SetWasteTolerance(20d);
+				options.SetMaxIterations(columnWidthIndex);
+				options.Optimize();
+				var sheet = optimizer.GetBestLayout();
 				if (sheet == null)
 				{
 					break;
@@ -268,14 +268,14 @@ namespace LabelPrinting
 				var lastUnit = pieceList.Count - 1;
 				for (var i = 0; i <= lastUnit; i++)
 				{
-					var result = new GQOTELniO40aNGPpoJ.tXRK98Ubba2rekkiSC((Geometry.Unit)pieceList[i]);
+					var result = new GQOTELniO40aNGPpoJ.CountedUnit((Geometry.Unit)pieceList[i]);
 					vehicleResults.Add(result);
 				}
 				var lastGroup = groupList.Count - 1;
 				for (var i = 0; i <= lastGroup; i++)
 				{
 					var candidate = (Model.Candidate)groupList[i];
-					((GQOTELniO40aNGPpoJ.tXRK98Ubba2rekkiSC)LookupHelper.FindByKey(candidate.GetTotal().GetId(), vehicleResults)).AddCount(candidate.Rank(), candidate.Residual());
+					((GQOTELniO40aNGPpoJ.CountedUnit)LookupHelper.FindByKey(candidate.GetTotal().GetId(), vehicleResults)).AddCount(candidate.Rank(), candidate.Residual());
 				}
 				ReportMode = 0;
 				RefreshGrids();
@@ -412,7 +412,7 @@ namespace LabelPrinting
 			var lastResult = vehicleResults.Count - 1;
 			for (i = 0; i <= lastResult; i++)
 			{
-				var unit = (GQOTELniO40aNGPpoJ.tXRK98Ubba2rekkiSC)vehicleResults[i];
+				var unit = (GQOTELniO40aNGPpoJ.CountedUnit)vehicleResults[i];
 				grid.Cell(i + 1, 1).Text = unit.GetLabel();
 				grid.Cell(i + 1, 2).Text = Conversions.ToString(unit.GetWidth());
 				grid.Cell(i + 1, 3).Text = Conversions.ToString(unit.GetHeight());
@@ -440,7 +440,7 @@ namespace LabelPrinting
 				cells.Cell(i + 1, 1).Text = Conversions.ToString(consumable.GetLength());
 				cells.Cell(i + 1, 2).Text = Conversions.ToString(consumable.GetWidth());
 				cells.Cell(i + 1, 3).Text = Conversions.ToString(consumable.GetCategory());
-				cells.Cell(i + 1, 4).Text = Conversions.ToString(consumable.l3LqTCDE9u);
+				cells.Cell(i + 1, 4).Text = Conversions.ToString(consumable.OriginalLabel);
 				cells.Cell(i + 1, 5).Text = Conversions.ToString(consumable.GetConsumed());
 				cells.Cell(i + 1, 6).Text = Conversions.ToString(consumable.GetRemaining());
 				cells.Cell(i + 1, 7).Text = Conversions.ToString(consumable.GetEnabled());
