@@ -15,10 +15,11 @@ namespace LabelPrinting
 {
     partial class MainForm : Form
     {
+        private Dictionary<int, List<string>> editedRows;
 
         void OnExportMainGridClick(object sender, EventArgs e)
         {
-            ExportGrid(sourceGrid);
+            InsertGridRow(sourceGrid);
         }
         void OnPrintMainGridClick(object sender, EventArgs e)
         {
@@ -26,7 +27,7 @@ namespace LabelPrinting
         }
         void OnExportDetailGridClick(object sender, EventArgs e)
         {
-            ExportGrid(InfoGrid);
+            InsertGridRow(InfoGrid);
         }
         void OnPrintDetailGridClick(object sender, EventArgs e)
         {
@@ -204,7 +205,7 @@ namespace LabelPrinting
                     sourceGrid.Rows = 2;
                 }
                 //参数重置
-                PartsLabel5.Text = "";
+                UtilizationLabel.Text = "";
                 PartsLabel6.Text = "";
                 FirstValueLabel.Text = "";
                 FirstHeaderLabel.Text = "";
@@ -224,13 +225,13 @@ namespace LabelPrinting
                         MarginTextBox.Text = peijian[1];
                         DepthTextBox.Text = peijian[2];
                         HeightTextBox2.Text = peijian[3];
-                        WidthTextBox2.Text = peijian[4];
+                        BottomTextBox.Text = peijian[4];
                         EnableCheckBox2.Checked = Convert.ToBoolean(peijian[5]);
                         TargetComboBox.Text = peijian[6];
                         EnableCheckBox1.Checked = Convert.ToBoolean(peijian[7]);
                         EnableCheckBox2.Checked = Convert.ToBoolean(peijian[8]);
                         SourceComboBox.Text = peijian[9];
-                        PartsLabel5.Text = peijian[10];
+                        UtilizationLabel.Text = peijian[10];
                         PartsLabel6.Text = peijian[11];
                         FirstValueLabel.Text = peijian[12];
                         FirstHeaderLabel.Text = peijian[13];

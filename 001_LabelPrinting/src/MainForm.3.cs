@@ -41,16 +41,16 @@ namespace LabelPrinting
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void RefreshGridView(object sender, EventArgs e)
 		{
-			this.NGYPRI0I1e(sourceGrid);
-			this.NGYPRI0I1e(sourceGrid);
-			this.NGYPRI0I1e(sourceGrid);
-			this.NGYPRI0I1e(sourceGrid);
-			this.NGYPRI0I1e(sourceGrid);
-			this.NGYPRI0I1e(sourceGrid);
-			this.NGYPRI0I1e(sourceGrid);
-			this.NGYPRI0I1e(sourceGrid);
-			this.NGYPRI0I1e(sourceGrid);
-			this.NGYPRI0I1e(sourceGrid);
+			this.InsertGridRow(sourceGrid);
+			this.InsertGridRow(sourceGrid);
+			this.InsertGridRow(sourceGrid);
+			this.InsertGridRow(sourceGrid);
+			this.InsertGridRow(sourceGrid);
+			this.InsertGridRow(sourceGrid);
+			this.InsertGridRow(sourceGrid);
+			this.InsertGridRow(sourceGrid);
+			this.InsertGridRow(sourceGrid);
+			this.InsertGridRow(sourceGrid);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

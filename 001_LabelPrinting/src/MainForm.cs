@@ -366,6 +366,9 @@ namespace LabelPrinting {
         ToolStripStatusLabel ReportStatusLabel2;
         ToolStripStatusLabel ReportStatusLabel3;
         FlexCell.Grid ExportGrid;
+        Label UtilizationLabel;
+        TextBox SpacingTextBox;
+        TextBox BottomTextBox;
         ToolStripButton ReportButton12;
         RadioButton ReportRadioButton1;
         RadioButton ReportRadioButton2;
@@ -401,6 +404,9 @@ namespace LabelPrinting {
 
         internal string[] ReportFields;
         private static string dataFilePath;
+        private string appDirectory;
+        private int fuaJAXAS83;
+        private float FASu0FNMAR;
         private string currentFileName;
         private int exportIndex;
         internal string SelectedLayout;

@@ -92,12 +92,12 @@ namespace LabelPrinting
 			SumRowsByKey();
 			if(ResultGrid.Rows>1)
 			{
-				ResultGrid.Range(1,1,ResultGrid.Rows-1,3).Sort(3,SortTypeEnum.NUMERIC,SortEnum.DESCENDING);
-				ResultGrid.Range(1,1,ResultGrid.Rows-1,3).Sort(2,SortTypeEnum.NUMERIC,SortEnum.DESCENDING);
-				ResultGrid.Range(1,1,ResultGrid.Rows-1,3).Sort(1,SortTypeEnum.NUMERIC,SortEnum.DESCENDING);
+				ResultGrid.Range(1,1,ResultGrid.Rows-1,3).Sort(3,SortTypeEnum.Numeric,SortEnum.Descending);
+				ResultGrid.Range(1,1,ResultGrid.Rows-1,3).Sort(2,SortTypeEnum.Numeric,SortEnum.Descending);
+				ResultGrid.Range(1,1,ResultGrid.Rows-1,3).Sort(1,SortTypeEnum.Numeric,SortEnum.Descending);
 			}
 			
-			vuCN0dSTIZ.Text = (partArea / sumPlateArea).ToString(Resources2.StringTable.S4wXiBrYAx(38706));
+			UtilizationLabel.Text = (partArea / sumPlateArea).ToString(Resources2.StringTable.S4wXiBrYAx(38706));
 			PartsLabel6.Text = ((partArea - xsflRebateHeight) / (sumPlateArea - xsflPlateHeight)).ToString(Resources2.StringTable.S4wXiBrYAx(38714));
 			FirstValueLabel.Text=partCount.ToString();
 			FirstHeaderLabel.Text=partArea.ToString(Resources2.StringTable.S4wXiBrYAx(38722));
@@ -105,7 +105,7 @@ namespace LabelPrinting
 			ExtendedTotalLabel.Text=Resources2.StringTable.S4wXiBrYAx(38738);
             summaryLabel.Text = sheetCount + Resources2.StringTable.S4wXiBrYAx(38744) + groupList.Count;
 						
-			ReportFields[10]=vuCN0dSTIZ.Text;
+			ReportFields[10]=UtilizationLabel.Text;
 			ReportFields[11]=PartsLabel6.Text;
 			ReportFields[12]=FirstValueLabel.Text;
 			ReportFields[13]=FirstHeaderLabel.Text;
@@ -114,7 +114,7 @@ namespace LabelPrinting
 			ReportFields[16]=summaryLabel.Text;
             ReportFields[17] = Resources2.StringTable.S4wXiBrYAx(38750);
 			sourceGrid2.Range(sourceGrid2.Rows-1,1,sourceGrid2.Rows-1,3).Merge();
-            sourceGrid2.Cell(sourceGrid2.Rows - 1, 1).Text = string.Format(Resources2.StringTable.S4wXiBrYAx(38756), groupList.Count, sheetCount, CostTotalLabel.Text, FirstHeaderLabel.Text, vuCN0dSTIZ.Text);
+            sourceGrid2.Cell(sourceGrid2.Rows - 1, 1).Text = string.Format(Resources2.StringTable.S4wXiBrYAx(38756), groupList.Count, sheetCount, CostTotalLabel.Text, FirstHeaderLabel.Text, UtilizationLabel.Text);
 						
 			sourceGrid2.Range(1,3,sourceGrid2.Rows-1,3).WrapText=true;
 			sourceGrid2.Cell(sourceGrid2.Rows-1,1).WrapText=true;
@@ -133,7 +133,7 @@ namespace LabelPrinting
             AppendColored(Color.Red, Resources2.StringTable.S4wXiBrYAx(39030));
 			AppendColored(Color.Black,s2);
 			logBox.SelectionColor = Color.Blue;
-            logBox.AppendText(vuCN0dSTIZ.Text + Resources2.StringTable.S4wXiBrYAx(39042) + groupList.Count);
+            logBox.AppendText(UtilizationLabel.Text + Resources2.StringTable.S4wXiBrYAx(39042) + groupList.Count);
             AppendColored(Color.Black, ReportText);
 			
 		}
@@ -192,7 +192,7 @@ namespace LabelPrinting
 
         private void HandleExportClick(object sender, EventArgs e)
         {
-            NGYPRI0I1e(InputGrid);
+            InsertGridRow(InputGrid);
         }
 
         private void HandleClearClick(object sender, EventArgs e)
@@ -237,9 +237,9 @@ namespace LabelPrinting
         {
             if (sourceGrid.Rows > 2)
             {
-                sourceGrid.Column(3).Sort(SortEnum.ASCENDING);  // 编号
-                sourceGrid.Column(2).Sort(SortEnum.ASCENDING);  // 宽度
-                sourceGrid.Column(1).Sort(SortEnum.ASCENDING);  // 长度
+                sourceGrid.Column(3).Sort(SortEnum.Ascending);  // 编号
+                sourceGrid.Column(2).Sort(SortEnum.Ascending);  // 宽度
+                sourceGrid.Column(1).Sort(SortEnum.Ascending);  // 长度
             }
         }
 
@@ -248,9 +248,9 @@ namespace LabelPrinting
         {
             if (sourceGrid.Rows > 2)
             {
-                sourceGrid.Column(3).Sort(SortEnum.DESCENDING);  // 编号
-                sourceGrid.Column(2).Sort(SortEnum.DESCENDING);  // 宽度
-                sourceGrid.Column(1).Sort(SortEnum.DESCENDING);  // 长度
+                sourceGrid.Column(3).Sort(SortEnum.Descending);  // 编号
+                sourceGrid.Column(2).Sort(SortEnum.Descending);  // 宽度
+                sourceGrid.Column(1).Sort(SortEnum.Descending);  // 长度
             }
         }
 

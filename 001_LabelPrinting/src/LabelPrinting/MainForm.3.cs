@@ -228,19 +228,19 @@ internal partial class MainForm : Form
     internal void TransformTextBoxes()
     {
         string text = OffsetTextBox.Text;
-        string text2 = l6hZa8DBRA(text);
+        string text2 = ToHalfWidth(text);
         OffsetTextBox.Text = text2;
         text = DepthTextBox.Text;
-        text2 = l6hZa8DBRA(text);
+        text2 = ToHalfWidth(text);
         DepthTextBox.Text = text2;
-        text = eXbNley80j.Text;
-        text2 = l6hZa8DBRA(text);
-        eXbNley80j.Text = text2;
+        text = SpacingTextBox.Text;
+        text2 = ToHalfWidth(text);
+        SpacingTextBox.Text = text2;
         text = MarginTextBox.Text;
-        text2 = l6hZa8DBRA(text);
+        text2 = ToHalfWidth(text);
         MarginTextBox.Text = text2;
         text = HeightTextBox2.Text;
-        text2 = l6hZa8DBRA(text);
+        text2 = ToHalfWidth(text);
         HeightTextBox2.Text = text2;
     }
 
@@ -280,7 +280,7 @@ internal partial class MainForm : Form
         Exposures = new float[22];
         CumulativeReturns = new float[22];
         Counts = new int[22];
-        LiluFN6smD = new float[22];
+        RiskLimits = new float[22];
         RiskWeights = new float[22];
         Totals = new float[22];
         TotalReturns = new float[22];

@@ -210,7 +210,7 @@ namespace LabelPrinting
 					int partEnd = this.Data.Stocks - 1;
 					for (int i = partStart; i <= partEnd; i++)
 					{
-						bool flag = Operators.CompareString(this.Data.AltPartInfos[i].Label, "PhoiC", false) == 0;
+						bool flag = Operators.CompareString(this.Data.AltPartInfos[i].Label, "True", false) == 0;
 						if (flag)
 						{
 							this.Data.PartInfos[num] = this.Data.AltPartInfos[i];
@@ -226,7 +226,7 @@ namespace LabelPrinting
 					int stockEnd = this.Data.Pieces - 1;
 					for (int i = stockStart; i <= stockEnd; i++)
 					{
-						bool flag = Operators.CompareString(this.Data.AltStockInfos[i].Label, "Bo", false) == 0;
+						bool flag = Operators.CompareString(this.Data.AltStockInfos[i].Label, "True", false) == 0;
 						if (flag)
 						{
 							this.Data.StockInfos[num] = this.Data.AltStockInfos[i];
@@ -302,7 +302,7 @@ namespace LabelPrinting
 				try
 				{
 					this.FRIPpxrWdT();
-					MainForm.Gu5JuQurty = this;
+					MainForm.Instance = this;
 				}
 				catch (Exception ex)
 				{
@@ -326,13 +326,13 @@ namespace LabelPrinting
 			xmlDocument.XmlResolver = null;
 			try
 			{
-				this.MU0JESpaar = Application.StartupPath;
-				bool flag = !File.Exists(this.MU0JESpaar + "\\yntStaticcnn.xml");
+				this.appDirectory = Application.StartupPath;
+				bool flag = !File.Exists(this.appDirectory + "\\yntStaticcnn.xml");
 				if (flag)
 				{
-					this.MU0JESpaar = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + "\\GMA_Can_QCut";
+					this.appDirectory = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + "\\GMA_Can_QCut";
 				}
-				xmlDocument.Load(this.MU0JESpaar + "\\yntStaticcnn.xml");
+				xmlDocument.Load(this.appDirectory + "\\yntStaticcnn.xml");
 				this.TargetComboBox.Text = xmlDocument.SelectSingleNode("/yntStaticcnn/HxUserTool").InnerText;
 				this.SetBusy(System.Convert.ToBoolean(xmlDocument.SelectSingleNode("/yntStaticcnn/HuToolUseIntToolNum").InnerText));
 				this.EnableCheckBox2.Checked = System.Convert.ToBoolean(xmlDocument.SelectSingleNode("/yntStaticcnn/HrBrowseEnabled").InnerText);
@@ -344,7 +344,7 @@ namespace LabelPrinting
 				this.MarginTextBox.Text = xmlDocument.SelectSingleNode("/yntStaticcnn/HyavoquCarfed").InnerText;
 				this.DepthTextBox.Text = xmlDocument.SelectSingleNode("/yntStaticcnn/HBrahixuVef").InnerText;
 				this.HeightTextBox2.Text = xmlDocument.SelectSingleNode("/yntStaticcnn/HMafoJf2DDup").InnerText;
-				this.eXbNley80j.Text = xmlDocument.SelectSingleNode("/yntStaticcnn/HzbfWufooqo").InnerText;
+				this.SpacingTextBox.Text = xmlDocument.SelectSingleNode("/yntStaticcnn/HzbfWufooqo").InnerText;
 				this.reportTitle = xmlDocument.SelectSingleNode("/yntStaticcnn/HCagoIvicko").InnerText;
 				this.SelectedLayout = xmlDocument.SelectSingleNode("/yntStaticcnn/HYpedobymu").InnerText;
 				this.ColorScheme = xmlDocument.SelectSingleNode("/yntStaticcnn/HvEfpevisy").InnerText;
@@ -356,7 +356,7 @@ namespace LabelPrinting
 				bool flag2 = this.reportTitle == "";
 				if (flag2)
 				{
-					this.reportTitle = this.MU0JESpaar + "\\yntStaticcsv.xml";
+					this.reportTitle = this.appDirectory + "\\yntStaticcsv.xml";
 				}
 				this.LoadFileList();
 			}

@@ -190,7 +190,7 @@ namespace OrderEntry
 			grid.Column(6).DataPropertyName = "kesimindex";
 
 						
-			grid.AllowUserPaste = FlexCell.ClipboardDataEnum.clipCells;;
+			grid.AllowUserPaste = FlexCell.ClipboardDataEnum.ClipboardText;;
 			grid.Column(0).Width=30;
 			grid.Column(1).Width=100;
 			
@@ -364,7 +364,7 @@ namespace OrderEntry
 			// 
 			// kyjFilare1
 			// 
-			this.grid.AllowUserPaste = FlexCell.ClipboardDataEnum.clipCells;
+			this.grid.AllowUserPaste = FlexCell.ClipboardDataEnum.ClipboardText;
 			this.grid.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
             | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));

@@ -119,7 +119,7 @@ namespace VelvoLix
             // 
             // fgrid_SheetInfo
             // 
-            this.fgrid_SheetInfo.AllowUserPaste = FlexCell.ClipboardDataEnum.cfCells;
+            this.fgrid_SheetInfo.AllowUserPaste = FlexCell.ClipboardDataEnum.ClipboardText;
             this.fgrid_SheetInfo.CheckedImage = null;
             this.fgrid_SheetInfo.DefaultFont = new System.Drawing.Font("Microsoft Sans Serif", 9.75F);
             this.fgrid_SheetInfo.DisplayRowNumber = true;
@@ -267,7 +267,7 @@ namespace VelvoLix
             fgrid_SheetInfo.Column(5).DataPropertyName = "MT_Number";
             fgrid_SheetInfo.Column(6).DataPropertyName = "MT_Select";
            
-            fgrid_SheetInfo.AllowUserPaste = FlexCell.ClipboardDataEnum.cfCells;
+            fgrid_SheetInfo.AllowUserPaste = FlexCell.ClipboardDataEnum.ClipboardText;
 
             fgrid_SheetInfo.Column(0).Width = 30;
             fgrid_SheetInfo.Column(1).Width = 100;

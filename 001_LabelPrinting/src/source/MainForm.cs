@@ -17,7 +17,7 @@ namespace LabelPrinting
 			this.RiskWeights[b] = 0f;
 			this.Counts[b] = 0;
 			this.Exposures[b] = 0f;
-			this.LiluFN6smD[b] = 0f;
+			this.RiskLimits[b] = 0f;
 			float lastStockWaste = 0f;
 			float lastStockUsed = 0f;
 			float lastStockArea = 0f;
@@ -55,7 +55,7 @@ namespace LabelPrinting
 				if (!fromStock)
 				{
 					var sheetArea = checked(this.Data.PartInfos[sheetIndex].Width * this.Data.PartInfos[sheetIndex].Height);
-					this.LiluFN6smD[b] = this.Exposures[b] / repeat / sheetArea * 100f;
+					this.RiskLimits[b] = this.Exposures[b] / repeat / sheetArea * 100f;
 					if (i == lastStock)
 					{
 						lastStockWaste = sheetArea - lastStockWaste;
@@ -65,7 +65,7 @@ namespace LabelPrinting
 				else
 				{
 					var sheetArea = checked(this.Data.StockInfos[sheetIndex].X * this.Data.StockInfos[sheetIndex].Y);
-					this.LiluFN6smD[b] = this.Exposures[b] / repeat / sheetArea * 100f;
+					this.RiskLimits[b] = this.Exposures[b] / repeat / sheetArea * 100f;
 					if (i == lastStock)
 					{
 						lastStockWaste = sheetArea - lastStockWaste;

@@ -12,6 +12,9 @@ namespace LabelPrinting
 		private float ComputeBestFill(CutData.PartInfo stock, CutData.PartInfo sheet, float targetFill, float wasteSoFar, float valueSoFar, float margin)
 		{
 			float bestBonus = 0f;
+			int loopIndex;
+			float wasteArea;
+			int bestPieceCount;
 			bestItems[0].Active = 0;
 			bestItems[1].Active = 0;
 			bestItems[2].Active = 0;

@@ -4,6 +4,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
+using CutPlanner.Engine;
 namespace LabelPrinting
 {
 	internal partial class MainForm : Form
@@ -53,6 +54,119 @@ namespace LabelPrinting
 		internal void HandleWorkerDoWork(object sender, DoWorkEventArgs e)
 		{
 			this.RunLayout();
+		}
+
+		// The solve worker's driver: each of the TotalSheets + 1 candidates (0: strips of any length, b: strips of at
+		// most b parts) lays the parts out sheet by sheet, remnant stock first, repeating each sheet layout while the
+		// parts and sheets last; EvaluateCandidate keeps the best complete one in AltLineCells/AltEdgeCells.
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal void RunLayout()
+		{
+			this.Data.Gap = 1;
+			this.FilterAndCopyParts();
+			this.kerfWidth = this.kerf;
+			this.sheetWidths = new float[checked(this.Data.Trim + 1)];
+			this.BestRatio = 0f;
+			int total = 0;
+			for (int k = 0; k < this.Data.Trim; k++)
+			{
+				total = checked(total + this.Data.ActivePieces[k].Quantity);
+			}
+			for (int b = 0; b <= this.TotalSheets & this.Data.Gap == 1; b++)
+			{
+				this.columnCount = b == 0 ? 2000 : b;
+				this.Data.StockPieces = new CutData.PieceInfo[checked(this.Data.Trim + 1)];
+				int[] partsUsed = new int[checked(this.Data.Columns + 1)];
+				int[] stocksUsed = new int[checked(this.Data.StockInfoCount + 1)];
+				int placed = 0;
+				this.Data.StockCount = 0;
+				while (placed < total & this.Data.Gap == 1 & this.Data.StockCount < 1000)
+				{
+					int sheet = -1;
+					bool fromStock = false;
+					CutData.PartInfo region = default(CutData.PartInfo);
+					for (int k = 0; k < this.Data.StockInfoCount & sheet < 0; k++)
+					{
+						if (stocksUsed[k] < this.Data.StockInfos[k].Number)
+						{
+							sheet = k;
+							fromStock = true;
+							region.Width = this.Data.StockInfos[k].X;
+							region.Height = this.Data.StockInfos[k].Y;
+						}
+					}
+					for (int k = 0; k < this.Data.Columns & sheet < 0; k++)
+					{
+						if (partsUsed[k] < this.Data.PartInfos[k].Number)
+						{
+							sheet = k;
+							region.Width = this.Data.PartInfos[k].Width;
+							region.Height = this.Data.PartInfos[k].Height;
+						}
+					}
+					if (sheet < 0)
+					{
+						break;
+					}
+					this.OptimizeLayout(0, region, region, 0f, 0f, 0f, 0f);
+					if (this.Data.VerticalLines[0].Quantity == 0)
+					{
+						break;
+					}
+					int row = this.Data.StockCount;
+					int[] counts = new int[checked(this.Data.Trim + 1)];
+					for (int j = 0; j <= 2500; j++)
+					{
+						this.Data.LineCells[row, j] = default(CutData.CutLine);
+					}
+					for (int j = 0; j <= 1999 && this.Data.VerticalLines[j].Quantity > 0; j++)
+					{
+						this.Data.LineCells[row, j] = this.Data.VerticalLines[j];
+						counts[this.Data.VerticalLines[j].Quantity - 1]++;
+					}
+					int repeat = fromStock ? this.Data.StockInfos[sheet].Number - stocksUsed[sheet] : this.Data.PartInfos[sheet].Number - partsUsed[sheet];
+					for (int k = 0; k < this.Data.Trim; k++)
+					{
+						if (counts[k] > 0)
+						{
+							repeat = Math.Min(repeat, (this.Data.ActivePieces[k].Quantity - this.Data.StockPieces[k].Quantity) / counts[k]);
+						}
+					}
+					for (int k = 0; k < this.Data.Trim; k++)
+					{
+						this.Data.StockPieces[k].Quantity = checked(this.Data.StockPieces[k].Quantity + counts[k] * repeat);
+						placed = checked(placed + counts[k] * repeat);
+					}
+					if (fromStock)
+					{
+						stocksUsed[sheet] = checked(stocksUsed[sheet] + repeat);
+					}
+					else
+					{
+						partsUsed[sheet] = checked(partsUsed[sheet] + repeat);
+					}
+					this.Data.LineCells[row, 2000].Id = repeat;
+					this.Data.LineCells[row, 2001].Quantity = checked(sheet + 1);
+					this.Data.LineCells[row, 2002].Quantity = fromStock ? 5 : 0;
+					for (int k = 0; k <= 21; k++)
+					{
+						this.Data.EdgeCells[row, k] = k >= 2 & k <= 9 ? this.cutResults[k - 2] : default(CutData.CutEdge);
+						if (this.Data.EdgeCells[row, k].Active == 1)
+						{
+							this.Data.EdgeCells[row, 1].Value = this.Data.EdgeCells[row, 1].Value + this.Data.EdgeCells[row, k].Width * this.Data.EdgeCells[row, k].Height;
+						}
+					}
+					this.Data.EdgeCells[row, 0].Value = repeat;
+					this.Data.StockCount = checked(row + 1);
+					this.SolveWorker.ReportProgress(checked(placed * 100) / total);
+				}
+				if (placed == total)
+				{
+					this.EvaluateCandidate(b);
+				}
+				this.CompletedSheets = b;
+				this.SolveWorker.ReportProgress(100);
+			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -326,7 +440,7 @@ namespace LabelPrinting
 					}
 				}
 			}
-			this.vuCN0dSTIZ.Text = Conversion.Val(this.layoutProgress.labYhl.Text).ToString(Resources2.StringTable.Get(36804));
+			this.UtilizationLabel.Text = Conversion.Val(this.layoutProgress.labYhl.Text).ToString(Resources2.StringTable.Get(36804));
 			this.PartsLabel6.Text = Conversion.Val(this.layoutProgress.labYhl1.Text).ToString() + Resources2.StringTable.Get(36812);
 			this.layoutProgress.Close();
 			this.RecalculateGrids();

@@ -216,9 +216,9 @@ namespace LabelPrinting {
             } else {
                 if (SplitGrid.Rows > 2) {
                     SplitGrid.Range(1, 1, SplitGrid.Rows - 1, SplitGrid.Cols - 1).SelectCells();
-                    SplitGrid.Selection.Sort(4, FlexCell.SortTypeEnum.Number, FlexCell.SortEnum.Ascending);
-                    SplitGrid.Selection.Sort(3, FlexCell.SortTypeEnum.Number, FlexCell.SortEnum.Ascending);
-                    SplitGrid.Selection.Sort(2, FlexCell.SortTypeEnum.Number, FlexCell.SortEnum.Ascending);
+                    SplitGrid.Selection.Sort(4, FlexCell.SortTypeEnum.Numeric, FlexCell.SortEnum.Ascending);
+                    SplitGrid.Selection.Sort(3, FlexCell.SortTypeEnum.Numeric, FlexCell.SortEnum.Ascending);
+                    SplitGrid.Selection.Sort(2, FlexCell.SortTypeEnum.Numeric, FlexCell.SortEnum.Ascending);
                     SplitGrid.Cell(0, 0).SetFocus();
                 }
                 FillLabelsFromRows();

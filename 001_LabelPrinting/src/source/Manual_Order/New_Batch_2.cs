@@ -173,7 +173,7 @@ namespace LabelPrinting
 			this.HistoryGrid.Columns[Resources2.StringTable.S4wXiBrYAx(43042)].ReadOnly = true;
 			this.HistoryGrid.Columns[Resources2.StringTable.S4wXiBrYAx(43052)].HeaderText = Resources2.StringTable.S4wXiBrYAx(43070);
 			this.HistoryGrid.Columns[Resources2.StringTable.S4wXiBrYAx(43078)].ReadOnly = true;
-			this.I13p6BanjO();
+			this.RecalculateRowTotals();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void RemoveSelectedRows(object sender, EventArgs e)

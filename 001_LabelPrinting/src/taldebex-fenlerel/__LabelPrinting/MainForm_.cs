@@ -162,9 +162,9 @@ namespace LabelPrinting
             this.SumRowsByKey();
             if (this.ResultGrid.Rows > 1)
             {
-                this.ResultGrid.Range(1, 1, this.ResultGrid.Rows - 1, 3).Sort(3, FlexCell.SortTypeEnum.NumericEx, FlexCell.SortEnum.Descending);
-                this.ResultGrid.Range(1, 1, this.ResultGrid.Rows - 1, 3).Sort(2, FlexCell.SortTypeEnum.NumericEx, FlexCell.SortEnum.Descending);
-                this.ResultGrid.Range(1, 1, this.ResultGrid.Rows - 1, 3).Sort(1, FlexCell.SortTypeEnum.NumericEx, FlexCell.SortEnum.Descending);
+                this.ResultGrid.Range(1, 1, this.ResultGrid.Rows - 1, 3).Sort(3, FlexCell.SortTypeEnum.Numeric, FlexCell.SortEnum.Descending);
+                this.ResultGrid.Range(1, 1, this.ResultGrid.Rows - 1, 3).Sort(2, FlexCell.SortTypeEnum.Numeric, FlexCell.SortEnum.Descending);
+                this.ResultGrid.Range(1, 1, this.ResultGrid.Rows - 1, 3).Sort(1, FlexCell.SortTypeEnum.Numeric, FlexCell.SortEnum.Descending);
             }
             this.sourceGrid2.Range(1, 3, this.sourceGrid2.Rows - 1, 3).WrapText = true;
             this.SplitGrid.Range(1, 4, this.SplitGrid.Rows - 1, 4).WrapText = true;

@@ -235,9 +235,9 @@ namespace LabelPrinting
                 if (SplitGrid.Rows > 2)
                 {
                     SplitGrid.Range(1, 1, SplitGrid.Rows - 1, SplitGrid.Cols - 1).SelectCells();
-                    SplitGrid.Selection.Sort(4, SortTypeEnum.Int, SortEnum.Ascending);
-                    SplitGrid.Selection.Sort(3, SortTypeEnum.Int, SortEnum.Ascending);
-                    SplitGrid.Selection.Sort(2, SortTypeEnum.Int, SortEnum.Ascending);
+                    SplitGrid.Selection.Sort(4, SortTypeEnum.Numeric, SortEnum.Ascending);
+                    SplitGrid.Selection.Sort(3, SortTypeEnum.Numeric, SortEnum.Ascending);
+                    SplitGrid.Selection.Sort(2, SortTypeEnum.Numeric, SortEnum.Ascending);
                     SplitGrid.Cell(0, 0).SetFocus();
                 }
                 GenerateLabelsFromGrid();

@@ -326,7 +326,7 @@ namespace LabelPrinting
 
             NetRisks = new float[20];                    // NO BORRAR
 
-            ProfitValues = new float[20];                 // NO BORRAR
+            RiskLimits = new float[20];                 // NO BORRAR
 
             RiskWeights = new float[20];                 // NO BORRAR
 
@@ -346,9 +346,14 @@ namespace LabelPrinting
 
             resultItems = new CutData.CutEdge[9];
 
-            zoneItems = new CutData.CutEdge[17];
+            pendingItems = new CutData.CutEdge[17];
 
 			} //ResetState --------------------------------------
+
+        void UpdateProgress(int value)
+        {
+            progressBar.Value = value;
+        }
 	
 
         internal void OnProcessClick(object sender, EventArgs e)

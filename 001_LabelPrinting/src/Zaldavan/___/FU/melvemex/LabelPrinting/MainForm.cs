@@ -115,8 +115,8 @@ namespace LabelPrinting
 			{
 				PartLayout partLayout = layoutList[k];
 				int fStockCount = partLayout.fStockCount;
-				float fWidth = partLayout.fWidth;
-				float fLength = partLayout.fLength;
+				float fWidth = (float)partLayout.fWidth;
+				float fLength = (float)partLayout.fLength;
 				num += fStockCount;
 				List<Part_Base> fParts_List = partLayout.fParts_List;
 				float count = (float)fParts_List.Count;
@@ -223,9 +223,9 @@ namespace LabelPrinting
 			}
 			if (ResultGrid.Rows > 1)
 			{
-				ResultGrid.Range(1, 1, ResultGrid.Rows - 1, 3).Sort(3, SortTypeEnum.Descending, SortEnum.Numeric);
-				ResultGrid.Range(1, 1, ResultGrid.Rows - 1, 3).Sort(2, SortTypeEnum.Descending, SortEnum.Numeric);
-				ResultGrid.Range(1, 1, ResultGrid.Rows - 1, 3).Sort(1, SortTypeEnum.Descending, SortEnum.Numeric);
+				ResultGrid.Range(1, 1, ResultGrid.Rows - 1, 3).Sort(3, SortTypeEnum.Numeric, SortEnum.Descending);
+				ResultGrid.Range(1, 1, ResultGrid.Rows - 1, 3).Sort(2, SortTypeEnum.Numeric, SortEnum.Descending);
+				ResultGrid.Range(1, 1, ResultGrid.Rows - 1, 3).Sort(1, SortTypeEnum.Numeric, SortEnum.Descending);
 			}
 			SplitGrid.Column(1).AutoFit();
 			SplitGrid.Column(2).AutoFit();
