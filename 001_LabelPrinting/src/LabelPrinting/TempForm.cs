@@ -108,7 +108,10 @@ namespace LabelPrinting
         private void LoadTemplateList()
         {
             this.templateList.Items.Clear();
-            Directory.CreateDirectory(this.TemplateFolder);
+            if (!Directory.Exists(this.TemplateFolder))
+            {
+                return;
+            }
             foreach (FileInfo fi in new DirectoryInfo(this.TemplateFolder).GetFiles("*.xml"))
             {
                 this.templateList.Items.Add(Path.GetFileNameWithoutExtension(fi.Name));
@@ -160,6 +163,7 @@ namespace LabelPrinting
                 return;
             }
             string path = this.TemplateFolder + name + ".xml";
+            Directory.CreateDirectory(this.TemplateFolder);
             this.templateGrid.SaveFile(path);
             new XElement("Config",
                 new XElement("RowLabNum", this.rowLabNumTextBox.Text),

@@ -17,7 +17,7 @@ namespace VelvoLix
 
         public CustomGridReport()
         {
-            this.report = (GridppReport)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.GetString(45486))));
+            this.report = new GridppReport();
             this.InitializeComponent();
             this.designer.Report = this.report;
             this.report.LoadFromFile(Application.StartupPath + StringTable.GetString(45562));
