@@ -26,7 +26,7 @@ public sealed class Colony
 			CandidatePlan plan = this.Items[i];
 			if (plan.depth == depth)
 			{
-				plan.gclass91_0.method_8(chains, merge);
+				plan.chains.Merge(chains, merge);
 				return;
 			}
 		}
@@ -45,7 +45,7 @@ public sealed class Colony
 	{
 		if (plan != null)
 		{
-			this.AddOrUpdate(plan.order, plan.depth, copy ? plan.gclass91_0.method_4() : plan.gclass91_0, copy, plan.weight);
+			this.AddOrUpdate(plan.order, plan.depth, copy ? plan.chains.Clone() : plan.chains, copy, plan.weight);
 		}
 	}
 
@@ -56,8 +56,8 @@ public sealed class Colony
 			CandidatePlan plan = this.Items[i];
 			if (plan.depth == depth)
 			{
-				plan.gclass91_0.method_20(plan.gclass91_0.method_19() - amount);
-				if (plan.gclass91_0.method_19() == 0)
+				plan.chains.TruncateTo(plan.chains.GetCount() - amount);
+				if (plan.chains.GetCount() == 0)
 				{
 					this.Items.RemoveAt(i);
 				}
@@ -70,7 +70,7 @@ public sealed class Colony
 	{
 		for (int i = 0; i < this.Items.Count; i++)
 		{
-			this.Items[i].gclass91_0.method_9();
+			this.Items[i].chains.SortByUtilization();
 		}
 	}
 
@@ -134,7 +134,7 @@ public sealed class Colony
 		CandidatePlan plan = this.FindById(depth);
 		if (plan != null)
 		{
-			return plan.gclass91_0.method_19();
+			return plan.chains.GetCount();
 		}
 		return 0;
 	}
@@ -157,7 +157,7 @@ public sealed class Colony
 		int num = 0;
 		for (int i = 0; i < this.Items.Count; i++)
 		{
-			num += this.Items[i].gclass91_0.method_16();
+			num += this.Items[i].chains.CountParts();
 		}
 		return num;
 	}
@@ -167,7 +167,7 @@ public sealed class Colony
 		int num = 0;
 		for (int i = 0; i < this.Items.Count; i++)
 		{
-			num += this.Items[i].gclass91_0.method_19();
+			num += this.Items[i].chains.GetCount();
 		}
 		return num;
 	}
@@ -177,7 +177,7 @@ public sealed class Colony
 		int num = 0;
 		for (int i = 0; i < this.Items.Count; i++)
 		{
-			num += this.Items[i].gclass91_0.int_0;
+			num += this.Items[i].chains.sampleCount;
 		}
 		return num;
 	}
@@ -197,7 +197,7 @@ public sealed class Colony
 			return 0.0;
 		}
 		long key = FrequencyTable.MakeKey(totals.NodeCostBackward(node), totals.NodeCostForward(node));
-		double num = plan.gclass25_0.Get(key);
+		double num = plan.frequencies.Get(key);
 		if (num < 0.0)
 		{
 			found = false;
@@ -212,7 +212,7 @@ public sealed class Colony
 		{
 			return 0.0;
 		}
-		return this.SumNodeEstimate(plan, chain.gclass88_0, totals, ref found) + this.SumChainEstimate(plan, chain.gclass90_1, totals, ref found) + this.SumChainEstimate(plan, chain.gclass90_0, totals, ref found);
+		return this.SumNodeEstimate(plan, chain.Root, totals, ref found) + this.SumChainEstimate(plan, chain.Nested, totals, ref found) + this.SumChainEstimate(plan, chain.Next, totals, ref found);
 	}
 
 	private double FindMinimumEstimate(int depth, NodeChain chain, NetworkTotals totals)
@@ -249,21 +249,21 @@ public sealed class Colony
 		SegmentBuilder builder = new SegmentBuilder();
 		List<WeightedEdge> list = new List<WeightedEdge>();
 		builder.SetOwner(controller);
-		builder.gclass91_0 = plan.gclass91_0;
-		builder.gclass115_0 = controller.GetEngine().gclass115_0;
+		builder.Chains = plan.chains;
+		builder.Rectangles = controller.GetEngine().rectangles;
 		builder.SetSegments(list);
 		builder.Build(plan.order);
-		plan.gclass91_0.int_0 = list.Count;
+		plan.chains.sampleCount = list.Count;
 	}
 
 	public void Optimize(CandidatePlan plan, PlacementController controller)
 	{
-		this.AccumulatePlans(controller.GetEngine().method_30());
+		this.AccumulatePlans(controller.GetEngine().GetResult());
 		DoubleArray estimates = new DoubleArray();
-		estimates.SetCount(plan.gclass91_0.method_19());
-		for (int i = 0; i < plan.gclass91_0.method_19(); i++)
+		estimates.SetCount(plan.chains.GetCount());
+		for (int i = 0; i < plan.chains.GetCount(); i++)
 		{
-			estimates.SetValue(i, this.FindMinimumEstimate(plan.depth, plan.gclass91_0.method_14(i), controller.GetEngine().method_30()));
+			estimates.SetValue(i, this.FindMinimumEstimate(plan.depth, plan.chains.Get(i), controller.GetEngine().GetResult()));
 			if (estimates.GetValue(i) >= 0.0)
 			{
 				DoubleArray target = estimates;
@@ -274,11 +274,11 @@ public sealed class Colony
 				target.SetValue(targetIndex, (current - plan.ComplementWeight(i)));
 				if (estimates.GetValue(i) < 0.0)
 				{
-					plan.gclass91_0.method_15(i, null);
+					plan.chains.SetHead(i, null);
 				}
 			}
 		}
-		plan.gclass91_0.method_12();
+		plan.chains.Compact();
 		this.RebuildSegments(controller, plan);
 	}
 
@@ -291,8 +291,8 @@ public sealed class Colony
 		}
 		foreach (CandidatePlan current in colony.Items)
 		{
-			ChainList chains = current.gclass91_0;
-			num += chains.method_13().method_31(chains.method_19() - 1);
+			ChainList chains = current.chains;
+			num += chains.GetUtilization().GetValue(chains.GetCount() - 1);
 		}
 		return num;
 	}

@@ -122,7 +122,7 @@ namespace PrilaRo
             if (node.IsEmpty())
                 return ((DualValueNode)(node)).GetSecondValue();
 
-            PlacementRectangle gclass = gclass115_0[node.GetIndex()];
+            PlacementRectangle gclass = Rectangles[node.GetIndex()];
             return gclass.height;
         }
         /// <summary>
@@ -138,7 +138,7 @@ namespace PrilaRo
             if (node.IsEmpty())
                 return ((DualValueNode)(node)).GetFirstValue();
 
-            PlacementRectangle gclass = gclass115_0[node.GetIndex()];
+            PlacementRectangle gclass = Rectangles[node.GetIndex()];
             return gclass.width;
         }
         // returns a unique string for a line
@@ -295,8 +295,8 @@ namespace PrilaRo
             for (int i = 1; i < mergedCutLines.Count; i++)
             {
                 class2 = mergedCutLines[i];
-                gclass2.method_9(CreateCut(class2));
-                gclass2 = gclass2.method_8();
+                gclass2.SetFirstChild(CreateCut(class2));
+                gclass2 = gclass2.GetFirstChild();
             }
             return gclass;
         }
@@ -335,7 +335,7 @@ namespace PrilaRo
                 return;
             }
             int num = node.GetIndex();
-            PlacementRectangle gclass = gclass115_0[num];
+            PlacementRectangle gclass = Rectangles[num];
 
             Piece gclass2 = (Piece)Parts.GetItem(num);
             if (RotationFlags[num] != gclass2.IsRotated())
@@ -364,9 +364,9 @@ namespace PrilaRo
             {
                 return;
             }
-            PlaceNode(cutNode.gclass90_0.gclass88_0, cutNode.int_2, cutNode.int_3, cutNode.gclass90_0.bool_0);
-            PlaceTree(cutNode.gclass116_1);
-            PlaceTree(cutNode.gclass116_2);
+            PlaceNode(cutNode.Chain.Root, cutNode.X, cutNode.Y, cutNode.Chain.IsRow);
+            PlaceTree(cutNode.Beside);
+            PlaceTree(cutNode.Below);
         }
 
         // create waste shape
@@ -386,11 +386,11 @@ namespace PrilaRo
         private CutNode2 CreateCut(Segment line)
         {
             CutNode2 gclass = new CutNode2();
-            gclass.gstruct2_0.double_0 = (double)line.X1 * Scale;
-            gclass.gstruct2_1.double_0 = (double)line.X2 * Scale;
-            gclass.gstruct2_0.double_1 = (double)line.Y1 * Scale;
-            gclass.gstruct2_1.double_1 = (double)line.Y2 * Scale;
-            gclass.genum1_0 = CutType.Regular;
+            gclass.Start.X = (double)line.X1 * Scale;
+            gclass.End.X = (double)line.X2 * Scale;
+            gclass.Start.Y = (double)line.Y1 * Scale;
+            gclass.End.Y = (double)line.Y2 * Scale;
+            gclass.Type = CutType.Line;
             return gclass;
         }
 
@@ -401,7 +401,7 @@ namespace PrilaRo
             {
                 if (!node.IsEmpty())
                 {
-                    PlacementRectangle gclass = gclass115_0[node.GetIndex()];
+                    PlacementRectangle gclass = Rectangles[node.GetIndex()];
                     if (gclass.IsRotated() != node.IsMarked())
                     {
                         gclass.Rotate();
@@ -417,35 +417,35 @@ namespace PrilaRo
         {
             while (chain != null)
             {
-                AlignRotation(chain.gclass88_0);
-                if (chain.gclass90_1 != null)
+                AlignRotation(chain.Root);
+                if (chain.Nested != null)
                 {
-                    AlignChain(chain.gclass90_1);
+                    AlignChain(chain.Nested);
                 }
-                chain = chain.gclass90_0;
+                chain = chain.Next;
             }
         }
         // traverses all sheet trees on sheets
         private void AlignAllSheets()
         {
             int i = 0;
-            while (i < gclass91_0.method_19())
+            while (i < Chains.GetCount())
             {
-                AlignChain(gclass91_0.method_14(i));
+                AlignChain(Chains.Get(i));
                 i++;
             }
         }
 
         private void CountSheets()
         {
-            sheetCount = gclass91_0.method_19();
+            sheetCount = Chains.GetCount();
         }
         // find guillotine cuts of on sheet
         private CutNode2 BuildSheetCuts(NodeChain chain)
         {
             cutLines.Clear();
             cutLineKeys.Clear();
-            CutNode cutNode = evaluator.method_9(chain, false, 0, 0, 0);
+            CutNode cutNode = evaluator.Evaluate(chain, false, 0, 0, 0);
 
             PlaceTree(cutNode);
             OrderCutLines();
@@ -460,7 +460,7 @@ namespace PrilaRo
         {
             if (Parts.GetCount() == 0)
                 return "Number of parts must be more than zero";
-            if (gclass91_0.method_19() == 0)
+            if (Chains.GetCount() == 0)
                 return "Number of sheet root nodes must be more than zero";
 
             return string.Empty;
@@ -489,18 +489,18 @@ namespace PrilaRo
             Segments.SetEnabled(false);
             AlignAllSheets();
             CountSheets();
-            evaluator.gdelegate2_0 = new ChainOrderer(GetChainCost);
+            evaluator.Orderer = new ChainOrderer(GetChainCost);
 
             for (currentSheet = 0; currentSheet < sheetCount; currentSheet++)
             {
                 CutNode2 sheetCut = Segments.GetSegment(SheetOffset + currentSheet);
                 int i = currentSheet;
                 // If the sheet has a node tree
-                if (gclass91_0.method_19() > i)
+                if (Chains.GetCount() > i)
                 {
-                    CutNode2 cuts = BuildSheetCuts(gclass91_0.method_14(i));
+                    CutNode2 cuts = BuildSheetCuts(Chains.Get(i));
                     // add into solution
-                    sheetCut.method_10().method_9(cuts);
+                    sheetCut.GetLast().SetFirstChild(cuts);
                 }
             }
 

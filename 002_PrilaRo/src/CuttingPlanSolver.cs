@@ -24,15 +24,15 @@ public class CuttingPlanSolver : GuillotinePacker
             capacity = width;
         }
         CapacitatedGroupSet groups = new CapacitatedGroupSet(capacity);
-        for (int j = 0; j < gclass83_5.GetCount(); j++)
+        for (int j = 0; j < auxListA.GetCount(); j++)
         {
             if (vertical)
             {
-                groups.AppendItem(gclass83_5.Get(j));
+                groups.AppendItem(auxListA.Get(j));
             }
             else
             {
-                groups.AppendItem(gclass83_6.Get(j));
+                groups.AppendItem(auxListB.Get(j));
             }
         }
         groups.SetMinimumGap(minimumGap);
@@ -50,44 +50,44 @@ public class CuttingPlanSolver : GuillotinePacker
 
     private void UpdateUtilization(ChainList chains)
     {
-        chains.method_13().SetCount(chains.method_19());
-        for (int i = 0; i < chains.method_19(); i++)
+        chains.GetUtilization().SetCount(chains.GetCount());
+        for (int i = 0; i < chains.GetCount(); i++)
         {
-            chains.method_13().method_32(i, ComputeChainBaseCost(chains.method_14(i)) / SheetArea);
+            chains.GetUtilization().SetValue(i, ComputeChainBaseCost(chains.Get(i)) / SheetArea);
         }
     }
 
     private NodeChain FindAttachPoint(NodeChain chain, bool vertical)
     {
-        if (chain.bool_0 != vertical)
+        if (chain.IsRow != vertical)
         {
-            if (chain.gclass90_1 == null)
+            if (chain.Nested == null)
             {
                 return chain;
             }
-            return FindAttachPoint(chain.gclass90_1, vertical);
+            return FindAttachPoint(chain.Nested, vertical);
         }
-        if (chain.gclass90_0 == null)
+        if (chain.Next == null)
         {
             return chain;
         }
-        return FindAttachPoint(chain.gclass90_0, vertical);
+        return FindAttachPoint(chain.Next, vertical);
     }
 
     private void AttachChain(NodeChain target, NodeChain chain, bool vertical)
     {
         NodeChain attachPoint = FindAttachPoint(target, vertical);
-        if (attachPoint.bool_0 == vertical)
+        if (attachPoint.IsRow == vertical)
         {
-            attachPoint.gclass90_0 = chain;
+            attachPoint.Next = chain;
             return;
         }
-        if (attachPoint.gclass90_1 != null)
+        if (attachPoint.Nested != null)
         {
-            attachPoint.gclass90_1.method_11().gclass90_0 = chain;
+            attachPoint.Nested.GetLast().Next = chain;
             return;
         }
-        attachPoint.gclass90_1 = chain;
+        attachPoint.Nested = chain;
     }
 
     private ChainList BuildChainList(List<NodeChain> chains, IntVector assignments, bool vertical)
@@ -97,34 +97,34 @@ public class CuttingPlanSolver : GuillotinePacker
         {
             int group = assignments.Get(i);
             NodeChain chain = chains[i];
-            if (result.method_19() <= group)
+            if (result.GetCount() <= group)
             {
-                result.method_20(group + 1);
+                result.TruncateTo(group + 1);
             }
-            if (result.method_14(group) == null)
+            if (result.Get(group) == null)
             {
-                result.method_15(group, chain);
+                result.SetHead(group, chain);
             }
             else
             {
-                AttachChain(result.method_14(group), chain, vertical);
+                AttachChain(result.Get(group), chain, vertical);
             }
         }
         UpdateUtilization(result);
-        result.method_9();
-        if (result.method_19() > maxLeftCount)
+        result.SortByUtilization();
+        if (result.GetCount() > maxLeftCount)
         {
-            result.method_20(maxLeftCount);
+            result.TruncateTo(maxLeftCount);
         }
-        for (int l = result.method_19() - 1; l >= 0; l--)
+        for (int l = result.GetCount() - 1; l >= 0; l--)
         {
-            if (result.method_13().method_31(l) < ratio)
+            if (result.GetUtilization().GetValue(l) < ratio)
             {
                 ChainList list = result;
-                list.method_20(list.method_19() - 1);
+                list.TruncateTo(list.GetCount() - 1);
             }
         }
-        result.int_0 = CountDistinctLayouts(result);
+        result.sampleCount = CountDistinctLayouts(result);
         return result;
     }
 
@@ -140,9 +140,9 @@ public class CuttingPlanSolver : GuillotinePacker
             index++;
         }
         int item = 0;
-        while (item < gclass83_9.GetCount())
+        while (item < nodeIds.GetCount())
         {
-            value = gclass83_9.Get(item);
+            value = nodeIds.Get(item);
             if (value < 0)
             {
                 value = -1 - value;
@@ -151,7 +151,7 @@ public class CuttingPlanSolver : GuillotinePacker
                     pairedItems.Set(value, item);
                 }
             }
-            candidateBuckets.AddWithCount(gclass83_7.Get(item) * gclass83_8.Get(item), item);
+            candidateBuckets.AddWithCount(weightsA.Get(item) * weightsB.Get(item), item);
             item++;
         }
         IntVector areas = new IntVector();
@@ -189,7 +189,7 @@ public class CuttingPlanSolver : GuillotinePacker
         }
         if (MathUtil.AlmostEquals(firstScore, secondScore))
         {
-            if (first.method_14() > second.method_14())
+            if (first.CountNodes() > second.CountNodes())
             {
                 return second;
             }
@@ -215,8 +215,8 @@ public class CuttingPlanSolver : GuillotinePacker
         NodeChain chain = CreateChain(stripItems, !vertical);
         if (!isLast)
         {
-            chain.gclass88_0.SwapChildren();
-            chain.bool_0 = vertical;
+            chain.Root.SwapChildren();
+            chain.IsRow = vertical;
         }
         SetChainFlags(chain, false);
         int sideB = SumSideB(chain, true);
@@ -253,16 +253,16 @@ public class CuttingPlanSolver : GuillotinePacker
         double horizontalScore = 0.0;
         if (isLast && (depth < GetIterationLimit()))
         {
-            NodeChain horizontalChain = ExtendChain(chain.method_6(), depth + 1, width, height, 0, false, out horizontalScore);
+            NodeChain horizontalChain = ExtendChain(chain.Clone(), depth + 1, width, height, 0, false, out horizontalScore);
             SetChainFlags(chain, false);
-            NodeChain verticalChain = ExtendChain(chain.method_6(), depth + 1, width, height, 0, true, out verticalScore);
+            NodeChain verticalChain = ExtendChain(chain.Clone(), depth + 1, width, height, 0, true, out verticalScore);
             chain = ChooseBetter(horizontalChain, verticalChain, horizontalScore, verticalScore);
         }
         else
         {
             NodeChain horizontalChain = ExtendChain(null, depth + 1, width, height, 0, false, out horizontalScore);
             NodeChain verticalChain = ExtendChain(null, depth + 1, width, height, 0, true, out verticalScore);
-            chain.gclass90_1 = ChooseBetter(horizontalChain, verticalChain, horizontalScore, verticalScore);
+            chain.Nested = ChooseBetter(horizontalChain, verticalChain, horizontalScore, verticalScore);
         }
         if (vertical)
         {
@@ -288,15 +288,15 @@ public class CuttingPlanSolver : GuillotinePacker
     private void SortByWeight(IntVector items, int limit, bool useWeightA)
     {
         SetFlags(items, false);
-        gclass83_1.SetCount(items.GetCount());
-        gclass83_4.SetCount(items.GetCount());
+        candidates.SetCount(items.GetCount());
+        itemSizes.SetCount(items.GetCount());
         for (int i = 0; i < items.GetCount(); i++)
         {
-            gclass83_1.Set(i, useWeightA ? GetWeightA(items.Get(i)) : GetWeightB(items.Get(i)));
-            gclass83_4.Set(i, i);
+            candidates.Set(i, useWeightA ? GetWeightA(items.Get(i)) : GetWeightB(items.Get(i)));
+            itemSizes.Set(i, i);
         }
-        gclass83_1.SortByIndexesRange(gclass83_4, false);
-        items.ReorderByIndexes(gclass83_4);
+        candidates.SortByIndexesRange(itemSizes, false);
+        items.ReorderByIndexes(itemSizes);
     }
 
     private NodeChain FindBestSubChain(int depth, int height, int width, int fixedSize, ref double bestScore)
@@ -312,7 +312,7 @@ public class CuttingPlanSolver : GuillotinePacker
         NodeChain horizontalChain = ExtendChain(null, depth, width, height, fixedSize, false, out horizontalScore);
         if (MathUtil.AlmostEquals(verticalScore, horizontalScore) && (verticalScore > bestScore))
         {
-            if (verticalChain.method_14() > horizontalChain.method_14())
+            if (verticalChain.CountNodes() > horizontalChain.CountNodes())
             {
                 best = horizontalChain;
             }
@@ -337,12 +337,12 @@ public class CuttingPlanSolver : GuillotinePacker
 
     private void CollectSideLengths(NodeChain chain, IntVector lengths)
     {
-        bool vertical = chain.bool_0;
+        bool vertical = chain.IsRow;
         lengths.SetCount(0);
         while (chain != null)
         {
             lengths.Add(vertical ? SumSideA(chain, true) : SumSideB(chain, true));
-            chain = chain.gclass90_0;
+            chain = chain.Next;
         }
     }
 
@@ -368,7 +368,7 @@ public class CuttingPlanSolver : GuillotinePacker
             NodeChain bestSubChain = null;
             int sideB = 0;
             int sideA = 0;
-            bool vertical = chain.bool_0;
+            bool vertical = chain.IsRow;
             int remaining = vertical ? width : height;
             double bestScore = 0.0;
             NodeChain bestHost = null;
@@ -400,12 +400,12 @@ public class CuttingPlanSolver : GuillotinePacker
                     bestSubChain = candidate;
                     bestHost = current;
                 }
-                current = current.gclass90_0;
+                current = current.Next;
                 index++;
             }
             if (bestSubChain != null)
             {
-                bestHost.gclass90_1 = bestSubChain;
+                bestHost.Nested = bestSubChain;
                 SetChainFlags(bestSubChain, false);
             }
         }
@@ -413,24 +413,24 @@ public class CuttingPlanSolver : GuillotinePacker
 
     private void AppendChain(NodeChain target, NodeChain chain)
     {
-        if (target.bool_0 != chain.bool_0)
+        if (target.IsRow != chain.IsRow)
         {
-            if (target.gclass90_1 != null)
+            if (target.Nested != null)
             {
-                AppendChain(target.gclass90_1, chain);
+                AppendChain(target.Nested, chain);
             }
             else
             {
-                target.gclass90_1 = chain;
+                target.Nested = chain;
             }
         }
-        else if (target.gclass90_0 != null)
+        else if (target.Next != null)
         {
-            AppendChain(target.gclass90_0, chain);
+            AppendChain(target.Next, chain);
         }
         else
         {
-            target.gclass90_0 = chain;
+            target.Next = chain;
         }
     }
 
@@ -450,7 +450,7 @@ public class CuttingPlanSolver : GuillotinePacker
         NodeChain chain = BuildBestChain(width, height, fixedSize, vertical, (depth == GetIterationLimit()));
         if (chain != null)
         {
-            if ((existing != null) && (existing.bool_0 == vertical))
+            if ((existing != null) && (existing.IsRow == vertical))
             {
                 if (vertical)
                 {
@@ -460,18 +460,18 @@ public class CuttingPlanSolver : GuillotinePacker
                 {
                     height += SumSideA(existing, true);
                 }
-                if (chain.gclass90_0 != null)
+                if (chain.Next != null)
                 {
-                    chain.gclass90_0.method_11().gclass90_0 = existing;
+                    chain.Next.GetLast().Next = existing;
                 }
                 else
                 {
-                    chain.gclass90_0 = existing;
+                    chain.Next = existing;
                 }
             }
             chain = SplitChain(chain, vertical);
             FillRemainder(chain, depth + 1, width, height);
-            if ((existing != null) && (existing.bool_0 != vertical))
+            if ((existing != null) && (existing.IsRow != vertical))
             {
                 if (vertical)
                 {
@@ -527,7 +527,7 @@ public class CuttingPlanSolver : GuillotinePacker
                 result = strip;
                 continue;
             }
-            result.method_11().gclass90_0 = strip;
+            result.GetLast().Next = strip;
         }
         double area = ((double)width) * ((double)height);
         score = ComputeChainBaseCost(result) / area;
@@ -554,11 +554,11 @@ public class CuttingPlanSolver : GuillotinePacker
             SetFlag(item, false);
         }
         FilterCandidates(availableWidth, availableHeight, 0, !vertical, false);
-        CopyWeights(gclass83_1, !vertical, gclass83_4);
+        CopyWeights(candidates, !vertical, itemSizes);
         IntVector selected;
         int first;
         int second;
-        if (TrySelectChain(gclass83_1, vertical ? availableWidth : availableHeight, !vertical, alternate, out selected, out first, out second))
+        if (TrySelectChain(candidates, vertical ? availableWidth : availableHeight, !vertical, alternate, out selected, out first, out second))
         {
             SortByWeight(selected, vertical ? availableHeight : availableWidth, !vertical);
         }
@@ -636,8 +636,8 @@ public class CuttingPlanSolver : GuillotinePacker
 
     private void CollectMeasures(List<NodeChain> chains, int width, int height)
     {
-        gclass83_6.Clear();
-        gclass83_5.Clear();
+        auxListB.Clear();
+        auxListA.Clear();
         for (int i = 0; i < chains.Count; i++)
         {
             NodeChain chain = chains[i];
@@ -646,13 +646,13 @@ public class CuttingPlanSolver : GuillotinePacker
             {
                 measureA = ChainMeasure(chain, true);
             }
-            gclass83_6.Add(measureA);
+            auxListB.Add(measureA);
             int measureB = ChainMeasure(chain, false);
             if (measureB > width)
             {
                 measureB = ChainMeasure(chain, false);
             }
-            gclass83_5.Add(measureB);
+            auxListA.Add(measureB);
         }
     }
 
@@ -702,7 +702,7 @@ public class CuttingPlanSolver : GuillotinePacker
         TryBuild(item, depth, width, height, fullSearch, vertical, out chain, out chainScore);
         if (tryPair)
         {
-            int index = gclass83_9.Get(item);
+            int index = nodeIds.Get(item);
             if (index >= 0)
             {
                 int pair = pairedItems.Get(index);
@@ -807,12 +807,12 @@ public class CuttingPlanSolver : GuillotinePacker
     {
         while (chain != null)
         {
-            AppendNodeSignature(builder, chain.gclass88_0);
-            if (chain.gclass90_1 != null)
+            AppendNodeSignature(builder, chain.Root);
+            if (chain.Nested != null)
             {
-                AppendChainSignature(builder, chain.gclass90_1);
+                AppendChainSignature(builder, chain.Nested);
             }
-            chain = chain.gclass90_0;
+            chain = chain.Next;
         }
     }
 
@@ -821,10 +821,10 @@ public class CuttingPlanSolver : GuillotinePacker
         Dictionary<string, int> seen = new Dictionary<string, int>();
         System.Text.StringBuilder builder = new System.Text.StringBuilder();
         int count = 0;
-        for (int i = 0; i < chains.method_19(); i++)
+        for (int i = 0; i < chains.GetCount(); i++)
         {
             builder.Length = 0;
-            AppendChainSignature(builder, chains.method_14(i));
+            AppendChainSignature(builder, chains.Get(i));
             string signature = builder.ToString();
             if (!seen.ContainsKey(signature))
             {
@@ -862,8 +862,8 @@ public class CuttingPlanSolver : GuillotinePacker
         {
             chains[j] = sorted[j];
         }
-        gclass83_5.ReorderByIndexes(sortOrder);
-        gclass83_6.ReorderByIndexes(sortOrder);
+        auxListA.ReorderByIndexes(sortOrder);
+        auxListB.ReorderByIndexes(sortOrder);
     }
 
     private bool TryBuildPlan(int width, int height, bool fullSearch, bool useFlagged, bool vertical, List<NodeChain> chains, IntVector assignments)
@@ -876,7 +876,7 @@ public class CuttingPlanSolver : GuillotinePacker
             return false;
         }
         CollectMeasures(chains, width, height);
-        SortChains(chains, vertical ? gclass83_6 : gclass83_5, vertical ? gclass83_5 : gclass83_6);
+        SortChains(chains, vertical ? auxListB : auxListA, vertical ? auxListA : auxListB);
         SetChainsFlags(chains, true);
         return AssignGroups(width, height, vertical, assignments) > 0;
     }
@@ -886,15 +886,15 @@ public class CuttingPlanSolver : GuillotinePacker
         double score = 0.0;
         if (useLast)
         {
-            score = 1.0 / chains.method_13().method_31(chains.method_19() - 1);
+            score = 1.0 / chains.GetUtilization().GetValue(chains.GetCount() - 1);
         }
         else
         {
-            for (int i = 0; i < (chains.method_13().GetCount() - 1); i++)
+            for (int i = 0; i < (chains.GetUtilization().GetCount() - 1); i++)
             {
-                score += chains.method_13().method_31(i);
+                score += chains.GetUtilization().GetValue(i);
             }
-            score /= chains.method_13().GetCount() - 1;
+            score /= chains.GetUtilization().GetCount() - 1;
         }
         return score;
     }
@@ -903,17 +903,17 @@ public class CuttingPlanSolver : GuillotinePacker
     {
         if ((first != null) && (second != null))
         {
-            if (first.method_19() == 0)
+            if (first.GetCount() == 0)
             {
                 return second;
             }
-            if (second.method_19() == 0)
+            if (second.GetCount() == 0)
             {
                 return first;
             }
             if (CanSkipNode())
             {
-                if (first.int_0 >= second.int_0)
+                if (first.sampleCount >= second.sampleCount)
                 {
                     return second;
                 }
@@ -971,7 +971,7 @@ public class CuttingPlanSolver : GuillotinePacker
             return null;
         }
         UpdateUtilization(best);
-        best.method_9();
+        best.SortByUtilization();
         return best;
     }
 
@@ -989,13 +989,13 @@ public class CuttingPlanSolver : GuillotinePacker
     {
         SheetArea = ((double)width) * height;
         PrepareCandidates();
-        bestSolution.method_3();
+        bestSolution.Clear();
         bool fitsWidth = allowReverse && (minimumGap < width);
         bool fitsHeight = allowMerge && (minimumGap < height);
         ChainList plan = (fitsWidth && fitsHeight) ? BuildPlan(width, height, useOrdering) : BuildPlan(width, height, fitsWidth);
         if (plan != null)
         {
-            bestSolution.method_8(plan, true);
+            bestSolution.Merge(plan, true);
             NotifyChains(bestSolution, width, height);
         }
     }

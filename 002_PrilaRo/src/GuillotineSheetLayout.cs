@@ -50,10 +50,10 @@ namespace PrilaRo
 
 		private void UpdateMinimumUnits()
 		{
-			if (method_28() != CutMode.Normal)
+			if (GetCutMode() != CutMode.Normal)
 			{
-				MinWidthUnits = (int)Math.Round(method_30() / double_4);
-				MinHeightUnits = (int)Math.Round(method_32() / double_4);
+				MinWidthUnits = (int)Math.Round(GetMinRemnantSize() / gridUnit);
+				MinHeightUnits = (int)Math.Round(GetReservedSize() / gridUnit);
 				return;
 			}
 			MinWidthUnits = 0;
@@ -69,33 +69,33 @@ namespace PrilaRo
 
 		protected override void ExtendSkyline()
 		{
-			int num = gclass115_1.positionY + gclass115_1.height;
-			for (int i = gclass115_1.positionX + gclass115_1.width - 1; i >= gclass115_1.positionX; i--)
+			int num = currentRect.positionY + currentRect.height;
+			for (int i = currentRect.positionX + currentRect.width - 1; i >= currentRect.positionX; i--)
 			{
-				int_12[i] = num;
+				skyline[i] = num;
 			}
-			if (num > int_10)
+			if (num > usedHeight)
 			{
-				int_10 = num;
+				usedHeight = num;
 			}
 		}
 
 		protected override void AddUsedLength()
 		{
 			base.AddUsedLength();
-			UsedLength += (double)gclass115_1.GetArea();
+			UsedLength += (double)currentRect.GetArea();
 		}
 		protected override void RemoveUsedLength()
 		{
 			base.RemoveUsedLength();
-			UsedLength -= (double)gclass115_1.GetArea();
+			UsedLength -= (double)currentRect.GetArea();
 		}
 
 		protected void FlushCurrentCut()
 		{
-			previousCut.method_5(currentCut);
-			currentCut.method_12(null);
-			currentCut.method_9(null);
+			previousCut.CopyFrom(currentCut);
+			currentCut.SetSecondChild(null);
+			currentCut.SetFirstChild(null);
 		}
 
 		/// <summary>
@@ -104,21 +104,21 @@ namespace PrilaRo
 		protected virtual void CommitPlacements()
 		{
 			committedParts.SetCount(0);
-			for (int i = 0; i < method_18().GetCount(); i++)
+			for (int i = 0; i < GetParts().GetCount(); i++)
 			{
-				PlacementRectangle gclass = gclass115_0[i];
+				PlacementRectangle gclass = rectangles[i];
 				if (gclass.isPlaced)
 				{
 					if (IsWithinActiveArea(gclass))
 					{
-						Piece gclass2 = (Piece)method_18().GetItem(i);	// part shape
-						if (bitArray_0[i] != gclass2.IsRotated())
+						Piece gclass2 = (Piece)GetParts().GetItem(i);	// part shape
+						if (originalRotation[i] != gclass2.IsRotated())
 						{
 							gclass2.ToggleRotation();
 						}
 
-						gclass2.SetX((double)gclass.positionX * double_4);
-						gclass2.SetY((double)gclass.positionY * double_4);
+						gclass2.SetX((double)gclass.positionX * gridUnit);
+						gclass2.SetY((double)gclass.positionY * gridUnit);
 						if (gclass.IsRotated())
 						{
 							gclass2.ToggleRotation();
@@ -126,7 +126,7 @@ namespace PrilaRo
 
 						committedParts.Add(i);
 
-						gclass2.SetCutLayout(method_78(gclass.positionX, gclass.positionY, gclass.width, gclass.height));
+						gclass2.SetCutLayout(BuildKey(gclass.positionX, gclass.positionY, gclass.width, gclass.height));
 					}
                 }
             }
@@ -165,9 +165,9 @@ namespace PrilaRo
 				for (int i = 0; i < candidateSnapshot.Length; i++)
 				{
 					PlacementRectangle gclass = candidateSnapshot[i];
-					Piece gclass2 = new Piece((double)gclass.width * double_4, (double)gclass.height * double_4);
-					gclass2.SetX((double)gclass.positionX * double_4);
-					gclass2.SetY((double)gclass.positionY * double_4 - offsetY);
+					Piece gclass2 = new Piece((double)gclass.width * gridUnit, (double)gclass.height * gridUnit);
+					gclass2.SetX((double)gclass.positionX * gridUnit);
+					gclass2.SetY((double)gclass.positionY * gridUnit - offsetY);
 					gclass2.SetRotatable(false);
 					gclass2.SetSheetIndex(sheetIndex);
 					gclass2.SetPlaced(true);
@@ -181,27 +181,27 @@ namespace PrilaRo
 			for (int i = 0; i < committedParts.GetCount(); i++)
 			{
 				int num = committedParts.Values[i];
-				PlacementRectangle gclass = gclass115_0[num];
+				PlacementRectangle gclass = rectangles[num];
 				if (!gclass.isPlaced)
 				{
 					gclass.isPlaced = true;
-					int_4--;
+					unplacedCount--;
 				}
 			}
 		}
 		protected bool IsWithinActiveArea(PlacementRectangle rectangle)
 		{
-			return rectangle.positionY >= MinPartY && rectangle.positionX >= method_45() && rectangle.positionX < method_47();
+			return rectangle.positionY >= MinPartY && rectangle.positionX >= GetStripStart() && rectangle.positionX < GetStripEnd();
 		}
 		protected void RestorePartsInArea()
 		{
-			for (int i = 0; i < gclass115_0.Length; i++)
+			for (int i = 0; i < rectangles.Length; i++)
 			{
-				PlacementRectangle gclass = gclass115_0[i];
+				PlacementRectangle gclass = rectangles[i];
 				if (gclass.isPlaced && IsWithinActiveArea(gclass))
 				{
 					gclass.ResetPosition();
-					int_4++;
+					unplacedCount++;
 				}
 			}
 		}
@@ -222,11 +222,11 @@ namespace PrilaRo
 			int num2;
 			if (sheetIndex == -1)
 			{
-				num2 = geometry.method_9();
+				num2 = geometry.GetTotalLineCount();
 			}
 			else
 			{
-				num2 = geometry.method_3(sheetIndex);
+				num2 = geometry.GetLineCount(sheetIndex);
 			}
 			for (int i = 0; i < num2; i++)
 			{
@@ -236,11 +236,11 @@ namespace PrilaRo
 				double num6;
 				if (sheetIndex == -1)
 				{
-					geometry.method_5(i, out num, out num3, out num4, out num5, out num6);
+					geometry.GetLineOverall(i, out num, out num3, out num4, out num5, out num6);
 				}
 				else
 				{
-					geometry.method_4(sheetIndex, i, out num3, out num4, out num5, out num6);
+					geometry.GetLine(sheetIndex, i, out num3, out num4, out num5, out num6);
 				}
 				bool flag = MathUtil.AlmostEqualsWithin(num3, num5, 0.0001);
 				if (vertical == flag)
@@ -269,17 +269,17 @@ namespace PrilaRo
 			double num;
 			if (flag = MathUtil.AlmostEqualsWithin(x1, x2, 0.0001))
 			{
-				if (MathUtil.AlmostEqualsWithin(x1, 0.0, 0.0001) || MathUtil.AlmostEqualsWithin(x2, method_20().method_12(), 0.0001))
+				if (MathUtil.AlmostEqualsWithin(x1, 0.0, 0.0001) || MathUtil.AlmostEqualsWithin(x2, GetSheets().GetWidth(), 0.0001))
 				{
 					return true;
 				}
 			}
 			else
 			{
-				num = method_17().method_10();
-				if (method_20().method_43() > 0)
+				num = GetCurrentSheet().GetHeight();
+				if (GetSheets().CountSelected() > 0)
 				{
-					num = method_20().method_10();
+					num = GetSheets().GetHeight();
 				}
 				if (MathUtil.AlmostEqualsWithin(y1, 0.0, 0.0001) || MathUtil.AlmostEqualsWithin(y2, num, 0.0001))
 				{
@@ -292,12 +292,12 @@ namespace PrilaRo
 				return true;
 			}
 
-			string_0 = string.Format("{4} side: X1={0}; X2={1}; Y1={2}; Y2={3}", x1, x2, y1, y2, side);
+			errorMessage = string.Format("{4} side: X1={0}; X2={1}; Y1={2}; Y2={3}", x1, x2, y1, y2, side);
 			return false;
 		}
 		private bool CheckPartCuts(int partIndex, Piece piece, CutGeometry geometry, string partKind, string cutKind)
 		{
-			int num = geometry.method_3(piece.GetSheetIndex());
+			int num = geometry.GetLineCount(piece.GetSheetIndex());
 			string text = piece.GetId();
 			if (text == null || text == string.Empty)
 			{
@@ -309,10 +309,10 @@ namespace PrilaRo
 				double y1;
 				double x2;
 				double y2;
-				geometry.method_4(piece.GetSheetIndex(), i, out x1, out y1, out x2, out y2);
-				if (method_13(piece, piece.GetSheetIndex(), x1, y1, x2, y2))
+				geometry.GetLine(piece.GetSheetIndex(), i, out x1, out y1, out x2, out y2);
+				if (PieceIntersects(piece, piece.GetSheetIndex(), x1, y1, x2, y2))
 				{
-					string_0 = string.Format("{0} part {1} and guillotine {4} cut intersection error. Sheet: {2}; Cut: {3}.\n X1={5}; Y1={6}; X2={7}; Y2={8}\n Please contact the vender.", new object[]
+					errorMessage = string.Format("{0} part {1} and guillotine {4} cut intersection error. Sheet: {2}; Cut: {3}.\n X1={5}; Y1={6}; X2={7}; Y2={8}\n Please contact the vender.", new object[]
 						{
 							partKind,
 							text,
@@ -338,9 +338,9 @@ namespace PrilaRo
 			{
 				return false;
 			}
-			for (int i = 0; i < method_18().GetCount(); i++)
+			for (int i = 0; i < GetParts().GetCount(); i++)
 			{
-				Piece @class = (Piece)method_18().GetItem(i);
+				Piece @class = (Piece)GetParts().GetItem(i);
 				if (@class.IsPlaced() && !CheckPartCuts(i, @class, GetSheet().GetOutput(), "Actual", "Regular"))
 				{
 					return false;
@@ -358,19 +358,19 @@ namespace PrilaRo
 				}
 			}
 			string partId = string.Empty;
-			for (int i = 0; i < method_18().GetCount(); i++)
+			for (int i = 0; i < GetParts().GetCount(); i++)
 			{
-				Piece @class = (Piece)method_18().GetItem(i);
+				Piece @class = (Piece)GetParts().GetItem(i);
 				if (@class.IsPlaced())
 				{
-					if (method_20().method_43() > 0)
+					if (GetSheets().CountSelected() > 0)
 					{
-						method_20().method_38(@class.GetSheetIndex());
-						method_4(method_20().method_37());
+						GetSheets().SelectIndex(@class.GetSheetIndex());
+						SelectSheet(GetSheets().GetSelectedIndex());
 					}
 					else
 					{
-						method_4(@class.GetSheetIndex());
+						SelectSheet(@class.GetSheetIndex());
 					}
 					if (!CheckEdgeOnCut(@class.GetSheetIndex(), @class.GetX(), @class.GetY(), @class.GetX(), @class.GetY() + @class.GetHeight(), "left") || !CheckEdgeOnCut(@class.GetSheetIndex(), @class.GetX(), @class.GetY() + @class.GetHeight(), @class.GetX() + @class.GetWidth(), @class.GetY() + @class.GetHeight(), "top") || !CheckEdgeOnCut(@class.GetSheetIndex(), @class.GetX() + @class.GetWidth(), @class.GetY(), @class.GetX() + @class.GetWidth(), @class.GetY() + @class.GetHeight(), "right") || !CheckEdgeOnCut(@class.GetSheetIndex(), @class.GetX(), @class.GetY(), @class.GetX() + @class.GetWidth(), @class.GetY(), "bottom"))
 					{
@@ -382,7 +382,7 @@ namespace PrilaRo
 						{
 							partId = i.ToString();
 						}
-						string_0 = string.Format("Lack of guillotine cutting plane. Part ID={0}, Sheet={1}: {2}. Please contact the vender.", partId, @class.GetSheetIndex(), string_0);
+						errorMessage = string.Format("Lack of guillotine cutting plane. Part ID={0}, Sheet={1}: {2}. Please contact the vender.", partId, @class.GetSheetIndex(), errorMessage);
 						return false;
 					}
 				}

@@ -1129,7 +1129,7 @@ public abstract class NetworkSolverBase
         {
             return null;
         }
-        NodeChain[] parts = new NodeChain[chain.GetCount()];
+        NodeChain[] parts = new NodeChain[chain.GetLength()];
         IntVector keys = new IntVector();
         keys.SetCount(parts.Length);
         IntVector order = new IntVector();
@@ -1158,7 +1158,7 @@ public abstract class NetworkSolverBase
 
     protected NodeChain SplitChain(NodeChain chain, bool reverse)
     {
-        NodeChain[] parts = new NodeChain[chain.GetCount()];
+        NodeChain[] parts = new NodeChain[chain.GetLength()];
         IntVector keys = new IntVector();
         keys.SetCount(parts.Length);
         IntVector order = new IntVector();

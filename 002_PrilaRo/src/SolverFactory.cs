@@ -8,25 +8,25 @@ public sealed class SolverFactory
 		CuttingStepBase planner = new SheetCuttingPlanner();
 		if (cutWidth > 0.0)
 		{
-			planner.method_29(CutMode.Remnant);
-			planner.method_31(cutWidth);
+			planner.SetCutMode(CutMode.Remnant);
+			planner.SetMinRemnantSize(cutWidth);
 		}
 		else
 		{
-			planner.method_29(CutMode.Normal);
-			planner.method_31(0.0);
+			planner.SetCutMode(CutMode.Normal);
+			planner.SetMinRemnantSize(0.0);
 		}
-		planner.method_37(edges);
-		planner.bool_2 = optionEnabled;
-		planner.method_37(edges);
+		planner.SetSheetGroups(edges);
+		planner.ignoreHeightCheck = optionEnabled;
+		planner.SetSheetGroups(edges);
 		planner.SetStage0Value(stage0Value);
 		planner.SetStage2Value(stage2Value);
 		planner.SetStage1Value(stage1Value);
 		planner.SetStage3Value(stage3Value);
 		planner.SetSheet(sheet);
 		planner.SetCutOffParts(cutOffParts);
-		planner.int_16 = limitValue;
-		planner.method_43(extraValue > 0.0);
+		planner.precisionDigits = limitValue;
+		planner.SetOptionEnabled(extraValue > 0.0);
 		planner.SetEdgeTolerance(edgeTolerance);
 		return planner;
 	}

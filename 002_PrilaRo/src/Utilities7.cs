@@ -12,17 +12,17 @@ public sealed class TreeRebalancer : NetworkOptimizer
 
 	private void ReorderGroup(int group)
 	{
-		this.order.SetCount(0);
+		this.extraCosts.SetCount(0);
 		this.sortValues.SetCount(0);
 		IntVector positions = new IntVector();
 		for (int i = 0; i < this.linkCount; i++)
 		{
-			if (this.linkGroups.Get(i) == group)
+			if (this.linkCosts.Get(i) == group)
 			{
-				positions.Add(this.order.GetCount());
-				this.order.Add(i);
-				this.sortValues.Add(this.linkArray[i].GetRatio());
-				this.linkGroups.Set(i, 0);
+				positions.Add(this.extraCosts.GetCount());
+				this.extraCosts.Add(i);
+				this.sortValues.Add(this.links[i].GetRatio());
+				this.linkCosts.Set(i, 0);
 			}
 		}
 		if (positions.GetCount() <= 1)
@@ -30,16 +30,16 @@ public sealed class TreeRebalancer : NetworkOptimizer
 			return;
 		}
 		this.sortValues.SortByIndexesRange(positions, true);
-		LayoutNode[] sortedNodes = new LayoutNode[this.order.GetCount()];
-		for (int j = 0; j < this.order.GetCount(); j++)
+		LayoutNode[] sortedNodes = new LayoutNode[this.extraCosts.GetCount()];
+		for (int j = 0; j < this.extraCosts.GetCount(); j++)
 		{
-			int link = this.order.Get(positions.Get(j));
-			sortedNodes[j] = this.linkArray[link].Node;
+			int link = this.extraCosts.Get(positions.Get(j));
+			sortedNodes[j] = this.links[link].Node;
 		}
-		for (int k = 0; k < this.order.GetCount(); k++)
+		for (int k = 0; k < this.extraCosts.GetCount(); k++)
 		{
-			int link = this.order.Get(k);
-			this.linkArray[link].Node = sortedNodes[k];
+			int link = this.extraCosts.Get(k);
+			this.links[link].Node = sortedNodes[k];
 		}
 	}
 
@@ -49,14 +49,14 @@ public sealed class TreeRebalancer : NetworkOptimizer
 		this.WriteLinkCosts();
 		for (int i = 0; i < this.linkCount; i++)
 		{
-			if (this.linkGroups.Get(i) > 0)
+			if (this.linkCosts.Get(i) > 0)
 			{
-				this.ReorderGroup(this.linkGroups.Get(i));
+				this.ReorderGroup(this.linkCosts.Get(i));
 			}
 		}
-		for (int j = 0; j < this.chains.GetCount(); j++)
+		for (int j = 0; j < this.Chains.GetCount(); j++)
 		{
-			this.MergeEmptyNodes(this.chains.GetChain(j));
+			this.MergeEmptyNodes(this.Chains.Get(j));
 		}
 	}
 
@@ -92,7 +92,7 @@ public sealed class TreeRebalancer : NetworkOptimizer
 	{
 		NodeChain last = chain.GetLast();
 		int cost = this.GetLinkBackwardCost(chain);
-		if (chain.IsForward)
+		if (chain.IsRow)
 		{
 			cost = this.GetLinkForwardCost(chain);
 		}
@@ -112,11 +112,11 @@ public sealed class TreeRebalancer : NetworkOptimizer
 		if (!last.Node.IsEmpty())
 		{
 			NodeChain added = new NodeChain();
-			added.IsForward = last.IsForward;
+			added.IsRow = last.IsRow;
 			last.Next = added;
 			last = added;
 		}
-		if (chain.IsForward)
+		if (chain.IsRow)
 		{
 			last.Node = new DualValueNode(emptyCost, cost);
 		}
@@ -146,45 +146,45 @@ public sealed class TreeRebalancer : NetworkOptimizer
 
 	public void BuildIndexOrder()
 	{
-		this.order.SetCount(this.chains.GetCount());
-		this.keyValues.SetCount(this.chains.GetCount());
-		this.linkArray = new NodeChain[this.chains.GetCount()];
-		for (int i = 0; i < this.chains.GetCount(); i++)
+		this.extraCosts.SetCount(this.Chains.GetCount());
+		this.keyValues.SetCount(this.Chains.GetCount());
+		this.links = new NodeChain[this.Chains.GetCount()];
+		for (int i = 0; i < this.Chains.GetCount(); i++)
 		{
-			this.linkArray[i] = this.chains.GetChain(i);
-			this.order.Set(i, i);
-			this.keyValues.SetValue(i, (double)this.SumLinkNodeCost(this.chains.GetChain(i)));
+			this.links[i] = this.Chains.Get(i);
+			this.extraCosts.Set(i, i);
+			this.keyValues.SetValue(i, (double)this.SumLinkNodeCost(this.Chains.Get(i)));
 		}
-		this.keyValues.SortByIndexesRange(this.order, false);
-		for (int j = 0; j < this.chains.GetCount(); j++)
+		this.keyValues.SortByIndexesRange(this.extraCosts, false);
+		for (int j = 0; j < this.Chains.GetCount(); j++)
 		{
-			this.chains.SetChain(j, this.linkArray[this.order.Get(j)]);
+			this.Chains.SetHead(j, this.links[this.extraCosts.Get(j)]);
 		}
 	}
 
 	public NodeChain SortChainByRatio(NodeChain chain)
 	{
-		this.linkArray = new NodeChain[chain.GetLength()];
-		this.order.SetCount(0);
+		this.links = new NodeChain[chain.GetLength()];
+		this.extraCosts.SetCount(0);
 		this.sortValues.SetCount(0);
 		int position = 0;
 		NodeChain link = chain;
 		while (link != null)
 		{
-			this.linkArray[position] = link;
-			this.order.Add(position);
+			this.links[position] = link;
+			this.extraCosts.Add(position);
 			this.sortValues.Add(link.GetRatio());
 			NodeChain detached = link;
 			link = link.Next;
 			detached.Next = null;
 			position++;
 		}
-		this.sortValues.SortByIndexesRange(this.order, true);
-		link = this.linkArray[this.order.Get(0)];
+		this.sortValues.SortByIndexesRange(this.extraCosts, true);
+		link = this.links[this.extraCosts.Get(0)];
 		chain = link;
-		for (position = 1; position < this.order.GetCount(); position++)
+		for (position = 1; position < this.extraCosts.GetCount(); position++)
 		{
-			link.Next = this.linkArray[this.order.Get(position)];
+			link.Next = this.links[this.extraCosts.Get(position)];
 			link = link.Next;
 		}
 		return chain;
@@ -192,35 +192,35 @@ public sealed class TreeRebalancer : NetworkOptimizer
 
 	public void SortAllChainsByRatio()
 	{
-		for (int i = 0; i < this.chains.GetCount(); i++)
+		for (int i = 0; i < this.Chains.GetCount(); i++)
 		{
-			this.chains.SetChain(i, this.SortChainByRatio(this.chains.GetChain(i)));
+			this.Chains.SetHead(i, this.SortChainByRatio(this.Chains.Get(i)));
 		}
 	}
 
 	public NodeChain SortChainByWeight(NodeChain chain)
 	{
-		this.linkArray = new NodeChain[chain.GetLength()];
-		this.order.SetCount(0);
+		this.links = new NodeChain[chain.GetLength()];
+		this.extraCosts.SetCount(0);
 		this.sortValues.SetCount(0);
 		int position = 0;
 		NodeChain link = chain;
 		while (link != null)
 		{
-			this.linkArray[position] = link;
-			this.order.Add(position);
+			this.links[position] = link;
+			this.extraCosts.Add(position);
 			this.sortValues.Add(this.SumSiblingLeafProducts(link.Node));
 			NodeChain detached = link;
 			link = link.Next;
 			detached.Next = null;
 			position++;
 		}
-		this.sortValues.SortByIndexesRange(this.order, true);
-		link = this.linkArray[this.order.Get(0)];
+		this.sortValues.SortByIndexesRange(this.extraCosts, true);
+		link = this.links[this.extraCosts.Get(0)];
 		chain = link;
-		for (position = 1; position < this.order.GetCount(); position++)
+		for (position = 1; position < this.extraCosts.GetCount(); position++)
 		{
-			link.Next = this.linkArray[this.order.Get(position)];
+			link.Next = this.links[this.extraCosts.Get(position)];
 			link = link.Next;
 		}
 		return chain;
@@ -230,7 +230,7 @@ public sealed class TreeRebalancer : NetworkOptimizer
 	{
 		for (int i = 0; i < chainList.GetCount(); i++)
 		{
-			chainList.SetChain(i, this.SortChainByWeight(chainList.GetChain(i)));
+			chainList.SetHead(i, this.SortChainByWeight(chainList.Get(i)));
 		}
 	}
 
@@ -249,7 +249,7 @@ public sealed class TreeRebalancer : NetworkOptimizer
 			count++;
 		}
 		this.keyValues.SetCount(count);
-		this.order.SetCount(count);
+		this.extraCosts.SetCount(count);
 		this.nodes = new LayoutNode[count];
 		count = 0;
 		node = root;
@@ -266,15 +266,15 @@ public sealed class TreeRebalancer : NetworkOptimizer
 			this.nodes[count] = node;
 			node = node.GetLeft();
 			this.nodes[count].AttachLeft(null);
-			this.order.Set(count, count);
+			this.extraCosts.Set(count, count);
 			count++;
 		}
-		this.keyValues.SortByIndexesRange(this.order, true);
-		LayoutNode result = this.nodes[this.order.Get(0)];
+		this.keyValues.SortByIndexesRange(this.extraCosts, true);
+		LayoutNode result = this.nodes[this.extraCosts.Get(0)];
 		node = result;
-		for (int i = 1; i < this.order.GetCount(); i++)
+		for (int i = 1; i < this.extraCosts.GetCount(); i++)
 		{
-			node.AttachLeft(this.nodes[this.order.Get(i)]);
+			node.AttachLeft(this.nodes[this.extraCosts.Get(i)]);
 			node = node.GetLeft();
 		}
 		return result;
@@ -282,9 +282,9 @@ public sealed class TreeRebalancer : NetworkOptimizer
 
 	public void ReorderAllTrees()
 	{
-		for (int i = 0; i < this.chains.GetCount(); i++)
+		for (int i = 0; i < this.Chains.GetCount(); i++)
 		{
-			NodeChain link = this.chains.GetChain(i);
+			NodeChain link = this.Chains.Get(i);
 			while (link != null)
 			{
 				link.Node.AttachLeft(this.SortTree(link.Node.GetLeft()));
@@ -295,7 +295,7 @@ public sealed class TreeRebalancer : NetworkOptimizer
 
 	public void SortChains()
 	{
-		this.chains.Sort(new TreeRebalancer.ChainComparer(true, this));
+		this.Chains.Sort(new TreeRebalancer.ChainComparer(true, this));
 	}
 
 	private sealed class ChainComparer : IComparer<NodeChain>

@@ -6,8 +6,8 @@ public sealed class PlacementController
 	private bool EvaluatePlacement(int start, int position, int maxLimit, bool reverseOrder)
 	{
 		this.sweeper.OnReset();
-		this.sweeper.scanPosition = position;
-		this.sweeper.scanStart = start;
+		this.sweeper.group = position;
+		this.sweeper.index = start;
 		this.sweeper.SetMaxLimit(maxLimit);
 		this.sweeper.SetReverseOrder(reverseOrder);
 		return this.sweeper.Run() && this.sweeper.GetTrees().GetCount() > 0;
@@ -32,7 +32,7 @@ public sealed class PlacementController
 	{
 		for (int i = 0; i < chains.GetCount(); i++)
 		{
-			this.sweeper.ApplyToTreeList(chains.GetChain(i), include);
+			this.sweeper.ApplyToTreeList(chains.Get(i), include);
 		}
 	}
 
@@ -44,7 +44,7 @@ public sealed class PlacementController
 		}
 		for (int i = start; i < chains.GetCount(); i++)
 		{
-			this.sweeper.ApplyToTreeList(chains.GetChain(i), false);
+			this.sweeper.ApplyToTreeList(chains.Get(i), false);
 		}
 		chains.TruncateTo(start);
 	}

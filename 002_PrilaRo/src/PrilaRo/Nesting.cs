@@ -9,11 +9,11 @@ public sealed class PairFrequencyCounter : CuttingPlanSolver
 
     private long GetGroupKey(int partIndex)
     {
-        int num = partLinks.Get(partIndex);
+        int num = nodeIds.Get(partIndex);
         if (num < 0)
         {
             num = ToNonNegativeIndex(num);
-            partIndex = partIndices.Get(num);
+            partIndex = indexMap.Get(num);
         }
         int num2 = GetWeightA(partIndex);
         int num3 = GetWeightB(partIndex);
@@ -37,9 +37,9 @@ public sealed class PairFrequencyCounter : CuttingPlanSolver
         groupCounts.SetCount(0);
         groupAreas.SetCount(0);
         skipMask = new BitArray(activeFlags.Length, false);
-        for (int i = 0; i < partLinks.GetCount(); i++)
+        for (int i = 0; i < nodeIds.GetCount(); i++)
         {
-            if (partLinks.Get(i) >= 0 && FitsSheet(i))
+            if (nodeIds.Get(i) >= 0 && FitsSheet(i))
             {
                 long key = GetGroupKey(i);
                 int groupIndex;
@@ -73,7 +73,7 @@ public sealed class PairFrequencyCounter : CuttingPlanSolver
     {
         if (!isStacking && stackCount > 1)
         {
-            int key = ToNonNegativeIndex(partLinks.Get(partIndex));
+            int key = ToNonNegativeIndex(nodeIds.Get(partIndex));
             return skipMask[key];
         }
         return true;
@@ -92,9 +92,9 @@ public sealed class PairFrequencyCounter : CuttingPlanSolver
         {
             groupCounts.Set(i, 0);
         }
-        for (int j = 0; j < partLinks.GetCount(); j++)
+        for (int j = 0; j < nodeIds.GetCount(); j++)
         {
-            if (IsEnabled(j, true) && partLinks.Get(j) >= 0)
+            if (IsEnabled(j, true) && nodeIds.Get(j) >= 0)
             {
                 int num = GetGroupIndex(j);
                 if (num != -1)
@@ -175,15 +175,15 @@ public sealed class PairFrequencyCounter : CuttingPlanSolver
         {
             groupUsage.Set(i, 0);
         }
-        for (int j = 0; j < partLinks.GetCount(); j++)
+        for (int j = 0; j < nodeIds.GetCount(); j++)
         {
-            if (partLinks.Get(j) >= 0 && IsEnabled(j, true))
+            if (nodeIds.Get(j) >= 0 && IsEnabled(j, true))
             {
                 int num = GetGroupIndex(j);
                 if (num != -1)
                 {
                     int num2 = groupCounts.Get(num) / stackCount;
-                    int num3 = ToNonNegativeIndex(partLinks.Get(j));
+                    int num3 = ToNonNegativeIndex(nodeIds.Get(j));
                     skipMask[num3] = groupUsage.Get(num) < num2;
                     IntVector obj = groupUsage;
                     obj.Set(num, obj.Get(num) + 1);

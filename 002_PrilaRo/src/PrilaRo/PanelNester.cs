@@ -143,34 +143,34 @@ public sealed class PanelNester
           return "成品数量必须大于0";
         this.GetOptions().ExpandWasteSize();
         NestingBase nesting = SolverFactory.Create(detailed, this.GetOptions().GetMaxCutLevel(), this.GetNestingCache(), this.GetTargetParts(), this.GetResultRegions(), this.GetOptions().GetTrimLeft(), this.GetOptions().GetTrimTop(), this.GetOptions().GetTrimRight(), this.GetOptions().GetTrimBottom(), this.GetOptions().GetWasteSizeMin(), this.GetOptions().GetPatternScale(), this.GetOptions().GetMaxPatternSize(), this.GetOptions().Precision);
-        nesting.SetCompleteMode(this.GetOptions().GetCompleteMode());
+        nesting.SetCheckSheetWidth(this.GetOptions().GetCompleteMode());
         this.GetTargetParts().Clear();
         this.GetOptions().ExportParts(this.GetSourceParts());
-        nesting.SetSourceParts(this.GetSourceParts());
+        nesting.SetParts(this.GetSourceParts());
         this.GetOptions().BuildLabels(this.GetBoundSize());
         nesting.SetSheets(this.GetBoundSize());
         this.lastPlacement = (SegmentProvider) null;
         this.GetNestingCache().Reset();
-        nesting.SetOrientation(this.GetOptions().GetOrientation());
+        nesting.SetCutDirection(this.GetOptions().GetOrientation());
         if (nesting.Run())
         {
-          this.scaleFactor = ((StripNesting) nesting).GetScaleFactor();
-          this.pieceCount = nesting.GetPieceCount();
+          this.scaleFactor = ((StripNesting) nesting).GetGridUnit();
+          this.pieceCount = nesting.GetPlacedCount();
           this.GetOptions().ShrinkWasteSize();
           this.GetOptions().ApplyTrims(this.GetSourceParts(), detailed);
           this.GetOptions().ApplyTrims(this.GetTargetParts(), detailed);
-          this.GetOptions().OffsetLayout(nesting.GetLayout());
-          this.GetNestingCache().AssignGeometry(this.GetOptions().GetTrimLeft(), this.GetOptions().GetTrimRight(), this.GetOptions().GetTrimTop(), this.GetOptions().GetTrimBottom(), this.GetOptions().GetSawWidth(), nesting.GetLayout());
-          if (nesting.GetPlacement() != null)
-            nesting.GetPlacement().SetOffsets(this.GetOptions().GetTrimLeft(), this.GetOptions().GetTrimTop(), this.GetOptions().GetSawWidth());
-          if (nesting.GetUsedBounds() != null)
-            this.GetOptions().GetStockSheet().SetHeight(nesting.GetUsedBounds().GetHeight());
+          this.GetOptions().OffsetLayout(nesting.GetSheets());
+          this.GetNestingCache().AssignGeometry(this.GetOptions().GetTrimLeft(), this.GetOptions().GetTrimRight(), this.GetOptions().GetTrimTop(), this.GetOptions().GetTrimBottom(), this.GetOptions().GetSawWidth(), nesting.GetSheets());
+          if (nesting.GetSegmentProvider() != null)
+            nesting.GetSegmentProvider().SetOffsets(this.GetOptions().GetTrimLeft(), this.GetOptions().GetTrimTop(), this.GetOptions().GetSawWidth());
+          if (nesting.GetCurrentSheet() != null)
+            this.GetOptions().GetStockSheet().SetHeight(nesting.GetCurrentSheet().GetHeight());
           else
             this.GetOptions().GetStockSheet().SetHeight(0.0);
-          this.GetOptions().GetStockSheet().SetCount(nesting.GetSheetCount());
-          this.GetOptions().SetDefaultOffset(nesting.GetDefaultOffset());
-          this.lastPlacement = nesting.GetPlacement();
-          this.GetOptions().DrawTrimLines(nesting.GetLayout(), this.GetGridSettings(), this.GetOptions().GetSawWidth(), this.GetOptions().GetOrientation() == CutDirection.Vertical);
+          this.GetOptions().GetStockSheet().SetCount(nesting.GetStageCount());
+          this.GetOptions().SetDefaultOffset(nesting.GetWasteRatio());
+          this.lastPlacement = nesting.GetSegmentProvider();
+          this.GetOptions().DrawTrimLines(nesting.GetSheets(), this.GetGridSettings(), this.GetOptions().GetSawWidth(), this.GetOptions().GetOrientation() == CutDirection.Vertical);
           long num2 = DateTime.Now.Ticks - num1;
           this.elapsedSeconds = (double) num2 / 10000000.0;
           this.BuildIndexMaps();

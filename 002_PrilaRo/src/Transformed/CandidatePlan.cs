@@ -17,17 +17,17 @@ namespace PrilaRo
 
 		public CandidatePlan Clone()
 		{
-			return new CandidatePlan(this.order, this.depth, this.chains.method_4(), this.weight);
+			return new CandidatePlan(this.order, this.depth, this.chains.Clone(), this.weight);
 		}
 
 		public void TrimBelowThreshold(double fraction)
 		{
-			double num = this.chains.method_13().method_31(0) * (1.0 - fraction);
-			for (int i = 0; i < this.chains.method_19(); i++)
+			double num = this.chains.GetUtilization().GetValue(0) * (1.0 - fraction);
+			for (int i = 0; i < this.chains.GetCount(); i++)
 			{
-				if (this.chains.method_13().method_31(i) < num)
+				if (this.chains.GetUtilization().GetValue(i) < num)
 				{
-					this.chains.method_20(i);
+					this.chains.TruncateTo(i);
 					return;
 				}
 			}
@@ -38,32 +38,32 @@ namespace PrilaRo
 			SegmentBuilder builder = new SegmentBuilder();
 			List<WeightedEdge> list = new List<WeightedEdge>();
 			builder.SetOwner(controller);
-			builder.gclass91_0 = chainList;
-			builder.gclass115_0 = controller.GetEngine().gclass115_0;
+			builder.Chains = chainList;
+			builder.Rectangles = controller.GetEngine().rectangles;
 			builder.SetSegments(list);
 			builder.Build(0);
-			chainList.int_0 = list.Count;
+			chainList.sampleCount = list.Count;
 		}
 
 		public void ShrinkToFraction(PlacementController controller, double fraction)
 		{
-			int num = (int)Math.Floor((double)this.chains.method_19() * fraction);
+			int num = (int)Math.Floor((double)this.chains.GetCount() * fraction);
 			if (num < 1)
 			{
 				num = 1;
 			}
-			this.chains.method_20(num);
+			this.chains.TruncateTo(num);
 			this.RebuildSegments(controller, this.chains);
 		}
 
 		public void TrimFromSecond(PlacementController controller, double fraction)
 		{
-			double num = this.chains.method_13().method_31(0) * (1.0 - fraction);
-			for (int i = 1; i < this.chains.method_19(); i++)
+			double num = this.chains.GetUtilization().GetValue(0) * (1.0 - fraction);
+			for (int i = 1; i < this.chains.GetCount(); i++)
 			{
-				if (this.chains.method_13().method_31(i) < num)
+				if (this.chains.GetUtilization().GetValue(i) < num)
 				{
-					this.chains.method_20(i);
+					this.chains.TruncateTo(i);
 					this.RebuildSegments(controller, this.chains);
 					return;
 				}
@@ -72,18 +72,18 @@ namespace PrilaRo
 
 		public double TotalSampleWeight()
 		{
-			return this.weight * (double)this.chains.method_19();
+			return this.weight * (double)this.chains.GetCount();
 		}
 
 		public double WeightAt(int index)
 		{
-			return this.weight * this.chains.method_13().method_31(index);
+			return this.weight * this.chains.GetUtilization().GetValue(index);
 		}
 
 		public double TotalWeight()
 		{
 			double num = 0.0;
-			for (int i = 0; i < this.chains.method_13().GetCount(); i++)
+			for (int i = 0; i < this.chains.GetUtilization().GetCount(); i++)
 			{
 				num += this.WeightAt(i);
 			}
@@ -93,14 +93,14 @@ namespace PrilaRo
 		public double EstimateQuantile(double fraction)
 		{
 			double num = 0.0;
-			int num2 = (int)Math.Floor((double)this.chains.method_13().GetCount() * fraction);
+			int num2 = (int)Math.Floor((double)this.chains.GetUtilization().GetCount() * fraction);
 			if (num2 < 1)
 			{
 				num2 = 1;
 			}
 			for (int j = 0; j < num2 - 1; j++)
 			{
-				num += this.chains.method_13().method_31(j);
+				num += this.chains.GetUtilization().GetValue(j);
 			}
 			return num / (double)num2;
 		}
@@ -112,7 +112,7 @@ namespace PrilaRo
 
 		public double ComplementWeight(int index)
 		{
-			return this.weight * (1.0 - this.chains.method_13().method_31(index));
+			return this.weight * (1.0 - this.chains.GetUtilization().GetValue(index));
 		}
 
 		private void AccumulateNode(LayoutNode node, double value, NetworkTotals totals)
@@ -133,17 +133,17 @@ namespace PrilaRo
 			{
 				return;
 			}
-			this.AccumulateNode(chain.gclass88_0, value, totals);
-			this.AccumulateChain(chain.gclass90_1, value, totals);
-			this.AccumulateChain(chain.gclass90_0, value, totals);
+			this.AccumulateNode(chain.Root, value, totals);
+			this.AccumulateChain(chain.Nested, value, totals);
+			this.AccumulateChain(chain.Next, value, totals);
 		}
 
 		public void AccumulateAll(NetworkTotals totals)
 		{
 			this.frequencies.Reset();
-			for (int i = 0; i < this.chains.method_19(); i++)
+			for (int i = 0; i < this.chains.GetCount(); i++)
 			{
-				this.AccumulateChain(this.chains.method_14(i), this.ComplementWeight(i), totals);
+				this.AccumulateChain(this.chains.Get(i), this.ComplementWeight(i), totals);
 			}
 		}
 
@@ -153,7 +153,7 @@ namespace PrilaRo
 			if (useLast)
 			{
 				ChainList chainList = plan.chains;
-				result = chainList.method_13().method_31(chainList.method_19() - 1);
+				result = chainList.GetUtilization().GetValue(chainList.GetCount() - 1);
 			}
 			else
 			{
@@ -168,36 +168,36 @@ namespace PrilaRo
 			{
 				return null;
 			}
-			if (first == null || first.chains.method_16() == 0)
+			if (first == null || first.chains.CountParts() == 0)
 			{
 				return second;
 			}
-			if (second == null || second.chains.method_16() == 0)
+			if (second == null || second.chains.CountParts() == 0)
 			{
 				return first;
 			}
 			if (checkMinimum)
 			{
-				if (first.chains.method_16() < minimumCount && second.chains.method_16() < minimumCount)
+				if (first.chains.CountParts() < minimumCount && second.chains.CountParts() < minimumCount)
 				{
 					return null;
 				}
-				if (first.chains.method_16() < minimumCount)
+				if (first.chains.CountParts() < minimumCount)
 				{
 					return second;
 				}
-				if (second.chains.method_16() < minimumCount)
+				if (second.chains.CountParts() < minimumCount)
 				{
 					return first;
 				}
 			}
 			if (preferFewerSegments)
 			{
-				if (first.chains.int_0 < second.chains.int_0)
+				if (first.chains.sampleCount < second.chains.sampleCount)
 				{
 					return first;
 				}
-				if (first.chains.int_0 > second.chains.int_0)
+				if (first.chains.sampleCount > second.chains.sampleCount)
 				{
 					return second;
 				}

@@ -13,11 +13,11 @@ namespace PrilaRo
 		{
 			if (node.IsEmpty())
 			{
-				builder.Append(string.Format("-{0}:-{1};", this.GetOwner().GetEngine().method_30().NodeCostBackward(node), this.GetOwner().GetEngine().method_30().NodeCostForward(node)));
+				builder.Append(string.Format("-{0}:-{1};", this.GetOwner().GetEngine().GetResult().NodeCostBackward(node), this.GetOwner().GetEngine().GetResult().NodeCostForward(node)));
 			}
 			else
 			{
-				builder.Append(string.Format("{0}:{1};", this.GetOwner().GetEngine().method_30().NodeCostBackward(node), this.GetOwner().GetEngine().method_30().NodeCostForward(node)));
+				builder.Append(string.Format("{0}:{1};", this.GetOwner().GetEngine().GetResult().NodeCostBackward(node), this.GetOwner().GetEngine().GetResult().NodeCostForward(node)));
 			}
 			if (node.GetRight() != null)
 			{
@@ -33,23 +33,23 @@ namespace PrilaRo
 		{
 			while (chain != null)
 			{
-				this.AppendNodeKey(builder, chain.gclass88_0);
-				if (chain.gclass90_1 != null)
+				this.AppendNodeKey(builder, chain.Root);
+				if (chain.Nested != null)
 				{
-					this.AppendChainKey(builder, chain.gclass90_1);
+					this.AppendChainKey(builder, chain.Nested);
 				}
-				chain = chain.gclass90_0;
+				chain = chain.Next;
 			}
 		}
 
 		private void BuildKeys(ChainList chainList)
 		{
 			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-			this.keys = new string[chainList.method_19()];
-			for (int i = 0; i < chainList.method_19(); i++)
+			this.keys = new string[chainList.GetCount()];
+			for (int i = 0; i < chainList.GetCount(); i++)
 			{
 				stringBuilder.Length = 0;
-				this.AppendChainKey(stringBuilder, chainList.method_14(i));
+				this.AppendChainKey(stringBuilder, chainList.Get(i));
 				this.keys[i] = stringBuilder.ToString();
 			}
 		}
@@ -58,8 +58,8 @@ namespace PrilaRo
 		{
 			first = this.order.Get(first);
 			second = this.order.Get(second);
-			double num = this.gclass91_0.method_13().method_31(first);
-			double num2 = this.gclass91_0.method_13().method_31(second);
+			double num = this.Chains.GetUtilization().GetValue(first);
+			double num2 = this.Chains.GetUtilization().GetValue(second);
 			string text = this.keys[first];
 			string text2 = this.keys[second];
 			if (MathUtil.AlmostEquals(num, num2))
@@ -71,13 +71,13 @@ namespace PrilaRo
 
 		private void SortChains()
 		{
-			this.order.SetCount(this.gclass91_0.method_19());
+			this.order.SetCount(this.Chains.GetCount());
 			for (int i = 0; i < this.order.GetCount(); i++)
 			{
 				this.order.Set(i, i);
 			}
 			this.order.SortWithComparer(new IntComparison(this.CompareChains));
-			this.gclass91_0.method_7(this.order);
+			this.Chains.Reorder(this.order);
 			string[] array = new string[this.order.GetCount()];
 			for (int j = 0; j < this.order.GetCount(); j++)
 			{
@@ -94,7 +94,7 @@ namespace PrilaRo
 		{
 			string text = string.Empty;
 			int num = -1;
-			for (int i = 0; i < this.gclass91_0.method_19(); i++)
+			for (int i = 0; i < this.Chains.GetCount(); i++)
 			{
 				if (this.keys[i] != text)
 				{
@@ -106,13 +106,13 @@ namespace PrilaRo
 					num = i;
 				}
 			}
-			this.segments.Add(new WeightedEdge(this.startIndex + num, this.gclass91_0.method_19() - num));
+			this.segments.Add(new WeightedEdge(this.startIndex + num, this.Chains.GetCount() - num));
 		}
 
 		public void Build(int start)
 		{
 			this.startIndex = start;
-			this.BuildKeys(this.gclass91_0);
+			this.BuildKeys(this.Chains);
 			this.SortChains();
 			this.CollectSegments();
 		}

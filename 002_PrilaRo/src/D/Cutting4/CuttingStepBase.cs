@@ -36,8 +36,8 @@ public class CuttingStepBase : GuillotineSheetLayout
 
 	protected void UpdateSheetCount()
 	{
-		SheetCount = (int) System.Math.Round((method_17().method_10() / double_4));
-		SheetLength = (double) SheetCount * int_8;
+		SheetCount = (int) System.Math.Round((GetCurrentSheet().GetHeight() / gridUnit));
+		SheetLength = (double) SheetCount * GetStripEnd();
 	}
 
 	protected override bool AllowRotation()
@@ -67,27 +67,27 @@ public class CuttingStepBase : GuillotineSheetLayout
 	protected override void ComputeStageCounts()
 	{
 		base.ComputeStageCounts();
-		Stage0Pieces = (int) System.Math.Round((GetStage0Value() / double_4));
-		Stage2Pieces = (int) System.Math.Round((GetStage2Value() / double_4));
-		Stage1Pieces = (int) System.Math.Round((GetStage1Value() / double_4));
-		Stage3Pieces = (int) System.Math.Round((GetStage3Value() / double_4));
+		Stage0Pieces = (int) System.Math.Round((GetStage0Value() / gridUnit));
+		Stage2Pieces = (int) System.Math.Round((GetStage2Value() / gridUnit));
+		Stage1Pieces = (int) System.Math.Round((GetStage1Value() / gridUnit));
+		Stage3Pieces = (int) System.Math.Round((GetStage3Value() / gridUnit));
 	}
 
 	protected virtual void ApplyCutLimits()
 	{
-		method_17().method_33(method_53(int_2));
-		method_17().method_35(method_54(int_2));
+		GetCurrentSheet().SetTitle(BuildStageKey(stageCount));
+		GetCurrentSheet().SetWeight(GetStageArea(stageCount));
 	}
 
 	protected override bool ValidatePieceSizes()
 	{
-		for (int i = 0; i < method_18().GetCount(); i++)
+		for (int i = 0; i < GetParts().GetCount(); i++)
 		{
-			Piece piece = (Piece) method_18().GetItem(i);
+			Piece piece = (Piece) GetParts().GetItem(i);
 			bool fits = false;
-			for (int k = 0; k < method_20().Count(); k++)
+			for (int k = 0; k < GetSheets().Count(); k++)
 			{
-				WidgetGroup sheet = method_20().GetItem(k);
+				WidgetGroup sheet = GetSheets().GetItem(k);
 				if (piece.GetWidth() > sheet.GetWidth() || piece.GetHeight() > sheet.GetHeight())
 				{
 					if (! piece.CanRotate() || !(piece.GetWidth() <= sheet.GetHeight()) || !(piece.GetHeight() <= sheet.GetWidth()))
@@ -103,7 +103,7 @@ public class CuttingStepBase : GuillotineSheetLayout
 			if (!fits)
 			{
 				int number = int.Parse(piece.GetId()) + 1;
-				string_0 = string.Format("成品序号{0}尺寸超过了原板大小", number.ToString());
+				errorMessage = string.Format("成品序号{0}尺寸超过了原板大小", number.ToString());
 				return false;
 			}
 		}
@@ -117,7 +117,7 @@ public class CuttingStepBase : GuillotineSheetLayout
 
 	protected void ResetAssignments()
 	{
-		PieceAssignments.SetCount(method_18().GetCount());
+		PieceAssignments.SetCount(GetParts().GetCount());
 		for (int i = 0; i < PieceAssignments.GetCount(); i++)
 		{
 			PieceAssignments.Set(i, -1);

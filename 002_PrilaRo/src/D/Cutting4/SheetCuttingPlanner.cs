@@ -28,58 +28,58 @@ public sealed class SheetCuttingPlanner : CuttingStepBase
 
 	private void ConfigureController(PlacementController controller)
 	{
-		controller.GetEngine().method_19(this.GetEdgeTolerance());
-		controller.GetEngine().gclass115_0 = gclass115_0;
-		controller.GetEngine().method_30().gclass115_0 = gclass115_0;
-		if (this.method_28() != CutMode.LimitedSheets)
+		controller.GetEngine().SetMinLimit(this.GetEdgeTolerance());
+		controller.GetEngine().rectangles = rectangles;
+		controller.GetEngine().GetResult().Rectangles = rectangles;
+		if (this.GetCutMode() != CutMode.LimitedSheets)
 		{
-			controller.GetEngine().int_2 = this.MinWidthUnits;
+			controller.GetEngine().offset = this.MinWidthUnits;
 		}
 		else
 		{
-			controller.GetEngine().int_2 = 0;
+			controller.GetEngine().offset = 0;
 		}
-		controller.GetEngine().method_23(this.method_15());
-		controller.GetEngine().method_21(this.method_14());
-		controller.GetEngine().method_19(this.GetEdgeTolerance());
-		controller.GetEngine().method_5();
-		controller.GetEngine().method_29(this.method_42());
+		controller.GetEngine().SetIncludeRight(this.AllowsHorizontal());
+		controller.GetEngine().SetIncludeLeft(this.AllowsVertical());
+		controller.GetEngine().SetMinLimit(this.GetEdgeTolerance());
+		controller.GetEngine().ResetFlags();
+		controller.GetEngine().SetDirty(this.GetOptionEnabled());
 	}
 
 	private void ConfigureBuilders()
 	{
-		layoutBuilder.gclass77_0 = this.gclass77_0;
-		layoutBuilder.gclass115_0 = gclass115_0;
-		layoutBuilder.gclass65_0 = this.method_18();
-		layoutBuilder.RotationFlags = bitArray_0;
-		layoutBuilder.Scale = double_4;
-		layoutBuilder.gclass65_1 = this.GetCutOffParts();
+		layoutBuilder.Segments = this.GetSheet();
+		layoutBuilder.Rectangles = rectangles;
+		layoutBuilder.Parts = this.GetParts();
+		layoutBuilder.RotationFlags = originalRotation;
+		layoutBuilder.Scale = gridUnit;
+		layoutBuilder.CutOffParts = this.GetCutOffParts();
 		layoutBuilder.SetOwner(placementController);
-		pieceStore.gclass115_0 = gclass115_0;
+		pieceStore.Rectangles = rectangles;
 		pieceStore.SetOwner(placementController);
 	}
 
 	private void PlaceChain(ChainList chain, int sheetIndex)
 	{
-		if (chain.method_19() == 0)
+		if (chain.GetCount() == 0)
 		{
 			return;
 		}
-		this.method_4(sheetIndex);
+		this.SelectSheet(sheetIndex);
 		this.UpdateSheetCount();
-		layoutBuilder.gclass91_0 = chain;
-		RecordCutPattern(layoutBuilder.gclass91_0, sheetIndex);
+		layoutBuilder.Chains = chain;
+		RecordCutPattern(layoutBuilder.Chains, sheetIndex);
 		layoutBuilder.SheetOffset = sheetIndex;
 		layoutBuilder.SetMaximumLength(SheetCount);
-		layoutBuilder.SetFirstCost(int_8);
+		layoutBuilder.SetFirstCost(GetStripEnd());
 		layoutBuilder.Arrange();
-		int_4 -= layoutBuilder.GetPlacedCount();
-		int_2 += layoutBuilder.gclass91_0.method_19();
-		for (int i = sheetIndex; i < sheetIndex + layoutBuilder.gclass91_0.method_19(); i++)
+		unplacedCount -= layoutBuilder.GetPlacedCount();
+		stageCount += layoutBuilder.Chains.GetCount();
+		for (int i = sheetIndex; i < sheetIndex + layoutBuilder.Chains.GetCount(); i++)
 		{
-			method_20().GetItem(i).SetVisible(true);
+			GetSheets().GetItem(i).SetVisible(true);
 		}
-		MarkPatternUsed(layoutBuilder.gclass91_0, true);
+		MarkPatternUsed(layoutBuilder.Chains, true);
 	}
 
 	protected override void OnBeforeCuts()
@@ -99,13 +99,13 @@ public sealed class SheetCuttingPlanner : CuttingStepBase
 		{
 			int count = groupCounts.Get(i);
 			int start = groupStarts.Get(i);
-			method_4(start);
+			SelectSheet(start);
 			UpdateSheetCount();
-			groups.AddKeyWeight(int_8, count);
+			groups.AddKeyWeight(GetStripEnd(), count);
 		}
-		for (int k = 0; k < gclass115_0.Length; k++)
+		for (int k = 0; k < rectangles.Length; k++)
 		{
-			groups.AppendItem(gclass115_0[k].int_2);
+			groups.AppendItem(rectangles[k].width);
 		}
 		return groups;
 	}
@@ -122,7 +122,7 @@ public sealed class SheetCuttingPlanner : CuttingStepBase
 		for (int i = 0; i < groups.GetKeyTotals().GetCount(); i++)
 		{
 			int key = groups.GetDistinctKeys().Get(i);
-			ChainList chain = pieceStore.method_41(groups, key);
+			ChainList chain = pieceStore.BuildChains(groups, key);
 			if (chain != null)
 			{
 				int group = groupByLength[key];
@@ -156,15 +156,15 @@ public sealed class SheetCuttingPlanner : CuttingStepBase
 			candidateColony.MergeFrom(colony, false);
 			MarkColony(colony, false);
 		}
-		CandidatePlan best = candidateColony.FindBest(int_4, method_40() && firstPass, method_42());
-		if (best == null || best.gclass91_0.method_16() == 0)
+		CandidatePlan best = candidateColony.FindBest(unplacedCount, GetCheckSheetWidth() && firstPass, GetOptionEnabled());
+		if (best == null || best.chains.CountParts() == 0)
 		{
 			best = null;
 			if (candidateColony.Items.Count > 0)
 			{
 				if (firstPass)
 				{
-					best = candidateColony.FindBest(int_4, false, method_42());
+					best = candidateColony.FindBest(unplacedCount, false, GetOptionEnabled());
 				}
 			}
 		}
@@ -189,7 +189,7 @@ public sealed class SheetCuttingPlanner : CuttingStepBase
 			if (action != null)
 			{
 				MarkCandidate(plan, false);
-				used.Release(plan.depth, plan.gclass91_0.method_19());
+				used.Release(plan.depth, plan.chains.GetCount());
 				action(plan);
 				MarkCandidate(plan, true);
 				used.MergeEntry(plan, false);
@@ -201,7 +201,7 @@ public sealed class SheetCuttingPlanner : CuttingStepBase
 	private void ShrinkCandidate(CandidatePlan plan)
 	{
 		double ratio = 0.61;
-		plan.ShrinkToFraction(placementController, plan.gclass91_0.method_13().method_31(0) * (1d - ratio));
+		plan.ShrinkToFraction(placementController, plan.chains.GetUtilization().GetValue(0) * (1d - ratio));
 	}
 
 	private void TrimCandidate(CandidatePlan plan)
@@ -239,26 +239,26 @@ public sealed class SheetCuttingPlanner : CuttingStepBase
 
 	private ChainList TryPlaceGroup(Colony target, int sheetIndex, int group, int count, int tolerance, bool engineOption, bool placeOption)
 	{
-		placementController.GetEngine().method_19(tolerance);
-		placementController.GetEngine().method_29(engineOption);
-		int_3 = sheetIndex;
-		method_4(int_3);
+		placementController.GetEngine().SetMinLimit(tolerance);
+		placementController.GetEngine().SetDirty(engineOption);
+		currentStage = sheetIndex;
+		SelectSheet(currentStage);
 		UpdateSheetCount();
 		ChainList chain = null;
-		if (placementController.CanPlace(int_8, SheetCount, count, placeOption))
+		if (placementController.CanPlace(GetStripEnd(), SheetCount, count, placeOption))
 		{
-			chain = placementController.GetEngine().method_31();
+			chain = placementController.GetEngine().GetTrees();
 			if (chain != null)
 			{
-				chain = chain.method_4();
+				chain = chain.Clone();
 				double value;
-				if (bool_2)
+				if (ignoreHeightCheck)
 				{
 					value = groupLengths.Get(group);
 				}
 				else
 				{
-					value = method_20().GetItem(sheetIndex).GetWidth() * method_20().GetItem(sheetIndex).GetHeight();
+					value = GetSheets().GetItem(sheetIndex).GetWidth() * GetSheets().GetItem(sheetIndex).GetHeight();
 				}
 				target.AddOrUpdate(sheetIndex, group, chain, false, value);
 				MarkPatternUsed(chain, true);
@@ -271,9 +271,9 @@ public sealed class SheetCuttingPlanner : CuttingStepBase
 	{
 		SegmentBuilder builder = new SegmentBuilder();
 		builder.SetOwner(placementController);
-		builder.gclass91_0 = chain;
-		builder.gclass115_0 = gclass115_0;
-		builder.SetSegments(method_36());
+		builder.Chains = chain;
+		builder.Rectangles = rectangles;
+		builder.SetSegments(GetSheetGroups());
 		builder.Build(sheetIndex);
 	}
 
@@ -283,11 +283,11 @@ public sealed class SheetCuttingPlanner : CuttingStepBase
 
 	private void PlaceColony(Colony colony)
 	{
-		int_4 = method_18().GetCount();
+		unplacedCount = GetParts().GetCount();
 		for (int i = 0; i < colony.Items.Count; i++)
 		{
 			CandidatePlan plan = colony.Items[i];
-			PlaceChain(plan.gclass91_0, plan.order);
+			PlaceChain(plan.chains, plan.order);
 		}
 	}
 
@@ -307,15 +307,15 @@ public sealed class SheetCuttingPlanner : CuttingStepBase
 	{
 		if (plan != null)
 		{
-			MarkPatternUsed(plan.gclass91_0, used);
+			MarkPatternUsed(plan.chains, used);
 		}
 	}
 
 	private void BuildSheetGroups()
 	{
 		ResetState();
-		method_20().method_34(true);
-		IntVector boundaries = method_52();
+		GetSheets().SortByDescending(true);
+		IntVector boundaries = GetSheetSizeGroups();
 		groupStarts.SetCount(0);
 		groupCounts.SetCount(0);
 		int previous = -1;
@@ -329,21 +329,21 @@ public sealed class SheetCuttingPlanner : CuttingStepBase
 			previous = boundaries.Get(i);
 		}
 		groupStarts.Add(previous);
-		groupCounts.Add(method_20().Count() - previous);
+		groupCounts.Add(GetSheets().Count() - previous);
 		groupByLength.Clear();
 		groupLengths.Clear();
 		for (int k = 0; k < groupStarts.GetCount(); k++)
 		{
-			method_4(groupStarts.Get(k));
+			SelectSheet(groupStarts.Get(k));
 			UpdateSheetCount();
-			groupByLength[int_8] = k;
-			groupLengths.Add(int_8);
+			groupByLength[GetStripEnd()] = k;
+			groupLengths.Add(GetStripEnd());
 		}
 	}
 
 	private void SelectBestColony(Colony colony)
 	{
-		Colony better = Colony.SelectBetter(bestColony, colony, int_4, method_40(), method_42());
+		Colony better = Colony.SelectBetter(bestColony, colony, unplacedCount, GetCheckSheetWidth(), GetOptionEnabled());
 		if (object.ReferenceEquals(better, colony))
 		{
 			bestColony.Clear();
@@ -353,8 +353,8 @@ public sealed class SheetCuttingPlanner : CuttingStepBase
 
 	private void RunPlanning()
 	{
-		int_2 = 0;
-		if (!bool_2)
+		stageCount = 0;
+		if (!ignoreHeightCheck)
 		{
 			if (GetEdgeTolerance() > 2)
 			{
@@ -365,7 +365,7 @@ public sealed class SheetCuttingPlanner : CuttingStepBase
 		}
 		SolveWithGroups();
 		RunSearch(3);
-		pieceStore.method_45(bestColony);
+		pieceStore.PlaceColony(bestColony);
 	}
 
 	protected override bool Solve()
@@ -382,20 +382,20 @@ public sealed class SheetCuttingPlanner : CuttingStepBase
 		{
 			GetCutOffParts().Clear();
 		}
-		method_36().Clear();
+		GetSheetGroups().Clear();
 		bestColony.Clear();
-		GetSheet().method_6();
-		GetSheet().method_5(method_20().Count());
+		GetSheet().Reset();
+		GetSheet().Resize(GetSheets().Count());
 		RunPlanning();
 		if (bestColony.TotalCapacity() == 0)
 		{
-			if (method_28() != CutMode.LimitedSheets)
+			if (GetCutMode() != CutMode.LimitedSheets)
 			{
-				string_0 = "不能放置所有成品，请放松浪费部分大小限制。";
+				errorMessage = "不能放置所有成品，请放松浪费部分大小限制。";
 			}
 			else
 			{
-				string_0 = "不能排出所有成品，请增加原片数量或允许部分裁切！";
+				errorMessage = "不能排出所有成品，请增加原片数量或允许部分裁切！";
 			}
 			return false;
 		}

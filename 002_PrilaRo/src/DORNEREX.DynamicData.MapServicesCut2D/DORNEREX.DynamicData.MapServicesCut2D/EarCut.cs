@@ -22,9 +22,9 @@ public sealed class IntervalSweeper : ScanlineBase
 		{
 			return false;
 		}
-		this.primarySizes.SetCount(count * 2);
-		this.secondarySizes.SetCount(this.primarySizes.GetCount());
-		this.itemIndexes.SetCount(this.primarySizes.GetCount());
+		this.widths.SetCount(count * 2);
+		this.heights.SetCount(this.widths.GetCount());
+		this.groupStarts.SetCount(this.widths.GetCount());
 		this.rotationFlags = new BitArray(this.rectangles.Length);
 		this.rotationFlags.SetAll(false);
 		int position = 0;
@@ -33,9 +33,9 @@ public sealed class IntervalSweeper : ScanlineBase
 			if (this.IsAvailable(i))
 			{
 				PlacementRectangle rectangle = this.rectangles[i];
-				this.primarySizes.Set(position, rectangle.width);
-				this.secondarySizes.Set(position, rectangle.height);
-				this.itemIndexes.Set(position, i);
+				this.widths.Set(position, rectangle.width);
+				this.heights.Set(position, rectangle.height);
+				this.groupStarts.Set(position, i);
 				this.rotationFlags[i] = rectangle.IsEnabled();
 				position++;
 			}
@@ -45,9 +45,9 @@ public sealed class IntervalSweeper : ScanlineBase
 			if (this.IsAvailable(j))
 			{
 				PlacementRectangle rectangle = this.rectangles[j];
-				this.primarySizes.Set(position, rectangle.height);
-				this.secondarySizes.Set(position, rectangle.width);
-				this.itemIndexes.Set(position, -1 - j);
+				this.widths.Set(position, rectangle.height);
+				this.heights.Set(position, rectangle.width);
+				this.groupStarts.Set(position, -1 - j);
 				position++;
 			}
 		}
@@ -73,9 +73,9 @@ public sealed class IntervalSweeper : ScanlineBase
 		target.includeLeft = this.GetIncludeLeft();
 		target.includeRight = this.GetIncludeRight();
 		target.mode = this.offset;
-		target.secondarySizes = this.secondarySizes;
-		target.primarySizes = this.primarySizes;
-		target.itemIndexes = this.itemIndexes;
+		target.secondarySizes = this.heights;
+		target.primarySizes = this.widths;
+		target.itemIndexes = this.groupStarts;
 		target.flags = this.rotationFlags;
 		target.minLimit = this.GetMinLimit();
 		target.maxLimit = this.GetMaxLimit();
@@ -148,9 +148,9 @@ public sealed class IntervalSweeper : ScanlineBase
 
 		private void Run()
 		{
-			this.solver.primarySizes = this.primarySizes;
-			this.solver.secondarySizes = this.secondarySizes;
-			this.solver.itemIndexes = this.itemIndexes;
+			this.solver.weightsA = this.primarySizes;
+			this.solver.weightsB = this.secondarySizes;
+			this.solver.nodeIds = this.itemIndexes;
 			this.solver.validIndices = this.flags;
 			this.solver.minimumGap = this.mode;
 			this.solver.SetIterationLimit(this.minLimit);

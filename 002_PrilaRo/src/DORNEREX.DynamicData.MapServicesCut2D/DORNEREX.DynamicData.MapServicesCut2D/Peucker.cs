@@ -35,8 +35,8 @@ public abstract class ScanlineBase : ConstraintModel
 	protected override void BuildGroups()
 	{
 		base.BuildGroups();
-		this.totals.rectangles = this.rectangles;
-		this.totals.chains = this.GetTrees();
+		this.totals.Rectangles = this.rectangles;
+		this.totals.Chains = this.GetTrees();
 	}
 
 	protected void RemoveSubtree(LayoutNode node, bool value, bool includeLeftBranch)
@@ -82,9 +82,9 @@ public abstract class ScanlineBase : ConstraintModel
 	{
 		if (chain != null)
 		{
-			this.ApplyToTree(chain.root, value);
-			this.ApplyToTreeList(chain.right, value);
-			this.ApplyToTreeList(chain.left, value);
+			this.ApplyToTree(chain.Root, value);
+			this.ApplyToTreeList(chain.Next, value);
+			this.ApplyToTreeList(chain.Nested, value);
 		}
 	}
 
@@ -92,7 +92,7 @@ public abstract class ScanlineBase : ConstraintModel
 	{
 		for (int i = first; i <= last; i++)
 		{
-			this.ApplyToTreeList(chains.GetChain(i), value);
+			this.ApplyToTreeList(chains.Get(i), value);
 		}
 	}
 
@@ -220,7 +220,7 @@ public abstract class ScanlineBase : ConstraintModel
 
 	public void MergeTrees(ChainList chains)
 	{
-		this.trees.Merge(chains);
+		this.trees.Merge(chains, false);
 	}
 
 	public int GetTreeCount()
@@ -230,6 +230,6 @@ public abstract class ScanlineBase : ConstraintModel
 
 	public NodeChain GetTree(int index)
 	{
-		return this.trees.GetChain(index);
+		return this.trees.Get(index);
 	}
 }

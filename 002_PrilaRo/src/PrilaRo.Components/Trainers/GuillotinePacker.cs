@@ -65,8 +65,8 @@ public abstract class GuillotinePacker : NetworkSolverBase
 		{
 			return new NodeChain
 			{
-				bool_0 = horizontal,
-				gclass88_0 = new DualValueNode(width, height)
+				IsRow = horizontal,
+				Root = new DualValueNode(width, height)
 			};
 		}
 		return null;
@@ -116,12 +116,12 @@ public abstract class GuillotinePacker : NetworkSolverBase
 
 	private void FillNodeGaps(CutNode cut)
 	{
-		FillGaps(cut.gclass90_0.gclass88_0, cut.gclass90_0.bool_0, cut.int_0, cut.int_1);
+		FillGaps(cut.Chain.Root, cut.Chain.IsRow, cut.Width, cut.Height);
 	}
 
 	private void AddPart(CutNode cut)
 	{
-		partRects.Add(new GuillotinePacker.Placement(cut.gclass90_0, cut.int_2, cut.int_3, cut.int_0, cut.int_1, false));
+		partRects.Add(new GuillotinePacker.Placement(cut.Chain, cut.X, cut.Y, cut.Width, cut.Height, false));
 	}
 
 	private void AddWaste(NodeChain chain, NodeChain parent, int x, int y, int width, int height, bool isHorizontal)
@@ -134,12 +134,12 @@ public abstract class GuillotinePacker : NetworkSolverBase
 
 	private bool ExtendsPastY(CutNode cut, int limit)
 	{
-		return cut != null && cut.method_5() > limit;
+		return cut != null && cut.GetExtentBottom() > limit;
 	}
 
 	private bool ExtendsPastX(CutNode cut, int limit)
 	{
-		return cut != null && cut.method_2() > limit;
+		return cut != null && cut.GetExtentRight() > limit;
 	}
 
 	private void CollectRegions(CutNode cut)
@@ -152,86 +152,86 @@ public abstract class GuillotinePacker : NetworkSolverBase
 		AddPart(cut);
 		NodeChain rightWaste = null;
 		NodeChain bottomWaste = null;
-		if (cut.gclass116_1 == null && cut.gclass116_2 == null)
+		if (cut.Beside == null && cut.Below == null)
 		{
-			int width = stockWidth - cut.method_1();
-			int height = stockHeight - cut.int_3;
-			rightWaste = CreateChain(width, height, cut.gclass90_0.bool_0);
+			int width = stockWidth - cut.GetRight();
+			int height = stockHeight - cut.Y;
+			rightWaste = CreateChain(width, height, cut.Chain.IsRow);
 			if (rightWaste != null)
 			{
-				AddWaste(rightWaste, cut.gclass90_0, cut.method_1(), cut.int_3, width, height, false);
+				AddWaste(rightWaste, cut.Chain, cut.GetRight(), cut.Y, width, height, false);
 			}
-			width = stockWidth - cut.int_2;
-			height = stockHeight - cut.method_4();
-			bottomWaste = CreateChain(width, height, cut.gclass90_0.bool_0);
+			width = stockWidth - cut.X;
+			height = stockHeight - cut.GetBottom();
+			bottomWaste = CreateChain(width, height, cut.Chain.IsRow);
 			if (bottomWaste != null)
 			{
-				AddWaste(bottomWaste, cut.gclass90_0, cut.int_2, cut.method_4(), width, height, false);
+				AddWaste(bottomWaste, cut.Chain, cut.X, cut.GetBottom(), width, height, false);
 			}
 		}
 		else
 		{
-			int extent = ((cut.gclass116_1 != null) ? (cut.gclass116_1.int_2 - cut.method_1()) : (stockWidth - cut.method_1()));
+			int extent = ((cut.Beside != null) ? (cut.Beside.X - cut.GetRight()) : (stockWidth - cut.GetRight()));
 			if (extent > 0)
 			{
-				int height = (ExtendsPastX(cut.gclass116_2, cut.method_1()) ? cut.int_1 : (stockHeight - cut.int_3));
-				rightWaste = CreateChain(extent, height, cut.gclass90_0.bool_0);
+				int height = (ExtendsPastX(cut.Below, cut.GetRight()) ? cut.Height : (stockHeight - cut.Y));
+				rightWaste = CreateChain(extent, height, cut.Chain.IsRow);
 				if (rightWaste != null)
 				{
-					AddWaste(rightWaste, cut.gclass90_0, cut.method_1(), cut.int_3, extent, height, cut.gclass116_1 != null);
+					AddWaste(rightWaste, cut.Chain, cut.GetRight(), cut.Y, extent, height, cut.Beside != null);
 				}
 			}
-			extent = ((cut.gclass116_2 != null) ? (cut.gclass116_2.int_3 - cut.method_4()) : (stockHeight - cut.method_4()));
+			extent = ((cut.Below != null) ? (cut.Below.Y - cut.GetBottom()) : (stockHeight - cut.GetBottom()));
 			if (extent > 0)
 			{
-				int width = (ExtendsPastY(cut.gclass116_1, cut.method_4()) ? cut.int_0 : (stockWidth - cut.int_2));
-				bottomWaste = CreateChain(width, extent, cut.gclass90_0.bool_0);
+				int width = (ExtendsPastY(cut.Beside, cut.GetBottom()) ? cut.Width : (stockWidth - cut.X));
+				bottomWaste = CreateChain(width, extent, cut.Chain.IsRow);
 				if (bottomWaste != null)
 				{
-					AddWaste(bottomWaste, cut.gclass90_0, cut.int_2, cut.method_4(), width, extent, cut.gclass116_2 != null);
+					AddWaste(bottomWaste, cut.Chain, cut.X, cut.GetBottom(), width, extent, cut.Below != null);
 				}
 			}
 		}
 		if (rightWaste != null)
 		{
-			if (cut.gclass90_0.bool_0)
+			if (cut.Chain.IsRow)
 			{
-				if (cut.gclass116_1 != null)
+				if (cut.Beside != null)
 				{
-					rightWaste.gclass90_0 = cut.gclass90_0.gclass90_0;
+					rightWaste.Next = cut.Chain.Next;
 				}
-				cut.gclass90_0.gclass90_0 = rightWaste;
+				cut.Chain.Next = rightWaste;
 			}
 			else
 			{
-				if (cut.gclass90_0.gclass90_1 != null)
+				if (cut.Chain.Nested != null)
 				{
-					rightWaste.gclass90_1 = cut.gclass90_0.gclass90_1;
+					rightWaste.Nested = cut.Chain.Nested;
 				}
-				cut.gclass90_0.gclass90_1 = rightWaste;
+				cut.Chain.Nested = rightWaste;
 			}
 		}
 		if (bottomWaste != null)
 		{
-			if (!cut.gclass90_0.bool_0)
+			if (!cut.Chain.IsRow)
 			{
-				if (cut.gclass116_2 != null)
+				if (cut.Below != null)
 				{
-					bottomWaste.gclass90_0 = cut.gclass90_0.gclass90_0;
+					bottomWaste.Next = cut.Chain.Next;
 				}
-				cut.gclass90_0.gclass90_0 = bottomWaste;
+				cut.Chain.Next = bottomWaste;
 			}
 			else
 			{
-				if (cut.gclass90_0.gclass90_1 != null)
+				if (cut.Chain.Nested != null)
 				{
-					bottomWaste.gclass90_1 = cut.gclass90_0.gclass90_1;
+					bottomWaste.Nested = cut.Chain.Nested;
 				}
-				cut.gclass90_0.gclass90_1 = bottomWaste;
+				cut.Chain.Nested = bottomWaste;
 			}
 		}
-		CollectRegions(cut.gclass116_1);
-		CollectRegions(cut.gclass116_2);
+		CollectRegions(cut.Beside);
+		CollectRegions(cut.Below);
 	}
 
 	private int CompareOrientation(GuillotinePacker.Placement first, GuillotinePacker.Placement second)
@@ -373,29 +373,29 @@ public abstract class GuillotinePacker : NetworkSolverBase
 	{
 		if (placement.Width > 0 && placement.Height > 0)
 		{
-			DualValueNode node = (DualValueNode)placement.Chain.gclass88_0;
+			DualValueNode node = (DualValueNode)placement.Chain.Root;
 			node.SetFirstValue(placement.Width);
 			node.SetSecondValue(placement.Height);
 			return;
 		}
-		if (placement.Parent.gclass90_1 == placement.Chain)
+		if (placement.Parent.Nested == placement.Chain)
 		{
-			if (placement.Chain.gclass90_0 != null)
+			if (placement.Chain.Next != null)
 			{
-				placement.Parent.gclass90_1 = placement.Chain.gclass90_0;
+				placement.Parent.Nested = placement.Chain.Next;
 			}
 			else
 			{
-				placement.Parent.gclass90_1 = placement.Chain.gclass90_1;
+				placement.Parent.Nested = placement.Chain.Nested;
 			}
 		}
-		else if (placement.Chain.gclass90_0 != null)
+		else if (placement.Chain.Next != null)
 		{
-			placement.Parent.gclass90_0 = placement.Chain.gclass90_0;
+			placement.Parent.Next = placement.Chain.Next;
 		}
 		else
 		{
-			placement.Parent.gclass90_0 = placement.Chain.gclass90_1;
+			placement.Parent.Next = placement.Chain.Nested;
 		}
 		placement.Chain = null;
 		placement.Parent = null;
@@ -734,7 +734,7 @@ public abstract class GuillotinePacker : NetworkSolverBase
 		stockHeight = height;
 		partRects.Clear();
 		wasteRects.Clear();
-		CutNode startNode = base.gclass117_0.method_9(chain, false, width, height, base.minimumGap);
+		CutNode startNode = base.evaluator.Evaluate(chain, false, width, height, base.minimumGap);
 		CollectRegions(startNode);
 		partRects.Sort(CompareByPosition);
 		wasteRects.Sort(CompareByArea);

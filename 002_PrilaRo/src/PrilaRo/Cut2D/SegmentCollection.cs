@@ -60,7 +60,7 @@ public sealed class SegmentCollection
 	private void BuildOutput()
 	{
 		this.output.Clear();
-		this.output.SetCount(this.GetCount());
+		this.output.SetSheetCount(this.GetCount());
 		for (int i = 0; i < this.GetCount(); i++)
 		{
 			this.currentIndex = i;

@@ -471,9 +471,9 @@ namespace TelvoLio
         public int GetPartCutsCount(int aPart)
         {
             int resultIndex = Inp2ResPartIndex(aPart);
-            if (Manager.GetLastPlacement() != null && resultIndex >= 0 && resultIndex < Manager.GetLastPlacement().method_0())
+            if (Manager.GetLastPlacement() != null && resultIndex >= 0 && resultIndex < Manager.GetLastPlacement().GetCellCount())
             {
-                return Manager.GetLastPlacement().vmethod_3(resultIndex);
+                return Manager.GetLastPlacement().GetSegmentCount(resultIndex);
             }
             return 0;
         }
@@ -486,12 +486,12 @@ namespace TelvoLio
             aEnd_X = 0.0;
             aEnd_Y = 0.0;
             int resultIndex = Inp2ResPartIndex(aPart);
-            if (resultIndex >= 0 && resultIndex < Manager.GetLastPlacement().method_0() && aCut < GetPartCutsCount(aPart))
+            if (resultIndex >= 0 && resultIndex < Manager.GetLastPlacement().GetCellCount() && aCut < GetPartCutsCount(aPart))
             {
-                aStock = Manager.GetLastPlacement().vmethod_2(resultIndex);
+                aStock = Manager.GetLastPlacement().GetCategory(resultIndex);
                 Pair start = new Pair(0.0, 0.0);
                 Pair end = new Pair(0.0, 0.0);
-                Manager.GetLastPlacement().vmethod_4(resultIndex, aCut, ref start, ref end);
+                Manager.GetLastPlacement().GetSegment(resultIndex, aCut, ref start, ref end);
                 aStart_X = start.First;
                 aStart_Y = start.Second;
                 aEnd_X = end.First;
@@ -503,32 +503,32 @@ namespace TelvoLio
 
         public int GetCutsCount()
         {
-            return this.Manager.GetNestingCache().method_22().method_9();
+            return this.Manager.GetNestingCache().GetOutput().GetTotalLineCount();
         }
 
         public bool GetCut(int aCut, out int aStock, out double aStart_X, out double aStart_Y, out double aEnd_X, out double aEnd_Y)
         {
-            return Manager.GetNestingCache().method_22().method_5(aCut, out aStock, out aStart_X, out aStart_Y, out aEnd_X, out aEnd_Y);
+            return Manager.GetNestingCache().GetOutput().GetLineOverall(aCut, out aStock, out aStart_X, out aStart_Y, out aEnd_X, out aEnd_Y);
         }
 
         public int GetStockCutCount(int aStock)
         {
-            return Manager.GetNestingCache().method_22().method_3(aStock);
+            return Manager.GetNestingCache().GetOutput().GetLineCount(aStock);
         }
 
         public bool GetStockCut(int aStock, int aCut, out double aStart_X, out double aStart_Y, out double aEnd_X, out double aEnd_Y)
         {
-            return Manager.GetNestingCache().method_22().method_4(aStock, aCut, out aStart_X, out aStart_Y, out aEnd_X, out aEnd_Y);
+            return Manager.GetNestingCache().GetOutput().GetLine(aStock, aCut, out aStart_X, out aStart_Y, out aEnd_X, out aEnd_Y);
         }
 
         public int GetStockTrimCutCount(int aStock)
         {
-            return Manager.GetGridSettings().method_3(aStock);
+            return Manager.GetGridSettings().GetLineCount(aStock);
         }
 
         public bool GetStockTrimCut(int aStock, int aCut, out double aStart_X, out double aStart_Y, out double aEnd_X, out double aEnd_Y)
         {
-            return Manager.GetGridSettings().method_4(aStock, aCut, out aStart_X, out aStart_Y, out aEnd_X, out aEnd_Y);
+            return Manager.GetGridSettings().GetLine(aStock, aCut, out aStart_X, out aStart_Y, out aEnd_X, out aEnd_Y);
         }
         #endregion
     }

@@ -10,37 +10,37 @@ public sealed class LinearLayoutOptimizer : ConstraintModel
 
     private void ComputeColumns()
     {
-        this.leftovers.SetCapacity(this.gclass83_3.GetCount());
+        this.leftovers.SetCapacity(this.groupStarts.GetCount());
         this.leftovers.SetCount(0);
-        this.columnCounts.SetCapacity(this.gclass83_3.GetCount());
+        this.columnCounts.SetCapacity(this.groupStarts.GetCount());
         this.columnCounts.SetCount(0);
-        for (int i = 0; i < this.gclass83_3.GetCount(); i++)
+        for (int i = 0; i < this.groupStarts.GetCount(); i++)
         {
-            int available = this.gclass83_4.Get(i);
-            int perColumn = this.index / this.gclass83_1.Get(i);
-            int rest = this.index - this.gclass83_1.Get(i) * perColumn;
+            int available = this.groupCounts.Get(i);
+            int perColumn = this.index / this.widths.Get(i);
+            int rest = this.index - this.widths.Get(i) * perColumn;
             if (rest > 0 && rest < this.offset)
             {
                 perColumn--;
             }
             if (perColumn > 0 && perColumn <= available)
             {
-                this.leftovers.Add(this.index - this.gclass83_1.Get(i) * perColumn);
+                this.leftovers.Add(this.index - this.widths.Get(i) * perColumn);
                 int columns = available / perColumn;
-                int maxColumns = this.group / this.gclass83_2.Get(i);
+                int maxColumns = this.group / this.heights.Get(i);
                 if (maxColumns < columns)
                 {
                     columns = maxColumns;
                 }
                 this.columnCounts.Add(columns);
                 available = perColumn * columns;
-                this.gclass83_4.Set(i, available);
+                this.groupCounts.Set(i, available);
             }
             else
             {
                 this.leftovers.Add(this.index);
                 this.columnCounts.Add(0);
-                this.gclass83_4.Set(i, 0);
+                this.groupCounts.Set(i, 0);
             }
         }
     }
@@ -48,14 +48,14 @@ public sealed class LinearLayoutOptimizer : ConstraintModel
     private void BalancePair(int position)
     {
         int secondColumns = this.columnCounts.Get(position + 1);
-        int firstPerColumn = this.index / this.gclass83_1.Get(position);
-        int secondPerColumn = this.index / this.gclass83_1.Get(position + 1);
+        int firstPerColumn = this.index / this.widths.Get(position);
+        int secondPerColumn = this.index / this.widths.Get(position + 1);
         int bestSecond = 0;
         int bestFirst = 0;
         int bestWaste = this.group * this.index;
-        int demand = this.gclass83_5.Get(position / 2);
-        int secondSize = this.gclass83_2.Get(position + 1);
-        int firstSize = this.gclass83_2.Get(position);
+        int demand = this.groupTotals.Get(position / 2);
+        int secondSize = this.heights.Get(position + 1);
+        int firstSize = this.heights.Get(position);
         for (int i = 0; i <= secondColumns; i++)
         {
             int waste = this.leftovers.Get(position + 1) * secondSize * i;
@@ -65,7 +65,7 @@ public sealed class LinearLayoutOptimizer : ConstraintModel
             int rest = remaining - firstColumns * firstPerColumn;
             if (rest > 0)
             {
-                waste += (this.index - this.gclass83_1.Get(position) * rest) * firstSize;
+                waste += (this.index - this.widths.Get(position) * rest) * firstSize;
             }
             if (waste < bestWaste)
             {
@@ -75,29 +75,29 @@ public sealed class LinearLayoutOptimizer : ConstraintModel
             }
         }
         this.columnCounts.Set(position, bestFirst);
-        this.gclass83_4.Set(position, bestFirst * firstPerColumn);
+        this.groupCounts.Set(position, bestFirst * firstPerColumn);
         this.columnCounts.Set(position + 1, bestSecond);
-        this.gclass83_4.Set(position + 1, bestSecond * secondPerColumn);
+        this.groupCounts.Set(position + 1, bestSecond * secondPerColumn);
     }
 
     private void TryBalancePair(int position)
     {
-        if (position == this.gclass83_3.GetCount() - 1)
+        if (position == this.groupStarts.GetCount() - 1)
         {
             return;
         }
-        if (this.gclass83_3.Get(position) < 0)
+        if (this.groupStarts.Get(position) < 0)
         {
             return;
         }
-        if (this.gclass83_3.Get(position + 1) >= 0)
+        if (this.groupStarts.Get(position + 1) >= 0)
         {
             return;
         }
-        if (this.gclass83_4.Get(position) != 0 && this.gclass83_4.Get(position + 1) != 0)
+        if (this.groupCounts.Get(position) != 0 && this.groupCounts.Get(position + 1) != 0)
         {
             int groupIndex = position / 2;
-            if (this.gclass83_4.Get(position) + this.gclass83_4.Get(position + 1) > this.gclass83_5.Get(groupIndex))
+            if (this.groupCounts.Get(position) + this.groupCounts.Get(position + 1) > this.groupTotals.Get(groupIndex))
             {
                 this.BalancePair(position);
             }
@@ -106,7 +106,7 @@ public sealed class LinearLayoutOptimizer : ConstraintModel
 
     private void BalanceAll()
     {
-        for (int i = 0; i < this.gclass83_3.GetCount(); i++)
+        for (int i = 0; i < this.groupStarts.GetCount(); i++)
         {
             this.TryBalancePair(i);
         }
@@ -126,13 +126,13 @@ public sealed class LinearLayoutOptimizer : ConstraintModel
         solver.SetValues(new IntVector());
         solver.SetCapacity(this.group);
         IntVector itemIds = new IntVector();
-        for (int i = 0; i < this.gclass83_3.GetCount(); i++)
+        for (int i = 0; i < this.groupStarts.GetCount(); i++)
         {
             int columns = this.columnCounts.Get(i);
             if (columns != 0)
             {
-                int itemId = this.gclass83_3.Get(i);
-                int size = this.gclass83_2.Get(i);
+                int itemId = this.groupStarts.Get(i);
+                int size = this.heights.Get(i);
                 int value = (this.index - this.leftovers.Get(i)) * size;
                 for (int j = 0; j < columns; j++)
                 {
@@ -207,7 +207,7 @@ public sealed class LinearLayoutOptimizer : ConstraintModel
         {
             item = -item - 1;
         }
-        PlacementRectangle rect = this.gclass115_0[item];
+        PlacementRectangle rect = this.rectangles[item];
         int size = rect.width;
         if (rotated)
         {
@@ -219,9 +219,9 @@ public sealed class LinearLayoutOptimizer : ConstraintModel
         {
             perColumn--;
         }
-        for (int i = item; i < this.gclass115_0.Length; i++)
+        for (int i = item; i < this.rectangles.Length; i++)
         {
-            rect = this.gclass115_0[i];
+            rect = this.rectangles[i];
             if (this.IsAvailable(i))
             {
                 if (column.GetCount() == perColumn)
