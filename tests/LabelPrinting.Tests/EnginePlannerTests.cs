@@ -108,6 +108,21 @@ namespace LabelPrinting.Tests
         }
 
         [Fact]
+        public void LinearPlanCutsBarsToLength()
+        {
+            PanelNester nester = Nester(5, 0);
+            nester.TryAddTarget(6000, 50, 6, "S", 0);
+            nester.TryAddSource(2995, 50, 4, "0", false); // two fill a bar with one kerf: 2 bars
+            nester.TryAddSource(1495, 50, 4, "1", false); // four fill a bar: 1 bar
+            Assert.Equal(string.Empty, nester.Calculate(true));
+            List<double[]> parts = Placed(nester);
+            Assert.Equal(8, parts.Count);
+            CheckLayout(parts, 6000, 55, 5, 0); // a linear plan keeps the kerf in the parts' widths (CuttingJob.ApplyTrims)
+            Assert.Equal(3, nester.GetSheetCount());
+            Assert.Equal(3, nester.GetResultRegions().Sum(r => r.To));
+        }
+
+        [Fact]
         public void PartLargerThanEverySheetIsRefused()
         {
             PanelNester nester = Nester(4, 0);

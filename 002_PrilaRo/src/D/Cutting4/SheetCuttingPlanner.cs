@@ -365,7 +365,7 @@ public sealed class SheetCuttingPlanner : CuttingStepBase
 		}
 		SolveWithGroups();
 		RunSearch(3);
-		pieceStore.PlaceColony(bestColony);
+		pieceStore.ReleaseColony(bestColony);
 	}
 
 	protected override bool Solve()
