@@ -132,6 +132,10 @@ namespace LabelPrinting
 							repeat = Math.Min(repeat, (this.Data.ActivePieces[k].Quantity - this.Data.StockPieces[k].Quantity) / counts[k]);
 						}
 					}
+					if (repeat < 1)
+					{
+						break;
+					}
 					for (int k = 0; k < this.Data.Trim; k++)
 					{
 						this.Data.StockPieces[k].Quantity = checked(this.Data.StockPieces[k].Quantity + counts[k] * repeat);
