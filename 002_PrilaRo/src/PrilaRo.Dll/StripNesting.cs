@@ -62,7 +62,7 @@ public partial class StripNesting : NestingBase {
 			this.originalRotation[j] = piece2.IsRotated();
 		}
 	}
-	private void SortSheets()
+	protected void SortSheets()
 	{
 		this.GetSheets().SortByDescending(true);
 	}

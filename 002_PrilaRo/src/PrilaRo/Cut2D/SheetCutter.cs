@@ -7,7 +7,7 @@ public sealed class SheetCutter : StripNesting
 {
 	private void UpdateSheetLength()
 	{
-		this.sheetLength = (int)Math.Round(this.GetSheet().GetHeight() / this.gridSize);
+		this.sheetLength = (int)Math.Round(this.GetCurrentSheet().GetHeight() / this.gridUnit);
 	}
 
 	private bool CheckPieceSizes()
@@ -19,9 +19,9 @@ public sealed class SheetCutter : StripNesting
 			{
 				int width = this.rectangles[i].width;
 				int height = this.rectangles[i].height;
-				if ((width > this.sheetLength & width > this.GetSheetWidth()) | height > this.sheetLength)
+				if ((width > this.sheetLength & width > this.GetStripEnd()) | height > this.sheetLength)
 				{
-					int number = int.Parse(((Piece)this.GetPieces().GetItem(i)).GetId()) + 1;
+					int number = int.Parse(((Piece)this.GetParts().GetItem(i)).GetId()) + 1;
 					this.errorMessage = string.Format("成品序号{0}尺寸超过原板大小。", number.ToString());
 					return false;
 				}
@@ -46,13 +46,13 @@ public sealed class SheetCutter : StripNesting
 		for (int i = 0; i < this.rectangles.Length; i++)
 		{
 			PlacementRectangle rectangle = this.rectangles[i];
-			if (!rectangle.isPlaced & this.gapY + rectangle.height <= this.stripLimit)
+			if (!rectangle.isPlaced & this.gapLevel + rectangle.height <= this.stripLimit)
 			{
 				if (rectangle.width > availableWidth)
 				{
-					if (rectangle.IsEnabled() && this.gapY + rectangle.width <= this.stripLimit)
+					if (rectangle.IsEnabled() && this.gapLevel + rectangle.width <= this.stripLimit)
 					{
-						if ((this.matchGapWidth && rectangle.height == availableWidth) || (!this.matchGapWidth && rectangle.height == this.GetSheetWidth()))
+						if ((this.matchGapWidth && rectangle.height == availableWidth) || (!this.matchGapWidth && rectangle.height == this.GetStripEnd() && availableWidth == this.GetStripEnd()))
 						{
 							selected = i;
 							rotate = true;
@@ -90,24 +90,24 @@ public sealed class SheetCutter : StripNesting
 				}
 			}
 		}
-		return this.SelectPiece(candidate, selected, rotate);
+		return this.SelectRectangle(candidate, selected, rotate);
 	}
 
 	protected override void AddUsedLength()
 	{
 		base.AddUsedLength();
-		this.placedArea += this.currentRectangle.GetArea();
+		this.placedArea += this.currentRect.GetArea();
 	}
 
 	protected override void RemoveUsedLength()
 	{
 		base.RemoveUsedLength();
-		this.placedArea -= this.currentRectangle.GetArea();
+		this.placedArea -= this.currentRect.GetArea();
 	}
 
 	private void FillGaps()
 	{
-		while (this.remainingCount > 0)
+		while (this.unplacedCount > 0)
 		{
 			bool placed = false;
 			this.FindLowestGap();
@@ -118,20 +118,20 @@ public sealed class SheetCutter : StripNesting
 					placed = true;
 					if (this.strategy != StripNesting.PackingStrategy.Default)
 					{
-						this.PlaceSelectedAligned(this.strategy);
+						this.PlaceInGap((sbyte)this.strategy);
 					}
 					else
 					{
-						this.PlaceSelected();
+						this.PlaceAtGapStart();
 					}
 				}
 				else
 				{
-					if (!placed && this.gapWidth == this.GetSheetWidth())
+					if (!placed && this.gapWidth == this.GetStripEnd())
 					{
 						return;
 					}
-					this.CloseGap();
+					this.RaiseGap();
 					this.gapWidth = 0;
 				}
 			}
@@ -146,57 +146,71 @@ public sealed class SheetCutter : StripNesting
 		int savedX;
 		do
 		{
-			this.FindLastPlaced(ref this.lastPlacedIndex, ref this.lastPlacedOrder);
-			if (this.lastPlacedIndex == -1)
+			this.FindTopRectangle(ref this.currentIndex, ref this.usedHeight);
+			if (this.currentIndex == -1)
 			{
 				return;
 			}
-			this.currentRectangle = this.rectangles[this.lastPlacedIndex];
-			if (this.currentRectangle.height <= this.currentRectangle.width || this.currentRectangle.height > this.GetSheetWidth() || !this.currentRectangle.IsEnabled())
+			this.currentRect = this.rectangles[this.currentIndex];
+			if (this.currentRect.height <= this.currentRect.width || this.currentRect.height > this.GetStripEnd() || !this.currentRect.IsEnabled())
 			{
 				return;
 			}
 			this.RemoveFromSkyline();
-			lastOrder = this.lastPlacedOrder;
-			savedY = this.currentRectangle.positionY;
-			savedX = this.currentRectangle.positionX;
-			this.UnplaceRectangle(ref this.currentRectangle);
-			this.FindLastPlaced(ref placedIndex, ref this.lastPlacedOrder);
-			this.currentRectangle.Rotate();
+			lastOrder = this.usedHeight;
+			savedY = this.currentRect.positionY;
+			savedX = this.currentRect.positionX;
+			this.Unplace(ref this.currentRect);
+			this.FindTopRectangle(ref placedIndex, ref this.usedHeight);
+			this.currentRect.Rotate();
 			while (true)
 			{
-				this.FindGap();
-				if (this.gapWidth >= this.currentRectangle.width)
+				this.FindWidestLowestGap();
+				if (this.gapWidth >= this.currentRect.width)
 				{
 					break;
 				}
-				this.CloseGap();
+				this.RaiseGap();
 			}
 			if (this.strategy != StripNesting.PackingStrategy.Default)
 			{
-				this.PlaceSelectedAligned(this.strategy);
+				this.PlaceInGap((sbyte)this.strategy);
 			}
 			else
 			{
-				this.PlaceSelected();
+				this.PlaceAtGapStart();
 			}
 		}
-		while (this.lastPlacedOrder <= lastOrder);
-		this.lastPlacedOrder = lastOrder;
-		this.currentRectangle.positionY = savedY;
-		this.currentRectangle.positionX = savedX;
-		this.currentRectangle.Rotate();
+		while (this.usedHeight <= lastOrder);
+		this.usedHeight = lastOrder;
+		this.currentRect.positionY = savedY;
+		this.currentRect.positionX = savedX;
+		this.currentRect.Rotate();
+		this.RemoveFromSkyline();
+	}
+
+	// the strip's skyline taken again from the rectangles placed on it (gaps RaiseGap closed open again)
+	private void RemoveFromSkyline()
+	{
+		this.RebuildSkyline();
+		for (int i = this.GetStripStart(); i < this.GetStripEnd(); i++)
+		{
+			if (this.skyline[i] < this.stripOffset)
+			{
+				this.skyline[i] = this.stripOffset;
+			}
+		}
 	}
 
 	private void ResetStripPieces()
 	{
-		for (int i = 0; i < this.GetPieces().GetCount(); i++)
+		for (int i = 0; i < this.GetParts().GetCount(); i++)
 		{
 			PlacementRectangle rectangle = this.rectangles[i];
 			if (rectangle.isPlaced & rectangle.positionY >= this.stripOffset)
 			{
 				rectangle.ResetPosition();
-				this.remainingCount++;
+				this.unplacedCount++;
 			}
 		}
 	}
@@ -204,26 +218,26 @@ public sealed class SheetCutter : StripNesting
 	private void StoreBestPlacement()
 	{
 		this.bestPlacement.SetCount(0);
-		double offset = (double)this.stripOffset * this.gridSize;
-		for (int i = 0; i < this.GetPieces().GetCount(); i++)
+		double offset = (double)this.stripOffset * this.gridUnit;
+		for (int i = 0; i < this.GetParts().GetCount(); i++)
 		{
 			PlacementRectangle rectangle = this.rectangles[i];
 			if (rectangle.isPlaced & rectangle.positionY >= this.stripOffset)
 			{
-				Piece piece = (Piece)this.GetPieces().GetItem(i);
-				if (this.initialRotation[i] != piece.IsRotated())
+				Piece piece = (Piece)this.GetParts().GetItem(i);
+				if (this.originalRotation[i] != piece.IsRotated())
 				{
 					piece.ToggleRotation();
 				}
-				piece.SetX((double)rectangle.positionX * this.gridSize);
-				piece.SetY((double)rectangle.positionY * this.gridSize - offset);
-				piece.SetSheetIndex(this.GetSheetCount());
+				piece.SetX((double)rectangle.positionX * this.gridUnit);
+				piece.SetY((double)rectangle.positionY * this.gridUnit - offset);
+				piece.SetSheetIndex(this.GetCurrentSheetIndex());
 				if (rectangle.IsRotated())
 				{
 					piece.ToggleRotation();
 				}
 				this.bestPlacement.Add(i);
-				piece.SetCutLayout(this.BuildCutLayout(rectangle.positionX, rectangle.positionY, rectangle.width, rectangle.height));
+				piece.SetCutLayout(this.BuildKey(rectangle.positionX, rectangle.positionY, rectangle.width, rectangle.height));
 			}
 		}
 	}
@@ -250,7 +264,7 @@ public sealed class SheetCutter : StripNesting
 
 	private void ResetSkyline()
 	{
-		for (int i = this.GetSheetLeft(); i < this.GetSheetWidth(); i++)
+		for (int i = this.GetStripStart(); i < this.GetStripEnd(); i++)
 		{
 			this.skyline[i] = this.stripOffset;
 		}
@@ -263,7 +277,7 @@ public sealed class SheetCutter : StripNesting
 		{
 			this.rectangles[this.bestPlacement.Values[i]].isPlaced = true;
 		}
-		this.remainingCount -= this.bestPlacement.GetCount();
+		this.unplacedCount -= this.bestPlacement.GetCount();
 	}
 
 	private void RunAllStrategies(ref long bestArea)
@@ -290,18 +304,18 @@ public sealed class SheetCutter : StripNesting
 
 	private void FillStrip()
 	{
-		int previousCount = this.remainingCount;
+		int previousCount = this.unplacedCount;
 		long bestArea = 0L;
 		this.bestPlacement.SetCount(0);
 		this.matchGapWidth = true;
 		this.RunAllStrategies(ref bestArea);
-		if (!this.fastMode && this.GetPieces().GetCount() <= 200)
+		if (!this.fastMode && this.GetParts().GetCount() <= 200)
 		{
 			this.matchGapWidth = false;
 			this.RunAllStrategies(ref bestArea);
 		}
 		this.ApplyBestPlacement();
-		this.GetSheet().SetVisible(previousCount > this.remainingCount);
+		this.GetCurrentSheet().SetVisible(previousCount > this.unplacedCount);
 	}
 
 	private bool SolveAllStrips()
@@ -311,27 +325,27 @@ public sealed class SheetCutter : StripNesting
 		{
 			return false;
 		}
-		this.sheetIndex = 0;
+		this.stageCount = 0;
 		this.stripOffset = 0;
 		this.stripLimit = 0;
-		this.remainingCount = this.rectangles.Length;
-		this.InitializeSkyline();
-		this.ApplyStartIndex(this.startIndex);
-		while (this.remainingCount > 0)
+		this.unplacedCount = this.rectangles.Length;
+		this.InitSkyline();
+		this.SelectSheet(this.startIndex);
+		while (this.unplacedCount > 0)
 		{
 			this.UpdateSheetLength();
 			this.stripLimit = this.stripOffset + this.sheetLength;
 			this.FillStrip();
-			if (this.GetSheet().IsVisible())
+			if (this.GetCurrentSheet().IsVisible())
 			{
-				this.GetSheet().SetCutPattern(this.GetCutPattern(this.sheetIndex));
-				this.GetSheet().SetCutLayout(this.GetCutLayout(this.sheetIndex));
-				this.sheetIndex++;
+				this.GetCurrentSheet().SetTitle(this.BuildStageKey(this.GetCurrentSheetIndex()));
+				this.GetCurrentSheet().SetWeight(this.GetStageArea(this.GetCurrentSheetIndex()));
+				this.stageCount++;
 				this.stripOffset += this.sheetLength;
 			}
-			if (!this.MoveToNextSheet())
+			if (!this.SelectNextSheet())
 			{
-				if (this.remainingCount > 0 && this.MustPlaceAll())
+				if (this.unplacedCount > 0 && this.GetCheckSheetWidth())
 				{
 					this.errorMessage = "无法排出所有成品";
 					return false;
@@ -345,29 +359,29 @@ public sealed class SheetCutter : StripNesting
 	protected bool TrySolveFrom(int index)
 	{
 		bool solved = false;
-		this.bestSheetCount = 2000000000;
+		this.savedStageCount = 2000000000;
 		this.startIndex = index;
-		if (this.TryRotatedSheet())
+		if (this.AllowsVertical())
 		{
-			this.RotateSheet();
+			this.SwapAllAxes();
 			base.Solve();
 			if (this.SolveAllStrips())
 			{
 				solved = true;
 			}
-			this.RotateSheet();
-			if (solved && this.TryNormalSheet())
+			this.SwapAllAxes();
+			if (solved && this.AllowsHorizontal())
 			{
 				this.SaveBestResult();
 			}
 		}
-		if (this.TryNormalSheet())
+		if (this.AllowsHorizontal())
 		{
 			base.Solve();
 			if (this.SolveAllStrips())
 			{
 				solved = true;
-				if (this.bestSheetCount < this.GetSheetCount())
+				if (this.savedStageCount < this.GetStageCount())
 				{
 					this.RestoreBestResult();
 				}
@@ -380,31 +394,44 @@ public sealed class SheetCutter : StripNesting
 		return solved;
 	}
 
+	// SaveState keeps the pieces; StripNesting's RestoreState takes the placed flags back from them
+	private void SaveBestResult()
+	{
+		this.ApplyPlacedFlags();
+		this.SaveState();
+	}
+
+	private void RestoreBestResult()
+	{
+		this.RestoreState();
+		this.unplacedCount = this.CountUnplaced();
+	}
+
 	protected override bool Solve()
 	{
 		bool result = false;
 		int bestStart = -1;
 		double bestCost = 10000000000.0;
-		this.GetPieceModel().SetSortingFlag(true);
-		this.PrepareStartIndexes();
-		IntVector order = this.GetStartIndexes();
-		int lastRemaining = this.GetPieces().GetCount();
-		if (this.GetPieceModel().Count() > 1 && this.GetPieceModel().Count() * this.GetSheetWidth() < 10000000 && order.GetCount() > 1)
+		this.GetSheets().SetSortingFlag(true);
+		this.SortSheets();
+		IntVector order = this.GetSheetSizeGroups();
+		int lastRemaining = this.GetParts().GetCount();
+		if (this.GetSheets().Count() > 1 && this.GetSheets().Count() * this.GetStripEnd() < 10000000 && order.GetCount() > 1)
 		{
-			for (int i = 0; i < this.GetPieceModel().Count();)
+			for (int i = 0; i < this.GetSheets().Count();)
 			{
-				if (this.TrySolveFrom(i) && this.remainingCount <= lastRemaining)
+				if (this.TrySolveFrom(i) && this.unplacedCount <= lastRemaining)
 				{
-					this.CalculateCost();
-					if (this.GetCost() < bestCost)
+					this.ComputeWasteRatio();
+					if (this.GetWasteRatio() < bestCost)
 					{
 						bestStart = i;
-						bestCost = this.GetCost();
+						bestCost = this.GetWasteRatio();
 						result = true;
 					}
-					lastRemaining = this.remainingCount;
+					lastRemaining = this.unplacedCount;
 				}
-				if (!this.AdvanceStartIndex(ref i, order))
+				if (!this.AdvanceToNextGroup(ref i, order))
 				{
 					break;
 				}
@@ -430,4 +457,17 @@ public sealed class SheetCutter : StripNesting
 	private int stripOffset;
 
 	private long placedArea;
+
+	// sheet the search starts from (TrySolveFrom)
+	private int startIndex;
+
+	// FindNextPiece's preferences, set by RunAllStrategies and FillStrip
+	private bool invertPreference;
+
+	private bool compareByArea;
+
+	private bool matchGapWidth;
+
+	// skips FillStrip's second pass (pieces not matched to the gap width)
+	public bool fastMode;
 }
