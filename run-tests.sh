@@ -3,8 +3,8 @@
 # Prints a closing line "N passed, N failed" and exits non-zero on any failure.
 set -eu
 cd "$(dirname "$0")"
-if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! command -v xauth >/dev/null; then
-  apt-get update && DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete xvfb xauth
+if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! command -v xauth >/dev/null || ! command -v sqlite3 >/dev/null; then
+  apt-get update && DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete xvfb xauth sqlite3
 fi
 dotnet build LabelPrinting.sln -nologo -v:q
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: *//')

@@ -204,7 +204,7 @@ namespace LabelPrinting
                     sourceGrid.Rows = 2;
                 }
                 //参数重置
-                PartsLabel5.Text = "";
+                UtilizationLabel.Text = "";
                 PartsLabel6.Text = "";
                 FirstValueLabel.Text = "";
                 FirstHeaderLabel.Text = "";
@@ -224,13 +224,13 @@ namespace LabelPrinting
                         MarginTextBox.Text = peijian[1];
                         DepthTextBox.Text = peijian[2];
                         HeightTextBox2.Text = peijian[3];
-                        WidthTextBox2.Text = peijian[4];
+                        BottomTextBox.Text = peijian[4];
                         EnableCheckBox2.Checked = Convert.ToBoolean(peijian[5]);
                         TargetComboBox.Text = peijian[6];
                         EnableCheckBox1.Checked = Convert.ToBoolean(peijian[7]);
                         EnableCheckBox2.Checked = Convert.ToBoolean(peijian[8]);
                         SourceComboBox.Text = peijian[9];
-                        PartsLabel5.Text = peijian[10];
+                        UtilizationLabel.Text = peijian[10];
                         PartsLabel6.Text = peijian[11];
                         FirstValueLabel.Text = peijian[12];
                         FirstHeaderLabel.Text = peijian[13];

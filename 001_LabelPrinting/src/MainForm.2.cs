@@ -63,7 +63,7 @@ namespace LabelPrinting
 			grid.Cell(1, 1).FontBold = true;
 			grid.Row(1).Height = 30;
 
-			grid.Cell(2, 1).Text = " Cutting Code:" + FirstHeaderLabel.Text + " , Sheet Location:" + CostTotalLabel.Text + " , Thickness:" + vuCN0dSTIZ.Text + " , Material:" + summaryLabel.Text;
+			grid.Cell(2, 1).Text = " Cutting Code:" + FirstHeaderLabel.Text + " , Sheet Location:" + CostTotalLabel.Text + " , Thickness:" + UtilizationLabel.Text + " , Material:" + summaryLabel.Text;
 			grid.Range(2, 1, 2, 8).MergeCells = true;
 			grid.AddItem("Part_No" + "\t" + "Length" + "\t" + "\t" + "Width" + "\t" + "Qty" + "\t" + "Weight" + "\t" + "Description" + "\t" + "Remarks", true);
 

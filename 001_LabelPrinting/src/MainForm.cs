@@ -108,7 +108,7 @@ namespace LabelPrinting {
         Label UnitLabel;
 
         GroupBox SizeGroupBox;
-        TextBox WidthTextBox;
+        TextBox BottomTextBox;
         Label WidthLabel;
         TextBox HeightTextBox2;
         Label HeightLabel;

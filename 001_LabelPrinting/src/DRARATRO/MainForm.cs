@@ -97,7 +97,7 @@ namespace LabelPrinting
 				ResultGrid.Range(1,1,ResultGrid.Rows-1,3).Sort(1,SortTypeEnum.NUMERIC,SortEnum.DESCENDING);
 			}
 			
-			vuCN0dSTIZ.Text = (partArea / sumPlateArea).ToString(Resources2.StringTable.S4wXiBrYAx(38706));
+			UtilizationLabel.Text = (partArea / sumPlateArea).ToString(Resources2.StringTable.S4wXiBrYAx(38706));
 			PartsLabel6.Text = ((partArea - xsflRebateHeight) / (sumPlateArea - xsflPlateHeight)).ToString(Resources2.StringTable.S4wXiBrYAx(38714));
 			FirstValueLabel.Text=partCount.ToString();
 			FirstHeaderLabel.Text=partArea.ToString(Resources2.StringTable.S4wXiBrYAx(38722));
@@ -105,7 +105,7 @@ namespace LabelPrinting
 			ExtendedTotalLabel.Text=Resources2.StringTable.S4wXiBrYAx(38738);
             summaryLabel.Text = sheetCount + Resources2.StringTable.S4wXiBrYAx(38744) + groupList.Count;
 						
-			ReportFields[10]=vuCN0dSTIZ.Text;
+			ReportFields[10]=UtilizationLabel.Text;
 			ReportFields[11]=PartsLabel6.Text;
 			ReportFields[12]=FirstValueLabel.Text;
 			ReportFields[13]=FirstHeaderLabel.Text;
@@ -114,7 +114,7 @@ namespace LabelPrinting
 			ReportFields[16]=summaryLabel.Text;
             ReportFields[17] = Resources2.StringTable.S4wXiBrYAx(38750);
 			sourceGrid2.Range(sourceGrid2.Rows-1,1,sourceGrid2.Rows-1,3).Merge();
-            sourceGrid2.Cell(sourceGrid2.Rows - 1, 1).Text = string.Format(Resources2.StringTable.S4wXiBrYAx(38756), groupList.Count, sheetCount, CostTotalLabel.Text, FirstHeaderLabel.Text, vuCN0dSTIZ.Text);
+            sourceGrid2.Cell(sourceGrid2.Rows - 1, 1).Text = string.Format(Resources2.StringTable.S4wXiBrYAx(38756), groupList.Count, sheetCount, CostTotalLabel.Text, FirstHeaderLabel.Text, UtilizationLabel.Text);
 						
 			sourceGrid2.Range(1,3,sourceGrid2.Rows-1,3).WrapText=true;
 			sourceGrid2.Cell(sourceGrid2.Rows-1,1).WrapText=true;
@@ -133,7 +133,7 @@ namespace LabelPrinting
             AppendColored(Color.Red, Resources2.StringTable.S4wXiBrYAx(39030));
 			AppendColored(Color.Black,s2);
 			logBox.SelectionColor = Color.Blue;
-            logBox.AppendText(vuCN0dSTIZ.Text + Resources2.StringTable.S4wXiBrYAx(39042) + groupList.Count);
+            logBox.AppendText(UtilizationLabel.Text + Resources2.StringTable.S4wXiBrYAx(39042) + groupList.Count);
             AppendColored(Color.Black, ReportText);
 			
 		}

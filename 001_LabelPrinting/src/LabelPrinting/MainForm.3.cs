@@ -233,9 +233,9 @@ internal partial class MainForm : Form
         text = DepthTextBox.Text;
         text2 = l6hZa8DBRA(text);
         DepthTextBox.Text = text2;
-        text = eXbNley80j.Text;
+        text = BottomTextBox.Text;
         text2 = l6hZa8DBRA(text);
-        eXbNley80j.Text = text2;
+        BottomTextBox.Text = text2;
         text = MarginTextBox.Text;
         text2 = l6hZa8DBRA(text);
         MarginTextBox.Text = text2;

@@ -344,7 +344,7 @@ namespace LabelPrinting
 				this.MarginTextBox.Text = xmlDocument.SelectSingleNode("/yntStaticcnn/HyavoquCarfed").InnerText;
 				this.DepthTextBox.Text = xmlDocument.SelectSingleNode("/yntStaticcnn/HBrahixuVef").InnerText;
 				this.HeightTextBox2.Text = xmlDocument.SelectSingleNode("/yntStaticcnn/HMafoJf2DDup").InnerText;
-				this.eXbNley80j.Text = xmlDocument.SelectSingleNode("/yntStaticcnn/HzbfWufooqo").InnerText;
+				this.BottomTextBox.Text = xmlDocument.SelectSingleNode("/yntStaticcnn/HzbfWufooqo").InnerText;
 				this.reportTitle = xmlDocument.SelectSingleNode("/yntStaticcnn/HCagoIvicko").InnerText;
 				this.SelectedLayout = xmlDocument.SelectSingleNode("/yntStaticcnn/HYpedobymu").InnerText;
 				this.ColorScheme = xmlDocument.SelectSingleNode("/yntStaticcnn/HvEfpevisy").InnerText;

@@ -60,7 +60,7 @@ namespace LabelPrinting
 				while (num <= num2)
 				{
 					this.Data.AltPartInfos[num].Width = this.Data.AltPartInfos[num].Width + Convert.ToSingle(this.MarginTextBox.Text) + Convert.ToSingle(this.DepthTextBox.Text);
-					this.Data.AltPartInfos[num].Height = this.Data.AltPartInfos[num].Height + Convert.ToSingle(this.HeightTextBox2.Text) + Convert.ToSingle(this.HeightTextBox1.Text);
+					this.Data.AltPartInfos[num].Height = this.Data.AltPartInfos[num].Height + Convert.ToSingle(this.HeightTextBox2.Text) + Convert.ToSingle(this.BottomTextBox.Text);
 					num = checked(num + 1);
 				}
 			}

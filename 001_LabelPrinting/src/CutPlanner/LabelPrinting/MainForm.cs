@@ -126,7 +126,7 @@ namespace LabelPrinting
 			this.AppendColored(Color.Red, Resources2.StringTable.S4wXiBrYAx(37412));
 			this.AppendColored(Color.Black, text5);
 			this.logBox.SelectionColor = Color.Blue;
-			this.logBox.AppendText(this.vuCN0dSTIZ.Text + Resources2.StringTable.S4wXiBrYAx(37424) + this.Data.StockCount);
+			this.logBox.AppendText(this.UtilizationLabel.Text + Resources2.StringTable.S4wXiBrYAx(37424) + this.Data.StockCount);
 			this.AppendColored(Color.Black, this.ReportText);
 			if (this.QuantityLabel.Text != "" && this.SaveDetailsCheckBox.Checked)
 			{

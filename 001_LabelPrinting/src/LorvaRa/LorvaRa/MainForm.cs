@@ -52,7 +52,7 @@ namespace LabelPrinting
             grid.Cell(1, 1).FontSize = 16f;
             grid.Cell(1, 1).FontBold = true;
             grid.Row(1).Height = 30;
-            grid.Cell(2, 1).Text = Resources2.StringTable.GetString(0x8876) + FirstHeaderLabel.Text + Resources2.StringTable.GetString(0x888C) + CostTotalLabel.Text + Resources2.StringTable.GetString(0x88A4) + DetailLabel.Text + Resources2.StringTable.GetString(0x88B4) + summaryLabel.Text;
+            grid.Cell(2, 1).Text = Resources2.StringTable.GetString(0x8876) + FirstHeaderLabel.Text + Resources2.StringTable.GetString(0x888C) + CostTotalLabel.Text + Resources2.StringTable.GetString(0x88A4) + UtilizationLabel.Text + Resources2.StringTable.GetString(0x88B4) + summaryLabel.Text;
             grid.Range(2, 1, 2, 8).MergeCells = true;
             grid.AddItem(Resources2.StringTable.GetString(0x88CA) + '\t' + Resources2.StringTable.GetString(0x88D6) + '\t' + '\t' + Resources2.StringTable.GetString(0x88E2) + '\t' + Resources2.StringTable.GetString(0x88EE) + '\t' + Resources2.StringTable.GetString(0x88FE) + '\t' + Resources2.StringTable.GetString(0x890E) + '\t' + Resources2.StringTable.GetString(0x8918), true);
             grid.Range(3, 2, 3, 3).MergeCells = true;

@@ -326,7 +326,7 @@ namespace LabelPrinting
 					}
 				}
 			}
-			this.vuCN0dSTIZ.Text = Conversion.Val(this.layoutProgress.labYhl.Text).ToString(Resources2.StringTable.Get(36804));
+			this.UtilizationLabel.Text = Conversion.Val(this.layoutProgress.labYhl.Text).ToString(Resources2.StringTable.Get(36804));
 			this.PartsLabel6.Text = Conversion.Val(this.layoutProgress.labYhl1.Text).ToString() + Resources2.StringTable.Get(36812);
 			this.layoutProgress.Close();
 			this.RecalculateGrids();

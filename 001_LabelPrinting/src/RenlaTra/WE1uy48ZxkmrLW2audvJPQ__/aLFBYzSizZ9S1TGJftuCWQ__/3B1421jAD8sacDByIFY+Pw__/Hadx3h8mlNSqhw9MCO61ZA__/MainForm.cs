@@ -59,7 +59,7 @@ namespace LabelPrinting
             grid1.Cell(1, 1).FontBold = true;
             grid1.Row(1).Height = 30;
             grid1.Cell(2, 1).Text = StringTable.S4wXiBrYAx(35532) + FirstHeaderLabel.Text + StringTable.S4wXiBrYAx(35554) + CostTotalLabel.Text +
-                                     StringTable.S4wXiBrYAx(35578) + vuCN0dSTIZ.Text +
+                                     StringTable.S4wXiBrYAx(35578) + UtilizationLabel.Text +
                                      StringTable.S4wXiBrYAx(35594) +
                                      Data.StockCount;
             grid1.Range(2, 1, 2, 8).MergeCells = true;

@@ -409,7 +409,7 @@ namespace LabelPrinting
 				xmlDocument.SelectSingleNode(Resources2.StringTable.GetString(30092)).InnerText = MarginTextBox.Text;
 				xmlDocument.SelectSingleNode(Resources2.StringTable.GetString(30152)).InnerText = DepthTextBox.Text;
 				xmlDocument.SelectSingleNode(Resources2.StringTable.GetString(30214)).InnerText = HeightTextBox2.Text;
-				xmlDocument.SelectSingleNode(Resources2.StringTable.GetString(30272)).InnerText = SpacingTextBox.Text;
+				xmlDocument.SelectSingleNode(Resources2.StringTable.GetString(30272)).InnerText = BottomTextBox.Text;
 				xmlDocument.SelectSingleNode(Resources2.StringTable.GetString(30336)).InnerText = reportTitle;
 				xmlDocument.Save(appDirectory + Resources2.StringTable.GetString(30390));
 				base.Dispose();

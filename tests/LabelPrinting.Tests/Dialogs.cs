@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace LabelPrinting.Tests
+{
+    // Answers the dialogs that the code under test opens, so that a test does not block under Xvfb: every 100 ms the open
+    // modal form (or a form of the type CloseAlso, e.g. the one Application.Run shows) is recorded as
+    // "Type: title: message box text" and closed with Answer.
+    internal sealed class Dialogs : IDisposable
+    {
+        private static readonly FieldInfo MessageText = Type.GetType("System.Windows.Forms.MessageBox+MessageBoxForm, System.Windows.Forms")
+            ?.GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+        private readonly Timer timer = new Timer { Interval = 100 };
+
+        public readonly List<string> Seen = new List<string>();
+        public DialogResult Answer = DialogResult.OK;
+        public Type CloseAlso;
+
+        public Dialogs()
+        {
+            this.timer.Tick += this.CloseDialog;
+            this.timer.Start();
+        }
+
+        private void CloseDialog(object sender, EventArgs e)
+        {
+            foreach (Form form in Application.OpenForms)
+            {
+                if (form.Modal || form.GetType() == this.CloseAlso)
+                {
+                    string text = MessageText != null && MessageText.DeclaringType.IsInstanceOfType(form) ? (string)MessageText.GetValue(form) : "";
+                    this.Seen.Add(form.GetType().Name + ": " + form.Text + ": " + text);
+                    form.DialogResult = this.Answer;
+                    form.Close();
+                    return;
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+            this.timer.Dispose();
+        }
+    }
+}
