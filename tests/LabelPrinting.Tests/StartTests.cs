@@ -10,26 +10,14 @@ namespace LabelPrinting.Tests
 {
     // The start: Launcher.Program.Main runs the dongle, activation and trial checks; with none of them passed here it runs
     // the registration form. Behind the check, the main window loads the settings file into its controls and writes them
-    // back when it closes. The database is made from the shipped schema in a temp directory.
+    // back when it closes.
     public class StartTests : IDisposable
     {
-        private readonly string directory = Path.Combine(Path.GetTempPath(), "lp-start-" + Guid.NewGuid().ToString("N"));
-        private readonly string database;
-
-        public StartTests()
-        {
-            Directory.CreateDirectory(this.directory);
-            this.database = Path.Combine(this.directory, "yntStaticcsv.xml");
-            File.Create(this.database).Dispose();
-            Database.connection.Close();
-            Database.connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + this.database;
-            Database.ExecuteCommand(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "schema.sql")));
-        }
+        private readonly TestDatabase database = new TestDatabase();
 
         public void Dispose()
         {
-            Database.connection.Close();
-            Directory.Delete(this.directory, true);
+            this.database.Dispose();
         }
 
         private static object Run(string method, params object[] arguments)
@@ -69,7 +57,7 @@ namespace LabelPrinting.Tests
             xml.SelectSingleNode("/yntStaticcnn/HBrowserForm").InnerText = "4.5";
             xml.SelectSingleNode("/yntStaticcnn/HzbfWufooqo").InnerText = "7";
             xml.SelectSingleNode("/yntStaticcnn/HrBrowseEnabled").InnerText = "True";
-            xml.SelectSingleNode("/yntStaticcnn/HCagoIvicko").InnerText = this.database;
+            xml.SelectSingleNode("/yntStaticcnn/HCagoIvicko").InnerText = this.database.FileName;
             xml.Save(settings);
             Launcher.Program.launchMode = 1;
             try
@@ -83,7 +71,7 @@ namespace LabelPrinting.Tests
                     Assert.Equal("4.5", form.Controls.Find("OffsetTextBox", true)[0].Text);
                     Assert.Equal("7", form.Controls.Find("BottomTextBox", true)[0].Text);
                     Assert.True(((CheckBox)form.Controls.Find("EnableCheckBox2", true)[0]).Checked);
-                    Assert.EndsWith(this.database + ";User ID=Admin", Database.connectionString);
+                    Assert.EndsWith(this.database.FileName + ";User ID=Admin", Database.connectionString);
                     Assert.Equal("Sheet Size", ((FlexCell.Grid)form.Controls.Find("InfoGrid", true)[0]).Cell(0, 1).Text);
                     form.Controls.Find("OffsetTextBox", true)[0].Text = "3";
                     form.Close();
