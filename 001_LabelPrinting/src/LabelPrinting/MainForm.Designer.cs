@@ -1243,7 +1243,7 @@ namespace LabelPrinting
 			this.ActionButton4.Name = "ActionButton4";
 			this.ActionButton4.Location = new Point(8, 48);
 			this.ActionButton4.Size = new Size(110, 23);
-			this.ActionButton4.Text = "Export parts";
+			this.ActionButton4.Text = "Parts to Excel";
 			this.ActionButton4.Click += new System.EventHandler(this.OnExportClicked);
 			// TargetLabel
 			this.TargetLabel.Name = "TargetLabel";
