@@ -108,7 +108,7 @@ namespace LabelPrinting {
         Label UnitLabel;
 
         GroupBox SizeGroupBox;
-        TextBox WidthTextBox;
+        TextBox BottomTextBox;
         Label WidthLabel;
         TextBox HeightTextBox2;
         Label HeightLabel;
@@ -366,9 +366,6 @@ namespace LabelPrinting {
         ToolStripStatusLabel ReportStatusLabel2;
         ToolStripStatusLabel ReportStatusLabel3;
         FlexCell.Grid ExportGrid;
-        Label UtilizationLabel;
-        TextBox SpacingTextBox;
-        TextBox BottomTextBox;
         ToolStripButton ReportButton12;
         RadioButton ReportRadioButton1;
         RadioButton ReportRadioButton2;

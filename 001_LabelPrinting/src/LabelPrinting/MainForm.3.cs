@@ -233,9 +233,9 @@ internal partial class MainForm : Form
         text = DepthTextBox.Text;
         text2 = ToHalfWidth(text);
         DepthTextBox.Text = text2;
-        text = SpacingTextBox.Text;
+        text = BottomTextBox.Text;
         text2 = ToHalfWidth(text);
-        SpacingTextBox.Text = text2;
+        BottomTextBox.Text = text2;
         text = MarginTextBox.Text;
         text2 = ToHalfWidth(text);
         MarginTextBox.Text = text2;
