@@ -7,11 +7,14 @@ using Xunit;
 
 namespace LabelPrinting.Tests
 {
-    // The main window and the forms made with or for it, and its cut-to-the-same solve (RunLayout); behind the licence
-    // checks (MainForm is constructed directly).
+    // The main window and the other forms, each made as its caller makes it, and the cut-to-the-same solve (RunLayout);
+    // behind the licence checks (MainForm is constructed directly).
     public class MainFormTests
     {
         [Theory]
+        [InlineData("setForm")]
+        [InlineData("TempForm")]
+        [InlineData("CustomGridReport")]
         [InlineData("MainForm")]
         [InlineData("OrderEntry")]
         [InlineData("SheetManage")]
@@ -20,7 +23,10 @@ namespace LabelPrinting.Tests
         public void FormIsConstructedAsItsCallerDoes(string name)
         {
             using (MainForm main = new MainForm())
-            using (Form form = name == "MainForm" ? main
+            using (Form form = name == "setForm" ? new VelvoLix.setForm()
+                : name == "TempForm" ? new TempForm()
+                : name == "CustomGridReport" ? new VelvoLix.CustomGridReport()
+                : name == "MainForm" ? main
                 : name == "OrderEntry" ? new OrderEntry.MainForm(main)
                 : name == "SheetManage" ? new VelvoLix.SheetManage()
                 : name == "progress" ? new VelvoLix.progress()

@@ -7,23 +7,9 @@ using Xunit;
 
 namespace LabelPrinting.Tests
 {
-    // The main window's dialogs: settings, label templates, custom report.
-    public class MainWindowFormTests
+    // The main window's dialogs: settings and label templates.
+    public class MainWindowDialogTests
     {
-        [Theory]
-        [InlineData("setForm")]
-        [InlineData("TempForm")]
-        [InlineData("CustomGridReport")]
-        public void FormIsConstructedAsItsCallerDoes(string name)
-        {
-            using (Form form = name == "setForm" ? new VelvoLix.setForm()
-                : name == "TempForm" ? new TempForm()
-                : (Form)new VelvoLix.CustomGridReport())
-            {
-                Assert.False(form.IsDisposed);
-            }
-        }
-
         [Fact]
         public void SettingsDialogSavesTheNodesTheMainWindowReloads()
         {
