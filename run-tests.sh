@@ -8,7 +8,11 @@ if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! command
 fi
 dotnet build LabelPrinting.sln -nologo -v:q
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: *//')
-runner="$packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
+# the runner runs from a folder of its own: it is the program's StartupPath in the tests, where they write settings files
+runner_dir=$(mktemp -d)
+trap 'rm -rf "$runner_dir"' EXIT
+cp "$packages"/xunit.runner.console/2.9.3/tools/net472/* "$runner_dir"
+runner="$runner_dir/xunit.console.exe"
 out=tests/LabelPrinting.Tests/bin/Debug/net48
 rm -f "$out/results.xml"
 export MONO_IOMAP=all
