@@ -166,7 +166,24 @@ namespace LabelPrinting
 				}
 				if (placed == total)
 				{
+					// EvaluateCandidate keeps the sheets' counts as the best candidate leaves them (what is left of each)
+					for (int k = 0; k < this.Data.Columns; k++)
+					{
+						this.Data.PartInfos[k].Number = checked(this.Data.PartInfos[k].Number - partsUsed[k]);
+					}
+					for (int k = 0; k < this.Data.StockInfoCount; k++)
+					{
+						this.Data.StockInfos[k].Number = checked(this.Data.StockInfos[k].Number - stocksUsed[k]);
+					}
 					this.EvaluateCandidate(b);
+					for (int k = 0; k < this.Data.Columns; k++)
+					{
+						this.Data.PartInfos[k].Number = checked(this.Data.PartInfos[k].Number + partsUsed[k]);
+					}
+					for (int k = 0; k < this.Data.StockInfoCount; k++)
+					{
+						this.Data.StockInfos[k].Number = checked(this.Data.StockInfos[k].Number + stocksUsed[k]);
+					}
 				}
 				this.CompletedSheets = b;
 				this.SolveWorker.ReportProgress(100);
