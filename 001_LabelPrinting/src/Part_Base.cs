@@ -73,36 +73,21 @@ namespace VelvoLix
         private static extern bool DeleteObject(IntPtr h);
 
         protected void PaintText(Graphics aCanvas, string aText, float aX, float aY, float aWidth,float aLength) {
-            IntPtr hdc = aCanvas.GetHdc();
-            try
+            // user32's DrawText and gdi32 are not there under Mono: the text is measured and drawn with GDI+, as DrawText
+            // did it, only where it fits, in the text colour on the rectangle's colour
+            aX = aX + 3;
+            aY = aY + 2;
+            aWidth = aWidth - 6;
+            aLength = aLength - 4;
+            SizeF Rect = aCanvas.MeasureString(aText, fFont);
+            if (Rect.Height <= aLength && Rect.Width <= aWidth)
             {
-                IntPtr SaveFont = SelectObject(hdc, fFont.ToHfont());
-                try
+                using (SolidBrush TextBrush = new SolidBrush(fTextPen.Color))
                 {
-                    aX = aX + 3;
-                    aY = aY + 2;
-                    aWidth = aWidth - 6;
-                    aLength = aLength - 4;
-                    TextRect Rect = new TextRect(0, 0, 0, 0);
-                    DrawText(hdc, aText, aText.Length, ref Rect, 1024);
-                    if (Rect.Bottom <= aLength && Rect.Right <= aWidth)
-                    {
-                        SetTextColor(hdc, ColorTranslator.ToWin32(fTextPen.Color));
-                        SetBkColor(hdc, ColorTranslator.ToWin32(fRectBrush.Color));
-                        Rect = new TextRect(aX, aY, aWidth, aLength);
-                        DrawText(hdc, aText, aText.Length, ref Rect, 0);
-                    }
-                }
-                finally
-                {
-                    DeleteObject(SelectObject(hdc, SaveFont));
+                    aCanvas.FillRectangle(fRectBrush, aX, aY, Rect.Width, Rect.Height);
+                    aCanvas.DrawString(aText, fFont, TextBrush, aX, aY);
                 }
             }
-            finally
-            {
-                aCanvas.ReleaseHdc(hdc);
-            }
-
         }
 
        protected void NewPaintText(Graphics aCanvas, string[] fCaption1, float aX, float aY, float aWidth, float aLength)

@@ -265,7 +265,7 @@ namespace LabelPrinting
 			}
 			if (sourceGrid2.Rows > 1)
 			{
-				if (layoutList.Count > 0 || Data.StockCount > 0)
+				if (layoutList.Count > 0 || Data.StockCount > 0 || ReportMode == 0 && groupList.Count > 0)
 				{
 					DrawLayout(PrintCounter);
 				}
