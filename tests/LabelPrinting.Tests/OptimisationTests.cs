@@ -26,7 +26,7 @@ namespace LabelPrinting.Tests
             xml.SelectSingleNode("/yntStaticcnn/HCagoIvicko").InnerText = this.database.FileName;
             xml.Save(this.settings);
             this.form = new MainForm();
-            this.Set("cutEngine", new TelvoLio.CutEngine("ACCESS_CODE_PLACEHOLDER"));
+            typeof(MainForm).GetField("cutEngine", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this.form, new TelvoLio.CutEngine("ACCESS_CODE_PLACEHOLDER"));
             this.form.Show();
             Application.DoEvents();
         }
@@ -44,33 +44,22 @@ namespace LabelPrinting.Tests
             return (T)typeof(MainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(this.form);
         }
 
-        private void Set(string name, object value)
-        {
-            typeof(MainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(this.form, value);
-        }
-
-        // parts "w h qty" in sourceGrid (rotatable), sheets "w h count" in InfoGrid (checked)
+        // parts "w h qty" in sourceGrid (rotatable), sheets "w h count" in InfoGrid (checked), as a user types them
         private void Enter(string[] parts, string[] sheets)
         {
-            FlexCell.Grid grid = this.Get<FlexCell.Grid>("sourceGrid");
-            for (int i = 0; i < parts.Length; i++)
+            foreach (var rows in new[] { Tuple.Create("sourceGrid", parts, new[] { 1, 2, 3 }), Tuple.Create("InfoGrid", sheets, new[] { 2, 3, 4 }) })
             {
-                string[] p = parts[i].Split(' ');
-                grid.Cell(i + 1, 1).Text = p[0];
-                grid.Cell(i + 1, 2).Text = p[1];
-                grid.Cell(i + 1, 3).Text = p[2];
-                grid.Cell(i + 1, 4).Text = "P" + (i + 1);
-                grid.Cell(i + 1, 7).Text = "True";
-            }
-            FlexCell.Grid info = this.Get<FlexCell.Grid>("InfoGrid");
-            for (int i = 0; i < sheets.Length; i++)
-            {
-                string[] s = sheets[i].Split(' ');
-                info.Cell(i + 1, 1).Text = "S" + (i + 1);
-                info.Cell(i + 1, 2).Text = s[0];
-                info.Cell(i + 1, 3).Text = s[1];
-                info.Cell(i + 1, 4).Text = s[2];
-                info.Cell(i + 1, 7).Text = "True";
+                FlexCell.Grid grid = this.Get<FlexCell.Grid>(rows.Item1);
+                for (int i = 0; i < rows.Item2.Length; i++)
+                {
+                    string[] values = rows.Item2[i].Split(' ');
+                    for (int j = 0; j < 3; j++)
+                    {
+                        grid.Cell(i + 1, rows.Item3[j]).Text = values[j];
+                    }
+                    grid.Cell(i + 1, rows.Item3[0] == 1 ? 4 : 1).Text = "N" + (i + 1);
+                    grid.Cell(i + 1, 7).Text = "True";
+                }
             }
         }
 
