@@ -11,7 +11,7 @@ packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: *//
 # the runner runs from a folder of its own: it is the program's StartupPath in the tests, where they write settings files
 runner_dir=$(mktemp -d)
 trap 'rm -rf "$runner_dir"' EXIT
-cp "$packages"/xunit.runner.console/2.9.3/tools/net472/* "$runner_dir"
+cp "$packages"/xunit.runner.console/2.9.3/tools/net472/xunit.* "$runner_dir"
 runner="$runner_dir/xunit.console.exe"
 out=tests/LabelPrinting.Tests/bin/Debug/net48
 rm -f "$out/results.xml"
