@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace DataGridViewAutoFilter
@@ -51,7 +52,16 @@ namespace DataGridViewAutoFilter
 			if (list != null)
 			{
 				list.RemoveFilter();
+				BindingCompleted(dataGridView);
 			}
+		}
+
+		/// <summary>Raises the grid's DataBindingComplete for its filtered list, as .NET's grid does on the list's reset
+		/// (Mono's raises it only when the data source is set), so the program's record counts follow the filter.</summary>
+		private static void BindingCompleted(DataGridView dataGridView)
+		{
+			typeof(DataGridView).GetMethod("OnDataBindingComplete", BindingFlags.Instance | BindingFlags.NonPublic)
+				.Invoke(dataGridView, new object[] { new DataGridViewBindingCompleteEventArgs(ListChangedType.Reset) });
 		}
 
 		private static IBindingListView BoundList(DataGridView dataGridView)
@@ -154,6 +164,7 @@ namespace DataGridViewAutoFilter
 			{
 				list.Filter = string.Join(" AND ", parts.ToArray());
 			}
+			BindingCompleted(grid);
 		}
 	}
 }

@@ -253,7 +253,7 @@ namespace LabelPrinting
             ResultGrid.Cell(0, 3).Text = "Column 3";
 
             TitlePrefixLabel.Text = "PREVIEW DRAWING NO. 1";
-            QuantityLabel.Text = "NEXT DRAWING >>";
+            QuantityLabel.Text = "";
         } // InitializeGrids
 
 

@@ -1,0 +1,160 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Configuration;
+using FlexCell;
+using Xunit;
+
+namespace LabelPrinting.Tests
+{
+    // The main window's order jobs (issue 11), through its own handlers and wired controls, behind the licence check:
+    // the order list and its parts, plan and offcuts in the database, the parts list editing, the sheet catalogues,
+    // the settings reload and the Excel import.
+    public class OrderJobTests : IDisposable
+    {
+        private readonly TestDatabase database = new TestDatabase();
+        private readonly Dialogs dialogs = new Dialogs();
+        private readonly MainForm form = new MainForm();
+
+        public OrderJobTests()
+        {
+            Launcher.Program.launchMode = 1;
+            this.form.Show();
+            Application.DoEvents();
+            // LoadFormState points the connection at the settings file's database; the test's own is used instead
+            Database.connection.Close();
+            Database.connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + this.database.FileName;
+            this.dialogs.Seen.Clear();
+        }
+
+        public void Dispose()
+        {
+            this.form.Dispose();
+            this.dialogs.Dispose();
+            this.database.Dispose();
+        }
+
+        private T Get<T>(string field)
+        {
+            return (T)typeof(MainForm).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(this.form);
+        }
+
+        private void Call(string method, params object[] arguments)
+        {
+            typeof(MainForm).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(this.form, arguments);
+        }
+
+        private void Click(string button)
+        {
+            object control = this.Get<object>(button);
+            if (control is ToolStripItem item) item.PerformClick(); else ((Button)control).PerformClick();
+            Application.DoEvents();
+        }
+
+        private Grid Grid(string name)
+        {
+            return this.Get<Grid>(name);
+        }
+
+        private static long Order(string name, string sheets, string settings)
+        {
+            return Database.InsertAndGetId(string.Format("insert into OrderList (OrderName,SheetRows,Settings) values ('{0}','{1}','{2}')", name, sheets, settings));
+        }
+
+        private DataGridView Orders()
+        {
+            return this.Get<DataGridView>("ResultsDataGrid");
+        }
+
+        private void Pick(int row)
+        {
+            this.Orders().CurrentCell = this.Orders().Rows[row].Cells[1];
+            Application.DoEvents();
+        }
+
+        [Fact]
+        public void OrderListFiltersAndPickingAnOrderFillsItsPartsSheetsAndSettings()
+        {
+            Order("B", "", "");
+            long a = Order("A", "2440,1220,18,MDF,5,9|1830,915,12,HDF,6,8|", "5,6,7,8,9,True,T,False,True,S,u,p,f,h,c,x,s,3");
+            Database.ExecuteUpdate("insert into PartList (OrderID,SizeX,SizeY,Quantity,Name,Thickness,Completed,RotateFlag) values (" + a + ",600,400,5,'door',18,2,1)");
+            this.Click("SecondaryButton1");
+            Assert.Equal(2, this.Orders().Rows.Count);
+            Assert.Equal("2 records", this.Get<ToolStripLabel>("SecondaryLabel1").Text);
+            // the pick of "A" in the order name column's AutoFilter drop-down
+            DataGridViewColumnHeaderCell header = this.Orders().Columns[1].HeaderCell;
+            header.GetType().GetMethod("ApplyFilter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(header, new object[] { this.Orders(), this.Orders().DataSource, "A" });
+            Assert.Equal(1, this.Orders().Rows.Count);
+            Assert.Equal("1 record shown", this.Get<ToolStripLabel>("SecondaryLabel3").Text);
+            Assert.True(this.Get<ToolStripButton>("SecondaryButton7").Enabled);
+            this.Click("SecondaryButton7");
+            Assert.Equal(2, this.Orders().Rows.Count);
+            Assert.Equal("2 records shown", this.Get<ToolStripLabel>("SecondaryLabel3").Text);
+            Assert.False(this.Get<ToolStripButton>("SecondaryButton7").Enabled);
+
+            this.Pick(1);
+            Assert.Equal("A:", this.Get<ToolStripLabel>("TitlePrefixLabel").Text);
+            Grid parts = this.Grid("sourceGrid");
+            Assert.Equal(new[] { "600", "400", "5", "door", "18", "3" }, new[] { parts.Cell(1, 1).Text, parts.Cell(1, 2).Text, parts.Cell(1, 3).Text, parts.Cell(1, 4).Text, parts.Cell(1, 5).Text, parts.Cell(1, 6).Text });
+            Grid sheets = this.Grid("InfoGrid");
+            Assert.Equal(new[] { "1830", "915", "12", "HDF", "8", "6", "True" }, new[] { sheets.Cell(2, 1).Text, sheets.Cell(2, 2).Text, sheets.Cell(2, 3).Text, sheets.Cell(2, 4).Text, sheets.Cell(2, 5).Text, sheets.Cell(2, 6).Text, sheets.Cell(2, 7).Text });
+            Assert.Equal("", sheets.Cell(3, 1).Text);
+            Assert.Equal("5", this.Get<TextBox>("OffsetTextBox").Text);
+            Assert.True(this.Get<RadioButton>("ModeRadioButton3").Checked);
+        }
+
+        [Fact]
+        public void NewOrderIsEditedSavedAndDeleted()
+        {
+            Order("old", "", "");
+            this.Click("SecondaryButton1");
+            this.Click("SecondaryButton2");
+            DataTable rows = Database.QueryTable("select ID,OrderName from OrderList order by ID", "T");
+            Assert.Equal("订单-1", rows.Rows[1][1]);
+            Assert.Equal(2, this.Orders().Rows.Count);
+            this.Orders().Rows[1].Cells[2].Value = "O'Neil";
+            this.Call("CacheEditedRow", this.Orders(), new DataGridViewCellEventArgs(2, 1));
+            this.Click("SecondaryButton4");
+            Assert.Equal("O'Neil", Database.GetScalar("select Customer from OrderList where ID=" + rows.Rows[1][0]));
+
+            this.Pick(1);
+            this.Click("SecondaryButton3");
+            Assert.Equal(1, this.Orders().Rows.Count);
+            Assert.Equal("old", Database.GetScalar("select group_concat(OrderName) from OrderList"));
+            this.Click("SecondaryButton6");
+            Assert.Equal(0L, Database.GetScalar("select count(*) from OrderList"));
+            Assert.Equal(0, this.Orders().Rows.Count);
+        }
+
+        [Fact]
+        public void PartsAndOffcutsAreSavedForThePickedOrderOnly()
+        {
+            this.Click("SecondaryButton5");   // no order picked: the code's own message, nothing saved
+            Assert.Contains(this.dialogs.Seen, s => s.Contains("请先在订单列表中选择一个订单"));
+            long a = Order("A", "", "");
+            Database.ExecuteUpdate("insert into PartList (OrderID,SizeX,SizeY,Quantity,Name) values (" + a + ",1,1,1,'old')");
+            this.Click("SecondaryButton1");
+            this.Pick(0);
+            Grid parts = this.Grid("sourceGrid");
+            parts.Rows = 4;
+            parts.Cell(1, 1).Text = "600"; parts.Cell(1, 2).Text = "400"; parts.Cell(1, 3).Text = "5"; parts.Cell(1, 4).Text = "it's";
+            parts.Cell(2, 1).Text = "300"; parts.Cell(2, 2).Text = "200"; parts.Cell(2, 3).Text = "2"; parts.Cell(2, 5).Text = "12";
+            this.Click("SecondaryButton5");
+            DataTable saved = Database.QueryTable("select SizeX,SizeY,Quantity,Name,Thickness from PartList order by PartID", "T");
+            Assert.Equal(2, saved.Rows.Count);
+            Assert.Equal("600,400,5,it's,0", string.Join(",", saved.Rows[0].ItemArray));
+            Assert.Equal("300,200,2,,12", string.Join(",", saved.Rows[1].ItemArray));
+
+            this.Grid("InfoGrid").Cell(1, 1).Text = "MDF";
+            Grid offcuts = this.Grid("ResultGrid");
+            offcuts.Rows = 3;
+            offcuts.Cell(1, 1).Text = "800"; offcuts.Cell(1, 2).Text = "300"; offcuts.Cell(1, 3).Text = "2";
+            this.Click("ReportButton5");
+            DataTable kept = Database.QueryTable("select Material,SizeX,SizeY,Quantity from Offcut", "T");
+            Assert.Equal("MDF,800,300,2", string.Join(",", kept.Rows[0].ItemArray));
+            Assert.Equal(1, kept.Rows.Count);
+        }
+    }
+}
