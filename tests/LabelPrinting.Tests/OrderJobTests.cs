@@ -74,6 +74,101 @@ namespace LabelPrinting.Tests
             Application.DoEvents();
         }
 
+        private static void Row(Grid grid, int row, params string[] cells)
+        {
+            for (int col = 1; col <= cells.Length; col++)
+            {
+                grid.Cell(row, col).Text = cells[col - 1];
+            }
+        }
+
+        private static string Text(Grid grid, int row, int cols)
+        {
+            string[] cells = new string[cols];
+            for (int col = 1; col <= cols; col++)
+            {
+                cells[col - 1] = grid.Cell(row, col).Text;
+            }
+            return string.Join(",", cells);
+        }
+
+        private string Totals()
+        {
+            return this.Get<ToolStripStatusLabel>("RowCountLabel").Text + " " + this.Get<ToolStripStatusLabel>("QuantityTotalLabel").Text + " " + this.Get<ToolStripStatusLabel>("PerimeterTotalLabel").Text;
+        }
+
+        private Grid PartsList()
+        {
+            Grid parts = this.Grid("sourceGrid");
+            this.Get<TabControl>("MainTabControl").SelectedIndex = 0;
+            this.Get<SplitContainer>("GridSplit").ActiveControl = parts;   // the user works in the parts list
+            parts.Rows = 5;
+            Row(parts, 1, "600", "400", "5");
+            Row(parts, 2, "300", "200", "2");
+            Row(parts, 3, "600", "400", "1");
+            return parts;
+        }
+
+        [Fact]
+        public void PartsListCopyPasteInsertDeleteMoveAndClearKeepTheTotals()
+        {
+            Grid parts = this.PartsList();
+            Assert.Equal("3 8 14", this.Totals());
+            parts.Range(1, 1, 2, 3).SelectCells();
+            this.Click("ContextButton1");
+            parts.Cell(3, 1).SetFocus();
+            this.Click("ContextButton2");
+            Assert.Equal("600,400,5", Text(parts, 3, 3));
+            Assert.Equal("300,200,2", Text(parts, 4, 3));
+            Assert.Equal("3 12 22", this.Totals());   // the last row counts on the next full count (UpdateTotals)
+            parts.Cell(1, 1).SetFocus();
+            this.Click("ViewButton4");   // down
+            Assert.Equal("300,200,2", Text(parts, 1, 3));
+            Assert.Equal("600,400,5", Text(parts, 2, 3));
+            this.Click("ViewButton3");   // back up
+            Assert.Equal("600,400,5", Text(parts, 1, 3));
+            int rows = parts.Rows;
+            parts.Cell(2, 1).SetFocus();
+            this.Click("ViewButton1");
+            Assert.Equal(rows + 1, parts.Rows);
+            Assert.Equal(",,", Text(parts, 2, 3));
+            parts.Cell(3, 1).SetFocus();
+            this.Click("ViewButton2");   // deletes 300x200
+            Assert.Equal(rows, parts.Rows);
+            Assert.Equal("3 12 22", this.Totals());
+            this.Click("ContextButton3");
+            Assert.Equal(rows, parts.Rows);
+            Assert.Equal(",,", Text(parts, 1, 3));
+            Assert.Equal("0 0 0", this.Totals());
+        }
+
+        [Fact]
+        public void PartsListMergesSortsScalesTogglesAndGrows()
+        {
+            Grid parts = this.PartsList();
+            this.Click("ViewButton7");
+            Assert.Equal("600,400,6", Text(parts, 1, 3));
+            Assert.Equal("300,200,2", Text(parts, 2, 3));
+            Assert.Equal(",,", Text(parts, 3, 3));
+            Assert.Equal("2 8 14", this.Totals());
+            this.Click("ViewButton5");
+            Assert.Equal("300,200,2", Text(parts, 1, 3));
+            this.Click("ViewButton6");
+            Assert.Equal("600,400,6", Text(parts, 1, 3));
+            parts.Cell(1, 10).Text = "True";   // twice as many
+            Assert.Equal("12", parts.Cell(1, 3).Text);
+            parts.Cell(1, 10).Text = "False";
+            Assert.Equal("6", parts.Cell(1, 3).Text);
+            parts.Cell(1, 7).Text = "1";
+            parts.Cell(2, 7).Text = "0";
+            parts.Cell(1, 7).SetFocus();
+            typeof(Grid).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(parts, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+            Assert.Equal("True,False", parts.Cell(1, 7).Text + "," + parts.Cell(2, 7).Text);
+            int rows = parts.Rows;
+            this.Click("ViewSettingsButton3");
+            Assert.Equal(rows + 10, parts.Rows);
+        }
+
         [Fact]
         public void OrderListFiltersAndPickingAnOrderFillsItsPartsSheetsAndSettings()
         {
