@@ -27,16 +27,21 @@ namespace FlexCell
         /// <summary>True for "True", "Yes" or a non-zero number.</summary>
         public bool BooleanValue
         {
-            get
+            get { return ToBoolean(this.Text); }
+        }
+
+        /// <summary>A check cell's text as a bool: True/False, Yes, or a number other than 0.</summary>
+        internal static bool ToBoolean(string text)
+        {
+            text = text.Trim();
+            bool value;
+            if (bool.TryParse(text, out value))
             {
-                string text = this.Text.Trim();
-                bool value;
-                if (bool.TryParse(text, out value))
-                {
-                    return value;
-                }
-                return text.Equals("Yes", StringComparison.OrdinalIgnoreCase) || this.DoubleValue != 0;
+                return value;
             }
+            double number;
+            return text.Equals("Yes", StringComparison.OrdinalIgnoreCase)
+                || double.TryParse(text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out number) && number != 0;
         }
 
         public long LongValue

@@ -126,7 +126,7 @@ namespace FlexCell
                 this.EnsureNewRow();
             }
             rowData.DataRow[field] = text == "" ? DBNull.Value
-                : field.DataType == typeof(bool) ? (object)new Cell(this, row, col).BooleanValue
+                : field.DataType == typeof(bool) ? (object)FlexCell.Cell.ToBoolean(text)
                 : Convert.ChangeType(text, field.DataType, CultureInfo.CurrentCulture);
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Configuration;
@@ -167,6 +168,77 @@ namespace LabelPrinting.Tests
             int rows = parts.Rows;
             this.Click("ViewSettingsButton3");
             Assert.Equal(rows + 10, parts.Rows);
+        }
+
+        private static void Type(Grid grid, int row, int col, string text)
+        {
+            // as the user types into a cell: the key opens the cell's editor, leaving the cell commits it
+            grid.Cell(row, col).SetFocus();
+            typeof(Grid).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { new KeyPressEventArgs(text[0]) });
+            Control editor = grid.Controls.Cast<Control>().First(c => c.Visible);
+            editor.Text = text;
+            typeof(Grid).GetMethod("CommitEdit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, null);
+        }
+
+        private static void Press(Form form, string button)
+        {
+            ((ToolStripItem)form.GetType().GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form)).PerformClick();
+            Application.DoEvents();
+        }
+
+        [Fact]
+        public void SheetCatalogueKeepsIntegerCodesAndSendsItsCheckedSheetsToTheSheetList()
+        {
+            Database.ExecuteUpdate("insert into SheetCode (MT_Name,MT_Code,MT_Level,MT_Remark,MT_Number,MT_Select) values ('MDF',1,0,'white',2440,1)");
+            using (VelvoLix.SheetManage sheets = new VelvoLix.SheetManage { Owner = this.form })
+            {
+                sheets.Show();
+                Application.DoEvents();
+                Grid grid = sheets.Controls.OfType<Grid>().Single();
+                Assert.Equal("MDF,1,0,white,2440", Text(grid, 1, 5));
+                Type(grid, 1, 2, "x");   // not an integer: the code's message, the code stays
+                Assert.Contains(this.dialogs.Seen, s => s.Contains("请填写整数类型的板材编号"));
+                Assert.Equal("1", grid.Cell(1, 2).Text);
+                Row(grid, 2, "HDF", "2", "1", "", "1830");
+                Press(sheets, "tbtn_Save");
+                Assert.Equal("MDF/1,HDF/2", Database.GetScalar("select group_concat(MT_Name || '/' || MT_Code) from SheetCode"));
+                grid.Cell(1, 1).SetFocus();
+                Press(sheets, "tbtn_NewRow");   // named NewRow, it deletes the row
+                Press(sheets, "tbtn_Save");
+                Assert.Equal("HDF", Database.GetScalar("select group_concat(MT_Name) from SheetCode"));
+                grid.Cell(1, 6).Text = "True";
+                this.Grid("InfoGrid").Cell(1, 1).SetFocus();
+                Press(sheets, "tbtn_Select");
+                Assert.Equal("HDF,2,1,,,,1,1830", Text(this.Grid("InfoGrid"), 1, 8));
+            }
+        }
+
+        [Fact]
+        public void SheetLengthsRequireTheirCellsAndSendTheirCheckedRowsToTheInputList()
+        {
+            Database.ExecuteUpdate("insert into Levha (Metraj,O_Hat,K_Hat,P_Hat,B_Hat,kesimindex) values (3000,1,2,3,4,0)");
+            using (OrderEntry.MainForm lengths = new OrderEntry.MainForm(this.form))
+            {
+                lengths.Show();
+                Application.DoEvents();
+                Grid grid = lengths.Controls.OfType<Grid>().Single();
+                Assert.Equal("3000,1,2,3,4", Text(grid, 1, 5));
+                Row(grid, 2, "2500", "5", "", "7", "8", "True");
+                grid.Cell(2, 1).SetFocus();
+                grid.Cell(1, 1).SetFocus();   // leaving the row with K empty: the code's message, the row is kept
+                Assert.Contains(this.dialogs.Seen, s => s.Contains("K-O Hattı Hücreleri Boş Geçilemez"));
+                Assert.Equal(2, grid.ActiveCell.Row);
+                grid.Cell(2, 3).Text = "6";
+                Press(lengths, "saveButton");
+                Assert.Equal("2500.0/6.0,3000.0/2.0", Database.GetScalar("select group_concat(Metraj || '/' || K_Hat) from (select * from Levha order by Metraj)"));
+                this.Grid("InfoGrid").Cell(1, 1).SetFocus();
+                Press(lengths, "addCheckedButton");
+                Grid input = this.Grid("InputGrid");
+                Assert.Equal("2500,5,6,7", Text(input, 1, 4));
+                Assert.Equal("8", input.Cell(1, 8).Text);
+                Assert.StartsWith("_", input.Cell(1, 7).Text);
+                Assert.Equal("", input.Cell(2, 1).Text);
+            }
         }
 
         [Fact]
