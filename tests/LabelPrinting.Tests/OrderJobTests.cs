@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Xml;
+using ClosedXML.Excel;
 using Configuration;
 using FlexCell;
 using Xunit;
@@ -238,6 +240,91 @@ namespace LabelPrinting.Tests
                 Assert.Equal("8", input.Cell(1, 8).Text);
                 Assert.StartsWith("_", input.Cell(1, 7).Text);
                 Assert.Equal("", input.Cell(2, 1).Text);
+            }
+        }
+
+        [Fact]
+        public void SettingsDialogIsFollowedByAReloadOfTheSettingsFile()
+        {
+            string file = Path.Combine(Application.StartupPath, "yntStaticcnn.xml");
+            XmlDocument xml = new XmlDocument();
+            xml.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "yntStaticcnn.xml"));
+            xml.SelectSingleNode("/yntStaticcnn/HCagoIvicko").InnerText = "orders.db";
+            xml.SelectSingleNode("/yntStaticcnn/HLeftMargn").InnerText = "12.5";
+            xml.Save(file);
+            try
+            {
+                this.dialogs.Answer = DialogResult.Cancel;
+                this.Click("OptionsMenuItem");
+                Assert.StartsWith("setForm: ", this.dialogs.Seen[0]);
+                Assert.Equal("orders.db", this.Get<string>("reportTitle"));
+                Assert.Equal(12.5f, this.Get<float>("leftMargin"));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        private string Workbook(params object[][] rows)
+        {
+            string file = Path.Combine(Path.GetDirectoryName(this.database.FileName), "parts.xlsx");
+            using (XLWorkbook book = new XLWorkbook())
+            {
+                IXLWorksheet sheet = book.AddWorksheet("Parts");
+                for (int r = 0; r < rows.Length; r++)
+                {
+                    for (int c = 0; c < rows[r].Length; c++)
+                    {
+                        sheet.Cell(r + 1, c + 1).Value = rows[r][c];
+                    }
+                }
+                book.SaveAs(file);
+            }
+            return file;
+        }
+
+        [Fact]
+        public void ExcelSelectionIsImportedIntoThePartsListAndRepeatsMerged()
+        {
+            Environment.SetEnvironmentVariable("LABELPRINTING_EXCEL_WORKBOOK", this.Workbook(new object[] { 600, 400, 5, "door" }, new object[] { 300, 200, 2, "shelf" }, new object[] { 600, 400, 1, "door" }));
+            try
+            {
+                this.dialogs.Answer = DialogResult.Yes;   // "merge the repeated part?"
+                this.Click("MainToolbarButton1");
+                Grid parts = this.Grid("sourceGrid");
+                Assert.Equal("600,400,6,door", Text(parts, 1, 4));
+                Assert.Equal("300,200,2,shelf", Text(parts, 2, 4));
+                Assert.Equal(",,,", Text(parts, 3, 4));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("LABELPRINTING_EXCEL_WORKBOOK", null);
+            }
+        }
+
+        [Theory]
+        [InlineData("none", "Không mở được modul Excel.")]   // Excel not running
+        [InlineData("2 columns", "Đề nghị chọn đúng vùng dữ liệu import")]
+        [InlineData("header", "Chưa có tên SP ở dòng đầu tiên")]
+        public void ExcelSelectionThatDoesNotFitIsRefusedWithTheCodesMessage(string selection, string message)
+        {
+            Environment.SetEnvironmentVariable("LABELPRINTING_EXCEL_WORKBOOK", selection == "none" ? null
+                : selection == "header" ? this.Workbook(new object[] { "Length", "Width", "Qty" }, new object[] { 600, 400, 5 })
+                : this.Workbook(new object[] { 600, 400 }));
+            try
+            {
+                Grid parts = this.Grid("sourceGrid");
+                int rows = parts.Rows;
+                Row(parts, 1, "1", "2", "3");
+                this.Click("MainToolbarButton1");
+                Assert.Contains(this.dialogs.Seen, s => s.Contains(message));
+                Assert.Equal(rows, parts.Rows);
+                Assert.Equal("1,2,3,", Text(parts, 1, 4));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("LABELPRINTING_EXCEL_WORKBOOK", null);
             }
         }
 
