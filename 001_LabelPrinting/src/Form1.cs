@@ -96,8 +96,8 @@ namespace LabelPrinting
                 }
                 else
                 {
-                    ResultsDataGrid.DataSource = null;
                     resultDataSet.Tables[0].Rows.Add(rowsaffected, Resources2.StringTable.GetString(32230) + ResultsDataGrid.Rows.Count, "", DateTime.Now.ToString(), "", "", "", "", "");
+                    ResultsDataGrid.DataSource = null;
                     ResultsDataGrid.DataSource = resultDataSet.Tables[0];
                 }
                 ResultsDataGrid.Columns[1].HeaderText = Resources2.StringTable.GetString(32240);
