@@ -131,14 +131,15 @@ namespace LabelPrinting.Tests
             this.Click("SecondaryButton5");   // no order picked: the code's own message
             Assert.Contains(this.dialogs.Seen, s => s.Contains("请先在订单列表中选择一个订单"));
             long a = Order("A");
-            Database.ExecuteUpdate("insert into PartList (OrderID,SizeX,SizeY,Quantity,Name) values (" + a + ",1,1,1,'old')");
+            Database.ExecuteUpdate("insert into PartList (OrderID,SizeX,SizeY,Quantity,Name) values (" + a + ",1,1,1,'old'),(" + (a + 1) + ",1,1,1,'other')");
             this.Click("SecondaryButton1");
             this.Pick(0);
             this.Parts.Rows = 4;
             Row(this.Parts, 1, "600", "400", "5", "it's");
             Row(this.Parts, 2, "300", "200", "2", "", "12");
             this.Click("SecondaryButton5");
-            Assert.Equal("600.0/400.0/5/it's/0.0,300.0/200.0/2//12.0", Database.GetScalar("select group_concat(SizeX||'/'||SizeY||'/'||Quantity||'/'||Name||'/'||Thickness) from PartList"));
+            Assert.Equal("600.0/400.0/5/it's/0.0,300.0/200.0/2//12.0", Database.GetScalar("select group_concat(SizeX||'/'||SizeY||'/'||Quantity||'/'||Name||'/'||Thickness) from PartList where OrderID=" + a));
+            Assert.Equal("other", Database.GetScalar("select group_concat(Name) from PartList where OrderID<>" + a));
             this.Sheets.Cell(1, 1).Text = "MDF";
             Grid offcuts = this.Get<Grid>("ResultGrid");
             offcuts.Rows = 3;
