@@ -17,6 +17,7 @@ namespace LabelPrinting.Tests
         public readonly List<string> Seen = new List<string>();
         public DialogResult Answer = DialogResult.OK;
         public Type CloseAlso;
+        public string FileName;   // typed into a file dialog, which is then confirmed
 
         public Dialogs()
         {
@@ -30,6 +31,14 @@ namespace LabelPrinting.Tests
             {
                 if (form.Modal || form.GetType() == this.CloseAlso)
                 {
+                    ComboBox name = FileName == null ? null : Find<ComboBox>(form, c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
+                    if (name != null)
+                    {
+                        this.Seen.Add("FileDialog: " + form.Text);
+                        name.Text = FileName;
+                        Find<Button>(form, b => b.Text.Replace("&", "") == "Save" || b.Text.Replace("&", "") == "Open").PerformClick();
+                        return;
+                    }
                     string text = MessageText != null && MessageText.DeclaringType.IsInstanceOfType(form) ? (string)MessageText.GetValue(form) : "";
                     this.Seen.Add(form.GetType().Name + ": " + form.Text + ": " + text);
                     form.DialogResult = this.Answer;
@@ -37,6 +46,19 @@ namespace LabelPrinting.Tests
                     return;
                 }
             }
+        }
+
+        private static T Find<T>(Control parent, Predicate<T> match) where T : Control
+        {
+            foreach (Control child in parent.Controls)
+            {
+                T found = child is T typed && match(typed) ? typed : Find(child, match);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
         }
 
         public void Dispose()

@@ -1,0 +1,111 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Configuration;
+using Xunit;
+
+namespace LabelPrinting.Tests
+{
+    // The main window's output jobs (issue 13), through its own handlers: cutting reports and their export, labels,
+    // the cutting history, saved layouts, help and about. Behind the licence checks (MainForm is constructed directly).
+    public class ReportJobTests : IDisposable
+    {
+        private readonly TestDatabase database = new TestDatabase();
+        private readonly Dialogs dialogs = new Dialogs();
+        private readonly MainForm form = new MainForm();
+        private readonly string directory = Path.Combine(Path.GetTempPath(), "lp-out-" + Guid.NewGuid().ToString("N"));
+
+        public ReportJobTests()
+        {
+            Directory.CreateDirectory(this.directory);
+            this.form.Show();   // no settings file beside the runner: the load says so and points the database elsewhere
+            Application.DoEvents();
+            string connection = Database.connectionString;
+            Database.connection.Close();
+            Database.connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + this.database.FileName;
+            this.dialogs.Seen.Clear();
+        }
+
+        public void Dispose()
+        {
+            this.form.Dispose();
+            this.dialogs.Dispose();
+            this.database.Dispose();
+            Directory.Delete(this.directory, true);
+        }
+
+        private object Call(string method, params object[] arguments)
+        {
+            MethodInfo info = typeof(MainForm).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            return info.Invoke(this.form, arguments.Length == 0 && info.GetParameters().Length == 2 ? new object[] { null, EventArgs.Empty } : arguments);
+        }
+
+        private T Get<T>(string name)
+        {
+            return (T)typeof(MainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(this.form);
+        }
+
+        private void Set(string name, object value)
+        {
+            typeof(MainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(this.form, value);
+        }
+
+        // an order with two parts, one of them already cut in full, selected in the order list as the user does
+        private void SelectOrder()
+        {
+            Database.ExecuteUpdate("INSERT INTO OrderList (ID, OrderName, Customer, Tel, Address, Linkman, Due, Memo) VALUES (1, 'Kitchen', 'ACME', '555', 'Main St 1', 'Bob', 'Friday', 'rush')");
+            Database.ExecuteUpdate("INSERT INTO PartList (OrderID, SizeX, SizeY, Quantity, Name, Thickness, Completed) VALUES (1, 600, 400, 5, 'Door', 18, 2)");
+            Database.ExecuteUpdate("INSERT INTO PartList (OrderID, SizeX, SizeY, Quantity, Name, Thickness, Completed) VALUES (1, 300, 200, 2, 'Shelf', 18, 2)");
+            Call("LoadRecordsFromDatabase");
+            DataGridView orders = Get<DataGridView>("ResultsDataGrid");
+            orders.CurrentCell = orders.Rows[0].Cells[1];
+            orders.Rows[0].Selected = true;
+            Application.DoEvents();
+        }
+
+        [Fact]
+        public void HistoryListsThePartsLeftToCutAndRecordsTheCutOnYes()
+        {
+            SelectOrder();
+            FlexCell.Grid sheets = Get<FlexCell.Grid>("InfoGrid");
+            sheets.Cell(1, 1).Text = "Oak 18";
+            sheets.Cell(1, 2).Text = "2440";
+            sheets.Cell(1, 7).Text = "1";
+            sheets.Cell(1, 8).Text = "40";
+            Call("GenerateReport");
+            DataGridView history = Get<DataGridView>("HistoryGrid");
+            Assert.Equal(1, history.Rows.Count);
+            DataGridViewRow row = history.Rows[0];
+            Assert.Equal(new object[] { "ACME", "Oak 18", "Door", "3", "40" },
+                new[] { "Customer", "SheetName", "Name", "Qt", "UPrice" }.Select(c => row.Cells[c].Value.ToString()).ToArray());
+            // 3 doors of 0.6 x 0.4 m at 40 a square metre
+            Assert.Equal(0.72f, Convert.ToSingle(row.Cells["AreaM2"].Value), 3);
+            Assert.Equal(28.8, Convert.ToDouble(row.Cells["Cost"].Value), 2);
+            row.Cells["Qt"].Value = "1";
+            Call("OnGridCellClick", null, new DataGridViewCellEventArgs(0, 0));
+            Assert.Equal(0.24f, Convert.ToSingle(row.Cells["AreaM2"].Value), 3);
+
+            this.dialogs.Answer = DialogResult.Yes;
+            Call("ExportGridToReport");
+            Assert.StartsWith("Report3: ", this.dialogs.Seen[0]);
+            Assert.Contains("是否把本次裁切数量记入订单", this.dialogs.Seen[1]);
+            Assert.Equal(3L, Database.GetScalar("select Completed from PartList where Name = 'Door'"));
+            Assert.Contains("1条裁切记录已更新", this.dialogs.Seen[2]);
+
+            history.Rows[0].Selected = true;
+            Call("RemoveSelectedRows");
+            Assert.Equal(0, history.Rows.Count);
+        }
+
+        [Fact]
+        public void HistoryWithoutASelectedOrderSaysSo()
+        {
+            Call("GenerateReport");
+            Assert.Single(this.dialogs.Seen);
+            Assert.Equal(0, Get<DataGridView>("HistoryGrid").Rows.Count);
+        }
+    }
+}
