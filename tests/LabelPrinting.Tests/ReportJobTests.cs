@@ -107,5 +107,86 @@ namespace LabelPrinting.Tests
             Assert.Single(this.dialogs.Seen);
             Assert.Equal(0, Get<DataGridView>("HistoryGrid").Rows.Count);
         }
+        [Fact]
+        public void LabelsFillTheChosenTemplateOncePerPartWithItsQrCode()
+        {
+            // a template as the template manager saves it, chosen after the manager closes (ShowTemplateManager reloads the list)
+            string folder = Application.StartupPath + "\\Setup Files\\";
+            string name = "lp-" + Guid.NewGuid().ToString("N") + ".xml";
+            Directory.CreateDirectory(folder);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Setup Files", "Label.xml"), folder + name);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Setup Files", "Label.xmlc"), folder + name + "c");
+            try
+            {
+                this.dialogs.CloseAlso = typeof(TempForm);
+                Call("ShowTemplateManager");
+                Assert.StartsWith("TempForm: ", this.dialogs.Seen.Single());
+                ComboBox templates = Get<ComboBox>("ExportComboBox");
+                templates.SelectedItem = name;
+                SelectOrder();
+                FlexCell.Grid sheets = Get<FlexCell.Grid>("InfoGrid");
+                sheets.Cell(1, 1).Text = "Oak 18";
+                sheets.Cell(1, 7).Text = "1";
+                Get<TextBox>("titleTextBox").Text = "Kitchen";
+                Call("GenerateLabels");
+                Assert.Single(this.dialogs.Seen);   // the template manager only
+                // the order's 5 doors and 2 shelves, three labels of 4 rows x 2 columns a row
+                FlexCell.Grid labels = Get<FlexCell.Grid>("outputGrid");
+                Assert.Equal(new[] { 13, 7 }, new[] { labels.Rows, labels.Cols });
+                Assert.Equal(new[] { "ACME", "P-1 1/5", "Door", "600 x 400", "Oak 18", "Kitchen" },
+                    new[] { labels.Cell(1, 1), labels.Cell(1, 2), labels.Cell(2, 1), labels.Cell(3, 1), labels.Cell(4, 1), labels.Cell(4, 2) }.Select(c => c.Text).ToArray());
+                Assert.Equal(new[] { "P-2 1/2", "Shelf", "P-2 2/2", "" }, new[] { labels.Cell(5, 6), labels.Cell(6, 5), labels.Cell(9, 2), labels.Cell(9, 3) }.Select(c => c.Text).ToArray());
+                // the QR cell shows the PNG WriteQrCodePng made, under the key EmbedQrCodes gives it
+                System.Drawing.Image qr = (System.Drawing.Image)labels.Images.GetType().GetProperty("Item", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(labels.Images, new object[] { "Q2_2." });
+                Assert.True(qr.Width > 12 * 21);
+            }
+            finally
+            {
+                File.Delete(folder + name);
+                File.Delete(folder + name + "c");
+            }
+        }
+
+        [Fact]
+        public void AboutShowsTheEditionOfTheLaunchMode()
+        {
+            int mode = Launcher.Program.launchMode;
+            Launcher.Program.launchMode = 2;
+            try
+            {
+                Call("HandleAboutClick");
+                Form about = Application.OpenForms.OfType<VelvoLix.FrmAbout>().Single();
+                Assert.Equal("高级版", about.Text);
+                Assert.Contains(Controls(about), c => c.Text == "授权用户数：" + (Launcher.Program.runCount + 1) + "(含试用版)");
+                about.Close();
+                Call("HandleRefreshClick");
+                Assert.Equal("NEST LIB. by Sam Doe", Get<string[]>("configValues")[6]);
+            }
+            finally
+            {
+                Launcher.Program.launchMode = mode;
+            }
+        }
+
+        [Fact]
+        public void AMissingHelpFileGivesTheCodesMessage()
+        {
+            Assert.False(File.Exists(Application.StartupPath + "/Help/UserGuide.pdf"));
+            Call("OpenHelpFile");
+            Application.DoEvents();
+            Assert.Contains("没有找到帮助文件", this.dialogs.Seen.Single());
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandchild in Controls(child))
+                {
+                    yield return grandchild;
+                }
+            }
+        }
     }
 }
