@@ -147,6 +147,88 @@ namespace LabelPrinting.Tests
             }
         }
 
+        // a run of the linear route optimiser (OnProcessClick's second mode; its first step, ResetState, needs the licensed engine) over two parts on 2440 x 1220 sheets
+        private void RunCutting()
+        {
+            foreach (string box in new[] { "OffsetTextBox", "MarginTextBox", "DepthTextBox", "HeightTextBox2", "BottomTextBox", "ThresholdTextBox", "HeightTextBox" })
+            {
+                Get<TextBox>(box).Text = box == "OffsetTextBox" ? "4" : "0";
+            }
+            FlexCell.Grid sheets = Get<FlexCell.Grid>("InfoGrid");
+            string[] sheet = { "Oak 18", "2440", "1220", "10", "", "", "1", "40" };
+            for (int c = 0; c < sheet.Length; c++)
+            {
+                sheets.Cell(1, c + 1).Text = sheet[c];
+            }
+            FlexCell.Grid parts = Get<FlexCell.Grid>("sourceGrid");
+            string[][] rows = { new[] { "600", "400", "5", "Door" }, new[] { "300", "200", "2", "Shelf" } };
+            for (int r = 0; r < rows.Length; r++)
+            {
+                for (int c = 0; c < 4; c++)
+                {
+                    parts.Cell(r + 1, c + 1).Text = rows[r][c];
+                }
+            }
+            Set("ReportFields", new string[18]);   // as OnProcessClick makes them
+            Call("Optimize");
+            Application.DoEvents();
+            Assert.Contains("计算完成", this.dialogs.Seen.Single());   // "calculation done"
+            this.dialogs.Seen.Clear();
+        }
+
+        [Fact]
+        public void CuttingReportIsExportedToExcelAndPdf()
+        {
+            RunCutting();
+            Assert.Equal(0, Get<int>("ReportMode"));
+            string xlsx = Path.Combine(this.directory, "report.xlsx");
+            this.dialogs.FileName = xlsx;
+            Call("OnExportExcelClick");
+            string pdf = Path.Combine(this.directory, "report.pdf");
+            this.dialogs.FileName = pdf;
+            Call("OnExportPdfClick");
+            Assert.Equal(new[] { "FileDialog: Save As", "MessageBoxForm: 导出Excel: 导出Excel文件成功！", "FileDialog: Save As", "MessageBoxForm: 导出PDF: 导出PDF文件成功！" }, this.dialogs.Seen);
+            using (var book = new ClosedXML.Excel.XLWorkbook(xlsx))
+            {
+                var sheet = book.Worksheet(1);
+                Assert.Equal("DETAILS OF CUTTING INDENT", sheet.Cell(1, 1).GetString());
+                // the sheet used, the 7 parts and the first nest with its drawing's caption
+                Assert.Equal(new[] { "Oak 18", "2440 x 1220", "Total 7 Cutting Patterns", "1) Nest of 2440×1220×1 , Piece Qty = 44.34 %" },
+                    new[] { "A4", "B4", "A6", "A9" }.Select(a => sheet.Cell(a).GetString()).ToArray());
+            }
+            Assert.StartsWith("%PDF", File.ReadAllText(pdf));
+            this.dialogs.Seen.Clear();
+            Call("OnPrintPreviewClick");
+            Assert.Single(this.dialogs.Seen);
+        }
+
+        [Fact]
+        public void ReportsAndLayoutFilesWaitForACalculation()
+        {
+            Call("OnExportExcelClick");
+            Call("OnExportClick");
+            Set("ReportMode", 0);
+            Call("OnExportClick");
+            Assert.Equal(new[] { "MessageBoxForm: 系统提示: 没有可以导出的数据！", "MessageBoxForm: 系统错误: 没有可以导出的排版数据！", "MessageBoxForm: 系统提示: 请先进行排版计算！" }, this.dialogs.Seen);
+        }
+
+        [Fact]
+        public void SavedLayoutFileReadsBack()
+        {
+            // the sheet engine's result as RenderLayoutResults keeps it
+            Set("ReportMode", 1);
+            VelvoLix.LayoutList layouts = Get<VelvoLix.LayoutList>("layoutList");
+            layouts.AddRectLayout(2, 2440, 1220).AddRectPart(0, 0, 600, 400, true, new[] { "0", "Door", "1" });
+            string file = Path.Combine(this.directory, "plan.lay");
+            this.dialogs.FileName = file;
+            Call("OnExportClick");
+            VelvoLix.LayoutList read = (VelvoLix.LayoutList)typeof(MainForm).GetMethod("DeserializeFromBytes", BindingFlags.Instance | BindingFlags.NonPublic)
+                .MakeGenericMethod(typeof(VelvoLix.LayoutList)).Invoke(this.form, new object[] { File.ReadAllBytes(file), true });
+            Assert.Equal(new[] { 2440.0, 1220.0, 2 }, new[] { read[0].fWidth, read[0].fLength, read[0].fStockCount });
+            Assert.Single(read[0].fParts_List);
+            Assert.Equal(typeof(VelvoLix.LayoutList), new MainForm.LocalTypeBinder().BindToType("any", "VelvoLix.LayoutList"));
+        }
+
         [Fact]
         public void AboutShowsTheEditionOfTheLaunchMode()
         {
