@@ -147,7 +147,7 @@ namespace LabelPrinting.Tests
             }
         }
 
-        // a run of the linear route optimiser (OnProcessClick's second mode; its first step, ResetState, needs the licensed engine) over two parts on 2440 x 1220 sheets
+        // a run of the route optimiser (the Run button in its Linear mode) over two parts on 2440 x 1220 sheets
         private void RunCutting()
         {
             foreach (string box in new[] { "OffsetTextBox", "MarginTextBox", "DepthTextBox", "HeightTextBox2", "BottomTextBox", "ThresholdTextBox", "HeightTextBox" })
@@ -169,8 +169,9 @@ namespace LabelPrinting.Tests
                     parts.Cell(r + 1, c + 1).Text = rows[r][c];
                 }
             }
-            Set("ReportFields", new string[18]);   // as OnProcessClick makes them
-            Call("Optimize");
+            Set("cutEngine", new TelvoLio.CutEngine("ACCESS_CODE_PLACEHOLDER"));   // behind the engine's access code
+            Get<RadioButton>("ModeRadioButton3").Checked = true;
+            Call("OnProcessClick");
             Application.DoEvents();
             Assert.Contains("计算完成", this.dialogs.Seen.Single());   // "calculation done"
             this.dialogs.Seen.Clear();
@@ -200,6 +201,42 @@ namespace LabelPrinting.Tests
             this.dialogs.Seen.Clear();
             Call("OnPrintPreviewClick");
             Assert.Single(this.dialogs.Seen);
+        }
+
+        // labels three to a row, each: title, size, count (and the layout line or sheet), part name, barcode of the size;
+        // GenerateLabels2 draws QR codes on 5 rows a label, OnGenerateClick Code39 on 6; by layout, or by the part list
+        // (sorted by width, so the shelves come first)
+        [Theory]
+        [InlineData("GenerateLabels2", true, 5, "QR", "600×400", "[1(5)] Ln:1", "Door", "600:400", "[2(2)] Ln:1")]
+        [InlineData("GenerateLabels2", false, 5, "QR", "300:200", "(1/2) #1#", null, "300@200", "(5/5) #1#")]
+        [InlineData("OnGenerateClick", true, 6, "Code39", "600×400", "[1(5)] Ln:1", "Door", "600:400", "[2(2)] Ln:1")]
+        [InlineData("OnGenerateClick", false, 6, "Code39", "300:200", "(1/2) #1#", null, "300@200", "(5/5) #1#")]
+        public void LabelsOfARunCarryEachPartsSizeCountAndBarcode(string handler, bool byLayout, int height, string barcode, string size, string first, string name, string code, string last)
+        {
+            RunCutting();
+            Get<TextBox>("titleTextBox").Text = "Kitchen";
+            Get<RadioButton>("ReportRadioButton1").Checked = byLayout;
+            Get<RadioButton>("ReportRadioButton2").Checked = !byLayout;
+            foreach (string option in new[] { "ReportCheckBox2", "ReportCheckBox3", "ReportCheckBox4" })
+            {
+                Get<CheckBox>(option).Checked = true;
+            }
+            Call(handler);
+            Assert.Empty(this.dialogs.Seen);
+            FlexCell.Grid labels = Get<FlexCell.Grid>("outputGrid");
+            int count = height == 5 ? 2 : 4, barcodeRow = height - 1;   // GenerateLabels2 puts the count beside the size
+            Assert.Equal(new[] { "Kitchen", size, first, code }, new[] { labels.Cell(1, 1).Text, labels.Cell(2, 1).Text,
+                height == 5 ? labels.Cell(2, 2).Text : labels.Cell(4, 1).Text, labels.Cell(barcodeRow, 1).Text });
+            if (name != null)
+            {
+                Assert.Equal(name, labels.Cell(3, 1).Text);
+            }
+            // the seventh label starts the third row of labels
+            Assert.Equal(last, height == 5 ? labels.Cell(2 * height + 2, 2).Text : labels.Cell(2 * height + 4, 1).Text);
+            string file = Path.Combine(this.directory, "labels.xml");
+            labels.SaveFile(file);
+            Assert.Contains(System.Xml.Linq.XDocument.Load(file).Descendants("Cell"), e => (string)e.Attribute("Row") == barcodeRow.ToString()
+                && (string)e.Attribute("Col") == "1" && (string)e.Attribute("BarcodeType") == barcode && (string)e.Attribute("CellType") == "Barcode");
         }
 
         [Fact]

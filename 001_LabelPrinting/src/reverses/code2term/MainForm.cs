@@ -52,7 +52,7 @@ namespace LabelPrinting {
                         outputGrid.Cell(blockRow * 6 + 4 - pageCount, column * 3 + 1).Text = counterText + suffixText;
                         if (ReportCheckBox4.Checked) outputGrid.Cell(blockRow * 6 + 5 - pageCount, column * 3 + 1).Text = sizeText.Replace(":", "@");
                         if (ReportMode == 0) {
-                            var item = (Consumables.ConsumableItem) itemList[index - 1];
+                            var item = (Consumables.ConsumableItem) itemList[index];
                             if (ReportCheckBox3.Checked) outputGrid.Cell(blockRow * 6 + 3 - pageCount, column * 3 + 1).Text = item.GetLabel();
                         } else if (ReportMode == 2) {
                             if (ReportCheckBox3.Checked) outputGrid.Cell(blockRow * 6 + 3 - pageCount, column * 3 + 1).Text = ItemRows[index - 1][3];

@@ -323,7 +323,7 @@ namespace LabelPrinting
 
                                 if (ReportMode == 0)
                                 {
-                                    Consumables.ConsumableItem consumable = (Consumables.ConsumableItem)itemList[itemIndex - 1];
+                                    Consumables.ConsumableItem consumable = (Consumables.ConsumableItem)itemList[itemIndex];
                                     if (ReportCheckBox3.Checked)
                                     {
                                         outputGrid.Cell(block * 5 + 3 - breaks, col * 3 + 1).Text = consumable.GetLabel();
