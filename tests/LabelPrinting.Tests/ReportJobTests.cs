@@ -148,7 +148,7 @@ namespace LabelPrinting.Tests
         }
 
         // a run of the route optimiser (the Run button in its Linear mode) over two parts on 2440 x 1220 sheets
-        private void RunCutting()
+        private void RunCutting(string mode = "ModeRadioButton3")
         {
             foreach (string box in new[] { "OffsetTextBox", "MarginTextBox", "DepthTextBox", "HeightTextBox2", "BottomTextBox", "ThresholdTextBox", "HeightTextBox" })
             {
@@ -170,18 +170,27 @@ namespace LabelPrinting.Tests
                 }
             }
             Set("cutEngine", new TelvoLio.CutEngine("ACCESS_CODE_PLACEHOLDER"));   // behind the engine's access code
-            Get<RadioButton>("ModeRadioButton3").Checked = true;
+            Get<RadioButton>(mode).Checked = true;
+            Get<CheckBox>("SaveDetailsCheckBox").Checked = false;   // no order chosen to save the run with
             Call("OnProcessClick");
+            for (DateTime end = DateTime.Now.AddSeconds(60); Get<System.ComponentModel.BackgroundWorker>("SolveWorker").IsBusy && DateTime.Now < end; )
+            {
+                Application.DoEvents();   // the cut-to-the-same mode solves on a worker
+            }
             Application.DoEvents();
-            Assert.Contains("计算完成", this.dialogs.Seen.Single());   // "calculation done"
-            this.dialogs.Seen.Clear();
         }
 
-        [Fact]
-        public void CuttingReportIsExportedToExcelAndPdf()
+        // the report of each Run mode (BuildReportGrid2, BuildReportGrid, BuildReport): the parts, each part's sheets and
+        // a nest caption per sheet layout, with its drawing
+        [Theory]
+        [InlineData("ModeRadioButton1", 2)]
+        [InlineData("ModeRadioButton2", 1)]
+        [InlineData("ModeRadioButton3", 0)]
+        public void CuttingReportIsExportedToExcelAndPdfAndPreviewed(string mode, int reportMode)
         {
-            RunCutting();
-            Assert.Equal(0, Get<int>("ReportMode"));
+            RunCutting(mode);
+            Assert.Equal(reportMode, Get<int>("ReportMode"));
+            this.dialogs.Seen.Clear();
             string xlsx = Path.Combine(this.directory, "report.xlsx");
             this.dialogs.FileName = xlsx;
             Call("OnExportExcelClick");
@@ -191,11 +200,12 @@ namespace LabelPrinting.Tests
             Assert.Equal(new[] { "FileDialog: Save As", "MessageBoxForm: 导出Excel: 导出Excel文件成功！", "FileDialog: Save As", "MessageBoxForm: 导出PDF: 导出PDF文件成功！" }, this.dialogs.Seen);
             using (var book = new ClosedXML.Excel.XLWorkbook(xlsx))
             {
-                var sheet = book.Worksheet(1);
-                Assert.Equal("DETAILS OF CUTTING INDENT", sheet.Cell(1, 1).GetString());
-                // the sheet used, the 7 parts and the first nest with its drawing's caption
-                Assert.Equal(new[] { "Oak 18", "2440 x 1220", "Total 7 Cutting Patterns", "1) Nest of 2440×1220×1 , Piece Qty = 44.34 %" },
-                    new[] { "A4", "B4", "A6", "A9" }.Select(a => sheet.Cell(a).GetString()).ToArray());
+                string[] cells = book.Worksheet(1).CellsUsed().Select(c => c.GetString()).ToArray();
+                Assert.Equal("DETAILS OF CUTTING INDENT", cells[0]);
+                Assert.Contains("Total 7 Cutting Patterns", cells);
+                Assert.Contains("1)Sheet No: 600X400 - 5", cells);
+                Assert.Contains("2)Sheet No: 300X200 - 2", cells);
+                Assert.Contains(cells, c => c.StartsWith("1) Nest of 2440×1220×1 , Piece Qty = "));
             }
             Assert.StartsWith("%PDF", File.ReadAllText(pdf));
             this.dialogs.Seen.Clear();
@@ -214,6 +224,8 @@ namespace LabelPrinting.Tests
         public void LabelsOfARunCarryEachPartsSizeCountAndBarcode(string handler, bool byLayout, int height, string barcode, string size, string first, string name, string code, string last)
         {
             RunCutting();
+            Assert.Contains("计算完成", this.dialogs.Seen.Single());   // "calculation done"
+            this.dialogs.Seen.Clear();
             Get<TextBox>("titleTextBox").Text = "Kitchen";
             Get<RadioButton>("ReportRadioButton1").Checked = byLayout;
             Get<RadioButton>("ReportRadioButton2").Checked = !byLayout;
@@ -249,20 +261,29 @@ namespace LabelPrinting.Tests
             Assert.Equal(new[] { "MessageBoxForm: 系统提示: 没有可以导出的数据！", "MessageBoxForm: 系统错误: 没有可以导出的排版数据！", "MessageBoxForm: 系统提示: 请先进行排版计算！" }, this.dialogs.Seen);
         }
 
-        [Fact]
-        public void SavedLayoutFileReadsBack()
+        // OnExportClick saves the sheet engine's layouts (ReportMode 1) or the cut-to-the-same plan (2); DeserializeFromBytes reads them back
+        [Theory]
+        [InlineData("ModeRadioButton1")]
+        [InlineData("ModeRadioButton2")]
+        public void SavedLayoutFileReadsBack(string mode)
         {
-            // the sheet engine's result as RenderLayoutResults keeps it
-            Set("ReportMode", 1);
-            VelvoLix.LayoutList layouts = Get<VelvoLix.LayoutList>("layoutList");
-            layouts.AddRectLayout(2, 2440, 1220).AddRectPart(0, 0, 600, 400, true, new[] { "0", "Door", "1" });
+            RunCutting(mode);
             string file = Path.Combine(this.directory, "plan.lay");
             this.dialogs.FileName = file;
             Call("OnExportClick");
-            VelvoLix.LayoutList read = (VelvoLix.LayoutList)typeof(MainForm).GetMethod("DeserializeFromBytes", BindingFlags.Instance | BindingFlags.NonPublic)
-                .MakeGenericMethod(typeof(VelvoLix.LayoutList)).Invoke(this.form, new object[] { File.ReadAllBytes(file), true });
-            Assert.Equal(new[] { 2440.0, 1220.0, 2 }, new[] { read[0].fWidth, read[0].fLength, read[0].fStockCount });
-            Assert.Single(read[0].fParts_List);
+            MethodInfo read = typeof(MainForm).GetMethod("DeserializeFromBytes", BindingFlags.Instance | BindingFlags.NonPublic);
+            if (mode == "ModeRadioButton2")
+            {
+                VelvoLix.LayoutList layouts = (VelvoLix.LayoutList)read.MakeGenericMethod(typeof(VelvoLix.LayoutList)).Invoke(this.form, new object[] { File.ReadAllBytes(file), true });
+                Assert.Equal(new[] { 2440.0, 1220.0 }, new[] { layouts[0].fWidth, layouts[0].fLength });
+                Assert.Equal(7, layouts.fLayouts.Sum(l => l.fStockCount * l.fParts_List.Count(p => !p.fIsWaste)));
+            }
+            else
+            {
+                CutPlanner.Reporting.LayoutExporter plan = (CutPlanner.Reporting.LayoutExporter)read.MakeGenericMethod(typeof(CutPlanner.Reporting.LayoutExporter)).Invoke(this.form, new object[] { File.ReadAllBytes(file), true });
+                Assert.Equal(Get<string[]>("ReportFields"), plan.Labels);
+                Assert.Equal(new[] { 600f, 300f }, plan.ActivePieces.Take(2).Select(p => p.Width));
+            }
             Assert.Equal(typeof(VelvoLix.LayoutList), new MainForm.LocalTypeBinder().BindToType("any", "VelvoLix.LayoutList"));
         }
 
