@@ -180,8 +180,8 @@ namespace LabelPrinting.Tests
             Application.DoEvents();
         }
 
-        // the report of each Run mode (BuildReportGrid2, BuildReportGrid, BuildReport): the parts, each part's sheets and
-        // a nest caption per sheet layout, with its drawing
+        // the printed report of each Run mode (BuildReportGrid2, BuildReportGrid, BuildReport): the parts, each part's sheets
+        // and a nest caption per sheet layout, with its drawing
         [Theory]
         [InlineData("ModeRadioButton1", 2)]
         [InlineData("ModeRadioButton2", 1)]
@@ -190,6 +190,8 @@ namespace LabelPrinting.Tests
         {
             RunCutting(mode);
             Assert.Equal(reportMode, Get<int>("ReportMode"));
+            // the run's text report: the sheets used by size (the cut-to-the-same count waits for its solve's remaining counts)
+            Assert.Matches(reportMode == 2 ? "2440×1220:" : "2440×1220[:×]1张 2.98㎡", Get<RichTextBox>("logBox").Text);
             this.dialogs.Seen.Clear();
             string xlsx = Path.Combine(this.directory, "report.xlsx");
             this.dialogs.FileName = xlsx;
@@ -285,6 +287,91 @@ namespace LabelPrinting.Tests
                 Assert.Equal(new[] { 600f, 300f }, plan.ActivePieces.Take(2).Select(p => p.Width));
             }
             Assert.Equal(typeof(VelvoLix.LayoutList), new MainForm.LocalTypeBinder().BindToType("any", "VelvoLix.LayoutList"));
+        }
+
+        // the edge-banding options mark every part row (rows with a quantity) in the part list's columns 10-12
+        [Theory]
+        [InlineData("ExportCheckBox3", 10)]
+        [InlineData("ExportCheckBox2", 11)]
+        [InlineData("ExportCheckBox1", 12)]
+        [InlineData("长边", 10)]
+        [InlineData("短边", 11)]
+        [InlineData("四边", 12)]
+        public void EdgeOptionMarksThePartRowsColumn(string option, int column)
+        {
+            FlexCell.Grid parts = Get<FlexCell.Grid>("sourceGrid");
+            parts.Cell(1, 3).Text = "5";
+            parts.Cell(2, 3).Text = "2";
+            if (option.StartsWith("Export"))
+            {
+                Get<CheckBox>(option).Checked = true;
+                Assert.Equal(new[] { "是", "是", "" }, new[] { parts.Cell(1, column).Text, parts.Cell(2, column).Text, parts.Cell(3, column).Text });
+                Get<CheckBox>(option).Checked = false;
+                Assert.Equal("否", parts.Cell(1, column).Text);
+            }
+            else
+            {
+                Get<ComboBox>("ExportFormatComboBox").SelectedItem = option;
+                Assert.Equal(new[] { "是", "是", "" }, new[] { parts.Cell(1, column).Text, parts.Cell(2, column).Text, parts.Cell(3, column).Text });
+                Assert.Equal(new[] { "", "" }, Enumerable.Range(10, 3).Where(c => c != column).Select(c => parts.Cell(1, c).Text));
+            }
+        }
+
+        [Fact]
+        public void EdgeBandingSummaryAndPartListAreExportedToExcel()
+        {
+            FlexCell.Grid parts = Get<FlexCell.Grid>("sourceGrid");
+            string[][] rows = { new[] { "600", "400", "5" }, new[] { "400", "300", "2" }, new[] { "600", "300", "1" } };
+            for (int r = 0; r < rows.Length; r++)
+            {
+                for (int c = 0; c < 3; c++)
+                {
+                    parts.Cell(r + 1, c + 1).Text = rows[r][c];
+                }
+            }
+            Get<TextBox>("ExportPathTextBox").Text = "2";   // the trim taken off each end
+            string summary = Path.Combine(this.directory, "banding.xlsx");
+            this.dialogs.FileName = summary;
+            Call("BuildSummaryAndExport");
+            string list = Path.Combine(this.directory, "parts.xlsx");
+            this.dialogs.FileName = list;
+            Call("OnExportClicked");
+            Assert.Equal(new[] { "FileDialog: Save As", "MessageBoxForm: 系统提示: 导出成功！", "FileDialog: Save As", "MessageBoxForm: 提示: 导出成功！" }, this.dialogs.Seen);
+            using (var book = new ClosedXML.Excel.XLWorkbook(summary))
+            {
+                var sheet = book.Worksheet(1);
+                // an edge length per direction and size, two edges a part, less the trim at each end; a part of a size already
+                // listed adds to its row
+                Assert.Equal("封边条用量统计", sheet.Cell(1, 1).GetString());
+                Assert.Equal(new[] { "1", "596", "12", "7152", "600×400×10 600×300×2", "长", "600" }, Enumerable.Range(1, 7).Select(c => sheet.Cell(3, c).GetString()));
+                Assert.Equal(new[] { "4", "296", "6", "1776", "400×300×4 600×300×2", "宽", "300" }, Enumerable.Range(1, 7).Select(c => sheet.Cell(6, c).GetString()));
+                Assert.Equal(new[] { "合计", "", "32", "14472" }, Enumerable.Range(1, 4).Select(c => sheet.Cell(7, c).GetString()));
+            }
+            using (var book = new ClosedXML.Excel.XLWorkbook(list))
+            {
+                Assert.Equal(new[] { "600", "300", "1" }, Enumerable.Range(1, 3).Select(c => book.Worksheet(1).Cell(3, c).GetString()));
+            }
+        }
+
+        [Fact]
+        public void LabelFontsAndPreviewAndCustomReportOpenTheirDialogs()
+        {
+            System.Drawing.Font body = Get<System.Drawing.Font>("bodyFont");
+            this.dialogs.Answer = DialogResult.Cancel;
+            Call("OnBodyFontClick");
+            Assert.Same(body, Get<System.Drawing.Font>("bodyFont"));
+            this.dialogs.Answer = DialogResult.OK;
+            Call("OnBodyFontClick");
+            Call("OnHeaderFontClick");
+            // the dialogs' fonts (Mono's font dialog offers whole sizes only)
+            Assert.NotSame(body, Get<System.Drawing.Font>("bodyFont"));
+            Assert.Equal(new[] { 10f, 12f }, new[] { Math.Floor(Get<System.Drawing.Font>("bodyFont").Size), Get<System.Drawing.Font>("headerFont").Size }.Select(f => (float)f));
+            Assert.True(Get<System.Drawing.Font>("headerFont").Bold);
+            Assert.Equal(System.Drawing.Color.Red, Get<System.Drawing.Color>("errorColor"));
+            Call("OnPreviewClick");
+            Call("OpenCustomReport");
+            Assert.Equal(5, this.dialogs.Seen.Count);
+            Assert.StartsWith("CustomGridReport: ", this.dialogs.Seen[4]);
         }
 
         [Fact]
