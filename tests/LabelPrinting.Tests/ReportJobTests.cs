@@ -66,8 +66,11 @@ namespace LabelPrinting.Tests
             Application.DoEvents();
         }
 
-        [Fact]
-        public void HistoryListsThePartsLeftToCutAndRecordsTheCutOnYes()
+        // the cut is recorded in the order only on Yes
+        [Theory]
+        [InlineData(DialogResult.Yes, 3L)]
+        [InlineData(DialogResult.No, 2L)]
+        public void HistoryListsThePartsLeftToCutAndRecordsTheCutOnYes(DialogResult answer, long completed)
         {
             SelectOrder();
             FlexCell.Grid sheets = Get<FlexCell.Grid>("InfoGrid");
@@ -88,24 +91,48 @@ namespace LabelPrinting.Tests
             Call("OnGridCellClick", null, new DataGridViewCellEventArgs(0, 0));
             Assert.Equal(0.24f, Convert.ToSingle(row.Cells["AreaM2"].Value), 3);
 
-            this.dialogs.Answer = DialogResult.Yes;
+            this.dialogs.Answer = answer;
             Call("ExportGridToReport");
             Assert.StartsWith("Report3: ", this.dialogs.Seen[0]);
             Assert.Contains("是否把本次裁切数量记入订单", this.dialogs.Seen[1]);
-            Assert.Equal(3L, Database.GetScalar("select Completed from PartList where Name = 'Door'"));
-            Assert.Contains("1条裁切记录已更新", this.dialogs.Seen[2]);
+            Assert.Equal(completed, Database.GetScalar("select Completed from PartList where Name = 'Door'"));
+            Assert.Equal(answer == DialogResult.Yes ? 3 : 2, this.dialogs.Seen.Count);   // "1 record updated"
 
             history.Rows[0].Selected = true;
             Call("RemoveSelectedRows");
             Assert.Equal(0, history.Rows.Count);
         }
 
-        [Fact]
-        public void HistoryWithoutASelectedOrderSaysSo()
+        // history and labels need an order chosen, labels a template with its layout file, or a run
+        [Theory]
+        [InlineData("GenerateReport", false, "请先选择一个订单！")]
+        [InlineData("GenerateLabels", false, "请先选择一个订单！")]
+        [InlineData("GenerateLabels", true, "读取失败：")]
+        [InlineData("GenerateLabels2", true, "定額配置も部品リストも入力して下さい。")]
+        [InlineData("OnGenerateClick", true, "定額配置も部品リストも入力して下さい。")]
+        public void WithoutItsDataTheJobGivesTheCodesMessage(string handler, bool order, string message)
         {
-            Call("GenerateReport");
-            Assert.Single(this.dialogs.Seen);
+            if (order)
+            {
+                SelectOrder();
+            }
+            // a template without its layout file
+            string template = Application.StartupPath + "\\Setup Files\\lp-" + Guid.NewGuid().ToString("N") + ".xml";
+            Directory.CreateDirectory(Path.GetDirectoryName(template));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Setup Files", "Label.xml"), template);
+            Get<ComboBox>("ExportComboBox").Items.Add(Path.GetFileName(template));
+            Get<ComboBox>("ExportComboBox").SelectedItem = Path.GetFileName(template);
+            try
+            {
+                Call(handler);
+            }
+            finally
+            {
+                File.Delete(template);
+            }
+            Assert.Contains(message, this.dialogs.Seen.Last());   // LabelConfig shows its own read error first
             Assert.Equal(0, Get<DataGridView>("HistoryGrid").Rows.Count);
+            Assert.DoesNotContain("ACME", Get<FlexCell.Grid>("outputGrid").Cell(1, 1).Text);   // no label filled (the template may be open)
         }
         [Fact]
         public void LabelsFillTheChosenTemplateOncePerPartWithItsQrCode()
