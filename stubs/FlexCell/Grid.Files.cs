@@ -45,7 +45,10 @@ namespace FlexCell
                 {
                     sheet.Range(m.Top - firstRow + 1, m.Left - firstCol + 1, m.Bottom - firstRow, m.Right - firstCol).Merge();
                 }
-                book.SaveAs(fileName);
+                using (FileStream stream = File.Create(fileName))
+                {
+                    book.SaveAs(stream);   // the program's own filter names .xls files; the workbook is written whatever the name
+                }
             }
             return true;
         }

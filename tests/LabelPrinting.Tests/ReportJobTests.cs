@@ -116,9 +116,10 @@ namespace LabelPrinting.Tests
             Run(mode);
             Assert.Equal(reportMode, Get<int>("ReportMode"));
             Assert.Contains(sheets, Get<RichTextBox>("logBox").Text);
-            string xlsx = Save("OnExportExcelClick", "report.xlsx"), pdf = Save("OnExportPdfClick", "report.pdf");
+            // the names the dialogs make with the program's filters
+            string xls = Save("OnExportExcelClick", "report") + ".xls", pdf = Save("OnExportPdfClick", "report") + ".pdf";
             Assert.Equal(new[] { "FileDialog: Save As", "MessageBoxForm: 导出Excel: 导出Excel文件成功！", "FileDialog: Save As", "MessageBoxForm: 导出PDF: 导出PDF文件成功！" }, this.dialogs.Seen);
-            using (XLWorkbook book = new XLWorkbook(xlsx))
+            using (XLWorkbook book = new XLWorkbook(File.OpenRead(xls)))
             {
                 string[] cells = book.Worksheet(1).CellsUsed().Select(c => c.GetString()).ToArray();
                 Assert.Equal("DETAILS OF CUTTING INDENT", cells[0]);
