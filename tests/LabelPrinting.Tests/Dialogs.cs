@@ -17,7 +17,7 @@ namespace LabelPrinting.Tests
         public readonly List<string> Seen = new List<string>();
         public DialogResult Answer = DialogResult.OK;
         public Type CloseAlso;
-        public string FileName;   // typed into a file dialog, which is then confirmed
+        public string FileName;   // typed into the next file dialog, which is then confirmed
 
         public Dialogs()
         {
@@ -31,11 +31,13 @@ namespace LabelPrinting.Tests
             {
                 if (form.Modal || form.GetType() == this.CloseAlso)
                 {
-                    ComboBox name = FileName == null ? null : Find<ComboBox>(form, c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
+                    ComboBox name = this.FileName == null || form.GetType().Namespace != "System.Windows.Forms" ? null
+                        : Find<ComboBox>(form, c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
                     if (name != null)
                     {
                         this.Seen.Add("FileDialog: " + form.Text);
-                        name.Text = FileName;
+                        name.Text = this.FileName;
+                        this.FileName = null;
                         Find<Button>(form, b => b.Text.Replace("&", "") == "Save" || b.Text.Replace("&", "") == "Open").PerformClick();
                         return;
                     }

@@ -50,7 +50,7 @@ namespace LabelPrinting.Tests
         {
             this.dialogs.FileName = Path.Combine(this.directory, name);
             Call(handler);
-            return this.dialogs.FileName;
+            return Path.Combine(this.directory, name);
         }
 
         private T Get<T>(string field)
