@@ -158,34 +158,36 @@ namespace LabelPrinting.Tests
         }
 
         // a template of Setup Files (Label.xml: 4 rows x 2 columns a label, three labels a row) chosen after the template
-        // manager closes; one label per part to cut, placeholders filled, QR codes drawn
-        [Fact]
-        public void LabelsFillTheChosenTemplateOncePerPartWithItsQrCode()
+        // manager closes; a label per part to cut, of the order's part list or of a run's layouts, placeholders filled, QR codes drawn
+        [Theory]
+        [InlineData(null, "P-1 1/5", "600 x 400", "P-2 2/2")]
+        [InlineData("ModeRadioButton1", "P1 (1/5)", "400 x 600", "P1 (2/2)")]
+        [InlineData("ModeRadioButton2", "P1 (1/5)", "400 x 600", "P1 (2/2)")]
+        [InlineData("ModeRadioButton3", "P1 (1/5)", "400 x 600", "P1 (2/2)")]
+        public void LabelsFillTheChosenTemplateOncePerPartWithItsQrCode(string mode, string first, string size, string last)
         {
             string name = Template(true);
-            try
+            this.dialogs.CloseAlso = typeof(TempForm);
+            Call("ShowTemplateManager");
+            Get<ComboBox>("ExportComboBox").SelectedItem = name;
+            ChooseOrder();   // its parts fill the part list
+            if (mode != null)
             {
-                this.dialogs.CloseAlso = typeof(TempForm);
-                Call("ShowTemplateManager");
-                Get<ComboBox>("ExportComboBox").SelectedItem = name;
-                ChooseOrder();   // its parts fill the part list
-                Get<TextBox>("titleTextBox").Text = "Kitchen";
-                Call("GenerateLabels");
-                Assert.StartsWith("TempForm: ", this.dialogs.Seen.Single());
-                FlexCell.Grid labels = Get<FlexCell.Grid>("outputGrid");
-                Assert.Equal(new[] { 13, 7 }, new[] { labels.Rows, labels.Cols });
-                Assert.Equal(new[] { "ACME", "P-1 1/5", "Door", "600 x 400", "Oak", "Kitchen", "P-2 1/2", "Shelf", "P-2 2/2", "" },
-                    new[] { labels.Cell(1, 1), labels.Cell(1, 2), labels.Cell(2, 1), labels.Cell(3, 1), labels.Cell(4, 1), labels.Cell(4, 2),
-                        labels.Cell(5, 6), labels.Cell(6, 5), labels.Cell(9, 2), labels.Cell(9, 3) }.Select(c => c.Text));
-                // the cell shows the PNG WriteQrCodePng made, under the key EmbedQrCodes gives it
-                Image qr = (Image)labels.Images.GetType().GetProperty("Item", Members).GetValue(labels.Images, new object[] { "Q2_2." });
-                Assert.True(qr.Width > 12 * 21);
+                Run(mode);
             }
-            finally
-            {
-                File.Delete(Application.StartupPath + "\\Setup Files\\" + name);
-                File.Delete(Application.StartupPath + "\\Setup Files\\" + name + "c");
-            }
+            Get<TextBox>("titleTextBox").Text = "Kitchen";
+            Call("GenerateLabels");
+            File.Delete(Application.StartupPath + "\\Setup Files\\" + name);
+            File.Delete(Application.StartupPath + "\\Setup Files\\" + name + "c");
+            Assert.Equal(mode == null ? 1 : 0, this.dialogs.Seen.Count);   // the template manager
+            FlexCell.Grid labels = Get<FlexCell.Grid>("outputGrid");
+            Assert.Equal(new[] { 13, 7 }, new[] { labels.Rows, labels.Cols });
+            Assert.Equal(new[] { "ACME", first, "Door", size, "Oak", "Kitchen", "Shelf", last, "" },
+                new[] { labels.Cell(1, 1), labels.Cell(1, 2), labels.Cell(2, 1), labels.Cell(3, 1), labels.Cell(4, 1), labels.Cell(4, 2),
+                    labels.Cell(6, 5), labels.Cell(9, 2), labels.Cell(9, 3) }.Select(c => c.Text));
+            // the cell shows the PNG WriteQrCodePng made, under the key EmbedQrCodes gives it
+            Image qr = (Image)labels.Images.GetType().GetProperty("Item", Members).GetValue(labels.Images, new object[] { "Q2_2." });
+            Assert.True(qr.Width > 12 * 21);
         }
 
         // a copy of Label.xml in Setup Files, with or without its layout file
