@@ -204,15 +204,24 @@ namespace LabelPrinting.Tests
 
         // labels of a run three to a row: title, size, count (with the layout line or sheet), part, barcode of the size;
         // GenerateLabels2 QR codes on 5 rows a label, OnGenerateClick Code39 on 6; by layout, or by the part list (sorted
-        // by width: shelves first)
+        // by width: shelves first, each part's name read from the row's place before the sort)
         [Theory]
-        [InlineData("GenerateLabels2", true, 5, "QR", "600×400", "[1(5)] Ln:1", "Door", "600:400", "[2(2)] Ln:1")]
-        [InlineData("GenerateLabels2", false, 5, "QR", "300:200", "(1/2) #1#", null, "300@200", "(5/5) #1#")]
-        [InlineData("OnGenerateClick", true, 6, "Code39", "600×400", "[1(5)] Ln:1", "Door", "600:400", "[2(2)] Ln:1")]
-        [InlineData("OnGenerateClick", false, 6, "Code39", "300:200", "(1/2) #1#", null, "300@200", "(5/5) #1#")]
-        public void LabelsOfARunCarryEachPartsSizeCountAndBarcode(string handler, bool byLayout, int height, string barcode, string size, string first, string part, string code, string seventh)
+        [InlineData("ModeRadioButton1", "GenerateLabels2", "600:400", "{1(5)} Ln:1", "600:400", "{2(2)} Ln:1")]
+        [InlineData("ModeRadioButton2", "GenerateLabels2", "600:400", "〈1(5)〉 Ln:1", "600:400", "〈2(2)〉 Ln:1")]
+        [InlineData("ModeRadioButton3", "GenerateLabels2", "600×400", "[1(5)] Ln:1", "600:400", "[2(2)] Ln:1")]
+        [InlineData("ModeRadioButton1", "OnGenerateClick", "600:400", "{1(5)} Ln:1", "600:400", "{2(2)} Ln:1")]
+        [InlineData("ModeRadioButton2", "OnGenerateClick", "600:400", "〈1(5)〉 Ln:1", "600:400", "〈2(2)〉 Ln:1")]
+        [InlineData("ModeRadioButton3", "OnGenerateClick", "600×400", "[1(5)] Ln:1", "600:400", "[2(2)] Ln:1")]
+        [InlineData("ModeRadioButton1", "GenerateLabels2", "300:200", "(1/2) #1#", "300@200", "(5/5) #1#")]
+        [InlineData("ModeRadioButton2", "GenerateLabels2", "300:200", "(1/2) #1#", "300@200", "(5/5) #1#")]
+        [InlineData("ModeRadioButton3", "GenerateLabels2", "300:200", "(1/2) #1#", "300@200", "(5/5) #1#")]
+        [InlineData("ModeRadioButton1", "OnGenerateClick", "300:200", "(1/2) #1#", "300@200", "(5/5) #1#")]
+        [InlineData("ModeRadioButton2", "OnGenerateClick", "300:200", "(1/2) #1#", "300@200", "(5/5) #1#")]
+        [InlineData("ModeRadioButton3", "OnGenerateClick", "300:200", "(1/2) #1#", "300@200", "(5/5) #1#")]
+        public void LabelsOfARunCarryEachPartsSizeCountAndBarcode(string mode, string handler, string size, string first, string code, string seventh)
         {
-            Run("ModeRadioButton3");
+            bool byLayout = first.Contains("Ln:"), qr = handler == "GenerateLabels2";
+            Run(mode);
             Get<TextBox>("titleTextBox").Text = "Kitchen";
             Get<RadioButton>("ReportRadioButton1").Checked = byLayout;
             Get<RadioButton>("ReportRadioButton2").Checked = !byLayout;
@@ -224,13 +233,15 @@ namespace LabelPrinting.Tests
             Assert.Empty(this.dialogs.Seen);
             FlexCell.Grid labels = Get<FlexCell.Grid>("outputGrid");
             Func<int, int, string> text = (r, c) => labels.Cell(r, c).Text;
-            int count = height == 5 ? 2 : 4, countCol = height == 5 ? 2 : 1;   // GenerateLabels2 puts the count beside the size
+            int height = qr ? 5 : 6, count = qr ? 2 : 4, countCol = qr ? 2 : 1;   // GenerateLabels2 puts the count beside the size
             Assert.Equal(new[] { "Kitchen", size, first, code, seventh }, new[] { text(1, 1), text(2, 1), text(count, countCol), text(height - 1, 1), text(2 * height + count, countCol) });
-            Assert.Equal(part ?? text(3, 1), text(3, 1));
+            string[] parts = { text(3, 1), text(2 * height + 3, 1) };   // of the first and the seventh label
+            Assert.All(parts, p => Assert.Contains(p, new[] { "Door", "Shelf" }));
+            Assert.Equal(byLayout ? new[] { "Door", "Shelf" } : parts, parts);
             string file = Path.Combine(this.directory, "labels.xml");
             labels.SaveFile(file);
             Assert.Contains(System.Xml.Linq.XDocument.Load(file).Descendants("Cell"), e => (string)e.Attribute("Row") == (height - 1).ToString()
-                && (string)e.Attribute("Col") == "1" && (string)e.Attribute("BarcodeType") == barcode && (string)e.Attribute("CellType") == "Barcode");
+                && (string)e.Attribute("Col") == "1" && (string)e.Attribute("BarcodeType") == (qr ? "QR" : "Code39") && (string)e.Attribute("CellType") == "Barcode");
         }
 
         // history and labels need an order chosen, labels a template with its layout file, reports, labels and layout files a run

@@ -55,7 +55,7 @@ namespace LabelPrinting {
                             var item = (Consumables.ConsumableItem) itemList[index];
                             if (ReportCheckBox3.Checked) outputGrid.Cell(blockRow * 6 + 3 - pageCount, column * 3 + 1).Text = item.GetLabel();
                         } else if (ReportMode == 2) {
-                            if (ReportCheckBox3.Checked) outputGrid.Cell(blockRow * 6 + 3 - pageCount, column * 3 + 1).Text = ItemRows[index - 1][3];
+                            if (ReportCheckBox3.Checked) outputGrid.Cell(blockRow * 6 + 3 - pageCount, column * 3 + 1).Text = ItemRows[index][3];
                         } else {
                             if (ReportCheckBox3.Checked) outputGrid.Cell(blockRow * 6 + 3 - pageCount, column * 3 + 1).Text = ItemRows[index][3];
                         }

@@ -333,7 +333,7 @@ namespace LabelPrinting
                                 {
                                     if (ReportCheckBox3.Checked)
                                     {
-                                        outputGrid.Cell(block * 5 + 3 - breaks, col * 3 + 1).Text = ItemRows[itemIndex - 1][3];
+                                        outputGrid.Cell(block * 5 + 3 - breaks, col * 3 + 1).Text = ItemRows[itemIndex][3];
                                     }
                                 }
                                 else if (ReportCheckBox3.Checked)
