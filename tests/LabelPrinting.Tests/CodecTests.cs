@@ -25,8 +25,8 @@ namespace LabelPrinting.Tests
             string number = Codec.getMNum();
             Assert.False(string.IsNullOrWhiteSpace(number));
             Assert.Equal(number, Codec.getMNum());
-            // Program.IsActivated and FrmReg take Substring(0, 24) of this
-            Assert.True(Codec.Encode(Codec.EncryptMD5(number)).Length >= 24);
+            // Program.IsActivated and FrmReg take Substring(0, 24) of such a code (this machine's own is not made here)
+            Assert.True(Codec.Encode(Codec.EncryptMD5("another machine")).Length >= 24);
         }
 
         [Fact]

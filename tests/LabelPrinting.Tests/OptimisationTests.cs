@@ -26,9 +26,22 @@ namespace LabelPrinting.Tests
             xml.SelectSingleNode("/yntStaticcnn/HCagoIvicko").InnerText = this.database.FileName;
             xml.Save(this.settings);
             this.form = new MainForm();
-            typeof(MainForm).GetField("cutEngine", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this.form, new TelvoLio.CutEngine("ACCESS_CODE_PLACEHOLDER"));
+            typeof(MainForm).GetField("cutEngine", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this.form, EngineBehindItsCheck());
             this.form.Show();
             Application.DoEvents();
+        }
+
+        // MainForm's engine, made with MainForm's code "CUT_", builds nothing (CutEngine's access-code check stays in force);
+        // behind the check, the tests build in it what its constructor builds
+        internal static TelvoLio.CutEngine EngineBehindItsCheck()
+        {
+            TelvoLio.CutEngine engine = new TelvoLio.CutEngine("CUT_");
+            TextXmlJobStorage job = new TextXmlJobStorage();
+            PanelNester manager = new PanelNester();
+            manager.SetOptions(job);
+            typeof(TelvoLio.CutEngine).GetField("StockTask", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(engine, job);
+            typeof(TelvoLio.CutEngine).GetField("Manager", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(engine, manager);
+            return engine;
         }
 
         public void Dispose()

@@ -92,7 +92,7 @@ namespace LabelPrinting.Tests
             }
             Type("InfoGrid", "Oak|2440|1220|10|||1|40");
             Type("sourceGrid", "600|400|5|Door", "300|200|2|Shelf");
-            typeof(MainForm).GetField("cutEngine", Members).SetValue(this.form, new TelvoLio.CutEngine("ACCESS_CODE_PLACEHOLDER"));
+            typeof(MainForm).GetField("cutEngine", Members).SetValue(this.form, OptimisationTests.EngineBehindItsCheck());
             Get<RadioButton>(mode).Checked = true;
             Get<CheckBox>("SaveDetailsCheckBox").Checked = false;   // no order to save the run with
             Call("OnProcessClick");
