@@ -11,7 +11,7 @@ using Xunit;
 namespace LabelPrinting.Tests
 {
     // The Run button (OnProcessClick) in its three modes, and the layouts it draws; behind the licence checks (the main
-    // window constructed directly, its cut engine built as the engine's constructor builds it with the access code).
+    // window constructed directly, its cut engine built behind its access-code check, as the engine's constructor builds it).
     public class OptimisationTests : IDisposable
     {
         private readonly TestDatabase database = new TestDatabase();
