@@ -32,7 +32,6 @@ namespace DataGridViewAutoFilter
 	public class DataGridViewAutoFilterColumnHeaderCell : DataGridViewColumnHeaderCell
 	{
 		private const string AllItem = "(All)";
-		private const string BlanksItem = "(Blanks)";
 
 		/// <summary>This column's part of the filter ("" when it filters nothing).</summary>
 		internal string FilterPart = "";
@@ -88,9 +87,8 @@ namespace DataGridViewAutoFilter
 			{
 				return;
 			}
-			// the values now shown in this column, sorted, below "(All)" (and "(Blanks)" where there are empty ones)
+			// the values now shown in this column, sorted, below "(All)"
 			SortedSet<string> values = new SortedSet<string>(StringComparer.CurrentCulture);
-			bool blanks = false;
 			PropertyDescriptor property = null;
 			foreach (object item in list)
 			{
@@ -104,21 +102,13 @@ namespace DataGridViewAutoFilter
 				}
 				object value = property.GetValue(item);
 				string text = value == null || value is DBNull ? "" : value.ToString();
-				if (text == "")
-				{
-					blanks = true;
-				}
-				else
+				if (text != "")
 				{
 					values.Add(text);
 				}
 			}
 			ContextMenuStrip menu = new ContextMenuStrip();
 			menu.Items.Add(AllItem);
-			if (blanks)
-			{
-				menu.Items.Add(BlanksItem);
-			}
 			foreach (string value in values)
 			{
 				menu.Items.Add(value);
@@ -138,10 +128,6 @@ namespace DataGridViewAutoFilter
 			if (item == AllItem)
 			{
 				this.FilterPart = "";
-			}
-			else if (item == BlanksItem)
-			{
-				this.FilterPart = "(" + name + " IS NULL OR " + name + " = '')";
 			}
 			else
 			{

@@ -50,7 +50,7 @@ namespace Microsoft.VisualBasic.CompilerServices
 			throw new InvalidCastException(string.Format("Conversion from type '{0}' to type 'String' is not valid.", Value.GetType().Name));
 		}
 
-		/// <summary>Reads a number in the current culture (or "&amp;H"/"&amp;O"); null is 0, any other text that is no number
+		/// <summary>Reads a number in the current culture; null is 0, any other text that is no number
 		/// (the empty one too) throws InvalidCastException.</summary>
 		public static double ToDouble(string Value)
 		{
@@ -84,7 +84,7 @@ namespace Microsoft.VisualBasic.CompilerServices
 			return (float)result;
 		}
 
-		/// <summary>Nothing is False; a number is True unless 0; a text is "True"/"False" or a number.</summary>
+		/// <summary>Nothing is False, a bool is itself; any other value throws InvalidCastException.</summary>
 		public static bool ToBoolean(object Value)
 		{
 			if (Value == null)
@@ -95,45 +95,12 @@ namespace Microsoft.VisualBasic.CompilerServices
 			{
 				return (bool)Value;
 			}
-			string text = Value as string;
-			if (text != null)
-			{
-				bool flag;
-				if (bool.TryParse(text.Trim(), out flag))
-				{
-					return flag;
-				}
-				double number;
-				if (Conversions.TryParseDouble(text, out number))
-				{
-					return number != 0;
-				}
-				throw new InvalidCastException(string.Format("Conversion from string \"{0}\" to type 'Boolean' is not valid.", text));
-			}
-			if (Value is IConvertible && !(Value is char) && !(Value is DateTime))
-			{
-				return Convert.ToDouble(Value, CultureInfo.CurrentCulture) != 0;
-			}
 			throw new InvalidCastException(string.Format("Conversion from type '{0}' to type 'Boolean' is not valid.", Value.GetType().Name));
 		}
 
 		private static bool TryParseDouble(string text, out double result)
 		{
 			string trimmed = text.Trim();
-			if (trimmed.Length > 2 && trimmed[0] == '&' && "HhOo".IndexOf(trimmed[1]) >= 0)
-			{
-				result = Conversion.Val(trimmed);
-				string digits = trimmed.Substring(2);
-				string allowed = char.ToUpperInvariant(trimmed[1]) == 'H' ? "0123456789ABCDEFabcdef" : "01234567";
-				foreach (char c in digits)
-				{
-					if (allowed.IndexOf(c) < 0)
-					{
-						return false;
-					}
-				}
-				return true;
-			}
 			return double.TryParse(trimmed, NumberStyles.Any, CultureInfo.CurrentCulture, out result);
 		}
 	}

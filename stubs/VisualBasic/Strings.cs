@@ -10,7 +10,7 @@ namespace Microsoft.VisualBasic
 		{
 		}
 
-		/// <summary>Formats a value by a named format ("Fixed", "Percent", "Yes/No" ...) or by a format pattern, in the current culture.</summary>
+		/// <summary>Formats a value by a format pattern ("##0.00"), in the current culture.</summary>
 		public static string Format(object Expression, string Style = "")
 		{
 			if (Expression == null)
@@ -21,33 +21,6 @@ namespace Microsoft.VisualBasic
 			if (string.IsNullOrEmpty(Style) || formattable == null)
 			{
 				return formattable == null ? Expression.ToString() : formattable.ToString(null, CultureInfo.CurrentCulture);
-			}
-			switch (Style.ToLowerInvariant())
-			{
-				case "general number":
-					Style = "G";
-					break;
-				case "currency":
-					Style = "C";
-					break;
-				case "fixed":
-					Style = "0.00";
-					break;
-				case "standard":
-					Style = "N2";
-					break;
-				case "percent":
-					Style = "0.00%";
-					break;
-				case "scientific":
-					Style = "0.00E+00";
-					break;
-				case "yes/no":
-					return Convert.ToDouble(Expression) != 0 ? "Yes" : "No";
-				case "true/false":
-					return Convert.ToDouble(Expression) != 0 ? "True" : "False";
-				case "on/off":
-					return Convert.ToDouble(Expression) != 0 ? "On" : "Off";
 			}
 			return formattable.ToString(Style, CultureInfo.CurrentCulture);
 		}

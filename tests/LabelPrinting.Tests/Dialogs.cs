@@ -15,6 +15,7 @@ namespace LabelPrinting.Tests
         private readonly Timer timer = new Timer { Interval = 100 };
 
         public readonly List<string> Seen = new List<string>();
+        public Action<Form> Inspect;   // called with each form recorded in Seen, before it is closed
         public DialogResult Answer = DialogResult.OK;
         public Type CloseAlso;
         public string FileName;   // typed into the next file dialog, which is then confirmed
@@ -43,6 +44,7 @@ namespace LabelPrinting.Tests
                     }
                     string text = MessageText != null && MessageText.DeclaringType.IsInstanceOfType(form) ? (string)MessageText.GetValue(form) : "";
                     this.Seen.Add(form.GetType().Name + ": " + form.Text + ": " + text);
+                    this.Inspect?.Invoke(form);
                     form.DialogResult = this.Answer;
                     form.Close();
                     return;

@@ -74,9 +74,12 @@ namespace LabelPrinting.Tests
 
         public static IEnumerable<object[]> Cases => new[]
         {
-            // sheet w, h, saw, trim, parts {w, h, count, rotatable}
+            // sheet w, h, saw, trim, parts {w, h, count, rotatable}; each case takes branches the others do not:
+            // all parts turnable, no trim: a node's right child placed below it (CutLayoutBuilder.PlaceChildren)
             new object[] { 1000.0, 600.0, 4.0, 0.0, new[] { new[] { 300.0, 200, 7, 1 }, new[] { 450.0, 180, 4, 1 } } },
+            // trims, a kind that may not turn, fractional sizes: most of the solver's paths only this case reaches
             new object[] { 1200.0, 500.0, 3.0, 10.0, new[] { new[] { 200.0, 460, 3, 1 }, new[] { 520.0, 130, 5, 0 }, new[] { 97.5, 61.25, 9, 1 } } },
+            // no kerf: a strip filled exactly, nothing left beside it (CuttingPlanSolver's zero-size chain)
             new object[] { 800.0, 800.0, 0.0, 5.0, new[] { new[] { 395.0, 260, 6, 0 }, new[] { 130.0, 790, 2, 1 } } },
         };
 
@@ -96,6 +99,7 @@ namespace LabelPrinting.Tests
             Assert.True(nester.GetNestingCache().GetOutput().GetTotalLineCount() > 0);
         }
 
+        // fails where the cases above pass: a plan on more sheets than needed, or identical sheets not stacked (Nesting)
         [Fact]
         public void PlannerReachesTheLeastSheetCount()
         {

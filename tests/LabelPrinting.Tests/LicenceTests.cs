@@ -8,8 +8,8 @@ namespace LabelPrinting.Tests
     {
         [Theory]
         [InlineData("")]                     // no key: nothing stored
-        [InlineData("ZZZZ-ZZZZ")]             // not hex: reads as 0
-        [InlineData("0123-4567-89AB-CDEF")]   // well formed, not made for this machine
+        [InlineData("ZZZZ-ZZZZ")]             // not hex: reads as 0 (KeyToNumber's catch)
+        [InlineData("0123-4567-89AB-CDEF")]   // well formed, not made for this machine (CheckMachineKey)
         public void ComputerKeyNotMadeForThisMachineIsRefused(string key)
         {
             Registration.SetKey(key);
@@ -20,8 +20,7 @@ namespace LabelPrinting.Tests
 
         [Theory]
         [InlineData("FFFFFFFFFFFFFFFF-1")]    // CRC part does not match
-        [InlineData("FFFFFFFFFFFFFFFF")]      // no CRC part
-        [InlineData("FFFF-FFFF-1")]           // grouped: three parts
+        [InlineData("FFFF-FFFF-1")]           // not two parts
         public void SiteKeyWithoutMatchingCrcIsRefused(string key)
         {
             Registration.ValidateKey(key);

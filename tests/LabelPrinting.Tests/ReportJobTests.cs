@@ -285,8 +285,12 @@ namespace LabelPrinting.Tests
             Call("OnGridCellClick", null, new DataGridViewCellEventArgs(0, 0));
             Assert.Equal(0.24f, Convert.ToSingle(row.Cells["AreaM2"].Value), 3);
             this.dialogs.Answer = answer;
+            string[] record = null;   // the record Report3's viewer lists: the history's row as it stands
+            this.dialogs.Inspect = report => record = record ?? new[] { "客户名称", "板材名称", "零件名称", "总数量", "已完成数量", "本次数量", "面积" }
+                .Select(c => ((DataGridView)report.Controls[0].Controls[0]).Rows.Cast<DataGridViewRow>().Single().Cells[c].Value.ToString()).ToArray();
             Call("ExportGridToReport");
             Assert.StartsWith("Report3: ", this.dialogs.Seen[0]);
+            Assert.Equal(new[] { "ACME", "Oak", "Door", "5", "2", "1", "0.24" }, record);
             Assert.Contains("是否把本次裁切数量记入订单", this.dialogs.Seen[1]);
             Assert.Equal(completed, Database.GetScalar("select Completed from PartList where Name = 'Door'"));
             Assert.Equal(answer == DialogResult.Yes ? 3 : 2, this.dialogs.Seen.Count);   // "1 record updated"
