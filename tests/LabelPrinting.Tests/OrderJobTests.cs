@@ -202,8 +202,8 @@ namespace LabelPrinting.Tests
             parts.Cell(1, 7).Text = "1";
             parts.Cell(2, 7).Text = "0";
             parts.Cell(1, 7).SetFocus();
-            Invoke(parts, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));   // the check column reads True/False
-            Assert.Equal("True,False", parts.Cell(1, 7).Text + "," + parts.Cell(2, 7).Text);
+            Invoke(parts, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));   // a click on the check column flips every part's flag
+            Assert.Equal("False,True", parts.Cell(1, 7).Text + "," + parts.Cell(2, 7).Text);
             int rows = parts.Rows;
             this.Click("ViewSettingsButton3");
             Assert.Equal(rows + 10, parts.Rows);

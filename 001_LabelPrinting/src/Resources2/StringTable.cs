@@ -150,8 +150,8 @@ namespace Resources2
 			{ 30860, "0.000" },
 			{ 30874, "0.000" },
 			{ 30888, "0.000" },
-			{ 30902, "True" },
-			{ 30916, "False" },
+			{ 30902, "False" },
+			{ 30916, "True" },
 			// Form1.cs: order list (OrderList), its parts (PartList) and its saved plan
 			{ 31516, "select ID,OrderName,Customer,OrderDate,Tel,Address,Linkman,Due,Memo from OrderList order by ID" },
 			{ 31678, "T" },
