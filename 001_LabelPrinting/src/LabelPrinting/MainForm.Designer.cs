@@ -475,14 +475,14 @@ namespace LabelPrinting
 			this.PartsLabel2.Name = "PartsLabel2";
 			this.PartsLabel2.Location = new Point(140, 20);
 			this.PartsLabel2.Size = new Size(60, 23);
-			this.PartsLabel2.Text = "Sheets:";
+			this.PartsLabel2.Text = "Best util.:";
 			// CostTotalLabel
 			this.CostTotalLabel.Name = "CostTotalLabel";
 			this.CostTotalLabel.Location = new Point(206, 48);
 			this.CostTotalLabel.Size = new Size(60, 23);
 			// summaryLabel
 			this.summaryLabel.Name = "summaryLabel";
-			this.summaryLabel.Location = new Point(74, 76);
+			this.summaryLabel.Location = new Point(104, 76);
 			this.summaryLabel.Size = new Size(60, 23);
 			// ExtendedTotalLabel
 			this.ExtendedTotalLabel.Name = "ExtendedTotalLabel";
@@ -504,27 +504,27 @@ namespace LabelPrinting
 			this.PartsLabel9.Name = "PartsLabel9";
 			this.PartsLabel9.Location = new Point(272, 20);
 			this.PartsLabel9.Size = new Size(60, 23);
-			this.PartsLabel9.Text = "Layouts:";
+			this.PartsLabel9.Text = "Parts:";
 			// PartsLabel10
 			this.PartsLabel10.Name = "PartsLabel10";
 			this.PartsLabel10.Location = new Point(8, 48);
 			this.PartsLabel10.Size = new Size(60, 23);
-			this.PartsLabel10.Text = "Code:";
+			this.PartsLabel10.Text = "Part area:";
 			// PartsLabel11
 			this.PartsLabel11.Name = "PartsLabel11";
 			this.PartsLabel11.Location = new Point(140, 48);
-			this.PartsLabel11.Size = new Size(60, 23);
-			this.PartsLabel11.Text = "Location:";
+			this.PartsLabel11.Size = new Size(66, 23);
+			this.PartsLabel11.Text = "Sheet area:";
 			// PartsLabel12
 			this.PartsLabel12.Name = "PartsLabel12";
 			this.PartsLabel12.Location = new Point(272, 48);
 			this.PartsLabel12.Size = new Size(60, 23);
-			this.PartsLabel12.Text = "Total:";
+			this.PartsLabel12.Text = "Cost:";
 			// PartsLabel13
 			this.PartsLabel13.Name = "PartsLabel13";
 			this.PartsLabel13.Location = new Point(8, 76);
-			this.PartsLabel13.Size = new Size(60, 23);
-			this.PartsLabel13.Text = "Material:";
+			this.PartsLabel13.Size = new Size(90, 23);
+			this.PartsLabel13.Text = "Sheets/layouts:";
 			// PartsLabel14
 			this.PartsLabel14.Name = "PartsLabel14";
 			this.PartsLabel14.Location = new Point(140, 76);
@@ -678,8 +678,8 @@ namespace LabelPrinting
 			this.SourceComboBox.Size = new Size(120, 23);
 			// TargetComboBox
 			this.TargetComboBox.Name = "TargetComboBox";
-			this.TargetComboBox.Location = new Point(8, 76);
-			this.TargetComboBox.Size = new Size(120, 23);
+			this.TargetComboBox.Location = new Point(74, 76);
+			this.TargetComboBox.Size = new Size(54, 23);
 			// DescriptionLabel
 			this.DescriptionLabel.Name = "DescriptionLabel";
 			this.DescriptionLabel.Location = new Point(124, 48);
@@ -687,7 +687,7 @@ namespace LabelPrinting
 			this.DescriptionLabel.Text = "Tool offset";
 			// NameLabel
 			this.NameLabel.Name = "NameLabel";
-			this.NameLabel.Location = new Point(316, 48);
+			this.NameLabel.Location = new Point(8, 76);
 			this.NameLabel.Size = new Size(60, 23);
 			this.NameLabel.Text = "Reserve";
 			// HeightTextBox
@@ -696,7 +696,7 @@ namespace LabelPrinting
 			this.HeightTextBox.Size = new Size(120, 23);
 			// ThresholdTextBox
 			this.ThresholdTextBox.Name = "ThresholdTextBox";
-			this.ThresholdTextBox.Location = new Point(8, 104);
+			this.ThresholdTextBox.Location = new Point(200, 104);
 			this.ThresholdTextBox.Size = new Size(120, 23);
 			// ValueLabel
 			this.ValueLabel.Name = "ValueLabel";
@@ -705,7 +705,7 @@ namespace LabelPrinting
 			this.ValueLabel.Text = "Height";
 			// UnitLabel
 			this.UnitLabel.Name = "UnitLabel";
-			this.UnitLabel.Location = new Point(326, 76);
+			this.UnitLabel.Location = new Point(134, 104);
 			this.UnitLabel.Size = new Size(60, 23);
 			this.UnitLabel.Text = "Limit";
 			// SizeGroupBox
