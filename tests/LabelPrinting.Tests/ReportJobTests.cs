@@ -290,7 +290,7 @@ namespace LabelPrinting.Tests
             Assert.Contains("是否把本次裁切数量记入订单", this.dialogs.Seen[1]);
             Assert.Equal(completed, Database.GetScalar("select Completed from PartList where Name = 'Door'"));
             Assert.Equal(answer == DialogResult.Yes ? 3 : 2, this.dialogs.Seen.Count);   // "1 record updated"
-            row.Selected = true;
+            history.CurrentCell = row.Cells["Name"];   // a click on a cell selects its row
             Call("RemoveSelectedRows");
             Assert.Equal(0, history.Rows.Count);
         }

@@ -1535,6 +1535,7 @@ namespace LabelPrinting
 			this.HistoryGrid.Name = "HistoryGrid";
 			this.HistoryGrid.Dock = DockStyle.Fill;
 			this.HistoryGrid.AllowUserToAddRows = false;
+			this.HistoryGrid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
 			this.HistoryGrid.CellClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.OnGridCellClick);
 			// HistoryButton2
 			this.HistoryButton2.Name = "HistoryButton2";
