@@ -1314,6 +1314,7 @@ namespace LabelPrinting
 			// ReportToolStrip
 			this.ReportToolStrip.Name = "ReportToolStrip";
 			this.ReportToolStrip.Dock = DockStyle.Top;
+			this.ReportToolStrip.LayoutStyle = ToolStripLayoutStyle.Flow;
 			this.ReportToolStrip.Items.AddRange(new ToolStripItem[] { this.ReportButton1, this.ReportButton2, this.ReportButton3, this.ReportButton4, this.ReportButton5, this.ReportButton6, this.ReportButton7, this.ReportButton10, this.ReportButton11, this.ReportButton12, this.ExportButton });
 			// ReportButton1
 			this.ReportButton1.Name = "ReportButton1";
@@ -1551,7 +1552,7 @@ namespace LabelPrinting
 			this.HistoryButton3.Click += new System.EventHandler(this.ExportGridToReport);
 			// HistoryButton4
 			this.HistoryButton4.Name = "HistoryButton4";
-			this.HistoryButton4.Location = new Point(8, 48);
+			this.HistoryButton4.Location = new Point(356, 20);
 			this.HistoryButton4.Size = new Size(110, 23);
 			this.HistoryButton4.Text = "Report designer";
 			this.HistoryButton4.Click += new System.EventHandler(this.OpenCustomReport);
