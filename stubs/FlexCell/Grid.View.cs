@@ -527,6 +527,24 @@ namespace FlexCell
             return base.IsInputKey(keyData);
         }
 
+        /// <summary>Letters typed on the grid start an edit: they are not the form's menu mnemonics.</summary>
+        protected override bool IsInputChar(char charCode)
+        {
+            return true;
+        }
+
+        /// <summary>Tab in the open editor moves to the next cell (a single-line TextBox takes no Tab, even with AcceptsTab):
+        /// it does not move the focus out of the grid.</summary>
+        protected override bool ProcessDialogKey(Keys keyData)
+        {
+            if (this.editor != null && (keyData & Keys.KeyCode) == Keys.Tab)
+            {
+                this.EditorKeyDown(this.editor, new KeyEventArgs(keyData));
+                return true;
+            }
+            return base.ProcessDialogKey(keyData);
+        }
+
         protected override void OnKeyDown(KeyEventArgs e)
         {
             base.OnKeyDown(e);
@@ -653,7 +671,6 @@ namespace FlexCell
                     this.comboEditor = new ComboBox { DropDownStyle = ComboBoxStyle.DropDown, Visible = false };
                     this.comboEditor.KeyDown += this.EditorKeyDown;
                     this.comboEditor.Leave += (s, e) => { if (this.editor == this.comboEditor) this.CommitEdit(); };
-                    this.Controls.Add(this.comboEditor);
                 }
                 this.comboEditor.Items.Clear();
                 this.comboEditor.Items.AddRange(Enumerable.Range(1, this.Rows - 1).Select(r => this.GetText(r, col))
@@ -674,7 +691,6 @@ namespace FlexCell
                         }
                     };
                     this.textEditor.Leave += (s, e) => { if (this.editor == this.textEditor) this.CommitEdit(); };
-                    this.Controls.Add(this.textEditor);
                 }
                 this.editor = this.textEditor;
             }
@@ -685,11 +701,16 @@ namespace FlexCell
             this.editor.Font = this.FontOf(row, col);
             this.editor.Bounds = new Rectangle(rect.Left + 1, rect.Top + 1, Math.Max(rect.Width - 2, 20), Math.Max(rect.Height - 2, 12));
             this.editor.Text = initial ?? this.GetText(row, col);
+            this.Controls.Add(this.editor);
             this.editor.Visible = true;
             this.editor.Focus();
             if (this.editor == this.textEditor)
             {
                 this.textEditor.SelectionStart = this.textEditor.Text.Length;
+            }
+            else
+            {
+                this.comboEditor.SelectionStart = this.comboEditor.Text.Length;   // the letter that began the edit stays
             }
         }
 
@@ -710,12 +731,23 @@ namespace FlexCell
                     break;
                 case Keys.Up:
                 case Keys.Down:
-                    if (this.editor == this.comboEditor && this.comboEditor.DroppedDown)
+                    if (sender == this.comboEditor && this.comboEditor.DroppedDown)
                     {
                         return;
                     }
                     this.CommitEdit();
-                    this.MoveTo(this.activeRow + (e.KeyCode == Keys.Up ? -1 : 1), this.activeCol, false);
+                    this.MoveTo(Math.Max(1, this.activeRow + (e.KeyCode == Keys.Up ? -1 : 1)), this.activeCol, false);
+                    break;
+                case Keys.Left:
+                case Keys.Right:
+                    // inside the text the caret moves; at its start (Left) or end (Right) the arrow leaves the cell
+                    if (sender != this.textEditor || this.textEditor.SelectionLength > 0
+                        || this.textEditor.SelectionStart != (e.KeyCode == Keys.Left ? 0 : this.textEditor.TextLength))
+                    {
+                        return;
+                    }
+                    this.CommitEdit();
+                    this.MoveTo(this.activeRow, Math.Max(1, this.activeCol + (e.KeyCode == Keys.Left ? -1 : 1)), false);
                     break;
                 default:
                     return;
@@ -730,8 +762,20 @@ namespace FlexCell
             this.editor = null;
             if (open != null)
             {
-                open.Visible = false;
-                this.ActiveControl = null;
+                this.CloseEditor(open);
+            }
+        }
+
+        /// <summary>Takes the editor out of the grid, the keyboard back to the grid if the editor had it.</summary>
+        private void CloseEditor(Control open)
+        {
+            // decided first: removing the editor moves the focus; removed, not only hidden, since Mono's ContainerControl
+            // keeps a hidden child as its ActiveControl (null is not taken) and hands the grid's focus on to it
+            bool focused = this.ContainsFocus;
+            open.Visible = false;
+            this.Controls.Remove(open);
+            if (focused)
+            {
                 this.Focus();
             }
         }
@@ -746,12 +790,7 @@ namespace FlexCell
             }
             this.editor = null;
             string text = open.Text;
-            open.Visible = false;
-            if (this.ContainsFocus)
-            {
-                this.ActiveControl = null;
-                this.Focus();
-            }
+            this.CloseEditor(open);
             if (this.editRow < this.Rows && this.editCol < this.Cols)
             {
                 try
@@ -763,6 +802,17 @@ namespace FlexCell
                     this.RaiseMaskError(this.editCol);
                 }
             }
+        }
+
+        /// <summary>The editors are the grid's children only while open: disposed with the grid.</summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                this.textEditor?.Dispose();
+                this.comboEditor?.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
         #endregion
