@@ -148,6 +148,50 @@ namespace LabelPrinting.Tests
             Assert.Equal("MDF/800.0/300.0/2", Database.GetScalar("select group_concat(Material||'/'||SizeX||'/'||SizeY||'/'||Quantity) from Offcut"));
         }
 
+        private static Control Focused(Control control)
+        {
+            return control.Focused ? control : control.Controls.Cast<Control>().Select(Focused).FirstOrDefault(c => c != null);
+        }
+
+        // keys typed as the message loop hands them to the focused control: first its pre-processing (dialog keys,
+        // mnemonics), then its window; text as key-down and character, Keys as key-down only
+        private void Press(params object[] keys)
+        {
+            foreach (object key in keys)
+            {
+                foreach (char ch in key as string ?? " ")
+                {
+                    Control focused = Focused(this.form);
+                    Assert.NotNull(focused);
+                    Send(focused, 0x100, key is Keys ? (int)key : char.ToUpperInvariant(ch));   // WM_KEYDOWN
+                    if (key is string)
+                    {
+                        Send(focused, 0x102, ch);   // WM_CHAR
+                    }
+                }
+            }
+        }
+
+        private static void Send(Control control, int message, int key)
+        {
+            Message m = Message.Create(control.Handle, message, (IntPtr)key, IntPtr.Zero);
+            if (control.PreProcessControlMessage(ref m) != PreProcessControlState.MessageProcessed)
+            {
+                Invoke(control, "WndProc", m);
+            }
+        }
+
+        [Fact]
+        public void PartsAreTypedIntoThePartsListWithTabReturnAndArrows()
+        {
+            this.Parts.Cell(1, 1).SetFocus();
+            this.Parts.Focus();
+            // F and E are menu letters of the main window: typed on a cell, they begin its edit
+            this.Press("400", Keys.Tab, "250", Keys.Tab, "2", Keys.Tab, "Frame", Keys.Return, "Edge", Keys.Up);
+            Assert.Equal("400,250,2,Frame|,,,Edge", Text(this.Parts, 1, 4) + "|" + Text(this.Parts, 2, 4));
+            Assert.Equal(1, this.Parts.ActiveCell.Row);
+        }
+
         private Grid PartsList()
         {
             this.Get<TabControl>("MainTabControl").SelectedIndex = 0;
