@@ -311,7 +311,7 @@ namespace FlexCell
                 int y = alignment == AlignmentEnum.TopLeft ? inner.Top : inner.Top + (inner.Height - h) / 2;
                 g.DrawImage(cellImage, new Rectangle(x, y, w, h));
             }
-            if (text != "")
+            if (text != "" && cellImage == null)   // a cell's image takes its text's place (a label's QR image, its text the code)
             {
                 Font font = this.FontOf(row, col);
                 Color fore = data != null && !data.ForeColor.IsEmpty ? data.ForeColor : this.ForeColor;
