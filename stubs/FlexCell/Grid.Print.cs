@@ -64,6 +64,9 @@ namespace FlexCell
 
     public partial class Grid
     {
+        /// <summary>Device pixels a page unit: the printer's dots a hundredth of an inch while a page prints, else 1.</summary>
+        private float printerDots = 1;
+
         /// <summary>Shows the printed pages in a preview window, from which they can be printed.</summary>
         public void PrintPreview()
         {
@@ -121,7 +124,9 @@ namespace FlexCell
                 {
                     pages = this.Paginate(e.PageBounds.Size);
                 }
+                this.printerDots = e.Graphics.DpiX / 100f;
                 this.DrawPage(e.Graphics, e.PageBounds, pages[page]);
+                this.printerDots = 1;
                 page++;
                 e.HasMorePages = page < pages.Count;
             };

@@ -297,7 +297,7 @@ namespace FlexCell
             }
             else if (type == CellTypeEnum.Barcode)
             {
-                BarcodePainter.Draw(g, inner, text, this.BarcodeTypeOf(row, col));
+                BarcodePainter.Draw(g, inner, text, this.BarcodeTypeOf(row, col), this.printerDots);
                 text = "";
             }
             Image cellImage = data != null && data.ImageKey != null ? this.Images[data.ImageKey] : null;
