@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace FlexCell
@@ -30,19 +31,22 @@ namespace FlexCell
         public Font LeftFooterFont { get; set; }
     }
 
-    /// <summary>Rows that start a new printed page.</summary>
+    /// <summary>Rows that start a new printed page; a break stays with its row when rows above it are inserted or deleted.</summary>
     public class PageBreaks
     {
-        private readonly SortedSet<int> rows = new SortedSet<int>();
+        private readonly Grid grid;
+
+        internal PageBreaks(Grid grid)
+        {
+            this.grid = grid;
+        }
 
         public void Add(int row)
         {
-            this.rows.Add(row);
-        }
-
-        internal bool Contains(int row)
-        {
-            return this.rows.Contains(row);
+            if (row > 0 && row < this.grid.Rows)
+            {
+                this.grid.rowList[row].PageBreak = true;
+            }
         }
     }
 
@@ -154,28 +158,39 @@ namespace FlexCell
             get { return this.PageSetup.PrintColumns > 0 ? Math.Min(this.PageSetup.PrintColumns, this.Cols - 1) : this.Cols - 1; }
         }
 
-        /// <summary>Splits the printed rows into pages: {first row, last row} each, in hundredths of an inch.</summary>
+        /// <summary>Lays the printed cells (not the fixed row and column) out on pages of pageSize (hundredths of an inch),
+        /// down, then across: {first row, last row, first column, last column} each.</summary>
         internal List<int[]> Paginate(Size pageSize)
         {
-            float usable = (pageSize.Height - Hundredths(this.PageSetup.TopMargin) - Hundredths(this.PageSetup.BottomMargin)) / this.PrintScale;
-            List<int[]> pages = new List<int[]>();
-            int first = 0, height = 0;
-            for (int r = 0; r <= this.LastPrintRow; r++)
-            {
-                int h = this.RowHeight(r);
-                if (r > first && (height + h > usable || this.HPageBreaks.Contains(r)))
-                {
-                    pages.Add(new[] { first, r - 1 });
-                    first = r;
-                    height = 0;
-                }
-                height += h;
-            }
-            pages.Add(new[] { first, this.LastPrintRow });
-            return pages;
+            PageSetup setup = this.PageSetup;
+            List<int[]> rows = Split(this.LastPrintRow, r => this.RowHeight(r),
+                (pageSize.Height - Hundredths(setup.TopMargin) - Hundredths(setup.BottomMargin)) / this.PrintScale, r => this.rowList[r].PageBreak);
+            List<int[]> cols = Split(this.LastPrintCol, c => this.columnList[c].Width,
+                (pageSize.Width - Hundredths(setup.LeftMargin) - Hundredths(setup.RightMargin)) / this.PrintScale, c => false);
+            return cols.SelectMany(c => rows.Select(r => new[] { r[0], r[1], c[0], c[1] })).ToList();
         }
 
-        /// <summary>Draws one page (rows span[0]..span[1]) into bounds, given in hundredths of an inch.</summary>
+        /// <summary>Splits 1..last into runs {first, last} of sizes adding up to room at most (one at least), a run also
+        /// starting where startsRun says.</summary>
+        private static List<int[]> Split(int last, Func<int, int> size, float room, Func<int, bool> startsRun)
+        {
+            List<int[]> runs = new List<int[]>();
+            int first = 1, used = 0;
+            for (int i = 1; i <= last; i++)
+            {
+                if (i > first && (used + size(i) > room || startsRun(i)))
+                {
+                    runs.Add(new[] { first, i - 1 });
+                    first = i;
+                    used = 0;
+                }
+                used += size(i);
+            }
+            runs.Add(new[] { first, last });
+            return runs;
+        }
+
+        /// <summary>Draws one page (rows span[0]..span[1], columns span[2]..span[3]) into bounds, given in hundredths of an inch.</summary>
         internal void DrawPage(Graphics g, Rectangle bounds, int[] span)
         {
             PageSetup setup = this.PageSetup;
@@ -183,7 +198,8 @@ namespace FlexCell
             float top = bounds.Top + Hundredths(setup.TopMargin);
             float width = bounds.Width - Hundredths(setup.LeftMargin) - Hundredths(setup.RightMargin);
             int lastCol = this.LastPrintCol;
-            int tableWidth = this.ColLeft(lastCol + 1);
+            int pageLeft = this.ColLeft(span[2]);
+            int tableWidth = this.ColLeft(span[3] + 1) - pageLeft;
             if (setup.CenterHorizontally && tableWidth * this.PrintScale < width)
             {
                 left += (width - tableWidth * this.PrintScale) / 2;
@@ -197,12 +213,12 @@ namespace FlexCell
             HashSet<Rectangle> drawn = new HashSet<Rectangle>();
             for (int r = span[0]; r <= span[1]; r++)
             {
-                for (int c = 0; c <= lastCol; c++)
+                for (int c = span[2]; c <= span[3]; c++)
                 {
                     Rectangle m = this.MergeAt(r, c);
                     if (drawn.Add(m))
                     {
-                        Rectangle rect = new Rectangle(this.ColLeft(m.Left), this.RowTop(m.Top) - pageTop,
+                        Rectangle rect = new Rectangle(this.ColLeft(m.Left) - pageLeft, this.RowTop(m.Top) - pageTop,
                             this.ColLeft(Math.Min(m.Right, lastCol + 1)) - this.ColLeft(m.Left), this.RowTop(m.Bottom) - this.RowTop(m.Top));
                         this.PaintCell(g, rect, m.Top, m.Left, Color.White, setup.PrintGridLines);
                     }

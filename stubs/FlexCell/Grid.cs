@@ -31,6 +31,7 @@ namespace FlexCell
             public int Height = -1;
             public List<CellData> Cells = new List<CellData>();
             public DataRow DataRow;
+            public bool PageBreak;
         }
 
         internal sealed class ColumnData
@@ -62,7 +63,7 @@ namespace FlexCell
             this.AutoScroll = true;
             this.BackColor = SystemColors.Window;
             this.Images = new ImageCollection();
-            this.HPageBreaks = new PageBreaks();
+            this.HPageBreaks = new PageBreaks(this);
             this.PageSetup = new PageSetup();
             this.Cols = 5;
             this.Rows = 10;
