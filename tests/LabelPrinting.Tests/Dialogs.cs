@@ -7,7 +7,7 @@ namespace LabelPrinting.Tests
 {
     // Answers the dialogs that the code under test opens, so that a test does not block under Xvfb: every 100 ms the open
     // modal form (or a form of the type CloseAlso, e.g. the one Application.Run shows) is recorded as
-    // "Type: title: message box text" and closed with Answer.
+    // "Type: title: message box text" and closed with Answer; Pages counts its pictures (a print preview's pages).
     internal sealed class Dialogs : IDisposable
     {
         private static readonly FieldInfo MessageText = Type.GetType("System.Windows.Forms.MessageBox+MessageBoxForm, System.Windows.Forms")
@@ -18,6 +18,7 @@ namespace LabelPrinting.Tests
         public DialogResult Answer = DialogResult.OK;
         public Type CloseAlso;
         public string FileName;   // typed into the next file dialog, which is then confirmed
+        public int Pages;
 
         public Dialogs()
         {
@@ -43,6 +44,8 @@ namespace LabelPrinting.Tests
                     }
                     string text = MessageText != null && MessageText.DeclaringType.IsInstanceOfType(form) ? (string)MessageText.GetValue(form) : "";
                     this.Seen.Add(form.GetType().Name + ": " + form.Text + ": " + text);
+                    this.Pages = 0;
+                    Find<PictureBox>(form, p => ++this.Pages < 0);
                     form.DialogResult = this.Answer;
                     form.Close();
                     return;

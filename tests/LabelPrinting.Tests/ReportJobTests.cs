@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using ClosedXML.Excel;
 using Configuration;
 using Xunit;
+using ZXing;
 
 namespace LabelPrinting.Tests
 {
@@ -158,13 +159,12 @@ namespace LabelPrinting.Tests
         }
 
         // a template of Setup Files (Label.xml: 4 rows x 2 columns a label, three labels a row) chosen after the template
-        // manager closes; a label per part to cut, of the order's part list or of a run's layouts, placeholders filled, QR codes drawn
+        // manager closes; a label per part to cut, of the order's part list or of a run's layouts (the same labels in
+        // every mode), placeholders filled, QR codes drawn
         [Theory]
-        [InlineData(null, "P-1 1/5", "600 x 400", "P-2 2/2")]
-        [InlineData("ModeRadioButton1", "P1 (1/5)", "400 x 600", "P1 (2/2)")]
-        [InlineData("ModeRadioButton2", "P1 (1/5)", "400 x 600", "P1 (2/2)")]
-        [InlineData("ModeRadioButton3", "P1 (1/5)", "400 x 600", "P1 (2/2)")]
-        public void LabelsFillTheChosenTemplateOncePerPartWithItsQrCode(string mode, string first, string size, string last)
+        [InlineData(null, "P-1 1/5", "600 x 400", "P-2 2/2", "Shelf 300x200 P-2")]
+        [InlineData("ModeRadioButton1", "P1 (1/5)", "400 x 600", "P1 (2/2)", "Shelf 200x300 P1")]
+        public void LabelsFillTheChosenTemplateOncePerPartWithItsQrCode(string mode, string first, string size, string last, string lastQr)
         {
             string name = Template(true);
             this.dialogs.CloseAlso = typeof(TempForm);
@@ -185,9 +185,33 @@ namespace LabelPrinting.Tests
             Assert.Equal(new[] { "ACME", first, "Door", size, "Oak", "Kitchen", "Shelf", last, "" },
                 new[] { labels.Cell(1, 1), labels.Cell(1, 2), labels.Cell(2, 1), labels.Cell(3, 1), labels.Cell(4, 1), labels.Cell(4, 2),
                     labels.Cell(6, 5), labels.Cell(9, 2), labels.Cell(9, 3) }.Select(c => c.Text));
-            // the cell shows the PNG WriteQrCodePng made, under the key EmbedQrCodes gives it
-            Image qr = (Image)labels.Images.GetType().GetProperty("Item", Members).GetValue(labels.Images, new object[] { "Q2_2." });
-            Assert.True(qr.Width > 12 * 21);
+            // the last label's QR code (in a copy of the first label's cells), read back from the screen; the preview puts
+            // the third label of each row on a second page
+            Assert.Equal(lastQr, Read(labels, 10, 2, 1, BarcodeFormat.QR_CODE));
+            Call("OnPreviewClick");
+            Assert.Equal(2, this.dialogs.Pages);
+        }
+
+        // the barcode the grid shows in a row's cells col.. (cols of them) as it draws them on screen, read by ZXing
+        // through a magnifier (three times, each screen pixel whole)
+        private static string Read(FlexCell.Grid grid, int row, int col, int cols, BarcodeFormat format)
+        {
+            Func<int, int> top = r => Enumerable.Range(0, r).Sum(i => grid.Row(i).Height);
+            Func<int, int> left = c => Enumerable.Range(0, c).Sum(i => grid.Column(i).Width);
+            Rectangle cell = Rectangle.FromLTRB(left(col) - 4, top(row) - 4, left(col + cols) + 4, top(row + 1) + 4);
+            using (Bitmap screen = new Bitmap(grid.Width, grid.Height))
+            using (Bitmap shown = new Bitmap(cell.Width * 3, cell.Height * 3))
+            {
+                grid.DrawToBitmap(screen, new Rectangle(Point.Empty, grid.Size));
+                for (int y = 0; y < shown.Height; y++)
+                {
+                    for (int x = 0; x < shown.Width; x++)
+                    {
+                        shown.SetPixel(x, y, screen.GetPixel(cell.X + x / 3, cell.Y + y / 3));
+                    }
+                }
+                return new BarcodeReader { Options = { PossibleFormats = new[] { format } } }.Decode(shown)?.Text;
+            }
         }
 
         // a copy of Label.xml in Setup Files, with or without its layout file
@@ -203,8 +227,8 @@ namespace LabelPrinting.Tests
         }
 
         // labels of a run three to a row: title, size, count (with the layout line or sheet), part, barcode of the size;
-        // GenerateLabels2 QR codes on 5 rows a label, OnGenerateClick Code39 on 6; by layout, or by the part list (sorted
-        // by width: shelves first, each part's name read from the row's place before the sort)
+        // GenerateLabels2 QR codes on 5 rows a label, OnGenerateClick Code39 on 6; by layout, or by the part list (the same
+        // in every mode; sorted by width: shelves first, each part's name read from the row's place before the sort)
         [Theory]
         [InlineData("ModeRadioButton1", "GenerateLabels2", "600:400", "{1(5)} Ln:1", "600:400", "{2(2)} Ln:1")]
         [InlineData("ModeRadioButton2", "GenerateLabels2", "600:400", "〈1(5)〉 Ln:1", "600:400", "〈2(2)〉 Ln:1")]
@@ -213,11 +237,7 @@ namespace LabelPrinting.Tests
         [InlineData("ModeRadioButton2", "OnGenerateClick", "600:400", "〈1(5)〉 Ln:1", "600:400", "〈2(2)〉 Ln:1")]
         [InlineData("ModeRadioButton3", "OnGenerateClick", "600×400", "[1(5)] Ln:1", "600:400", "[2(2)] Ln:1")]
         [InlineData("ModeRadioButton1", "GenerateLabels2", "300:200", "(1/2) #1#", "300@200", "(5/5) #1#")]
-        [InlineData("ModeRadioButton2", "GenerateLabels2", "300:200", "(1/2) #1#", "300@200", "(5/5) #1#")]
-        [InlineData("ModeRadioButton3", "GenerateLabels2", "300:200", "(1/2) #1#", "300@200", "(5/5) #1#")]
         [InlineData("ModeRadioButton1", "OnGenerateClick", "300:200", "(1/2) #1#", "300@200", "(5/5) #1#")]
-        [InlineData("ModeRadioButton2", "OnGenerateClick", "300:200", "(1/2) #1#", "300@200", "(5/5) #1#")]
-        [InlineData("ModeRadioButton3", "OnGenerateClick", "300:200", "(1/2) #1#", "300@200", "(5/5) #1#")]
         public void LabelsOfARunCarryEachPartsSizeCountAndBarcode(string mode, string handler, string size, string first, string code, string seventh)
         {
             bool byLayout = first.Contains("Ln:"), qr = handler == "GenerateLabels2";
@@ -238,10 +258,10 @@ namespace LabelPrinting.Tests
             string[] parts = { text(3, 1), text(2 * height + 3, 1) };   // of the first and the seventh label
             Assert.All(parts, p => Assert.Contains(p, new[] { "Door", "Shelf" }));
             Assert.Equal(byLayout ? new[] { "Door", "Shelf" } : parts, parts);
-            string file = Path.Combine(this.directory, "labels.xml");
-            labels.SaveFile(file);
-            Assert.Contains(System.Xml.Linq.XDocument.Load(file).Descendants("Cell"), e => (string)e.Attribute("Row") == (height - 1).ToString()
-                && (string)e.Attribute("Col") == "1" && (string)e.Attribute("BarcodeType") == (qr ? "QR" : "Code39") && (string)e.Attribute("CellType") == "Barcode");
+            // the first label's barcode, read back from the screen; the preview shows all labels on one page
+            Assert.Equal(code, Read(labels, height - 1, 1, 2, qr ? BarcodeFormat.QR_CODE : BarcodeFormat.CODE_39));
+            Call("OnPreviewClick");
+            Assert.Equal(1, this.dialogs.Pages);
         }
 
         // history and labels need an order chosen, labels a template with its layout file, reports, labels and layout files a run
