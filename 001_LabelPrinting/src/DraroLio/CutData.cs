@@ -87,6 +87,7 @@ namespace CutPlanner.Engine
             public float UnitPrice;
         }
 
+        [Serializable]
         internal struct IndexPair
         {
             public int PieceNumber;
