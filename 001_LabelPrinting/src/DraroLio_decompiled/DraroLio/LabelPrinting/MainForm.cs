@@ -543,7 +543,7 @@ namespace LabelPrinting
 										}
 										used = used + parts[1].Width * parts[1].Height - fillArea;
 										freeArea = freeArea + parts[1].Width * parts[1].Height - fillArea;
-										if (1f - used / (stock.Width * stock.Height) + baseScore + 1E-07 >= targetRatio + tolerance & 1f - (checked((placedCount - bestCount) * countWeight) + freeArea) / (bounds.Width * bounds.Height) + 1E-07 >= bestRatio | Mode == 1f)
+										if (1f - used / (stock.Width * stock.Height) + score + 1E-07 >= targetRatio + tolerance & 1f - (checked((placedCount - bestCount) * countWeight) + freeArea) / (bounds.Width * bounds.Height) + 1E-07 >= bestRatio | Mode == 1f)
 										{
 											if (checked(parts[2].Width >= Data.LeftPieces[Data.Trim - 1].Height & parts[2].Height >= Data.LeftPieces[Data.Trim - 1].Height & parts[2].Width * parts[2].Height >= Data.TopPieces[Data.Trim - 1].Width * Data.TopPieces[Data.Trim - 1].Height))
 											{
