@@ -98,7 +98,7 @@ namespace LabelPrinting
                 {
                     resultDataSet.Tables[0].Rows.Add(rowsaffected, Resources2.StringTable.GetString(32230) + ResultsDataGrid.Rows.Count, "", DateTime.Now.ToString(), "", "", "", "", "");
                     ResultsDataGrid.DataSource = null;
-                    ResultsDataGrid.DataSource = resultDataSet.Tables[0];
+                    ResultsDataGrid.DataSource = new BindingSource { DataSource = resultDataSet.Tables[0] };
                 }
                 ResultsDataGrid.Columns[1].HeaderText = Resources2.StringTable.GetString(32240);
                 ResultsDataGrid.Columns[2].HeaderText = Resources2.StringTable.GetString(32252);
@@ -364,16 +364,20 @@ namespace LabelPrinting
             //根据传过来的id；进行保存大片尺寸等信息
             //清除原来的信息
             string sql = string.Format(Resources2.StringTable.GetString(33634), int.Parse(QuantityLabel.Text));
-            Configuration.Database.ExecuteUpdate(sql);
-            int result = 0;
+            List<string> inserts = new List<string>();
             for (int i = 1; i < sourceGrid.Rows; i++)
             {
                 if (sourceGrid.Cell(i, 3).Text == "")
                 {
                     break;
                 }
-                sql = string.Format(Resources2.StringTable.GetString(33704), int.Parse(QuantityLabel.Text), float.Parse(sourceGrid.Cell(i, 1).Text), float.Parse(sourceGrid.Cell(i, 2).Text), float.Parse(sourceGrid.Cell(i, 3).Text), EscapeSqlText(sourceGrid.Cell(i, 4).Text), float.Parse(sourceGrid.Cell(i, 5).Text == "" ? Resources2.StringTable.GetString(33930) : sourceGrid.Cell(i, 5).Text), sourceGrid.Cell(i, 7).BooleanValue);
-                result += Configuration.Database.ExecuteUpdate(sql);
+                inserts.Add(string.Format(Resources2.StringTable.GetString(33704), int.Parse(QuantityLabel.Text), float.Parse(sourceGrid.Cell(i, 1).Text), float.Parse(sourceGrid.Cell(i, 2).Text), float.Parse(sourceGrid.Cell(i, 3).Text), EscapeSqlText(sourceGrid.Cell(i, 4).Text), float.Parse(sourceGrid.Cell(i, 5).Text == "" ? Resources2.StringTable.GetString(33930) : sourceGrid.Cell(i, 5).Text), sourceGrid.Cell(i, 7).BooleanValue));
+            }
+            Configuration.Database.ExecuteUpdate(sql);
+            int result = 0;
+            foreach (string insert in inserts)
+            {
+                result += Configuration.Database.ExecuteUpdate(insert);
             }
             if (result > 0)
             {

@@ -111,6 +111,7 @@ namespace LabelPrinting.Tests
         {
             this.Click("SecondaryButton2");   // before any list: the list shows the new order
             this.Click("SecondaryButton2");
+            Assert.Equal("2 records", this.Get<ToolStripLabel>("SecondaryLabel1").Text);   // the list still counts
             Assert.Equal("订单-0,订单-1", Database.GetScalar("select group_concat(OrderName) from OrderList"));
             Assert.Equal("订单-1", this.Orders.Rows[1].Cells[1].Value);
             this.Orders.Rows[1].Cells[2].Value = "O'Neil";
@@ -140,6 +141,9 @@ namespace LabelPrinting.Tests
             this.Click("SecondaryButton5");
             Assert.Equal("600.0/400.0/5/it's/0.0,300.0/200.0/2//12.0", Database.GetScalar("select group_concat(SizeX||'/'||SizeY||'/'||Quantity||'/'||Name||'/'||Thickness) from PartList where OrderID=" + a));
             Assert.Equal("other", Database.GetScalar("select group_concat(Name) from PartList where OrderID<>" + a));
+            Row(this.Parts, 2, "3OO", "200", "2");   // letters O for zeros: the saved parts stay
+            Assert.Throws<FormatException>(() => this.Click("SecondaryButton5"));
+            Assert.Equal(2L, Database.GetScalar("select count(*) from PartList where OrderID=" + a));
             this.Sheets.Cell(1, 1).Text = "MDF";
             Grid offcuts = this.Get<Grid>("ResultGrid");
             offcuts.Rows = 3;
