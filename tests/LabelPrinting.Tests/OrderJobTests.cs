@@ -217,7 +217,7 @@ namespace LabelPrinting.Tests
             parts.Cell(3, 1).SetFocus();
             this.Click("ContextButton2");
             Assert.Equal("600,400,5|300,200,2", Text(parts, 3, 3) + "|" + Text(parts, 4, 3));
-            Assert.Equal("3 12 22", this.Totals);   // the last row counts on the next full count (UpdateTotals)
+            Assert.Equal("4 14 24", this.Totals);
             parts.Cell(1, 1).SetFocus();
             this.Click("ViewButton4");   // down
             Assert.Equal("300,200,2|600,400,5", Text(parts, 1, 3) + "|" + Text(parts, 2, 3));

@@ -58,7 +58,11 @@ namespace LabelPrinting
                         return;
                     }
                     string[] row_arrs = s.Split(new char[] { '\n' });
-                    @this.InsertRow(@this.ActiveCell.Row, row_arrs.Length - @this.Rows + 1);
+                    int insert_count = row_arrs.Length + @this.ActiveCell.Row - @this.Rows;
+                    if (insert_count > 0)
+                    {
+                        @this.InsertRow(@this.ActiveCell.Row, insert_count);
+                    }
                     @this.Selection.PasteData();
                 }
                 catch (Exception ex)
