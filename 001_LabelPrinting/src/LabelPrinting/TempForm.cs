@@ -114,6 +114,10 @@ namespace LabelPrinting
             }
             foreach (FileInfo fi in new DirectoryInfo(this.TemplateFolder).GetFiles("*.xml"))
             {
+                if (!string.Equals(fi.Extension, ".xml", StringComparison.OrdinalIgnoreCase))
+                {
+                    continue;
+                }
                 this.templateList.Items.Add(Path.GetFileNameWithoutExtension(fi.Name));
             }
         }
