@@ -74,7 +74,7 @@ namespace LabelPrinting
 			{
 				MessageBox.Show(global::Resources2.StringTable.S4wXiBrYAx(40006), global::Resources2.StringTable.S4wXiBrYAx(40030), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
-			else if (this.ExportComboBox.SelectedItem.ToString() != "")
+			else if (this.ExportComboBox.SelectedItem != null && this.ExportComboBox.SelectedItem.ToString() != "")
 			{
 				if (this.ResultsDataGrid.SelectedRows.Count <= 0)
 				{
