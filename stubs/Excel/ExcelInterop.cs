@@ -27,6 +27,8 @@ namespace Microsoft.Office.Interop.Excel
 
 		public Workbook ActiveWorkbook { get; private set; }
 
+		public bool Visible { get; set; }
+
 		/// <summary>The selected range: the used range of the active sheet.</summary>
 		public object Selection
 		{

@@ -20,6 +20,7 @@ namespace LabelPrinting
 				try {
 					Type type = Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046"));
 					epxl = (Excel.Application)Activator.CreateInstance(type);
+					epxl.Visible = true;
 					Interaction.MsgBox("Khởi động modul Excel", MsgBoxStyle.Exclamation, "Kiểm tra dữ liệu chuẩn bị xuất danh sách đơn hàng");
 					return;
 				} catch {
@@ -28,6 +29,10 @@ namespace LabelPrinting
 				}
 			}
 			ebook = epxl.ActiveWorkbook;
+			if (ebook == null) {
+				Interaction.MsgBox("Chưa có bảng tính nào được mở trong Excel.", MsgBoxStyle.Exclamation, "Kiểm tra dữ liệu chuẩn bị xuất danh sách đơn hàng");
+				return;
+			}
 			Worksheet esheet = (Worksheet)ebook.ActiveSheet;
 			Range esel = (Range)epxl.Selection;
 			int ncol = esel.Columns.Count;
@@ -52,7 +57,7 @@ namespace LabelPrinting
 				for (int r = 1; r <= nrow; r++) {
 					ecell = (Range)esel.Cells[r, 1];
 					if (ecell.Value == null || ecell.Value.ToString() == "") {
-						return;
+						break;
 					}
 					sourceGrid.Cell(r, 1).Text = ecell.Value.ToString();
 					ecell = (Range)esel.Cells[r, 2];
