@@ -47,11 +47,11 @@ namespace LabelPrinting
 			ReportFields[17] = Resources2.StringTable.GetString(29028);
 			if (QuantityLabel.Text != "" && SaveDetailsCheckBox.Checked)
 			{
-				string text = string.Join(Resources2.StringTable.GetString(29034), ReportFields);
+				string text = string.Join(Resources2.StringTable.GetString(29034), Array.ConvertAll(ReportFields, EscapeSqlText));
 				StringBuilder stringBuilder = new StringBuilder();
 				for (int i = 0; i < PrimaryRows.Count; i++)
 				{
-					string value = string.Join(Resources2.StringTable.GetString(29040), PrimaryRows[i]);
+					string value = string.Join(Resources2.StringTable.GetString(29040), PrimaryRows[i].ConvertAll(EscapeSqlText));
 					stringBuilder.Append(value);
 					stringBuilder.Append(Resources2.StringTable.GetString(29046));
 				}
