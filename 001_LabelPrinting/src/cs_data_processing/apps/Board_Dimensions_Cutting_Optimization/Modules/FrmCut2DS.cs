@@ -405,20 +405,34 @@ namespace LabelPrinting
                 cutEngine.UseLayoutMinimization = EnableCheckBox2.Checked;
                 cutEngine.CompleteMode = !EnableCheckBox1.Checked;
                 ReportFields[5] = EnableCheckBox2.Checked.ToString();
-                cutEngine.SawWidth = double.Parse(OffsetTextBox.Text);
-                cutEngine.TrimLeft = double.Parse(MarginTextBox.Text);
-                cutEngine.TrimRight = double.Parse(DepthTextBox.Text);
-                cutEngine.TrimTop = double.Parse(HeightTextBox2.Text);
-                cutEngine.TrimBottom = double.Parse(BottomTextBox.Text);
+                double sawWidth, trimLeft, trimRight, trimTop, trimBottom;
+                if (!double.TryParse(OffsetTextBox.Text, out sawWidth) || !double.TryParse(MarginTextBox.Text, out trimLeft) ||
+                    !double.TryParse(DepthTextBox.Text, out trimRight) || !double.TryParse(HeightTextBox2.Text, out trimTop) ||
+                    !double.TryParse(BottomTextBox.Text, out trimBottom))
+                {
+                    MessageBox.Show("Please enter valid numeric values for saw width and trims.", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    return;
+                }
+                cutEngine.SawWidth = sawWidth;
+                cutEngine.TrimLeft = trimLeft;
+                cutEngine.TrimRight = trimRight;
+                cutEngine.TrimTop = trimTop;
+                cutEngine.TrimBottom = trimBottom;
                 sourceGrid2.Rows = 1;              
 
                 Control.CheckForIllegalCrossThreadCalls = false;
 
                 currentFileName = "1,2,3";
 
-                Parallel.Invoke(() => RefreshGrid(), () => ReloadGrid());
-
-                Control.CheckForIllegalCrossThreadCalls = true;
+                try
+                {
+                    RefreshGrid();
+                    ReloadGrid();
+                }
+                finally
+                {
+                    Control.CheckForIllegalCrossThreadCalls = true;
+                }
 
                 RunOptimization();
 
