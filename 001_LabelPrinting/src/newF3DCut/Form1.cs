@@ -247,7 +247,7 @@ namespace LabelPrinting
 
 				stockArea += layoutArea;
 				totalParts += (int)(count * layoutQty);
-				totalCost += layoutArea * InfoGrid.Cell(int.Parse(stockTag), 8).ShortValue;
+				totalCost += layoutArea * (float)Microsoft.VisualBasic.Conversion.Val(PrimaryRows[int.Parse(stockTag)][4]);
 
 				Dictionary<int, string[]> layoutItems;
 				layoutItems = new Dictionary<int, string[]>();
@@ -352,11 +352,11 @@ namespace LabelPrinting
 				{
 					double[] totals;
 					totals = stockTotals[stockTag];
-					stockTotals[stockTag] = new double[] { totals[0] + layoutQty, totals[1] + usedArea * layoutQty, totals[2] + layoutArea, double.Parse(stockWidth.ToString() + stockHeight.ToString()) };
+					stockTotals[stockTag] = new double[] { totals[0] + layoutQty, totals[1] + usedArea * layoutQty, totals[2] + layoutArea, stockWidth };
 				}
 				else
 				{
-					stockTotals.Add(stockTag, new double[] { layoutQty, usedArea * layoutQty, layoutArea, double.Parse(stockWidth.ToString() + stockHeight.ToString()) });
+					stockTotals.Add(stockTag, new double[] { layoutQty, usedArea * layoutQty, layoutArea, stockWidth });
 				}
 			}
 
@@ -446,7 +446,7 @@ namespace LabelPrinting
 						{
 							break;
 						}
-						if (stockPair.Value[3].ToString() == (InfoGrid.Cell(gridRow, 2).Text + InfoGrid.Cell(gridRow, 3).Text))
+						if (InfoGrid.Cell(gridRow, 2).Text == PrimaryRows[int.Parse(stockPair.Key)][1] && InfoGrid.Cell(gridRow, 3).Text == PrimaryRows[int.Parse(stockPair.Key)][2])
 						{
 							InfoGrid.Cell(gridRow, 5).Text = (stockPair.Value[0]).ToString();
 							InfoGrid.Cell(gridRow, 6).Text = (stockPair.Value[1]/stockPair.Value[2]).ToString(Resources2.StringTable.GetString(28700));
