@@ -977,7 +977,7 @@ public class SortedMultiSet<T> where T : IComparable<T>
             this.CollectDescendingFrom(node.first, result);
             return;
         }
-        result.Add(node.key);
+        node.AppendKeys(result);
     }
 
     public void CollectInto(List<T> result, bool ascending)
