@@ -112,8 +112,13 @@ public class NetworkOptimizer : NetworkTotals
 
     protected void UpdateLinkCost(int listIndex, int cost)
     {
-        NodeChain sheet = this.Chains.GetHead(listIndex).GetLast();
         NodeChain sheet2 = this.Chains.GetHead(listIndex);
+        if (sheet2 == null)
+        {
+            this.headCosts.Set(listIndex, cost);
+            return;
+        }
+        NodeChain sheet = sheet2.GetLast();
         if (sheet2 != sheet)
         {
             while (sheet2.RightNode != sheet)
