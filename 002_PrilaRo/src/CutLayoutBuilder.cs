@@ -42,7 +42,7 @@ namespace PrilaRo
 
                     if (Y2 >= other.Y1)
                     {
-                        Y2 = other.Y2;
+                        Y2 = Math.Max(Y2, other.Y2);
                         return true;
                     }
                     if (Y2 >= other.Y2)
@@ -57,7 +57,7 @@ namespace PrilaRo
 
                     if (X2 >= other.X1)
                     {
-                        X2 = other.X2;
+                        X2 = Math.Max(X2, other.X2);
                         return true;
                     }
                     if (X2 >= other.X2)
@@ -184,6 +184,8 @@ namespace PrilaRo
         // sorts the cut lines by coordinates
         private int CompareByPosition(CutLayoutBuilder.Segment first, CutLayoutBuilder.Segment second)
         {
+            if (first.IsVertical != second.IsVertical)
+                return first.IsVertical ? 1 : -1;
             if (first.IsVertical)
             {
                 if (first.Y1 == second.Y1)
