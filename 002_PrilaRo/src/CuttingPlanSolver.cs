@@ -894,7 +894,7 @@ public class CuttingPlanSolver : GuillotinePacker
             {
                 score += chains.GetUtilization().GetValue(i);
             }
-            score /= chains.GetUtilization().GetCount() - 1;
+            score /= Math.Max(1, chains.GetUtilization().GetCount() - 1);
         }
         return score;
     }
