@@ -47,7 +47,7 @@ public sealed class MathUtil
 		{
 			upper++;
 		}
-		mantissa = ((steps[lower] - mantissa > mantissa - steps[upper]) ? steps[upper] : steps[lower]);
+		mantissa = ((mantissa - steps[lower] > steps[upper] - mantissa) ? steps[upper] : steps[lower]);
 		return mantissa * magnitude;
 	}
 
@@ -92,7 +92,7 @@ public sealed class MathUtil
 		double fraction = (scaled - whole) * 10.0;
 		if (fraction != 0.0)
 		{
-			fraction = ((fraction <= 5.0) ? 5.0 : 10.0);
+			fraction = ((fraction < 5.0) ? 0.0 : 5.0);
 		}
 		scaled = whole + fraction / 10.0;
 		return factor * scaled;
@@ -106,7 +106,7 @@ public sealed class MathUtil
 		double fraction = (whole - scaled) * 10.0;
 		if (fraction != 0.0)
 		{
-			fraction = ((fraction <= 5.0) ? 0.0 : 5.0);
+			fraction = ((fraction <= 5.0) ? 0.0 : -5.0);
 		}
 		scaled = whole + fraction / 10.0;
 		return factor * scaled;
@@ -116,7 +116,7 @@ public sealed class MathUtil
 	{
 		if (value != 0.0)
 		{
-			double magnitude = Math.Pow(10.0, Math.Log10(Math.Abs(value)));
+			double magnitude = Math.Pow(10.0, Math.Floor(Math.Log10(Math.Abs(value))));
 			double rounded = Math.Round(value / magnitude, digits - 1);
 			return rounded * magnitude;
 		}
