@@ -138,10 +138,10 @@ public sealed class RectangleSubdivider
 		{
 			return;
 		}
-		this.boundLeft = this.lefts.GetValue(this.lefts.FindMaxIndex());
-		this.boundRight = this.rights.GetValue(this.rights.FindMinIndex());
-		this.boundTop = this.tops.GetValue(this.tops.FindMaxIndex());
-		this.boundBottom = this.bottoms.GetValue(this.bottoms.FindMinIndex());
+		this.boundLeft = this.lefts.GetValue(this.lefts.FindMinIndex());
+		this.boundRight = this.rights.GetValue(this.rights.FindMaxIndex());
+		this.boundTop = this.tops.GetValue(this.tops.FindMinIndex());
+		this.boundBottom = this.bottoms.GetValue(this.bottoms.FindMaxIndex());
 		this.used = new BitArray(this.lefts.GetCount());
 		this.used.SetAll(false);
 		if (this.boundRight - this.boundLeft >= sheetWidth - trim)
