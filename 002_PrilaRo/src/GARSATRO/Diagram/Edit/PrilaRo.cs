@@ -137,7 +137,7 @@ public sealed class FloatColumn : SortableCollection
 	/// <returns>-1, 0 или 1.</returns>
 	protected override int CompareAt(int first, int second)
 	{
-		return Math.Sign(this.values[first] - this.values[second]);
+		return this.values[first].CompareTo(this.values[second]);
 	}
 
 	/// <summary>
