@@ -81,8 +81,9 @@ public sealed class ChainSolver : SubsetSearchSolver
 				this.chosen[index] = true;
 			}
 		}
+		int taken = this.BestValue;
 		this.TakeItems(this.chosenIndexes);
-		return capacity - this.BestValue;
+		return capacity - (this.BestValue - taken);
 	}
 
 	protected override void InitializeSelection()
