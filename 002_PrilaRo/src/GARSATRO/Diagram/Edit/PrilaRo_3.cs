@@ -228,7 +228,7 @@ public class CuttingJob : XmlSerializerBase
 	{
 		WidgetGroup sheet = model.AddItemWithOptions(width + this.GetSawWidth() - this.GetTrimLeft() - this.GetTrimRight(), height + this.GetSawWidth() - this.GetTrimTop() - this.GetTrimBottom(), false, priority, name);
 		int sheetIndex = model.Count() - 1;
-		for (int i = 0; i < this.GetHoles().GetCount() - 1; i++)
+		for (int i = 0; i < this.GetHoles().GetCount(); i++)
 		{
 			SheetPlacement hole = this.GetHoles().GetElement(i);
 			if (hole.GetSheetNumber() == sheetIndex)
