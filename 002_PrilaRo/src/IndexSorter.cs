@@ -129,7 +129,9 @@ public sealed class IndexSorter {
       this.Partition(0, this.order.GetCount() - 1, 0);
       return;
     }
-    this.lastWeight = this.primaryKeys.Get(0);
+    if (this.order.GetCount() == 1) {
+      this.lastWeight = this.primaryKeys.Get(0);
+    }
   }
 
   public void SortSegment(int low, int high, int weight) {
