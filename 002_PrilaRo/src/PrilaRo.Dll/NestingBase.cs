@@ -167,7 +167,11 @@ public abstract class NestingBase {
 		for (int i = 0; i < this.GetParts().GetCount(); i++) {
 			Piece piece = (Piece)((object)this.GetParts().GetItem(i));
 			if ((!piece.CanRotate() && piece.GetWidth() > limit) || (piece.CanRotate() && piece.GetWidth() > limit && piece.GetHeight() > limit)) {
-				int num = int.Parse(piece.GetId()) + 1;
+				int num;
+				if (!int.TryParse(piece.GetId(), out num)) {
+					num = i;
+				}
+				num++;
 				this.errorMessage = string.Format("{0},成品id{1}不能排板", reason, num);
 				return false;
 			}
@@ -351,6 +355,10 @@ public abstract class NestingBase {
 			return false;
 		}
 		this.SelectWidestSheet();
+		if (this.currentSheet == null) {
+			this.errorMessage = "没有原板。";
+			return false;
+		}
 		if (this.GetCheckSheetWidth() && !this.ValidatePieceSizes()) {
 			return false;
 		}
