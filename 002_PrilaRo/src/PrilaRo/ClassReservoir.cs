@@ -342,6 +342,7 @@ public class CapacitatedGroupSet
 		this.itemValues.ReorderByIndexes(this.nextFree);
 		this.assignments.ReorderByIndexes(this.nextFree);
 		this.pendingOrder.SetCount(0);
+		this.linksDirty = true;
 	}
 
 	public void SortGroups()
@@ -363,10 +364,11 @@ public class CapacitatedGroupSet
 		}
 		this.groupLoads.ReorderByIndexes(order);
 		this.groupLimits.ReorderByIndexes(order);
+		this.groupVersions.ReorderByIndexes(order);
 		this.capacityIndex.Clear();
 		for (int i = 0; i < this.groupLoads.GetCount(); i++)
 		{
-			this.capacityIndex.AddWithCount(this.GetStartKey() - this.groupLoads.Get(i), i);
+			this.capacityIndex.AddWithCount(this.groupLimits.Get(i) - this.groupLoads.Get(i), i);
 		}
 		IntVector inverse = new IntVector();
 		inverse.SetCount(order.GetCount());
@@ -682,7 +684,11 @@ public class CapacitatedGroupSet
 		}
 		for (int j = 0; j < this.savedAssignments.GetCount(); j++)
 		{
-			if (this.savedAssignments.Get(j) != -1)
+			if (this.savedAssignments.Get(j) == -2)
+			{
+				this.MarkRemoved(j);
+			}
+			else if (this.savedAssignments.Get(j) != -1)
 			{
 				this.AssignToGroup(j, this.savedAssignments.Get(j));
 			}
