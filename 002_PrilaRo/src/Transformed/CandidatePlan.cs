@@ -98,7 +98,7 @@ namespace PrilaRo
 			{
 				num2 = 1;
 			}
-			for (int j = 0; j < num2 - 1; j++)
+			for (int j = 0; j < num2 && j < this.chains.GetUtilization().GetCount(); j++)
 			{
 				num += this.chains.GetUtilization().GetValue(j);
 			}
