@@ -189,6 +189,16 @@ public sealed class FeetInches : IComparable
 			result.denominator = left.denominator;
 			result.numerator = left.numerator + right.numerator;
 		}
+		else if (left.denominator == 0)
+		{
+			result.denominator = right.denominator;
+			result.numerator = right.numerator;
+		}
+		else if (right.denominator == 0)
+		{
+			result.denominator = left.denominator;
+			result.numerator = left.numerator;
+		}
 		else
 		{
 			result.denominator = left.denominator * right.denominator;
@@ -204,6 +214,16 @@ public sealed class FeetInches : IComparable
 		{
 			result.denominator = left.denominator;
 			result.numerator = left.numerator - right.numerator;
+		}
+		else if (left.denominator == 0)
+		{
+			result.denominator = right.denominator;
+			result.numerator = -right.numerator;
+		}
+		else if (right.denominator == 0)
+		{
+			result.denominator = left.denominator;
+			result.numerator = left.numerator;
 		}
 		else
 		{
@@ -321,7 +341,7 @@ public sealed class FeetInches : IComparable
 		}
 		FeetInches other = (FeetInches)target;
 		int result;
-		if (this == other)
+		if (this == other || this.ToDouble() == other.ToDouble())
 		{
 			result = 0;
 		}
