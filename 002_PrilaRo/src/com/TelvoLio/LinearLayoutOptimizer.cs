@@ -143,9 +143,11 @@ public sealed class LinearLayoutOptimizer : ConstraintModel
             }
         }
         solver.Solve();
-        if (this.offset > 0 && solver.GetCapacity() - solver.GetBestValue() < this.offset)
+        int rest = solver.GetCapacity() - solver.GetBestValue();
+        if (this.offset > 0 && rest > 0 && rest < this.offset)
         {
             solver.SetCapacity(this.group - this.offset);
+            solver.Solve();
         }
         IntVector selectedIds = new IntVector();
         for (int k = 0; k < solver.GetItemCount(); k++)
