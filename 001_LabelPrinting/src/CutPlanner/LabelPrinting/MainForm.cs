@@ -130,18 +130,18 @@ namespace LabelPrinting
 			this.AppendColored(Color.Black, this.ReportText);
 			if (this.QuantityLabel.Text != "" && this.SaveDetailsCheckBox.Checked)
 			{
-				string text6 = string.Join(Resources2.StringTable.S4wXiBrYAx(37438), this.ReportFields);
+				string text6 = string.Join(Resources2.StringTable.S4wXiBrYAx(37438), Array.ConvertAll(this.ReportFields, EscapeSqlText));
 				StringBuilder stringBuilder = new StringBuilder();
 				StringBuilder stringBuilder2 = new StringBuilder();
 				for (int m = 0; m < this.PrimaryRows.Count; m++)
 				{
-					string row = string.Join(Resources2.StringTable.S4wXiBrYAx(37444), (IEnumerable<string>)this.PrimaryRows[m]);
+					string row = string.Join(Resources2.StringTable.S4wXiBrYAx(37444), this.PrimaryRows[m].ConvertAll(EscapeSqlText));
 					stringBuilder.Append(row);
 					stringBuilder.Append(Resources2.StringTable.S4wXiBrYAx(37450));
 				}
 				for (int n = 0; n < this.SecondaryRows.Count; n++)
 				{
-					string row2 = string.Join(Resources2.StringTable.S4wXiBrYAx(37456), (IEnumerable<string>)this.SecondaryRows[n]);
+					string row2 = string.Join(Resources2.StringTable.S4wXiBrYAx(37456), this.SecondaryRows[n].ConvertAll(EscapeSqlText));
 					stringBuilder2.Append(row2);
 					stringBuilder2.Append(Resources2.StringTable.S4wXiBrYAx(37462));
 				}
