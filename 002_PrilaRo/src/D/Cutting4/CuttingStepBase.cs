@@ -102,7 +102,12 @@ public class CuttingStepBase : GuillotineSheetLayout
 			}
 			if (!fits)
 			{
-				int number = int.Parse(piece.GetId()) + 1;
+				int number;
+				if (!int.TryParse(piece.GetId(), out number))
+				{
+					number = i;
+				}
+				number++;
 				errorMessage = string.Format("成品序号{0}尺寸超过了原板大小", number.ToString());
 				return false;
 			}
