@@ -110,7 +110,7 @@ public sealed class DoubleArray : SortableCollection
 
 	protected override int CompareAt(int first, int second)
 	{
-		return Math.Sign(this.Values[first] - this.Values[second]);
+		return this.Values[first].CompareTo(this.Values[second]);
 	}
 
 	protected override void MoveRange(int from, int to, int length)

@@ -47,7 +47,7 @@ public sealed class PointCollection : SortableCollection
 
 	protected override int CompareAt(int first, int second)
 	{
-		return Math.Sign(this.GetSortKey(this.points[first]) - this.GetSortKey(this.points[second]));
+		return this.GetSortKey(this.points[first]).CompareTo(this.GetSortKey(this.points[second]));
 	}
 
 	protected override void MoveRange(int from, int to, int count)
