@@ -115,11 +115,14 @@ namespace LabelPrinting.Tests
         [InlineData("ModeRadioButton1", 2)]   // cut to the same: the worker's strip layouts, repeated
         [InlineData("ModeRadioButton2", 1)]   // guillotine: the cut engine
         [InlineData("ModeRadioButton3", 1)]   // linear: StockCutter's patterns
-        public void RunFillsTheResultGridsWithAValidLayoutSavesItWithTheOrderAndDrawsIt(string mode, int sheets)
+        [InlineData("ModeRadioButton2", 1, "1000.5 800.5 3")]   // a sheet size with decimals
+        public void RunFillsTheResultGridsWithAValidLayoutSavesItWithTheOrderAndDrawsIt(string mode, int sheets, string sheet = "1000 800 3")
         {
             int order = Database.InsertAndGetId("INSERT INTO OrderList (OrderName) VALUES ('A1')");
             this.Get<ToolStripLabel>("QuantityLabel").Text = order.ToString();   // as choosing the order does
-            this.Enter(new[] { "500 400 2", "300 300 3" }, new[] { "1000 800 3" });
+            this.Enter(new[] { "500 400 2", "300 300 3" }, new[] { sheet });
+            this.Get<FlexCell.Grid>("InfoGrid").Cell(1, 1).Text = "N'1";   // a sheet name with a quote
+            this.Get<FlexCell.Grid>("InfoGrid").Cell(1, 8).Text = "50";   // the sheet's price
             this.Run(mode);
 
             Assert.DoesNotContain(this.dialogs.Seen, s => s.Contains("Exception") && !s.Contains("Setup Files"));
@@ -141,6 +144,7 @@ namespace LabelPrinting.Tests
             Assert.Matches("用板" + sheets + "张.*零件面积0.670?㎡", layouts.Cell(layouts.Rows - 1, 1).Text);
             if (mode == "ModeRadioButton2")
             {
+                Assert.Equal(40, double.Parse(this.Get<Label>("ExtendedTotalLabel").Text), 0);   // 0.8㎡ at 50
                 // every part of each sheet layout inside the sheet, none overlapping another
                 foreach (VelvoLix.PartLayout layout in this.Get<VelvoLix.LayoutList>("layoutList").fLayouts)
                 {
@@ -154,6 +158,7 @@ namespace LabelPrinting.Tests
             if (mode != "ModeRadioButton3")
             {
                 Assert.Contains("1000", (string)Database.GetScalar("SELECT SheetRows FROM OrderList WHERE ID = " + order));
+                Assert.Contains("N'1", (string)Database.GetScalar("SELECT SheetRows FROM OrderList WHERE ID = " + order));
             }
 
             // the first page of the first part's layouts is drawn, and drawn again when the panel repaints
