@@ -11,7 +11,7 @@ using Xunit;
 
 namespace LabelPrinting.Tests
 {
-    // The main window's order jobs (issue 11) through its own handlers and wired controls, behind the licence check:
+    // The main window's order jobs through its own handlers and wired controls, behind the licence check:
     // orders with their parts, plan and offcuts, the parts list, the sheet catalogues, the settings reload, the Excel import.
     public class OrderJobTests : IDisposable
     {

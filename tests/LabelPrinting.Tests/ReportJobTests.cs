@@ -11,7 +11,7 @@ using ZXing;
 
 namespace LabelPrinting.Tests
 {
-    // The main window's output jobs (issue 13) through its own handlers: cutting reports and their export, labels, the
+    // The main window's output jobs through its own handlers: cutting reports and their export, labels, the
     // cutting history, saved layouts, help and about. Behind the licence checks (MainForm constructed directly, the cut
     // engine built behind its access-code check, as the engine's constructor builds it).
     public class ReportJobTests : IDisposable
