@@ -34,7 +34,7 @@ namespace LabelPrinting
 		{
 			if (this.sourceGrid.ExportToExcel("", false, false))
 			{
-				MessageBox.Show(global::Resources2.StringTable.S4wXiBrYAx(39964), global::Resources2.StringTable.S4wXiBrYAx(39978), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				MessageBox.Show(global::Resources2.StringTable.GetString(39964), global::Resources2.StringTable.GetString(39978), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
 		}
 
@@ -56,7 +56,7 @@ namespace LabelPrinting
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnRecordRowSelected(object sender, DataGridViewCellEventArgs e)
 		{
-			this.TitlePrefixLabel.Text = this.ResultsDataGrid.Rows[ResultsDataGrid.CurrentCell.RowIndex].Cells[1].Value + global::Resources2.StringTable.S4wXiBrYAx(39986);
+			this.TitlePrefixLabel.Text = this.ResultsDataGrid.Rows[ResultsDataGrid.CurrentCell.RowIndex].Cells[1].Value + global::Resources2.StringTable.GetString(39986);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -70,24 +70,24 @@ namespace LabelPrinting
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void GenerateLabels(object sender, EventArgs e)
 		{
-			if (this.configValues[6] == global::Resources2.StringTable.S4wXiBrYAx(39992))
+			if (this.configValues[6] == global::Resources2.StringTable.GetString(39992))
 			{
-				MessageBox.Show(global::Resources2.StringTable.S4wXiBrYAx(40006), global::Resources2.StringTable.S4wXiBrYAx(40030), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				MessageBox.Show(global::Resources2.StringTable.GetString(40006), global::Resources2.StringTable.GetString(40030), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
 			else if (this.ExportComboBox.SelectedItem != null && this.ExportComboBox.SelectedItem.ToString() != "")
 			{
 				if (this.ResultsDataGrid.SelectedRows.Count <= 0)
 				{
-					MessageBox.Show(global::Resources2.StringTable.S4wXiBrYAx(40042), global::Resources2.StringTable.S4wXiBrYAx(40064));
+					MessageBox.Show(global::Resources2.StringTable.GetString(40042), global::Resources2.StringTable.GetString(40064));
 				}
 				else
 				{
 					try
 					{
 						progressBar.Maximum = 100;
-						string text = Application.StartupPath + global::Resources2.StringTable.S4wXiBrYAx(40076) + ExportComboBox.SelectedItem.ToString();
+						string text = Application.StartupPath + global::Resources2.StringTable.GetString(40076) + ExportComboBox.SelectedItem.ToString();
 						outputGrid.OpenFile(text);
-						string fileName = text + global::Resources2.StringTable.S4wXiBrYAx(40100);
+						string fileName = text + global::Resources2.StringTable.GetString(40100);
 						LabelConfig labelConfig = new LabelConfig();
 						if (labelConfig.LoadFromXml(fileName))
 						{
@@ -95,23 +95,23 @@ namespace LabelPrinting
 							labelRows = int.Parse(labelConfig.LabRows);
 							columnsPerPage = int.Parse(labelConfig.LabColumn);
 							DataTable dataTable = new DataTable();
-							dataTable.Columns.Add(global::Resources2.StringTable.S4wXiBrYAx(40106));
-							dataTable.Columns.Add(global::Resources2.StringTable.S4wXiBrYAx(40118));
+							dataTable.Columns.Add(global::Resources2.StringTable.GetString(40106));
+							dataTable.Columns.Add(global::Resources2.StringTable.GetString(40118));
 							DataRow dataRow = dataTable.NewRow();
-							dataRow[global::Resources2.StringTable.S4wXiBrYAx(40132)] = global::Resources2.StringTable.S4wXiBrYAx(40144);
-							dataRow[global::Resources2.StringTable.S4wXiBrYAx(40156)] = this.ResultsDataGrid.CurrentRow.Cells[global::Resources2.StringTable.S4wXiBrYAx(40170)].Value.ToString();
+							dataRow[global::Resources2.StringTable.GetString(40132)] = global::Resources2.StringTable.GetString(40144);
+							dataRow[global::Resources2.StringTable.GetString(40156)] = this.ResultsDataGrid.CurrentRow.Cells[global::Resources2.StringTable.GetString(40170)].Value.ToString();
 							dataTable.Rows.Add(dataRow);
 							DataRow dataRow2 = dataTable.NewRow();
-							dataRow2[global::Resources2.StringTable.S4wXiBrYAx(40190)] = global::Resources2.StringTable.S4wXiBrYAx(40202);
-							dataRow2[global::Resources2.StringTable.S4wXiBrYAx(40214)] = this.ResultsDataGrid.CurrentRow.Cells[global::Resources2.StringTable.S4wXiBrYAx(40228)].Value.ToString();
+							dataRow2[global::Resources2.StringTable.GetString(40190)] = global::Resources2.StringTable.GetString(40202);
+							dataRow2[global::Resources2.StringTable.GetString(40214)] = this.ResultsDataGrid.CurrentRow.Cells[global::Resources2.StringTable.GetString(40228)].Value.ToString();
 							dataTable.Rows.Add(dataRow2);
 							DataRow dataRow3 = dataTable.NewRow();
-							dataRow3[global::Resources2.StringTable.S4wXiBrYAx(40246)] = global::Resources2.StringTable.S4wXiBrYAx(40258);
-							dataRow3[global::Resources2.StringTable.S4wXiBrYAx(40266)] = this.ResultsDataGrid.CurrentRow.Cells[global::Resources2.StringTable.S4wXiBrYAx(40280)].Value.ToString();
+							dataRow3[global::Resources2.StringTable.GetString(40246)] = global::Resources2.StringTable.GetString(40258);
+							dataRow3[global::Resources2.StringTable.GetString(40266)] = this.ResultsDataGrid.CurrentRow.Cells[global::Resources2.StringTable.GetString(40280)].Value.ToString();
 							dataTable.Rows.Add(dataRow3);
 							DataRow dataRow4 = dataTable.NewRow();
-							dataRow4[global::Resources2.StringTable.S4wXiBrYAx(40298)] = global::Resources2.StringTable.S4wXiBrYAx(40310);
-							dataRow4[global::Resources2.StringTable.S4wXiBrYAx(40322)] = this.titleTextBox.Text.ToString();
+							dataRow4[global::Resources2.StringTable.GetString(40298)] = global::Resources2.StringTable.GetString(40310);
+							dataRow4[global::Resources2.StringTable.GetString(40322)] = this.titleTextBox.Text.ToString();
 							dataTable.Rows.Add(dataRow4);
 							DataRow dataRow5 = dataTable.NewRow();
 							string text2 = "";
@@ -123,15 +123,15 @@ namespace LabelPrinting
 									break;
 								}
 							}
-							dataRow5[global::Resources2.StringTable.S4wXiBrYAx(40336)] = global::Resources2.StringTable.S4wXiBrYAx(40348);
-							dataRow5[global::Resources2.StringTable.S4wXiBrYAx(40360)] = text2;
+							dataRow5[global::Resources2.StringTable.GetString(40336)] = global::Resources2.StringTable.GetString(40348);
+							dataRow5[global::Resources2.StringTable.GetString(40360)] = text2;
 							dataTable.Rows.Add(dataRow5);
 							DataTable dataTable2 = new DataTable();
-							dataTable2.Columns.Add(global::Resources2.StringTable.S4wXiBrYAx(40374));
-							dataTable2.Columns.Add(global::Resources2.StringTable.S4wXiBrYAx(40380));
-							dataTable2.Columns.Add(global::Resources2.StringTable.S4wXiBrYAx(40386));
-							dataTable2.Columns.Add(global::Resources2.StringTable.S4wXiBrYAx(40398));
-							dataTable2.Columns.Add(global::Resources2.StringTable.S4wXiBrYAx(40408));
+							dataTable2.Columns.Add(global::Resources2.StringTable.GetString(40374));
+							dataTable2.Columns.Add(global::Resources2.StringTable.GetString(40380));
+							dataTable2.Columns.Add(global::Resources2.StringTable.GetString(40386));
+							dataTable2.Columns.Add(global::Resources2.StringTable.GetString(40398));
+							dataTable2.Columns.Add(global::Resources2.StringTable.GetString(40408));
 							string value = "";
 							string value2 = "";
 							int num = 0;
@@ -147,14 +147,14 @@ namespace LabelPrinting
 								while (num4 < sourceGrid.Rows)
 								{
 									for (i = 1;
-										i <= int.Parse(!(sourceGrid.Cell(num4, 3).Text == "") ? sourceGrid.Cell(num4, 3).Text : global::Resources2.StringTable.S4wXiBrYAx(40436)); i++)
+										i <= int.Parse(!(sourceGrid.Cell(num4, 3).Text == "") ? sourceGrid.Cell(num4, 3).Text : global::Resources2.StringTable.GetString(40436)); i++)
 									{
 										dataRow6 = dataTable2.NewRow();
 										dataRow6[0] = sourceGrid.Cell(num4, 1).Text;
 										dataRow6[1] = sourceGrid.Cell(num4, 2).Text;
 										dataRow6[2] = sourceGrid.Cell(num4, 4).Text;
-										dataRow6[3] = global::Resources2.StringTable.S4wXiBrYAx(40422) + num4;
-										dataRow6[4] = i + global::Resources2.StringTable.S4wXiBrYAx(40430) +	
+										dataRow6[3] = global::Resources2.StringTable.GetString(40422) + num4;
+										dataRow6[4] = i + global::Resources2.StringTable.GetString(40430) +	
 											sourceGrid.Cell(num4, 3).Text;
 										dataTable2.Rows.Add(dataRow6);
 										num++;
@@ -170,7 +170,7 @@ namespace LabelPrinting
 									if (ReportMode == 0)
 									{
 										Candidate candidate = (Candidate)groupList[num4 - 1];
-										value = global::Resources2.StringTable.S4wXiBrYAx(40442) + num4;
+										value = global::Resources2.StringTable.GetString(40442) + num4;
 										int count = candidate.GetElements().Count;
 										for (i = 0; i < count; i++)
 										{
@@ -185,7 +185,7 @@ namespace LabelPrinting
 											for (num6 = 1; num6 <= num5; num6++)
 											{
 												dictionary[element.GetId()] = dictionary[element.GetId()] + 1;
-												value2 = global::Resources2.StringTable.S4wXiBrYAx(40448) + dictionary[element.GetId()] + global::Resources2.StringTable.S4wXiBrYAx(40454) + consumable.GetConsumed() + global::Resources2.StringTable.S4wXiBrYAx(40460);
+												value2 = global::Resources2.StringTable.GetString(40448) + dictionary[element.GetId()] + global::Resources2.StringTable.GetString(40454) + consumable.GetConsumed() + global::Resources2.StringTable.GetString(40460);
 												dataRow6 = dataTable2.NewRow();
 												dataRow6[0] = element.GetWidth();
 												dataRow6[1] = element.GetLength();
@@ -208,7 +208,7 @@ namespace LabelPrinting
 										string[] array = sourceGrid2.Cell(num4, 1).Text.Split('×');
 										layoutList.CurrentLayout = num4 - 1;
 										Dictionary<int, int> dictionary3 = PageItemIndex[num4 - 1];
-										value = global::Resources2.StringTable.S4wXiBrYAx(40466) + num4;
+										value = global::Resources2.StringTable.GetString(40466) + num4;
 										foreach (KeyValuePair<int, int> item in dictionary3)
 										{
 											if (!dictionary.ContainsKey(item.Key + 1))
@@ -218,7 +218,7 @@ namespace LabelPrinting
 											for (num5 = 1; num5 <= item.Value * int.Parse(array[2]); num5++)
 											{
 												dictionary[item.Key + 1] = dictionary[item.Key + 1] + 1;
-												value2 = global::Resources2.StringTable.S4wXiBrYAx(40472) + dictionary[item.Key + 1] + global::Resources2.StringTable.S4wXiBrYAx(40478) + ItemRows[item.Key][4] + global::Resources2.StringTable.S4wXiBrYAx(40484);
+												value2 = global::Resources2.StringTable.GetString(40472) + dictionary[item.Key + 1] + global::Resources2.StringTable.GetString(40478) + ItemRows[item.Key][4] + global::Resources2.StringTable.GetString(40484);
 												dataRow6 = dataTable2.NewRow();
 												dataRow6[0] = ItemRows[item.Key][1];
 												dataRow6[1] = ItemRows[item.Key][0];
@@ -232,7 +232,7 @@ namespace LabelPrinting
 										}
 										continue;
 									}
-									value = global::Resources2.StringTable.S4wXiBrYAx(40490) + num4;
+									value = global::Resources2.StringTable.GetString(40490) + num4;
 									List<int> list = RowMembers[num4 - 1];
 									string[] array2 = sourceGrid2.Cell(num4, 3).Text.Split(' ');
 									for (int j = 0; j < list.Count; j++)
@@ -245,9 +245,9 @@ namespace LabelPrinting
 										for (num5 = 1; num5 <= int.Parse(array3[2]); num5++)
 										{
 											dictionary[list[j]] = dictionary[list[j]] + 1;
-											value2 = global::Resources2.StringTable.S4wXiBrYAx(40496) + dictionary[list[j]] +
-											         global::Resources2.StringTable.S4wXiBrYAx(40502) + ItemRows[list[j] - 1][2] +
-											         global::Resources2.StringTable.S4wXiBrYAx(40508);
+											value2 = global::Resources2.StringTable.GetString(40496) + dictionary[list[j]] +
+											         global::Resources2.StringTable.GetString(40502) + ItemRows[list[j] - 1][2] +
+											         global::Resources2.StringTable.GetString(40508);
 											dataRow6 = dataTable2.NewRow();
 											dataRow6[0] = array3[1];
 											dataRow6[1] = array3[0];
@@ -305,8 +305,8 @@ namespace LabelPrinting
 							EmbedQrCodes();
 						}
 						else
-							MessageBox.Show(global::Resources2.StringTable.S4wXiBrYAx(40514) + fileName,
-								global::Resources2.StringTable.S4wXiBrYAx(40528));
+							MessageBox.Show(global::Resources2.StringTable.GetString(40514) + fileName,
+								global::Resources2.StringTable.GetString(40528));
 					}
 					catch (Exception ex)
 					{
@@ -332,7 +332,7 @@ namespace LabelPrinting
 						if (outputGrid.Cell(k, j).Text != null)
 						{
 							string text3 = outputGrid.Cell(k, j).Text;
-							string text4 = text3.Replace(global::Resources2.StringTable.S4wXiBrYAx(40540) + text + global::Resources2.StringTable.S4wXiBrYAx(40546),
+							string text4 = text3.Replace(global::Resources2.StringTable.GetString(40540) + text + global::Resources2.StringTable.GetString(40546),
 								text2 ?? "");
 							outputGrid.Cell(k, j).Text = text4;
 						}
@@ -383,7 +383,7 @@ namespace LabelPrinting
 							{
 								string text = outputGrid.Cell(k, l).Text;
 								string text2 = "";
-								text2 = text2 + text.Replace(global::Resources2.StringTable.S4wXiBrYAx(40552) + columnName + global::Resources2.StringTable.S4wXiBrYAx(40558),
+								text2 = text2 + text.Replace(global::Resources2.StringTable.GetString(40552) + columnName + global::Resources2.StringTable.GetString(40558),
 									value ?? "");
 								outputGrid.Cell(k, l).Text = text2;
 							}
@@ -408,15 +408,15 @@ namespace LabelPrinting
 						if (text.Length > 5)
 						{
 							string strA = text.Substring(0, 5);
-							if (strA == global::Resources2.StringTable.S4wXiBrYAx(40564))
+							if (strA == global::Resources2.StringTable.GetString(40564))
 							{
 								string text2 = text.Substring(5);
 								MemoryStream memoryStream = new MemoryStream();
 								WriteQrCodePng(text2, memoryStream);
 								System.Drawing.Image image = System.Drawing.Image.FromStream(memoryStream);
 								outputGrid.Images.Add(image,
-									global::Resources2.StringTable.S4wXiBrYAx(40578) + i + global::Resources2.StringTable.S4wXiBrYAx(40584) + j + global::Resources2.StringTable.S4wXiBrYAx(40590));
-								outputGrid.Cell(j, i).SetImage(global::Resources2.StringTable.S4wXiBrYAx(40596) + i + global::Resources2.StringTable.S4wXiBrYAx(40602) + j + global::Resources2.StringTable.S4wXiBrYAx(40608));
+									global::Resources2.StringTable.GetString(40578) + i + global::Resources2.StringTable.GetString(40584) + j + global::Resources2.StringTable.GetString(40590));
+								outputGrid.Cell(j, i).SetImage(global::Resources2.StringTable.GetString(40596) + i + global::Resources2.StringTable.GetString(40602) + j + global::Resources2.StringTable.GetString(40608));
 							}
 						}
 					}
@@ -451,7 +451,7 @@ namespace LabelPrinting
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void BlockCopyShortcut(object sender, KeyEventArgs e)
 		{
-			if (configValues[6] == global::Resources2.StringTable.S4wXiBrYAx(40614) && e.Control && e.KeyCode == Keys.C)
+			if (configValues[6] == global::Resources2.StringTable.GetString(40614) && e.Control && e.KeyCode == Keys.C)
 			{
 				e.Handled = true;
 			}
@@ -465,8 +465,8 @@ namespace LabelPrinting
 				if (sourceGrid.Cell(i, 3).Text != "")
 				{
 					sourceGrid.Cell(i, 10).Text = !this.ExportCheckBox3.Checked
-						? global::Resources2.StringTable.S4wXiBrYAx(40628)
-						: global::Resources2.StringTable.S4wXiBrYAx(40634);
+						? global::Resources2.StringTable.GetString(40628)
+						: global::Resources2.StringTable.GetString(40634);
 				}
 			}
 		}

@@ -74,7 +74,7 @@ namespace App.Labels
 			try
 			{
 				document.Load(path);
-				XmlNodeList nodes = document.GetElementsByTagName(Resources2.StringTable.S4wXiBrYAx(45714));
+				XmlNodeList nodes = document.GetElementsByTagName(Resources2.StringTable.GetString(45714));
 				nodes.ToString();
 				foreach (XmlNode xmlNode in nodes)
 				{
@@ -82,23 +82,23 @@ namespace App.Labels
 					XmlNodeList XmlChildNodes = xmlElement.ChildNodes;
 					foreach (XmlNode XmlChildNode in XmlChildNodes)
 					{
-						if (XmlChildNode.Name == Resources2.StringTable.S4wXiBrYAx(45730))
+						if (XmlChildNode.Name == Resources2.StringTable.GetString(45730))
 						{
 							this.rowLabNum = XmlChildNode.InnerText;
 						}
-						if (XmlChildNode.Name == Resources2.StringTable.S4wXiBrYAx(45752))
+						if (XmlChildNode.Name == Resources2.StringTable.GetString(45752))
 						{
 							this.labRows = XmlChildNode.InnerText;
 						}
-						if (XmlChildNode.Name == Resources2.StringTable.S4wXiBrYAx(45770))
+						if (XmlChildNode.Name == Resources2.StringTable.GetString(45770))
 						{
 							this.labColumn = XmlChildNode.InnerText;
 						}
-						if (XmlChildNode.Name == Resources2.StringTable.S4wXiBrYAx(45792))
+						if (XmlChildNode.Name == Resources2.StringTable.GetString(45792))
 						{
 							this.generalLab = XmlChildNode.InnerText;
 						}
-						if (XmlChildNode.Name == Resources2.StringTable.S4wXiBrYAx(45816))
+						if (XmlChildNode.Name == Resources2.StringTable.GetString(45816))
 						{
 							this.labContent = XmlChildNode.InnerText;
 						}

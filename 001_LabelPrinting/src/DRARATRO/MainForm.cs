@@ -55,20 +55,20 @@ namespace LabelPrinting
                     xsflPlateHeight = sumheight;
                 }
                 
-				sourceGrid2.Cell(i+1,1).Text=plate.GetTotal().GetWidth()+Resources2.StringTable.S4wXiBrYAx(38640)+plate.GetTotal().GetHeight()+Resources2.StringTable.S4wXiBrYAx(38646)+plate.Rank();
-				sourceGrid2.Cell(i+1,2).Text=plate.Residual().ToString(Resources2.StringTable.S4wXiBrYAx(38652));
+				sourceGrid2.Cell(i+1,1).Text=plate.GetTotal().GetWidth()+Resources2.StringTable.GetString(38640)+plate.GetTotal().GetHeight()+Resources2.StringTable.GetString(38646)+plate.Rank();
+				sourceGrid2.Cell(i+1,2).Text=plate.Residual().ToString(Resources2.StringTable.GetString(38652));
 				for (int j = 0; j < plate.GetElements().Count; j++) 
 				{
 					Combat.Item box=(Combat.Item)plate.GetElements()[j];
-                    sourceGrid2.Cell(i + 1, 3).Text = sourceGrid2.Cell(i + 1, 3).Text + box.ToDisplayString() + Resources2.StringTable.S4wXiBrYAx(38660);
-                    SplitGrid.Cell(box.GetId(), 4).Text = SplitGrid.Cell(box.GetId(), 4).Text + (i + 1).ToString() + Resources2.StringTable.S4wXiBrYAx(38666) + (box.GetCategory() * plate.Rank()).ToString() + Resources2.StringTable.S4wXiBrYAx(38674);
+                    sourceGrid2.Cell(i + 1, 3).Text = sourceGrid2.Cell(i + 1, 3).Text + box.ToDisplayString() + Resources2.StringTable.GetString(38660);
+                    SplitGrid.Cell(box.GetId(), 4).Text = SplitGrid.Cell(box.GetId(), 4).Text + (i + 1).ToString() + Resources2.StringTable.GetString(38666) + (box.GetCategory() * plate.Rank()).ToString() + Resources2.StringTable.GetString(38674);
                 }
                 if (!Convert.ToBoolean(configValues[6]))
                 {
                     
                     if (i % 2 == 1)
                     {
-                        sourceGrid2.Cell(i + 1, 3).Text = Resources2.StringTable.S4wXiBrYAx(38680);
+                        sourceGrid2.Cell(i + 1, 3).Text = Resources2.StringTable.GetString(38680);
                     }
                 }
 				for (int j = 0; j < plate.GetSegments().Count; j++) 
@@ -81,8 +81,8 @@ namespace LabelPrinting
                             ResultGrid.Rows++;
                         }
 					    
-						ResultGrid.Cell(part,1).Text=rect.GetWidth().ToString(Resources2.StringTable.S4wXiBrYAx(38690));
-						ResultGrid.Cell(part,2).Text=rect.GetHeight().ToString(Resources2.StringTable.S4wXiBrYAx(38698));
+						ResultGrid.Cell(part,1).Text=rect.GetWidth().ToString(Resources2.StringTable.GetString(38690));
+						ResultGrid.Cell(part,2).Text=rect.GetHeight().ToString(Resources2.StringTable.GetString(38698));
 						ResultGrid.Cell(part,3).Text=plate.Rank().ToString();
 						part++;
 					}
@@ -97,13 +97,13 @@ namespace LabelPrinting
 				ResultGrid.Range(1,1,ResultGrid.Rows-1,3).Sort(1,SortTypeEnum.Numeric,SortEnum.Descending);
 			}
 			
-			UtilizationLabel.Text = (partArea / sumPlateArea).ToString(Resources2.StringTable.S4wXiBrYAx(38706));
-			PartsLabel6.Text = ((partArea - xsflRebateHeight) / (sumPlateArea - xsflPlateHeight)).ToString(Resources2.StringTable.S4wXiBrYAx(38714));
+			UtilizationLabel.Text = (partArea / sumPlateArea).ToString(Resources2.StringTable.GetString(38706));
+			PartsLabel6.Text = ((partArea - xsflRebateHeight) / (sumPlateArea - xsflPlateHeight)).ToString(Resources2.StringTable.GetString(38714));
 			FirstValueLabel.Text=partCount.ToString();
-			FirstHeaderLabel.Text=partArea.ToString(Resources2.StringTable.S4wXiBrYAx(38722));
-			CostTotalLabel.Text=sumPlateArea.ToString(Resources2.StringTable.S4wXiBrYAx(38730));
-			ExtendedTotalLabel.Text=Resources2.StringTable.S4wXiBrYAx(38738);
-            summaryLabel.Text = sheetCount + Resources2.StringTable.S4wXiBrYAx(38744) + groupList.Count;
+			FirstHeaderLabel.Text=partArea.ToString(Resources2.StringTable.GetString(38722));
+			CostTotalLabel.Text=sumPlateArea.ToString(Resources2.StringTable.GetString(38730));
+			ExtendedTotalLabel.Text=Resources2.StringTable.GetString(38738);
+            summaryLabel.Text = sheetCount + Resources2.StringTable.GetString(38744) + groupList.Count;
 						
 			ReportFields[10]=UtilizationLabel.Text;
 			ReportFields[11]=PartsLabel6.Text;
@@ -112,42 +112,42 @@ namespace LabelPrinting
 			ReportFields[14]=CostTotalLabel.Text;
 			ReportFields[15]=ExtendedTotalLabel.Text;
 			ReportFields[16]=summaryLabel.Text;
-            ReportFields[17] = Resources2.StringTable.S4wXiBrYAx(38750);
+            ReportFields[17] = Resources2.StringTable.GetString(38750);
 			sourceGrid2.Range(sourceGrid2.Rows-1,1,sourceGrid2.Rows-1,3).Merge();
-            sourceGrid2.Cell(sourceGrid2.Rows - 1, 1).Text = string.Format(Resources2.StringTable.S4wXiBrYAx(38756), groupList.Count, sheetCount, CostTotalLabel.Text, FirstHeaderLabel.Text, UtilizationLabel.Text);
+            sourceGrid2.Cell(sourceGrid2.Rows - 1, 1).Text = string.Format(Resources2.StringTable.GetString(38756), groupList.Count, sheetCount, CostTotalLabel.Text, FirstHeaderLabel.Text, UtilizationLabel.Text);
 						
 			sourceGrid2.Range(1,3,sourceGrid2.Rows-1,3).WrapText=true;
 			sourceGrid2.Cell(sourceGrid2.Rows-1,1).WrapText=true;
 			
-			string s=TitlePrefixLabel.Text+QuantityLabel.Text+Resources2.StringTable.S4wXiBrYAx(38848)+DateTime.Now.ToLongTimeString().ToString();
+			string s=TitlePrefixLabel.Text+QuantityLabel.Text+Resources2.StringTable.GetString(38848)+DateTime.Now.ToLongTimeString().ToString();
 
 
 
-            string s2 = Resources2.StringTable.S4wXiBrYAx(38854) + FirstValueLabel.Text + Resources2.StringTable.S4wXiBrYAx(38868) 
-                + FirstHeaderLabel.Text + Resources2.StringTable.S4wXiBrYAx(38886) + sheetCount + Resources2.StringTable.S4wXiBrYAx(38904) + CostTotalLabel.Text + Resources2.StringTable.S4wXiBrYAx(38922);
+            string s2 = Resources2.StringTable.GetString(38854) + FirstValueLabel.Text + Resources2.StringTable.GetString(38868) 
+                + FirstHeaderLabel.Text + Resources2.StringTable.GetString(38886) + sheetCount + Resources2.StringTable.GetString(38904) + CostTotalLabel.Text + Resources2.StringTable.GetString(38922);
 			if(logBox.TextLength>0)
 			{
-                AppendColored(Color.Red, Resources2.StringTable.S4wXiBrYAx(38940));
+                AppendColored(Color.Red, Resources2.StringTable.GetString(38940));
 			}
 			AppendColored(Color.Blue,s);
-            AppendColored(Color.Red, Resources2.StringTable.S4wXiBrYAx(39030));
+            AppendColored(Color.Red, Resources2.StringTable.GetString(39030));
 			AppendColored(Color.Black,s2);
 			logBox.SelectionColor = Color.Blue;
-            logBox.AppendText(UtilizationLabel.Text + Resources2.StringTable.S4wXiBrYAx(39042) + groupList.Count);
+            logBox.AppendText(UtilizationLabel.Text + Resources2.StringTable.GetString(39042) + groupList.Count);
             AppendColored(Color.Black, ReportText);
 			
 		}
 
 		private void AppendColored(Color foreColor, string text) 
 		{
-			logBox.AppendText(Resources2.StringTable.S4wXiBrYAx(39056));
+			logBox.AppendText(Resources2.StringTable.GetString(39056));
 			logBox.SelectionColor = foreColor;
 			logBox.AppendText (text);
 		}
 
 		private void OpenHelpFile(object sender, EventArgs e) 
 		{
-            string sPDFFile = Application.StartupPath + Resources2.StringTable.S4wXiBrYAx(39062);
+            string sPDFFile = Application.StartupPath + Resources2.StringTable.GetString(39062);
 			try
 			{
                 System.Environment.GetFolderPath(Environment.SpecialFolder.System);
@@ -161,7 +161,7 @@ namespace LabelPrinting
 			catch(Exception)
 			{
 				//文件不存在
-                MessageBox.Show(Resources2.StringTable.S4wXiBrYAx(39102), Resources2.StringTable.S4wXiBrYAx(39152));
+                MessageBox.Show(Resources2.StringTable.GetString(39102), Resources2.StringTable.GetString(39152));
 			}
 			
 		}
@@ -202,7 +202,7 @@ namespace LabelPrinting
 
 		private void HandleSaveRemnantsClick(object sender, EventArgs e) 
 		{
-            if (MessageBox.Show(Resources2.StringTable.S4wXiBrYAx(39164), Resources2.StringTable.S4wXiBrYAx(39202), MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK)
+            if (MessageBox.Show(Resources2.StringTable.GetString(39164), Resources2.StringTable.GetString(39202), MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK)
                 return;
 			
 			if(ResultGrid.Rows<2)
@@ -217,13 +217,13 @@ namespace LabelPrinting
 				{
 					break;
 				}
-				string sql = string.Format(Resources2.StringTable.S4wXiBrYAx(39214), (InfoGrid.Cell(1, 1).Text ?? "").Replace("'", "''"), float.Parse(ResultGrid.Cell(i, 1).Text), float.Parse(ResultGrid.Cell(i, 2).Text), int.Parse(ResultGrid.Cell(i, 3).Text));
+				string sql = string.Format(Resources2.StringTable.GetString(39214), (InfoGrid.Cell(1, 1).Text ?? "").Replace("'", "''"), float.Parse(ResultGrid.Cell(i, 1).Text), float.Parse(ResultGrid.Cell(i, 2).Text), int.Parse(ResultGrid.Cell(i, 3).Text));
 				savedCount += Database.ExecuteUpdate(sql);
 			}
 
             if(savedCount > 0)
             {
-                MessageBox.Show(string.Format(Resources2.StringTable.S4wXiBrYAx(39372), TitlePrefixLabel.Text.Substring(0, TitlePrefixLabel.Text.Length - 1), savedCount), Resources2.StringTable.S4wXiBrYAx(39420), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                MessageBox.Show(string.Format(Resources2.StringTable.GetString(39372), TitlePrefixLabel.Text.Substring(0, TitlePrefixLabel.Text.Length - 1), savedCount), Resources2.StringTable.GetString(39420), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
 		}
         
@@ -287,7 +287,7 @@ namespace LabelPrinting
                     }
                 }
             }
-            catch (Exception ex) { MessageBox.Show(Resources2.StringTable.S4wXiBrYAx(39432) + ex, Resources2.StringTable.S4wXiBrYAx(39450)); return; }
+            catch (Exception ex) { MessageBox.Show(Resources2.StringTable.GetString(39432) + ex, Resources2.StringTable.GetString(39450)); return; }
             if (hasDuplicate)
                 ViewButton7.PerformClick();
         }

@@ -17,8 +17,8 @@ internal partial class MainForm : Form
         Pen pen = new(Color.Navy, 1f);
         Pen pen2 = new(Color.Blue, 1f);
         SolidBrush solidBrush = new(Color.Red);
-        Font font = new(Resources2.StringTable.S4wXiBrYAx(36258), 10f);
-        Font font2 = new(Resources2.StringTable.S4wXiBrYAx(36266), 14.5f);
+        Font font = new(Resources2.StringTable.GetString(36258), 10f);
+        Font font2 = new(Resources2.StringTable.GetString(36266), 14.5f);
         SolidBrush brush = new(Color.Black);
         SolidBrush solidBrush2 = new(Color.Magenta);
         float num = 0f;
@@ -46,7 +46,7 @@ internal partial class MainForm : Form
                 if (Data.Mode == 5 || r % 2 == 1)
                 {
                     StringFormat stringFormat = new();
-                    float height = b.MeasureString(Resources2.StringTable.S4wXiBrYAx(36282), font).Height;
+                    float height = b.MeasureString(Resources2.StringTable.GetString(36282), font).Height;
                     stringFormat.FormatFlags = StringFormatFlags.DirectionVertical;
                     if (Convert.ToBoolean(configValues[6]) || r % 2 == 1)
                     {
@@ -64,7 +64,7 @@ internal partial class MainForm : Form
                                     b.DrawRectangle(pen2, num4, num5, num6, num7);
                                     if (Data.EdgeCells[r - 1, i].Width >= float.Parse(ThresholdTextBox.Text) && Data.EdgeCells[r - 1, i].Height >= float.Parse(ThresholdTextBox.Text))
                                     {
-                                        b.DrawString(Resources2.StringTable.S4wXiBrYAx(36290), font, solidBrush, (float)((double)num4 + 3.0), (float)((double)num5 + (double)num7 - (double)height - 2.0));
+                                        b.DrawString(Resources2.StringTable.GetString(36290), font, solidBrush, (float)((double)num4 + 3.0), (float)((double)num5 + (double)num7 - (double)height - 2.0));
                                         b.DrawString(Math.Round(Data.EdgeCells[r - 1, i].Width).ToString(), font, solidBrush, (float)((double)num4 + (double)num6 / 3.0), (float)((double)num5 + (double)num7 / 30.0));
                                         b.DrawString(Math.Round(Data.EdgeCells[r - 1, i].Height).ToString(), font, solidBrush, (float)((double)num4 + (double)num6 - (double)height - 2.0), (float)((double)num5 + (double)num7 / 3.0), stringFormat);
                                     }
@@ -80,7 +80,7 @@ internal partial class MainForm : Form
                                 b.DrawRectangle(pen2, num4, num5, num6, num7);
                                 if (Data.EdgeCells[r - 1, i].Width >= float.Parse(ThresholdTextBox.Text) && Data.EdgeCells[r - 1, i].Height >= float.Parse(ThresholdTextBox.Text))
                                 {
-                                    b.DrawString(Resources2.StringTable.S4wXiBrYAx(36298), font, solidBrush, (float)((double)num4 + (double)num6 / 3.0), (float)((double)num5 + (double)num7 - (double)height - 2.0));
+                                    b.DrawString(Resources2.StringTable.GetString(36298), font, solidBrush, (float)((double)num4 + (double)num6 / 3.0), (float)((double)num5 + (double)num7 - (double)height - 2.0));
                                     b.DrawString(Conversions.ToString(Data.EdgeCells[r - 1, i].Width), font, solidBrush, (float)((double)num4 + (double)num6 / 3.0), (float)((double)num5 + (double)num7 / 30.0));
                                     b.DrawString(Conversions.ToString(Data.EdgeCells[r - 1, i].Height), font, solidBrush, (float)((double)num4 + (double)num6 - (double)height - 2.0), (float)((double)num5 + (double)num7 / 3.0), stringFormat);
                                 }
@@ -100,11 +100,11 @@ internal partial class MainForm : Form
                                 {
                                     if (Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Width == Groups[Data.LineCells[r - 1, i].Quantity - 1].Width)
                                     {
-                                        text = Resources2.StringTable.S4wXiBrYAx(36306);
+                                        text = Resources2.StringTable.GetString(36306);
                                     }
                                     else
                                     {
-                                        text = Resources2.StringTable.S4wXiBrYAx(36314);
+                                        text = Resources2.StringTable.GetString(36314);
                                     }
                                     float num4 = (float)(Data.LineCells[r - 1, i].X * num3);
                                     float num5 = (float)checked(num2 - (double)Data.LineCells[r - 1, i].Y * num3 - (double)Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Height * num3);
@@ -132,11 +132,11 @@ internal partial class MainForm : Form
                                 {
                                     if (Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Height == Groups[Data.LineCells[r - 1, i].Quantity - 1].Width)
                                     {
-                                        text = Resources2.StringTable.S4wXiBrYAx(36322);
+                                        text = Resources2.StringTable.GetString(36322);
                                     }
                                     else
                                     {
-                                        text = Resources2.StringTable.S4wXiBrYAx(36330);
+                                        text = Resources2.StringTable.GetString(36330);
                                     }
                                     float num4 = (float)(Data.LineCells[r - 1, i].X * num3);
                                     float num5 = (float)checked(num2 - (double)Data.LineCells[r - 1, i].Y * num3 - (double)Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Width * num3);
@@ -166,11 +166,11 @@ internal partial class MainForm : Form
                             {
                                 if (Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Width == Groups[Data.LineCells[r - 1, i].Quantity - 1].Width)
                                 {
-                                    text = Resources2.StringTable.S4wXiBrYAx(36338);
+                                    text = Resources2.StringTable.GetString(36338);
                                 }
                                 else
                                 {
-                                    text = Resources2.StringTable.S4wXiBrYAx(36346);
+                                    text = Resources2.StringTable.GetString(36346);
                                 }
                                 float num4 = Data.LineCells[r - 1, i].X * num / Data.StockInfos[Data.LineCells[r - 1, 2001].Quantity - 1].X;
                                 float num5 = num2 - Data.LineCells[r - 1, i].Y * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Quantity - 1].Y - Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Height * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Quantity - 1].Y;
@@ -192,11 +192,11 @@ internal partial class MainForm : Form
                                 }
                                 if (Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Height == Groups[Data.LineCells[r - 1, i].Quantity - 1].Width)
                                 {
-                                    text = Resources2.StringTable.S4wXiBrYAx(36354);
+                                    text = Resources2.StringTable.GetString(36354);
                                 }
                                 else
                                 {
-                                    text = Resources2.StringTable.S4wXiBrYAx(36362);
+                                    text = Resources2.StringTable.GetString(36362);
                                 }
                                 float num4 = Data.LineCells[r - 1, i].X * num / Data.StockInfos[Data.LineCells[r - 1, 2001].Quantity - 1].X;
                                 float num5 = num2 - Data.LineCells[r - 1, i].Y * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Quantity - 1].Y - Data.ActivePieces[Data.LineCells[r - 1, i].Quantity - 1].Width * num2 / Data.StockInfos[Data.LineCells[r - 1, 2001].Quantity - 1].Y;
@@ -215,7 +215,7 @@ internal partial class MainForm : Form
                 }
                 else
                 {
-                    b.DrawString(Resources2.StringTable.S4wXiBrYAx(36370), font2, solidBrush2, 20f, 30f);
+                    b.DrawString(Resources2.StringTable.GetString(36370), font2, solidBrush2, 20f, 30f);
                 }
             }
         }

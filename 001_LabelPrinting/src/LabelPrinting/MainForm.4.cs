@@ -39,7 +39,7 @@ namespace LabelPrinting
 				}
 				if (customers.Count == 0)
 				{
-					Interaction.MsgBox(Resources2.StringTable.S4wXiBrYAx(37660), MsgBoxStyle.Exclamation, Resources2.StringTable.S4wXiBrYAx(37678));
+					Interaction.MsgBox(Resources2.StringTable.GetString(37660), MsgBoxStyle.Exclamation, Resources2.StringTable.GetString(37678));
 					return;
 				}
 				pieceList = new ArrayList();
@@ -57,7 +57,7 @@ namespace LabelPrinting
 				}
 				if (pieceList.Count == 0)
 				{
-					Interaction.MsgBox(Resources2.StringTable.S4wXiBrYAx(37690), MsgBoxStyle.Exclamation, Resources2.StringTable.S4wXiBrYAx(37708));
+					Interaction.MsgBox(Resources2.StringTable.GetString(37690), MsgBoxStyle.Exclamation, Resources2.StringTable.GetString(37708));
 					return;
 				}
 			}
@@ -65,7 +65,7 @@ namespace LabelPrinting
 			{
 				ProjectData.SetProjectError(ex);
 				var error = ex;
-				Interaction.MsgBox(error.Message, MsgBoxStyle.Exclamation, Resources2.StringTable.S4wXiBrYAx(37720));
+				Interaction.MsgBox(error.Message, MsgBoxStyle.Exclamation, Resources2.StringTable.GetString(37720));
 				ProjectData.ClearProjectError();
 				return;
 			}
@@ -94,7 +94,7 @@ namespace LabelPrinting
 				}
 				if (p == pieceList.Count)
 				{
-					MessageBox.Show(string.Format(Resources2.StringTable.S4wXiBrYAx(37732), item.GetId()), Resources2.StringTable.S4wXiBrYAx(37768), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+					MessageBox.Show(string.Format(Resources2.StringTable.GetString(37732), item.GetId()), Resources2.StringTable.GetString(37768), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					return;
 				}
 			}
@@ -142,10 +142,10 @@ namespace LabelPrinting
 				}
 			}
 			var summary = new DataTable();
-			summary.Columns.Add(Resources2.StringTable.S4wXiBrYAx(37780), typeof(int));
-			summary.Columns.Add(Resources2.StringTable.S4wXiBrYAx(37794), typeof(double));
-			summary.Columns.Add(Resources2.StringTable.S4wXiBrYAx(37804), typeof(int));
-			summary.Columns.Add(Resources2.StringTable.S4wXiBrYAx(37816), typeof(int));
+			summary.Columns.Add(Resources2.StringTable.GetString(37780), typeof(int));
+			summary.Columns.Add(Resources2.StringTable.GetString(37794), typeof(double));
+			summary.Columns.Add(Resources2.StringTable.GetString(37804), typeof(int));
+			summary.Columns.Add(Resources2.StringTable.GetString(37816), typeof(int));
 			var best = LookupHelper.ComputeWeightedAverage(results[0]);
 			var summaryRows = summary.Rows;
 			object[] firstRow = {0, best[0], best[1], results[0].Count};
@@ -242,10 +242,10 @@ namespace LabelPrinting
 			}
 			var view = summary.DefaultView;
 			var defaultView = summary.DefaultView;
-			defaultView.Sort = Resources2.StringTable.S4wXiBrYAx(37826);
+			defaultView.Sort = Resources2.StringTable.GetString(37826);
 			summary = view.ToTable();
-			var bestOrder = (int)summary.Rows[0][Resources2.StringTable.S4wXiBrYAx(37866)];
-			if (remainingItems[bestOrder].Count <= 0 || Interaction.MsgBox(Resources2.StringTable.S4wXiBrYAx(37880), MsgBoxStyle.YesNo | MsgBoxStyle.Question, Resources2.StringTable.S4wXiBrYAx(37930)) != MsgBoxResult.No)
+			var bestOrder = (int)summary.Rows[0][Resources2.StringTable.GetString(37866)];
+			if (remainingItems[bestOrder].Count <= 0 || Interaction.MsgBox(Resources2.StringTable.GetString(37880), MsgBoxStyle.YesNo | MsgBoxStyle.Question, Resources2.StringTable.GetString(37930)) != MsgBoxResult.No)
 			{
 				itemList = new ArrayList();
 				vehicleResults = new ArrayList();
@@ -284,7 +284,7 @@ namespace LabelPrinting
 			var endTime = DateTime.Now;
 			var elapsed = endTime.Subtract(startTime);
 			elapsedSeconds2 = (float)elapsed.TotalMilliseconds / 1000f;
-			MessageBox.Show(Resources2.StringTable.S4wXiBrYAx(37942) + elapsedSeconds2 + Resources2.StringTable.S4wXiBrYAx(37960), Resources2.StringTable.S4wXiBrYAx(37966));
+			MessageBox.Show(Resources2.StringTable.GetString(37942) + elapsedSeconds2 + Resources2.StringTable.GetString(37960), Resources2.StringTable.GetString(37966));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -420,12 +420,12 @@ namespace LabelPrinting
 				grid.Cell(i + 1, 5).Text = Conversions.ToString(unit.GetCount());
 				if (unit.GetCount() > 0)
 				{
-					grid.Cell(i + 1, 6).Text = Conversions.ToString(Math.Round(unit.GetAverageWeight(), 4) * 100d) + Resources2.StringTable.S4wXiBrYAx(37978);
+					grid.Cell(i + 1, 6).Text = Conversions.ToString(Math.Round(unit.GetAverageWeight(), 4) * 100d) + Resources2.StringTable.GetString(37978);
 					double area = unit.GetWidth() * unit.GetHeight() * unit.GetCount() / 1000000f;
-					object[] parts = {ReportText, unit.GetWidth().ToString(), Resources2.StringTable.S4wXiBrYAx(37984), unit.GetHeight().ToString(), Resources2.StringTable.S4wXiBrYAx(37990), unit.GetCount(), Resources2.StringTable.S4wXiBrYAx(37996), area.ToString(Resources2.StringTable.S4wXiBrYAx(38004)), Resources2.StringTable.S4wXiBrYAx(38012)};
+					object[] parts = {ReportText, unit.GetWidth().ToString(), Resources2.StringTable.GetString(37984), unit.GetHeight().ToString(), Resources2.StringTable.GetString(37990), unit.GetCount(), Resources2.StringTable.GetString(37996), area.ToString(Resources2.StringTable.GetString(38004)), Resources2.StringTable.GetString(38012)};
 					ReportText = string.Concat(parts);
 				}
-				grid.Cell(i + 1, 7).Text = Resources2.StringTable.S4wXiBrYAx(38022);
+				grid.Cell(i + 1, 7).Text = Resources2.StringTable.GetString(38022);
 				grid.Cell(i + 1, 8).Text = Conversions.ToString(unit.GetDefense());
 			}
 			if (sourceGrid.Rows <= itemList.Count + 1)

@@ -368,7 +368,7 @@ namespace LabelPrinting
 			{
 				checked
 				{
-					MainForm.dataFilePath = Resources2.StringTable.S4wXiBrYAx(27040) + this.reportTitle + Resources2.StringTable.S4wXiBrYAx(27134);
+					MainForm.dataFilePath = Resources2.StringTable.GetString(27040) + this.reportTitle + Resources2.StringTable.GetString(27134);
 					Configuration.Database.connectionString = MainForm.dataFilePath;
 					this.InitializeGrids();
 					if (Launcher.Program.launchMode == 0)

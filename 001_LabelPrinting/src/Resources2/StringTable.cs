@@ -992,10 +992,5 @@ namespace Resources2
 		{
 			return GetString(id);
 		}
-
-		public static string S4wXiBrYAx(int id)
-		{
-			return GetString(id);
-		}
 	}
 }

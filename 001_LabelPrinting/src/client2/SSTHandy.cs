@@ -133,20 +133,20 @@ namespace LabelPrinting
             try
             {
                 settings.Load(Application.StartupPath + 
-                    Resources2.StringTable.S4wXiBrYAx(33992));
-                this.reportTitle = settings.SelectSingleNode(Resources2.StringTable.S4wXiBrYAx(34022)).InnerText;
-                this.SelectedLayout = settings.SelectSingleNode(Resources2.StringTable.S4wXiBrYAx(34076)).InnerText;
-                this.ColorScheme = settings.SelectSingleNode(Resources2.StringTable.S4wXiBrYAx(34144)).InnerText;
-                this.columnWidthScale = Convert.ToSingle(settings.SelectSingleNode(Resources2.StringTable.S4wXiBrYAx(34214)).InnerText);
-                this.cutHeight = Convert.ToSingle(settings.SelectSingleNode(Resources2.StringTable.S4wXiBrYAx(34274)).InnerText);
-                this.isRunning = Convert.ToBoolean(settings.SelectSingleNode(Resources2.StringTable.S4wXiBrYAx(34334)).InnerText);
-                this.fitToPage = settings.SelectSingleNode(Resources2.StringTable.S4wXiBrYAx(34394)).InnerText == Resources2.StringTable.S4wXiBrYAx(34450);
-                this.leftMargin = Convert.ToSingle(settings.SelectSingleNode(Resources2.StringTable.S4wXiBrYAx(34456)).InnerText);
-                this.panOffsetX = Convert.ToSingle(settings.SelectSingleNode(Resources2.StringTable.S4wXiBrYAx(34508)).InnerText);
+                    Resources2.StringTable.GetString(33992));
+                this.reportTitle = settings.SelectSingleNode(Resources2.StringTable.GetString(34022)).InnerText;
+                this.SelectedLayout = settings.SelectSingleNode(Resources2.StringTable.GetString(34076)).InnerText;
+                this.ColorScheme = settings.SelectSingleNode(Resources2.StringTable.GetString(34144)).InnerText;
+                this.columnWidthScale = Convert.ToSingle(settings.SelectSingleNode(Resources2.StringTable.GetString(34214)).InnerText);
+                this.cutHeight = Convert.ToSingle(settings.SelectSingleNode(Resources2.StringTable.GetString(34274)).InnerText);
+                this.isRunning = Convert.ToBoolean(settings.SelectSingleNode(Resources2.StringTable.GetString(34334)).InnerText);
+                this.fitToPage = settings.SelectSingleNode(Resources2.StringTable.GetString(34394)).InnerText == Resources2.StringTable.GetString(34450);
+                this.leftMargin = Convert.ToSingle(settings.SelectSingleNode(Resources2.StringTable.GetString(34456)).InnerText);
+                this.panOffsetX = Convert.ToSingle(settings.SelectSingleNode(Resources2.StringTable.GetString(34508)).InnerText);
             }
             catch (Exception exception)
             {
-                MessageBox.Show(exception.ToString(), Resources2.StringTable.S4wXiBrYAx(34560), MessageBoxButtons.OK);
+                MessageBox.Show(exception.ToString(), Resources2.StringTable.GetString(34560), MessageBoxButtons.OK);
             }
             form.Dispose();
         }
@@ -156,12 +156,12 @@ namespace LabelPrinting
         {
             if (!this.PrepareActivePrintGrid())
             {
-                MessageBox.Show(Resources2.StringTable.S4wXiBrYAx(34572), Resources2.StringTable.S4wXiBrYAx(34604));
+                MessageBox.Show(Resources2.StringTable.GetString(34572), Resources2.StringTable.GetString(34604));
                 return;
             }
             SaveFileDialog dialog = new SaveFileDialog {
                 InitialDirectory = Directory.GetCurrentDirectory(),
-                Filter = Resources2.StringTable.S4wXiBrYAx(34616),
+                Filter = Resources2.StringTable.GetString(34616),
                 FilterIndex = 1
             };
             if (dialog.ShowDialog() != DialogResult.OK)
@@ -183,7 +183,7 @@ namespace LabelPrinting
                 catch (Exception)
                 {
                 }
-                MessageBox.Show(Resources2.StringTable.S4wXiBrYAx(34662), Resources2.StringTable.S4wXiBrYAx(34690), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(Resources2.StringTable.GetString(34662), Resources2.StringTable.GetString(34690), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
         }
 
@@ -192,12 +192,12 @@ namespace LabelPrinting
         {
             if (!this.PrepareActivePrintGrid())
             {
-                MessageBox.Show(Resources2.StringTable.S4wXiBrYAx(34708), Resources2.StringTable.S4wXiBrYAx(34740));
+                MessageBox.Show(Resources2.StringTable.GetString(34708), Resources2.StringTable.GetString(34740));
                 return;
             }
             SaveFileDialog dialog = new SaveFileDialog {
                 InitialDirectory = Directory.GetCurrentDirectory(),
-                Filter = Resources2.StringTable.S4wXiBrYAx(34752),
+                Filter = Resources2.StringTable.GetString(34752),
                 FilterIndex = 1
             };
             if (dialog.ShowDialog() != DialogResult.OK)
@@ -219,7 +219,7 @@ namespace LabelPrinting
                 catch (Exception)
                 {
                 }
-                MessageBox.Show(Resources2.StringTable.S4wXiBrYAx(34798), Resources2.StringTable.S4wXiBrYAx(34826), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(Resources2.StringTable.GetString(34798), Resources2.StringTable.GetString(34826), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
         }
 
@@ -258,7 +258,7 @@ namespace LabelPrinting
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal byte[] SerializeToBytes(object value, bool compress = true)
         {
-            if (Resources2.StringTable.S4wXiBrYAx(34844) == value.GetType().Name)
+            if (Resources2.StringTable.GetString(34844) == value.GetType().Name)
             {
                 ((DataTable) value).RemotingFormat = SerializationFormat.Binary;
             }

@@ -12,8 +12,8 @@ namespace LabelPrinting
                 if (sourceGrid.Cell(i, 3).Text != "")
                 {
                     sourceGrid.Cell(i, 11).Text = ExportCheckBox2.Checked
-                        ? Resources2.StringTable.S4wXiBrYAx(40646)
-                        : Resources2.StringTable.S4wXiBrYAx(40640);
+                        ? Resources2.StringTable.GetString(40646)
+                        : Resources2.StringTable.GetString(40640);
                 }
             }
         }
@@ -25,8 +25,8 @@ namespace LabelPrinting
                 if (sourceGrid.Cell(i, 3).Text != "")
                 {
                     sourceGrid.Cell(i, 12).Text = ExportCheckBox1.Checked
-                        ? Resources2.StringTable.S4wXiBrYAx(40658)
-                        : Resources2.StringTable.S4wXiBrYAx(40652);
+                        ? Resources2.StringTable.GetString(40658)
+                        : Resources2.StringTable.GetString(40652);
                 }
             }
         }
@@ -37,17 +37,17 @@ namespace LabelPrinting
             {
                 if (sourceGrid.Cell(i, 3).Text != "")
                 {
-                    if (ExportFormatComboBox.Text == Resources2.StringTable.S4wXiBrYAx(40664))
+                    if (ExportFormatComboBox.Text == Resources2.StringTable.GetString(40664))
                     {
-                        sourceGrid.Cell(i, 10).Text = Resources2.StringTable.S4wXiBrYAx(40672);
+                        sourceGrid.Cell(i, 10).Text = Resources2.StringTable.GetString(40672);
                     }
-                    if (ExportFormatComboBox.Text == Resources2.StringTable.S4wXiBrYAx(40678))
+                    if (ExportFormatComboBox.Text == Resources2.StringTable.GetString(40678))
                     {
-                        sourceGrid.Cell(i, 11).Text = Resources2.StringTable.S4wXiBrYAx(40686);
+                        sourceGrid.Cell(i, 11).Text = Resources2.StringTable.GetString(40686);
                     }
-                    if (ExportFormatComboBox.Text == Resources2.StringTable.S4wXiBrYAx(40692))
+                    if (ExportFormatComboBox.Text == Resources2.StringTable.GetString(40692))
                     {
-                        sourceGrid.Cell(i, 12).Text = Resources2.StringTable.S4wXiBrYAx(40700);
+                        sourceGrid.Cell(i, 12).Text = Resources2.StringTable.GetString(40700);
                     }
                 }
             }
@@ -57,15 +57,15 @@ namespace LabelPrinting
         {
             ExportGrid.Rows = 2;
             ExportGrid.Range(1, 1, 1, 5).Merge();
-            ExportGrid.Cell(1, 1).Text = Resources2.StringTable.S4wXiBrYAx(40706);
+            ExportGrid.Cell(1, 1).Text = Resources2.StringTable.GetString(40706);
             ExportGrid.AddItem(
-                Resources2.StringTable.S4wXiBrYAx(40728) + '\t'
-                + Resources2.StringTable.S4wXiBrYAx(40736) + '\t'
-                + Resources2.StringTable.S4wXiBrYAx(40744) + '\t'
-                + Resources2.StringTable.S4wXiBrYAx(40752) + '\t'
-                + Resources2.StringTable.S4wXiBrYAx(40762) + '\t'
-                + Resources2.StringTable.S4wXiBrYAx(40778) + '\t'
-                + Resources2.StringTable.S4wXiBrYAx(40786), false);
+                Resources2.StringTable.GetString(40728) + '\t'
+                + Resources2.StringTable.GetString(40736) + '\t'
+                + Resources2.StringTable.GetString(40744) + '\t'
+                + Resources2.StringTable.GetString(40752) + '\t'
+                + Resources2.StringTable.GetString(40762) + '\t'
+                + Resources2.StringTable.GetString(40778) + '\t'
+                + Resources2.StringTable.GetString(40786), false);
             int margin = 0;
             int.TryParse(ExportPathTextBox.Text, out margin);
             for (int row = 1; row < sourceGrid.Rows; row++)
@@ -76,7 +76,7 @@ namespace LabelPrinting
                     int foundRow = 0;
                     for (int summaryRow = 1; summaryRow < ExportGrid.Rows; summaryRow++)
                     {
-                        if (ExportGrid.Cell(summaryRow, 6).Text == Resources2.StringTable.S4wXiBrYAx(40796) && ExportGrid.Cell(summaryRow, 7).Text == sourceGrid.Cell(row, 1).Text)
+                        if (ExportGrid.Cell(summaryRow, 6).Text == Resources2.StringTable.GetString(40796) && ExportGrid.Cell(summaryRow, 7).Text == sourceGrid.Cell(row, 1).Text)
                         {
                             found = true;
                             foundRow = summaryRow;
@@ -87,9 +87,9 @@ namespace LabelPrinting
                     {
                         ExportGrid.Cell(foundRow, 3).Text = (int.Parse(ExportGrid.Cell(foundRow, 3).Text) + quantity * 2).ToString();
                         ExportGrid.Cell(foundRow, 4).Text = (int.Parse(ExportGrid.Cell(foundRow, 2).Text) * int.Parse(ExportGrid.Cell(foundRow, 3).Text)).ToString();
-                        ExportGrid.Cell(foundRow, 5).Text += Resources2.StringTable.S4wXiBrYAx(40802)
-                            + sourceGrid.Cell(row, 1).Text + Resources2.StringTable.S4wXiBrYAx(40808)
-                            + sourceGrid.Cell(row, 2).Text + Resources2.StringTable.S4wXiBrYAx(40814)
+                        ExportGrid.Cell(foundRow, 5).Text += Resources2.StringTable.GetString(40802)
+                            + sourceGrid.Cell(row, 1).Text + Resources2.StringTable.GetString(40808)
+                            + sourceGrid.Cell(row, 2).Text + Resources2.StringTable.GetString(40814)
                             + "" + (quantity * 2);
                     }
                     else
@@ -99,17 +99,17 @@ namespace LabelPrinting
                             + '\t' + (quantity * 2)
                             + '\t' + ((int.Parse(sourceGrid.Cell(row, 1).Text) - 2 * margin) * (quantity * 2))
                             + '\t'
-                            + sourceGrid.Cell(row, 1).Text + Resources2.StringTable.S4wXiBrYAx(40820)
-                            + sourceGrid.Cell(row, 2).Text + Resources2.StringTable.S4wXiBrYAx(40826)
+                            + sourceGrid.Cell(row, 1).Text + Resources2.StringTable.GetString(40820)
+                            + sourceGrid.Cell(row, 2).Text + Resources2.StringTable.GetString(40826)
                             + (quantity * 2)
-                            + '\t' + Resources2.StringTable.S4wXiBrYAx(40832)
+                            + '\t' + Resources2.StringTable.GetString(40832)
                             + '\t' + sourceGrid.Cell(row, 1).Text, false);
                     }
                     found = false;
                     foundRow = 0;
                     for (int summaryRow = 1; summaryRow < ExportGrid.Rows; summaryRow++)
                     {
-                        if (ExportGrid.Cell(summaryRow, 6).Text == Resources2.StringTable.S4wXiBrYAx(40838) && ExportGrid.Cell(summaryRow, 7).Text == sourceGrid.Cell(row, 2).Text)
+                        if (ExportGrid.Cell(summaryRow, 6).Text == Resources2.StringTable.GetString(40838) && ExportGrid.Cell(summaryRow, 7).Text == sourceGrid.Cell(row, 2).Text)
                         {
                             found = true;
                             foundRow = summaryRow;
@@ -120,9 +120,9 @@ namespace LabelPrinting
                     {
                         ExportGrid.Cell(foundRow, 3).Text = (int.Parse(ExportGrid.Cell(foundRow, 3).Text) + quantity * 2).ToString();
                         ExportGrid.Cell(foundRow, 4).Text = (int.Parse(ExportGrid.Cell(foundRow, 2).Text) * int.Parse(ExportGrid.Cell(foundRow, 3).Text)).ToString();
-                        ExportGrid.Cell(foundRow, 5).Text += Resources2.StringTable.S4wXiBrYAx(40844)
-                            + sourceGrid.Cell(row, 1).Text + Resources2.StringTable.S4wXiBrYAx(40850)
-                            + sourceGrid.Cell(row, 2).Text + Resources2.StringTable.S4wXiBrYAx(40856)
+                        ExportGrid.Cell(foundRow, 5).Text += Resources2.StringTable.GetString(40844)
+                            + sourceGrid.Cell(row, 1).Text + Resources2.StringTable.GetString(40850)
+                            + sourceGrid.Cell(row, 2).Text + Resources2.StringTable.GetString(40856)
                             + "" + (quantity * 2);
                     }
                     else
@@ -132,10 +132,10 @@ namespace LabelPrinting
                             + '\t' + (quantity * 2)
                             + '\t' + ((int.Parse(sourceGrid.Cell(row, 2).Text) - 2 * margin) * (quantity * 2))
                             + '\t'
-                            + sourceGrid.Cell(row, 1).Text + Resources2.StringTable.S4wXiBrYAx(40862)
-                            + sourceGrid.Cell(row, 2).Text + Resources2.StringTable.S4wXiBrYAx(40868)
+                            + sourceGrid.Cell(row, 1).Text + Resources2.StringTable.GetString(40862)
+                            + sourceGrid.Cell(row, 2).Text + Resources2.StringTable.GetString(40868)
                             + (quantity * 2)
-                            + '\t' + Resources2.StringTable.S4wXiBrYAx(40874)
+                            + '\t' + Resources2.StringTable.GetString(40874)
                             + '\t' + sourceGrid.Cell(row, 2).Text, false);
                     }
                 }
@@ -147,7 +147,7 @@ namespace LabelPrinting
                 totalCount += int.Parse(ExportGrid.Cell(summaryRow, 3).Text);
                 totalLength += long.Parse(ExportGrid.Cell(summaryRow, 4).Text);
             }
-            ExportGrid.AddItem((Resources2.StringTable.S4wXiBrYAx(40880) + '\t'
+            ExportGrid.AddItem((Resources2.StringTable.GetString(40880) + '\t'
                 + '\t'
                 + totalCount.ToString() + '\t'
                 + totalLength.ToString() + '\t'
@@ -157,7 +157,7 @@ namespace LabelPrinting
             ExportGrid.Refresh();
             if (ExportGrid.ExportToExcel("", false, false))
             {
-                MessageBox.Show(Resources2.StringTable.S4wXiBrYAx(40888), Resources2.StringTable.S4wXiBrYAx(40902), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(Resources2.StringTable.GetString(40888), Resources2.StringTable.GetString(40902), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
         }
     }

@@ -15,18 +15,18 @@ namespace LabelPrinting
         private Grid BuildReportGrid2()
         {
             Font printFont = new Font(
-                StringTable.S4wXiBrYAx(35480), 9, 
+                StringTable.GetString(35480), 9, 
                 FontStyle.Regular);
             SolidBrush myBrush = new SolidBrush(Color.Black);
 
-            if (ColorScheme == StringTable.S4wXiBrYAx(35488))
+            if (ColorScheme == StringTable.GetString(35488))
             {
                 PrimaryBrush = new SolidBrush(Color.White);
                 SecondaryBrush = new SolidBrush(Color.Azure);
             }
             else
             {
-                if (ColorScheme == StringTable.S4wXiBrYAx(35498))
+                if (ColorScheme == StringTable.GetString(35498))
                 {
                     PrimaryBrush = new SolidBrush(Color.LightBlue);
                     SecondaryBrush = new SolidBrush(Color.Azure);
@@ -41,7 +41,7 @@ namespace LabelPrinting
             Grid grid1 = new Grid();
             grid1.Column(0).Width = 0;
             grid1.Row(0).Height = 0;
-            grid1.DefaultFont = new Font(StringTable.S4wXiBrYAx(35508), 10.5f, FontStyle.Regular);
+            grid1.DefaultFont = new Font(StringTable.GetString(35508), 10.5f, FontStyle.Regular);
             PageSetup pageSetup1 = grid1.PageSetup;
             pageSetup1.LeftMargin = 1;
             pageSetup1.RightMargin = 0;
@@ -54,19 +54,19 @@ namespace LabelPrinting
 
             grid1.Rows = 3;
             grid1.Cols = 13;
-            grid1.Cell(1, 1).Text = StringTable.S4wXiBrYAx(35516);
+            grid1.Cell(1, 1).Text = StringTable.GetString(35516);
             grid1.Cell(1, 1).Alignment = AlignmentEnum.GeneralCenter;
             grid1.Cell(1, 1).FontSize = 16;
             grid1.Cell(1, 1).FontBold = true;
             grid1.Row(1).Height = 30;
-            grid1.Cell(2, 1).Text = StringTable.S4wXiBrYAx(35532) + FirstHeaderLabel.Text + StringTable.S4wXiBrYAx(35554) + CostTotalLabel.Text +
-                                     StringTable.S4wXiBrYAx(35578) + UtilizationLabel.Text +
-                                     StringTable.S4wXiBrYAx(35594) +
+            grid1.Cell(2, 1).Text = StringTable.GetString(35532) + FirstHeaderLabel.Text + StringTable.GetString(35554) + CostTotalLabel.Text +
+                                     StringTable.GetString(35578) + UtilizationLabel.Text +
+                                     StringTable.GetString(35594) +
                                      Data.StockCount;
             grid1.Range(2, 1, 2, 8).MergeCells = true;
             grid1.AddItem(
-                StringTable.S4wXiBrYAx(35612) + '\t' + StringTable.S4wXiBrYAx(35624) + '\t' + '\t' + StringTable.S4wXiBrYAx(35636) +
-                '\t' + StringTable.S4wXiBrYAx(35648) + '\t' + StringTable.S4wXiBrYAx(35664) + '\t' + StringTable.S4wXiBrYAx(35680) + '\t' + StringTable.S4wXiBrYAx(35690), true);
+                StringTable.GetString(35612) + '\t' + StringTable.GetString(35624) + '\t' + '\t' + StringTable.GetString(35636) +
+                '\t' + StringTable.GetString(35648) + '\t' + StringTable.GetString(35664) + '\t' + StringTable.GetString(35680) + '\t' + StringTable.GetString(35690), true);
             grid1.Range(3, 2, 3, 3).MergeCells = true;
             grid1.Rows = 5;
             int i8 = 4;
@@ -78,11 +78,11 @@ namespace LabelPrinting
                 if (InfoGrid.Cell(j8, 7).BooleanValue == true && Convert.ToInt32(InfoGrid.Cell(j8, 5).Text) > 0)
                 {
                     grid1.Cell(k2, 1).Text = InfoGrid.Cell(j8, 1).Text;
-                    grid1.Cell(k2, 2).Text = InfoGrid.Cell(j8, 2).Text  + StringTable.S4wXiBrYAx(35702) + InfoGrid.Cell(j8, 3).Text ;
+                    grid1.Cell(k2, 2).Text = InfoGrid.Cell(j8, 2).Text  + StringTable.GetString(35702) + InfoGrid.Cell(j8, 3).Text ;
                     grid1.Range(k2, 2, k2, 3).MergeCells = true;
                     grid1.Cell(k2, 4).Text = InfoGrid.Cell(j8, 5).Text;
-                    grid1.Cell(k2, 5).Text = (float.Parse(InfoGrid.Cell(j8, 2).Text) * float.Parse(InfoGrid.Cell(j8, 3).Text) * float.Parse(InfoGrid.Cell(j8, 5).Text)/1000000).ToString(StringTable.S4wXiBrYAx(35708));
-                    grid1.Cell(k2, 6).Text = (float.Parse(grid1.Cell(k2, 5).Text) * (float.Parse(InfoGrid.Cell(j8, 6).Text.Trim('%')))/100).ToString(StringTable.S4wXiBrYAx(35716));
+                    grid1.Cell(k2, 5).Text = (float.Parse(InfoGrid.Cell(j8, 2).Text) * float.Parse(InfoGrid.Cell(j8, 3).Text) * float.Parse(InfoGrid.Cell(j8, 5).Text)/1000000).ToString(StringTable.GetString(35708));
+                    grid1.Cell(k2, 6).Text = (float.Parse(grid1.Cell(k2, 5).Text) * (float.Parse(InfoGrid.Cell(j8, 6).Text.Trim('%')))/100).ToString(StringTable.GetString(35716));
                     grid1.Cell(k2, 7).Text = InfoGrid.Cell(j8, 6).Text;
                     grid1.AddItem("", true);
                     k2++;
@@ -95,12 +95,12 @@ namespace LabelPrinting
                 if (InputGrid.Cell(j8, 2).Text == "") break;
                 if (InputGrid.Cell(j8, 7).BooleanValue == true && Convert.ToInt32(InputGrid.Cell(j8, 5).Text) > 0)
                 {
-                    grid1.Cell(k2, 1).Text = InputGrid.Cell(j8, 1).Text + StringTable.S4wXiBrYAx(35724);
-                    grid1.Cell(k2, 2).Text = InputGrid.Cell(j8, 2).Text + StringTable.S4wXiBrYAx(35734) + InputGrid.Cell(j8, 3).Text;
+                    grid1.Cell(k2, 1).Text = InputGrid.Cell(j8, 1).Text + StringTable.GetString(35724);
+                    grid1.Cell(k2, 2).Text = InputGrid.Cell(j8, 2).Text + StringTable.GetString(35734) + InputGrid.Cell(j8, 3).Text;
                     grid1.Range(k2, 2, k2, 3).MergeCells = true;
                     grid1.Cell(k2, 4).Text = InputGrid.Cell(j8, 5).Text;
-                    grid1.Cell(k2, 5).Text = (float.Parse(InputGrid.Cell(j8, 2).Text) * float.Parse(InputGrid.Cell(j8, 3).Text) * float.Parse(InputGrid.Cell(j8, 5).Text) / 1000000).ToString(StringTable.S4wXiBrYAx(35740));
-                    grid1.Cell(k2, 6).Text = (float.Parse(grid1.Cell(k2, 5).Text) * (float.Parse(InputGrid.Cell(j8, 6).Text.Trim('%'))) / 100).ToString(StringTable.S4wXiBrYAx(35748));
+                    grid1.Cell(k2, 5).Text = (float.Parse(InputGrid.Cell(j8, 2).Text) * float.Parse(InputGrid.Cell(j8, 3).Text) * float.Parse(InputGrid.Cell(j8, 5).Text) / 1000000).ToString(StringTable.GetString(35740));
+                    grid1.Cell(k2, 6).Text = (float.Parse(grid1.Cell(k2, 5).Text) * (float.Parse(InputGrid.Cell(j8, 6).Text.Trim('%'))) / 100).ToString(StringTable.GetString(35748));
                     grid1.Cell(k2, 7).Text = InputGrid.Cell(j8, 6).Text;
                     grid1.AddItem("", true);
                     k2++;
@@ -110,8 +110,8 @@ namespace LabelPrinting
 
             {
                 grid1.Rows = grid1.Rows + 2;
-                grid1.Cell(k2 + 1, 1).Text = StringTable.S4wXiBrYAx(35756) + FirstValueLabel.Text +
-                    StringTable.S4wXiBrYAx(35772);
+                grid1.Cell(k2 + 1, 1).Text = StringTable.GetString(35756) + FirstValueLabel.Text +
+                    StringTable.GetString(35772);
                 grid1.Range(k2 + 1, 1, k2 + 1, 3).MergeCells = true;
                 int pn = Convert.ToInt32(Math.Ceiling(cuttingOrder[0] / 3.0));
                 i8 = i8 + pn + 1;
@@ -132,9 +132,9 @@ namespace LabelPrinting
                     }
                     grid1.Range(k2, ux - 1, k2, ux - 2).MergeCells = true;
 
-                    grid1.Cell(k2, ux - 2).Text = (j8 + 1).ToString() + StringTable.S4wXiBrYAx(35790) + sourceGrid.Cell(j8 + 1, 1).Text +
-                                                   StringTable.S4wXiBrYAx(35796) + sourceGrid.Cell(j8 + 1, 2).Text +
-                                                   StringTable.S4wXiBrYAx(35802) + sourceGrid.Cell(j8 + 1, 3).Text;
+                    grid1.Cell(k2, ux - 2).Text = (j8 + 1).ToString() + StringTable.GetString(35790) + sourceGrid.Cell(j8 + 1, 1).Text +
+                                                   StringTable.GetString(35796) + sourceGrid.Cell(j8 + 1, 2).Text +
+                                                   StringTable.GetString(35802) + sourceGrid.Cell(j8 + 1, 3).Text;
                     
                     grid1.Cell(k2, ux).Text = sourceGrid.Cell(j8 + 1, 4).Text;
                     k2++;
@@ -147,7 +147,7 @@ namespace LabelPrinting
                 switch (layout)
                 {
                     case 1:
-                        Console.WriteLine(StringTable.S4wXiBrYAx(35808));
+                        Console.WriteLine(StringTable.GetString(35808));
                         imageSize = new int[] { 960, 600 };
                         grid1.Column(6).Width = 120;
                         grid1.Column(12).Width = 120;
@@ -155,7 +155,7 @@ namespace LabelPrinting
                         pageSetup1.Landscape = true;
                         extraRows = Data.StockCount * 3;
                         pageSetup1.PrintColumns = 12;
-                        printFont = new Font(StringTable.S4wXiBrYAx(35824), 10, FontStyle.Regular);
+                        printFont = new Font(StringTable.GetString(35824), 10, FontStyle.Regular);
                         break;
                     case 2:
                         imageSize = new int[] { 820, 370 };
@@ -164,7 +164,7 @@ namespace LabelPrinting
                         pageSetup1.Landscape = false;
                         extraRows = Data.StockCount * 3;
                         pageSetup1.PrintColumns = 9;
-                        printFont = new Font(StringTable.S4wXiBrYAx(35832), 10, FontStyle.Regular);
+                        printFont = new Font(StringTable.GetString(35832), 10, FontStyle.Regular);
                         pageSetup1.LeftMargin = 0.7f;
                         pageSetup1.RightMargin = 0;
                         break;
@@ -214,15 +214,15 @@ namespace LabelPrinting
 
                     if (Data.Mode == 5 || j8 % 2 == 0)
                     {
-                        gra.DrawString((j8 + 1) + StringTable.S4wXiBrYAx(35840) + sourceGrid2.Cell(j8 + 1, 1).Text + StringTable.S4wXiBrYAx(35850),
-                       new Font(StringTable.S4wXiBrYAx(35856), 9,
+                        gra.DrawString((j8 + 1) + StringTable.GetString(35840) + sourceGrid2.Cell(j8 + 1, 1).Text + StringTable.GetString(35850),
+                       new Font(StringTable.GetString(35856), 9,
                         FontStyle.Bold), myBrush, wx + 5, hy);
                         List<int> bnm6 = RowMembers[j8];
                         String[] pid = sourceGrid2.Cell(j8 + 1, 3).Text.Split(' ');
                         for (int i3 = 0; i3 < bnm6.Count; i3++)
                         {
                             hy += 12;
-                            gra.DrawString(bnm6[i3] + StringTable.S4wXiBrYAx(35864) + pid[i3], printFont,
+                            gra.DrawString(bnm6[i3] + StringTable.GetString(35864) + pid[i3], printFont,
                                myBrush, wx + 5, hy);
 
                         }
@@ -233,7 +233,7 @@ namespace LabelPrinting
                     grid1.Images.Add(image, j8.ToString());
                     if (layout < 3)
                     {
-                        grid1.Cell(k2 - 1, 1).Text = (j8 + 1).ToString() + StringTable.S4wXiBrYAx(35870) + sourceGrid2.Cell(j8 + 1, 1).Text + StringTable.S4wXiBrYAx(35886) + sourceGrid2.Cell(j8 + 1, 2).Text;
+                        grid1.Cell(k2 - 1, 1).Text = (j8 + 1).ToString() + StringTable.GetString(35870) + sourceGrid2.Cell(j8 + 1, 1).Text + StringTable.GetString(35886) + sourceGrid2.Cell(j8 + 1, 2).Text;
                         grid1.Range(k2 - 1, 1, k2 - 1, 12).MergeCells = true;
                         grid1.Range(k2, 1, k2, 12).MergeCells = true;
                         grid1.Cell(k2, 1).SetImage(j8.ToString());
@@ -243,7 +243,7 @@ namespace LabelPrinting
                     }
                     else if (j8 % 2 == 0)
                     {
-                        grid1.Cell(k2 - 1, 1).Text = (j8 + 1).ToString() + StringTable.S4wXiBrYAx(35900) + sourceGrid2.Cell(j8 + 1, 1).Text + StringTable.S4wXiBrYAx(35916) + sourceGrid2.Cell(j8 + 1, 2).Text;
+                        grid1.Cell(k2 - 1, 1).Text = (j8 + 1).ToString() + StringTable.GetString(35900) + sourceGrid2.Cell(j8 + 1, 1).Text + StringTable.GetString(35916) + sourceGrid2.Cell(j8 + 1, 2).Text;
                         grid1.Range(k2 - 1, 1, k2 - 1, 6).MergeCells = true;
                         grid1.Range(k2, 1, k2, 6).MergeCells = true;
                         grid1.Cell(k2, 1).SetImage(j8.ToString());
@@ -252,7 +252,7 @@ namespace LabelPrinting
                     }
                     else
                     {
-                        grid1.Cell(k2 - 1, 7).Text = (j8 + 1).ToString() + StringTable.S4wXiBrYAx(35930) + sourceGrid2.Cell(j8 + 1, 1).Text + StringTable.S4wXiBrYAx(35946) + sourceGrid2.Cell(j8 + 1, 2).Text;
+                        grid1.Cell(k2 - 1, 7).Text = (j8 + 1).ToString() + StringTable.GetString(35930) + sourceGrid2.Cell(j8 + 1, 1).Text + StringTable.GetString(35946) + sourceGrid2.Cell(j8 + 1, 2).Text;
                         grid1.Range(k2 - 1, 7, k2 - 1, 12).MergeCells = true;
                         grid1.Range(k2, 7, k2, 12).MergeCells = true;
                         grid1.Cell(k2, 7).SetImage(j8.ToString());
@@ -265,9 +265,9 @@ namespace LabelPrinting
 
             grid1.Range(1, 1, 1, pageSetup1.PrintColumns).MergeCells = true;
             pageSetup1.PrintRows = k2 + 1;
-            pageSetup1.CenterFooter = StringTable.S4wXiBrYAx(35960);
-            pageSetup1.LeftFooter = StringTable.S4wXiBrYAx(35990);
-            pageSetup1.LeftFooterFont = new Font(StringTable.S4wXiBrYAx(36002), 12,
+            pageSetup1.CenterFooter = StringTable.GetString(35960);
+            pageSetup1.LeftFooter = StringTable.GetString(35990);
+            pageSetup1.LeftFooterFont = new Font(StringTable.GetString(36002), 12,
                                                  FontStyle.Italic | FontStyle.Bold);
 
             pageSetup1.PrintGridLines = false;
@@ -284,9 +284,9 @@ namespace LabelPrinting
 
             if (sourceGrid.Cell(1, 1).Text == null)
             {
-                Interaction.MsgBox(StringTable.S4wXiBrYAx(36036),
+                Interaction.MsgBox(StringTable.GetString(36036),
                                    MsgBoxStyle.Exclamation, 
-                                   StringTable.S4wXiBrYAx(36062));
+                                   StringTable.GetString(36062));
                 return;
             }
             int imgCount = 0;
@@ -309,16 +309,16 @@ namespace LabelPrinting
                                    Groups[imgCount].Height.ToString(), 
                                    Groups[imgCount].Quantity.ToString(), 
                                    Groups[imgCount].Text.ToString(), 
-                                   StringTable.S4wXiBrYAx(36074), 
+                                   StringTable.GetString(36074), 
                                    sourceGrid.Cell(imgCount + 1, 7).Text
                                });
                 AbsJNtTeUk = AbsJNtTeUk + Groups[imgCount].Quantity;
             }
             if (imgCount == 0)
             {
-                Interaction.MsgBox(StringTable.S4wXiBrYAx(36080),
+                Interaction.MsgBox(StringTable.GetString(36080),
                                    MsgBoxStyle.Exclamation,
-                                   StringTable.S4wXiBrYAx(36098));
+                                   StringTable.GetString(36098));
                 return;
             }
             cuttingOrder[0] = imgCount;
@@ -331,8 +331,8 @@ namespace LabelPrinting
                 if (InfoGrid.Cell(imgCount + 1, 7).BooleanValue)
                 {
                     tempInt32 = InfoGrid.Cell(imgCount + 1, 4).Text ==
-                                StringTable.S4wXiBrYAx(36110)
-                                    ? Convert.ToInt32(StringTable.S4wXiBrYAx(36118))
+                                StringTable.GetString(36110)
+                                    ? Convert.ToInt32(StringTable.GetString(36118))
                                     : Convert.ToInt32(InfoGrid.Cell(imgCount + 1, 4).Text);
                     sourceSegments[imgCount].Rotation = imgCount + 1;
                     sourceSegments[imgCount].Name = InfoGrid.Cell(imgCount + 1, 1).Text;
@@ -348,15 +348,15 @@ namespace LabelPrinting
                                        InfoGrid.Cell(imgCount + 1, 3).Text, 
                                        tempInt32.ToString(), 
                                        InfoGrid.Cell(imgCount + 1, 8).Text, 
-                                       StringTable.S4wXiBrYAx(36132)
+                                       StringTable.GetString(36132)
                                    });
                 }
             }
             if (imgCount == 0)
             {
-                Interaction.MsgBox(StringTable.S4wXiBrYAx(36138),
+                Interaction.MsgBox(StringTable.GetString(36138),
                                    MsgBoxStyle.Exclamation,
-                                   StringTable.S4wXiBrYAx(36166));
+                                   StringTable.GetString(36166));
                 return;
             }
             cuttingOrder[1] = imgCount;
@@ -382,7 +382,7 @@ namespace LabelPrinting
                                        InputGrid.Cell(imgCount + 1, 3).Text, 
                                        orderLines[imgCount].Number.ToString(), 
                                        InputGrid.Cell(imgCount + 1, 8).Text, 
-                                       StringTable.S4wXiBrYAx(36178)
+                                       StringTable.GetString(36178)
                                    });
                 }
             }
