@@ -155,8 +155,7 @@ namespace Geometry
 		{
 			if (item.GetCategory() == 0)
 			{
-				bool result = false;
-				return result;
+				return false;
 			}
 			int num3;
 			int num4;
@@ -192,8 +191,7 @@ namespace Geometry
 			}
 			if (num4 <= 0 || num3 <= 0)
 			{
-				bool result = false;
-				return result;
+				return false;
 			}
 			return true;
 		}
@@ -212,15 +210,13 @@ namespace Geometry
 					{
 						continue;
 					}
-					bool result = true;
-					return result;
+					return true;
 				}
 				else
 				{
 					if (this.TryGetRange((Combat.Item)items[i], false, ref num2, ref num3))
 					{
-						bool result = true;
-						return result;
+						return true;
 					}
 					continue;
 				}

@@ -97,7 +97,7 @@ namespace LabelPrinting
 			}
 			if (this.RiskWeights[b] > 0f)
 			{
-				float score = Conversions.ToSingle(Strings.Format((object)(this.CumulativeReturns[b] / this.RiskWeights[b]), Resources2.StringTable.GetString(25440)));
+				float score = Conversions.ToSingle(Strings.Format(this.CumulativeReturns[b] / this.RiskWeights[b], Resources2.StringTable.GetString(25440)));
 				if (this.Data.StockCount > 1 & this.Data.LineCells[checked(this.Data.StockCount - 1), 2000].Id == 1)
 				{
 					this.NetReturns[b] = this.CumulativeReturns[b] - lastStockUsed;
@@ -108,7 +108,7 @@ namespace LabelPrinting
 					this.NetReturns[b] = this.CumulativeReturns[b];
 					this.NetRisks[b] = this.RiskWeights[b];
 				}
-				float ratio = Conversions.ToSingle(Strings.Format((object)(this.NetReturns[b] / this.NetRisks[b]), Resources2.StringTable.GetString(25460)));
+				float ratio = Conversions.ToSingle(Strings.Format(this.NetReturns[b] / this.NetRisks[b], Resources2.StringTable.GetString(25460)));
 				if (ratio > this.BestRatio & this.Mode == 0f)
 				{
 					this.BestRatio = ratio;

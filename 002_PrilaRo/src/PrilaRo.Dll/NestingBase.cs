@@ -7,8 +7,8 @@ public abstract class NestingBase {
 	private sealed class PartOrderComparer : IComparer<Widget> {
 		public int Compare(Widget first, Widget second)
 		{
-			Piece piece = (Piece)((object)first);
-			Piece piece2 = (Piece)((object)second);
+			Piece piece = (Piece)first;
+			Piece piece2 = (Piece)second;
 			if (piece.IsPlaced() == piece2.IsPlaced()) {
 				int num = piece.GetSheetIndex() - piece2.GetSheetIndex();
 				if (num == 0) {
@@ -165,7 +165,7 @@ public abstract class NestingBase {
 	protected bool CheckPiecesFitWidth(double limit, string reason)
 	{
 		for (int i = 0; i < this.GetParts().GetCount(); i++) {
-			Piece piece = (Piece)((object)this.GetParts().GetItem(i));
+			Piece piece = (Piece)this.GetParts().GetItem(i);
 			if ((!piece.CanRotate() && piece.GetWidth() > limit) || (piece.CanRotate() && piece.GetWidth() > limit && piece.GetHeight() > limit)) {
 				int num;
 				if (!int.TryParse(piece.GetId(), out num)) {
@@ -188,7 +188,7 @@ public abstract class NestingBase {
 			return true;
 		}
 		for (int i = 0; i < this.GetParts().GetCount(); i++) {
-			Piece piece = (Piece)((object)this.GetParts().GetItem(i));
+			Piece piece = (Piece)this.GetParts().GetItem(i);
 			if (this.GetCutMode() == CutMode.Remnant) {
 				if (piece.GetWidth() < this.GetMinRemnantSize()) {
 					string text;
@@ -217,7 +217,7 @@ public abstract class NestingBase {
 	protected bool CheckPiecesWithinLength(double limit)
 	{
 		for (int i = 0; i < this.GetParts().GetCount(); i++) {
-			Piece piece = (Piece)((object)this.GetParts().GetItem(i));
+			Piece piece = (Piece)this.GetParts().GetItem(i);
 			if (piece.GetWidth() > limit || piece.GetHeight() > limit) {
 				string text;
 				if (piece.GetId() == string.Empty) {
@@ -254,13 +254,13 @@ public abstract class NestingBase {
 	}
 	private bool PiecesOverlap(int firstIndex, int secondIndex)
 	{
-		Piece piece = (Piece)((object)this.GetParts().GetItem(firstIndex));
-		Piece piece2 = (Piece)((object)this.GetParts().GetItem(secondIndex));
+		Piece piece = (Piece)this.GetParts().GetItem(firstIndex);
+		Piece piece2 = (Piece)this.GetParts().GetItem(secondIndex);
 		return piece.IsPlaced() && piece2.IsPlaced() && piece.GetSheetIndex() == piece2.GetSheetIndex() && (piece.GetX() + 0.0001 < piece2.GetX() + piece2.GetWidth() && piece.GetX() + piece.GetWidth() > piece2.GetX() + 0.0001 && piece.GetY() + piece.GetHeight() > piece2.GetY() + 0.0001 && piece.GetY() + 0.0001 < piece2.GetY() + piece2.GetHeight());
 	}
 	protected bool PieceIntersects(int pieceIndex, int sheetIndex, double left, double top, double right, double bottom)
 	{
-		return this.PieceIntersects((Piece)((object)this.GetParts().GetItem(pieceIndex)), sheetIndex, left, top, right, bottom);
+		return this.PieceIntersects((Piece)this.GetParts().GetItem(pieceIndex), sheetIndex, left, top, right, bottom);
 	}
 	protected bool PieceIntersects(Piece piece, int sheetIndex, double left, double top, double right, double bottom)
 	{
@@ -271,8 +271,8 @@ public abstract class NestingBase {
 		for (int i = 0; i < this.GetParts().GetCount(); i++) {
 			for (int j = i + 1; j < this.GetParts().GetCount(); j++) {
 				if (this.PiecesOverlap(i, j)) {
-					Piece piece = (Piece)((object)this.GetParts().GetItem(i));
-					Piece piece2 = (Piece)((object)this.GetParts().GetItem(j));
+					Piece piece = (Piece)this.GetParts().GetItem(i);
+					Piece piece2 = (Piece)this.GetParts().GetItem(j);
 					if (string.IsNullOrEmpty(piece.GetId())) {
 						piece.SetId(i.ToString());
 					}
@@ -294,14 +294,14 @@ public abstract class NestingBase {
 		Pair start = new Pair(0.0, 0.0);
 		Pair end = new Pair(0.0, 0.0);
 		for (int i = 0; i < this.GetParts().GetCount(); i++) {
-			if (((Piece)((object)this.GetParts().GetItem(i))).IsPlaced()) {
+			if (((Piece)this.GetParts().GetItem(i)).IsPlaced()) {
 				int num = this.GetSegmentProvider().GetSegmentCount(i);
 				int num2 = this.GetSegmentProvider().GetCategory(i);
 				for (int j = 0; j < num; j++) {
 					this.GetSegmentProvider().GetSegment(i, j, ref start, ref end);
 					for (int k = 0; k < this.GetParts().GetCount(); k++) {
 						if (this.PieceIntersects(k, num2, start.First, start.Second, end.First, end.Second)) {
-							this.errorMessage = string.Format("嵌套交叉错误({0}.{1}:{2})， 请与销售商联系。", i, j, ((Piece)((object)this.GetParts().GetItem(k))).GetId());
+							this.errorMessage = string.Format("嵌套交叉错误({0}.{1}:{2})， 请与销售商联系。", i, j, ((Piece)this.GetParts().GetItem(k)).GetId());
 							return false;
 						}
 					}

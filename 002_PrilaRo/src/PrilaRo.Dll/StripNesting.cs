@@ -49,7 +49,7 @@ public partial class StripNesting : NestingBase {
 	private void PreparePieces()
 	{
 		for (int i = 0; i < this.GetParts().GetCount(); i++) {
-			Piece piece = (Piece)((object)this.GetParts().GetItem(i));
+			Piece piece = (Piece)this.GetParts().GetItem(i);
 			piece.SetPlaced(false);
 			if (piece.GetHeight() > piece.GetWidth() && piece.CanRotate()) {
 				piece.ToggleRotation();
@@ -58,7 +58,7 @@ public partial class StripNesting : NestingBase {
 		this.GetParts().SortBySize(false);
 		this.originalRotation = new BitArray(this.GetParts().GetCount());
 		for (int j = 0; j < this.GetParts().GetCount(); j++) {
-			Piece piece2 = (Piece)((object)this.GetParts().GetItem(j));
+			Piece piece2 = (Piece)this.GetParts().GetItem(j);
 			this.originalRotation[j] = piece2.IsRotated();
 		}
 	}
@@ -73,7 +73,7 @@ public partial class StripNesting : NestingBase {
 		int num2 = 1;
 		int num3 = 1;
 		for (int i = 0; i < this.GetParts().GetCount(); i++) {
-			Piece piece = (Piece)((object)this.GetParts().GetItem(i));
+			Piece piece = (Piece)this.GetParts().GetItem(i);
 			piece.GetScaledSize(this.precisionDigits, ref num3, ref num2);
 			finder.AddFirstValue(num3);
 			finder.AddFirstValue(num2);
@@ -135,7 +135,7 @@ public partial class StripNesting : NestingBase {
 		StringBuilder stringBuilder = new StringBuilder();
 		for (int i = 0; i < this.GetParts().GetCount(); i++) {
 			if (this.rectangles[i].isPlaced) {
-				Piece piece = (Piece)((object)this.GetParts().GetItem(i));
+				Piece piece = (Piece)this.GetParts().GetItem(i);
 				if (piece.GetSheetIndex() == sheetIndex) {
 					stringBuilder.Append(piece.GetId());
 					stringBuilder.Append('_');
@@ -149,7 +149,7 @@ public partial class StripNesting : NestingBase {
 		double num = 0.0;
 		for (int i = 0; i < this.GetParts().GetCount(); i++) {
 			if (this.rectangles[i].isPlaced) {
-				Piece piece = (Piece)((object)this.GetParts().GetItem(i));
+				Piece piece = (Piece)this.GetParts().GetItem(i);
 				if (piece.GetSheetIndex() == sheetIndex) {
 					num += piece.GetArea();
 				}
@@ -192,7 +192,7 @@ public partial class StripNesting : NestingBase {
 	{
 		this.rectangles = new PlacementRectangle[this.GetParts().GetCount()];
 		for (int i = 0; i < this.GetParts().GetCount(); i++) {
-			Piece piece = (Piece)((object)this.GetParts().GetItem(i));
+			Piece piece = (Piece)this.GetParts().GetItem(i);
 			piece.SetPlaced(false);
 			PlacementRectangle rect = new PlacementRectangle((int)Math.Round(piece.GetWidth() / this.gridUnit), (int)Math.Round(piece.GetHeight() / this.gridUnit));
 			rect.SetEnabled(piece.CanRotate());
@@ -205,7 +205,7 @@ public partial class StripNesting : NestingBase {
 	protected void ApplyPlacedFlags()
 	{
 		for (int i = 0; i < this.GetParts().GetCount(); i++) {
-			Piece piece = (Piece)((object)this.GetParts().GetItem(i));
+			Piece piece = (Piece)this.GetParts().GetItem(i);
 			piece.SetPlaced(this.rectangles[i].isPlaced);
 		}
 	}
@@ -322,7 +322,7 @@ public partial class StripNesting : NestingBase {
 		for (int i = 0; i < this.GetParts().GetCount(); i++) {
 			PlacementRectangle rect = this.rectangles[i];
 			if (rect.isPlaced) {
-				Piece piece = (Piece)((object)this.GetParts().GetItem(i));
+				Piece piece = (Piece)this.GetParts().GetItem(i);
 				if (this.originalRotation[i] != piece.IsRotated()) {
 					piece.ToggleRotation();
 				}
@@ -542,7 +542,7 @@ public partial class StripNesting : NestingBase {
 	{
 		base.RestoreState();
 		for (int i = 0; i < this.GetParts().GetCount(); i++) {
-			this.rectangles[i].isPlaced = ((Piece)((object)this.GetParts().GetItem(i))).IsPlaced();
+			this.rectangles[i].isPlaced = ((Piece)this.GetParts().GetItem(i)).IsPlaced();
 		}
 	}
 	protected override void ComputeStageCounts()
