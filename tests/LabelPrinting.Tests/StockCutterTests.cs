@@ -6,7 +6,7 @@ namespace LabelPrinting.Tests
     // CuttingStock.StockCutter: the sheet plan MainForm's optimisation runs for each sort order.
     public class StockCutterTests
     {
-        private static Model.Candidate Cut(Geometry.Unit sheet, Combat.Item part)
+        private static Model.Candidate Cut(Geometry.Unit sheet, Parts.Item part)
         {
             CuttingStock.StockCutter cutter = new CuttingStock.StockCutter(new ArrayList { sheet }, new ArrayList { part });
             cutter.SetThreshold(0.9);
@@ -18,10 +18,10 @@ namespace LabelPrinting.Tests
         [Fact]
         public void PartsThatTileTheSheetFillItWhole()
         {
-            Model.Candidate plan = Cut(new Geometry.Unit(1, "S", 1000f, 500f, 1, 0f, 0f), new Combat.Item(1, "P", 250f, 250f, 8, false, false));
+            Model.Candidate plan = Cut(new Geometry.Unit(1, "S", 1000f, 500f, 1, 0f, 0f), new Parts.Item(1, "P", 250f, 250f, 8, false, false));
             Assert.Equal(1.0, plan.Residual());
             int placed = 0;
-            foreach (Combat.Item item in plan.GetElements())
+            foreach (Parts.Item item in plan.GetElements())
             {
                 placed += item.GetCategory();
             }
@@ -36,14 +36,14 @@ namespace LabelPrinting.Tests
         public void APartThatFitsOnlyTurnedIsCutOnlyIfItMayRotate(bool mayRotate)
         {
             Geometry.Unit sheet = new Geometry.Unit(1, "S", 1000f, 500f, 1, 0f, 0f);
-            Combat.Item part = new Combat.Item(1, "P", 400f, 800f, 1, mayRotate, false);
+            Parts.Item part = new Parts.Item(1, "P", 400f, 800f, 1, mayRotate, false);
             Assert.Equal(mayRotate, sheet.CanReachAny(new ArrayList { part }));
             Model.Candidate plan = Cut(sheet, part);
             Assert.Equal(mayRotate, plan != null);
             if (mayRotate)
             {
                 Assert.Single(plan.GetElements());
-                Assert.True(((Combat.Item)plan.GetElements()[0]).GetLocked());
+                Assert.True(((Parts.Item)plan.GetElements()[0]).GetLocked());
             }
         }
     }

@@ -13,7 +13,7 @@ namespace LabelPrinting.Tests
         public void PartsPerSheetRoundDownAndStopAtTheQuantity(bool rotated, int quantity, bool fits, int rows, int columns)
         {
             Geometry.Unit sheet = new Geometry.Unit(1, "S", 1000f, 500f, 1, 4f, 0f);
-            Combat.Item part = new Combat.Item(1, "P", 219f, 96f, quantity, true, false);
+            Parts.Item part = new Parts.Item(1, "P", 219f, 96f, quantity, true, false);
             int r = 0, c = 0;
             Assert.Equal(fits, sheet.TryGetRange(part, rotated, ref r, ref c));
             Assert.Equal(rows, r);

@@ -24,7 +24,7 @@ namespace CuttingPlanner
 	    this.parts = parts;
 	    for (int i = 0; i <= this.parts.Count - 1; i++)
 	    {
-		totalQuantity += ((Combat.Item)this.parts[i]).GetCategory();
+		totalQuantity += ((Parts.Item)this.parts[i]).GetCategory();
 	    }
 	}
 
@@ -38,13 +38,13 @@ namespace CuttingPlanner
 	    completionThreshold = value;
 	}
 
-	private int GetRemainingQuantity(Combat.Item part, Model.Candidate layout)
+	private int GetRemainingQuantity(Parts.Item part, Model.Candidate layout)
 	{
-	    Combat.Item copy = new Combat.Item(part);
+	    Parts.Item copy = new Parts.Item(part);
 	    int used = 0;
 	    for (int i = 0; i <= layout.GetElements().Count - 1; i++)
 	    {
-		Combat.Item placed = (Combat.Item)layout.GetElements()[i];
+		Parts.Item placed = (Parts.Item)layout.GetElements()[i];
 		if (placed.GetId() == copy.GetId())
 		{
 		    used += placed.GetCategory();
@@ -67,7 +67,7 @@ namespace CuttingPlanner
 	    Geometry.Unit second;
 	    Model.Candidate next = new Model.Candidate();
 	    ArrayList results = new ArrayList();
-	    Combat.Item part = null;
+	    Parts.Item part = null;
 	    Geometry.Unit segment = (Geometry.Unit)layout.GetSegments()[0];
 	    int widthPartId = -1;
 	    int heightPartId = -1;
@@ -75,7 +75,7 @@ namespace CuttingPlanner
 	    int rotatedHeightPartId = -1;
 	    for (int i = start; i <= partList.Count - 1; i++)
 	    {
-		part = ((Combat.Item)partList[i]).Clone();
+		part = ((Parts.Item)partList[i]).Clone();
 		part.SetCategory(GetRemainingQuantity(part, layout));
 		if (part.GetCategory() != 0)
 		{
@@ -513,9 +513,9 @@ namespace CuttingPlanner
 	    {
 		for (int j = i + 1; j <= parts.Count - 1; j++)
 		{
-		    Combat.Item swap;
-		    Combat.Item later = ((Combat.Item)parts[j]).Clone();
-		    Combat.Item earlier = ((Combat.Item)parts[i]).Clone();
+		    Parts.Item swap;
+		    Parts.Item later = ((Parts.Item)parts[j]).Clone();
+		    Parts.Item earlier = ((Parts.Item)parts[i]).Clone();
 		    switch (mode)
 		    {
 			case 0:
@@ -602,7 +602,7 @@ namespace CuttingPlanner
 		layouts[sheetIndex] = new ArrayList();
 		int iterations = 0;
 		SortParts(sheet.GetWidth(), sheet.GetHeight(), totalQuantity, 1);
-		Combat.Item firstPart = (Combat.Item)parts[0];
+		Parts.Item firstPart = (Parts.Item)parts[0];
 		if (!sheet.TryGetRange(firstPart, false, ref rows, ref columns))
 		{
 		    if (!firstPart.GetEnabled())
@@ -621,7 +621,7 @@ namespace CuttingPlanner
 			    if (firstPart.GetCategory() >= column * row)
 			    {
 				Model.Candidate candidate = new Model.Candidate();
-				Combat.Item placed = new Combat.Item(firstPart);
+				Parts.Item placed = new Parts.Item(firstPart);
 				placed.SetCategory(column * row);
 				placed.SetPriority(row);
 				placed.SetQuantity(column);
@@ -691,7 +691,7 @@ namespace CuttingPlanner
 			    if (firstPart.GetCategory() >= column * row)
 			    {
 				Model.Candidate candidate = new Model.Candidate();
-				Combat.Item placed = new Combat.Item(firstPart);
+				Parts.Item placed = new Parts.Item(firstPart);
 				placed.SetCategory(column * row);
 				placed.SetPriority(row);
 				placed.SetQuantity(column);
@@ -853,7 +853,7 @@ namespace CuttingPlanner
 	{
 	    for (int i = start; i <= partList.Count - 1; i++)
 	    {
-		Combat.Item part = (Combat.Item)partList[i];
+		Parts.Item part = (Parts.Item)partList[i];
 		if (GetRemainingQuantity(part, layout) > 0)
 		{
 		    for (int j = 0; j <= layout.GetSegments().Count - 1; j++)
@@ -869,11 +869,11 @@ namespace CuttingPlanner
 	    return true;
 	}
 
-	private Combat.Item FindPart(ArrayList partList, int id)
+	private Parts.Item FindPart(ArrayList partList, int id)
 	{
 	    for (int i = 0; i <= partList.Count - 1; i++)
 	    {
-		Combat.Item part = (Combat.Item)partList[i];
+		Parts.Item part = (Parts.Item)partList[i];
 		if (part.GetId() == id)
 		{
 		    return part;

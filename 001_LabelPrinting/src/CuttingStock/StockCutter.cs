@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using Combat;
+using Parts;
 using Geometry;
 using Microsoft.VisualBasic;
 using Model;

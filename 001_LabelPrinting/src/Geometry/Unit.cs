@@ -151,7 +151,7 @@ namespace Geometry
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal bool TryGetRange(Combat.Item item, bool rotated, ref int rows, ref int columns)
+		internal bool TryGetRange(Parts.Item item, bool rotated, ref int rows, ref int columns)
 		{
 			if (item.GetCategory() == 0)
 			{
@@ -206,7 +206,7 @@ namespace Geometry
 				int num3 = 0;
 				if (Conversions.ToBoolean(NewLateBinding.LateGet(items[i], null, "GetEnabled", new object[0], null, null, null)))
 				{
-					if (!this.TryGetRange((Combat.Item)items[i], true, ref num2, ref num3) & !this.TryGetRange((Combat.Item)items[i], false, ref num2, ref num3))
+					if (!this.TryGetRange((Parts.Item)items[i], true, ref num2, ref num3) & !this.TryGetRange((Parts.Item)items[i], false, ref num2, ref num3))
 					{
 						continue;
 					}
@@ -214,7 +214,7 @@ namespace Geometry
 				}
 				else
 				{
-					if (this.TryGetRange((Combat.Item)items[i], false, ref num2, ref num3))
+					if (this.TryGetRange((Parts.Item)items[i], false, ref num2, ref num3))
 					{
 						return true;
 					}
@@ -225,7 +225,7 @@ namespace Geometry
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal bool CanReach(Combat.Item item)
+		internal bool CanReach(Parts.Item item)
 		{
 			int num = 0;
 			int num2 = 0;

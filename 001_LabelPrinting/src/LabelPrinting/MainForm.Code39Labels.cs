@@ -52,7 +52,7 @@ namespace LabelPrinting {
                         outputGrid.Cell(blockRow * 6 + 4 - pageCount, column * 3 + 1).Text = counterText + suffixText;
                         if (ReportCheckBox4.Checked) outputGrid.Cell(blockRow * 6 + 5 - pageCount, column * 3 + 1).Text = sizeText.Replace(":", "@");
                         if (ReportMode == 0) {
-                            var item = (Consumables.ConsumableItem) itemList[index];
+                            var item = (Parts.ConsumableItem) itemList[index];
                             if (ReportCheckBox3.Checked) outputGrid.Cell(blockRow * 6 + 3 - pageCount, column * 3 + 1).Text = item.GetLabel();
                         } else if (ReportMode == 2) {
                             if (ReportCheckBox3.Checked) outputGrid.Cell(blockRow * 6 + 3 - pageCount, column * 3 + 1).Text = ItemRows[index][3];
@@ -86,8 +86,8 @@ namespace LabelPrinting {
                         suffixText = " Ln:" + row;
                         var elementCount = candidate.GetElements().Count;
                         for (Int32 i = 0; i < elementCount; i++) {
-                            var element = (Combat.Item) candidate.GetElements()[i];
-                            var consumable = (Consumables.ConsumableItem) itemList[element.GetId() - 1];
+                            var element = (Parts.Item) candidate.GetElements()[i];
+                            var consumable = (Parts.ConsumableItem) itemList[element.GetId() - 1];
                             if (counters.ContainsKey(element.GetId()) == false) counters.Add(element.GetId(), 0);
                             sizeText = element.GetLength() + "×" + element.GetWidth();
                             var repeat = element.GetCategory() * candidate.Rank();

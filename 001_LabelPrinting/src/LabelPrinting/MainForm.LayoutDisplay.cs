@@ -14,7 +14,7 @@ using System.Management;
 using Microsoft.VisualBasic;
 using Model;
 using Plans;
-using Combat;
+using Parts;
 using Configuration;
 namespace LabelPrinting
 {

@@ -9,11 +9,9 @@ using Microsoft.VisualBasic.CompilerServices;
 using PrilaRo;
 using FlexCell;
 using Geometry;
-using Combat;
+using Parts;
 using CuttingStock;
 using CuttingPlanner;
-using Consumables;
-using GQOTELniO40aNGPpoJ;
 using Lookup;
 using Model;
 
@@ -34,7 +32,7 @@ namespace LabelPrinting
 				{
 					if (sourceGrid.Cell(row, 1).Text != "")
 					{
-						customers.Add(new Combat.Item(row, sourceGrid.Cell(row, 4).Text, Convert.ToSingle(sourceGrid.Cell(row, 1).Text), Convert.ToSingle(sourceGrid.Cell(row, 2).Text), (int)Math.Round(Conversion.Val(sourceGrid.Cell(row, 3).Text)), sourceGrid.Cell(row, 7).BooleanValue, false));
+						customers.Add(new Parts.Item(row, sourceGrid.Cell(row, 4).Text, Convert.ToSingle(sourceGrid.Cell(row, 1).Text), Convert.ToSingle(sourceGrid.Cell(row, 2).Text), (int)Math.Round(Conversion.Val(sourceGrid.Cell(row, 3).Text)), sourceGrid.Cell(row, 7).BooleanValue, false));
 					}
 				}
 				if (customers.Count == 0)
@@ -72,7 +70,7 @@ namespace LabelPrinting
 			var lastItem = customers.Count - 1;
 			for (var i = 0; i <= lastItem; i++)
 			{
-				var item = (Combat.Item)customers[i];
+				var item = (Parts.Item)customers[i];
 				var lastPiece = pieceList.Count - 1;
 				var p = 0;
 				Geometry.Unit piece;
@@ -110,7 +108,7 @@ namespace LabelPrinting
 				var lastCopy = customers.Count - 1;
 				for (var i = 0; i <= lastCopy; i++)
 				{
-					remainingItems[order].Add(((Combat.Item)customers[i]).Clone());
+					remainingItems[order].Add(((Parts.Item)customers[i]).Clone());
 				}
 				remainingPieces[order] = new ArrayList();
 				var lastPieceCopy = pieceList.Count - 1;
@@ -166,7 +164,7 @@ namespace LabelPrinting
 			var lastItemIndex1 = customers.Count - 1;
 			for (var i = 0; i <= lastItemIndex1; i++)
 			{
-				remainingItems[fuaJAXAS83 + 1].Add(((Combat.Item)customers[i]).Clone());
+				remainingItems[fuaJAXAS83 + 1].Add(((Parts.Item)customers[i]).Clone());
 			}
 			remainingPieces[fuaJAXAS83 + 1] = new ArrayList();
 			var lastPieceIndex1 = pieceList.Count - 1;
@@ -199,7 +197,7 @@ namespace LabelPrinting
 			var lastItemIndex2 = customers.Count - 1;
 			for (var i = 0; i <= lastItemIndex2; i++)
 			{
-				remainingItems[fuaJAXAS83 + 2].Add(((Combat.Item)customers[i]).Clone());
+				remainingItems[fuaJAXAS83 + 2].Add(((Parts.Item)customers[i]).Clone());
 			}
 			remainingPieces[fuaJAXAS83 + 2] = new ArrayList();
 			var lastPieceIndex2 = pieceList.Count - 1;
@@ -253,7 +251,7 @@ namespace LabelPrinting
 				var lastCustomer = customers.Count - 1;
 				for (var i = 0; i <= lastCustomer; i++)
 				{
-					var consumable = new Consumables.ConsumableItem((Combat.Item)customers[i]);
+					var consumable = new Parts.ConsumableItem((Parts.Item)customers[i]);
 					var leftover = LookupHelper.FindById(consumable.GetId(), remainingItems[bestOrder]);
 					if (leftover == null)
 					{
@@ -268,14 +266,14 @@ namespace LabelPrinting
 				var lastUnit = pieceList.Count - 1;
 				for (var i = 0; i <= lastUnit; i++)
 				{
-					var result = new GQOTELniO40aNGPpoJ.CountedUnit((Geometry.Unit)pieceList[i]);
+					var result = new Geometry.CountedUnit((Geometry.Unit)pieceList[i]);
 					vehicleResults.Add(result);
 				}
 				var lastGroup = groupList.Count - 1;
 				for (var i = 0; i <= lastGroup; i++)
 				{
 					var candidate = (Model.Candidate)groupList[i];
-					((GQOTELniO40aNGPpoJ.CountedUnit)LookupHelper.FindByKey(candidate.GetTotal().GetId(), vehicleResults)).AddCount(candidate.Rank(), candidate.Residual());
+					((Geometry.CountedUnit)LookupHelper.FindByKey(candidate.GetTotal().GetId(), vehicleResults)).AddCount(candidate.Rank(), candidate.Residual());
 				}
 				ReportMode = 0;
 				RefreshGrids();
@@ -291,19 +289,19 @@ namespace LabelPrinting
 
 		private int ApplyRoute(Model.Candidate candidate, ArrayList items, ArrayList units)
 		{
-			Combat.Item[] merged = null;
+			Parts.Item[] merged = null;
 			var result = 0;
 			var lastElement = candidate.GetElements().Count - 1;
 			for (var i = 0; i <= lastElement; i++)
 			{
 				if (i == 0)
 				{
-					merged = new Combat.Item[1];
-					merged[merged.Length - 1] = ((Combat.Item)candidate.GetElements()[0]).Clone();
+					merged = new Parts.Item[1];
+					merged[merged.Length - 1] = ((Parts.Item)candidate.GetElements()[0]).Clone();
 				}
 				else
 				{
-					var element = ((Combat.Item)candidate.GetElements()[i]).Clone();
+					var element = ((Parts.Item)candidate.GetElements()[i]).Clone();
 					var lastMerged = merged.Length - 1;
 					int k = 0;
 					for (; k <= lastMerged; k++)
@@ -320,15 +318,15 @@ namespace LabelPrinting
 					}
 					if (k == merged.Length)
 					{
-						merged = (Combat.Item[])Utils.CopyArray(merged, new Combat.Item[merged.Length + 1]);
-						merged[merged.Length - 1] = ((Combat.Item)candidate.GetElements()[i]).Clone();
+						merged = (Parts.Item[])Utils.CopyArray(merged, new Parts.Item[merged.Length + 1]);
+						merged[merged.Length - 1] = ((Parts.Item)candidate.GetElements()[i]).Clone();
 					}
 				}
 			}
 			var entry = merged[0];
 			var repeat = (int)Math.Round(Conversion.Int(LookupHelper.FindById(entry.GetId(), items).GetCategory() / (double)entry.GetCategory()));
 			var lastEntry = merged.Length - 1;
-			Combat.Item stock;
+			Parts.Item stock;
 			for (var i = 1; i <= lastEntry; i++)
 			{
 				entry = merged[i];
@@ -366,11 +364,11 @@ namespace LabelPrinting
 			for (var i = 0; i <= lastIndex; i++)
 			{
 				entry = merged[i];
-				Combat.Item stockItem = null;
+				Parts.Item stockItem = null;
 				var s = 0;
 				for (; s != items.Count; s++)
 				{
-					stockItem = (Combat.Item)items[s];
+					stockItem = (Parts.Item)items[s];
 					if (stockItem.GetId() == entry.GetId())
 					{
 						break;
@@ -412,7 +410,7 @@ namespace LabelPrinting
 			var lastResult = vehicleResults.Count - 1;
 			for (i = 0; i <= lastResult; i++)
 			{
-				var unit = (GQOTELniO40aNGPpoJ.CountedUnit)vehicleResults[i];
+				var unit = (Geometry.CountedUnit)vehicleResults[i];
 				grid.Cell(i + 1, 1).Text = unit.GetLabel();
 				grid.Cell(i + 1, 2).Text = Conversions.ToString(unit.GetWidth());
 				grid.Cell(i + 1, 3).Text = Conversions.ToString(unit.GetHeight());
@@ -436,7 +434,7 @@ namespace LabelPrinting
 			var lastItem = itemList.Count - 1;
 			for (i = 0; i <= lastItem; i++)
 			{
-				var consumable = (Consumables.ConsumableItem)itemList[i];
+				var consumable = (Parts.ConsumableItem)itemList[i];
 				cells.Cell(i + 1, 1).Text = Conversions.ToString(consumable.GetLength());
 				cells.Cell(i + 1, 2).Text = Conversions.ToString(consumable.GetWidth());
 				cells.Cell(i + 1, 3).Text = Conversions.ToString(consumable.GetCategory());

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Runtime.CompilerServices;
 using FlexCell;
-using Combat;
+using Parts;
 using Model;
 using Plans;
 

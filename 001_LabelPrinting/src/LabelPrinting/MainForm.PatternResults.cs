@@ -22,7 +22,7 @@ namespace LabelPrinting
 			SplitGrid.Rows = itemList.Count + 1;
 			for (int i = 0; i < itemList.Count; i++) 
 			{
-                Consumables.ConsumableItem oBox = (Consumables.ConsumableItem)itemList[i];
+                Parts.ConsumableItem oBox = (Parts.ConsumableItem)itemList[i];
 				partCount+=oBox.GetConsumed();
                 partArea += oBox.GetArea() / 1000000.0 * oBox.GetCategory();
                 SplitGrid.Cell(i + 1, 1).Text = oBox.GetLength().ToString();
@@ -59,7 +59,7 @@ namespace LabelPrinting
 				sourceGrid2.Cell(i+1,2).Text=plate.Residual().ToString(Resources2.StringTable.GetString(38652));
 				for (int j = 0; j < plate.GetElements().Count; j++) 
 				{
-					Combat.Item box=(Combat.Item)plate.GetElements()[j];
+					Parts.Item box=(Parts.Item)plate.GetElements()[j];
                     sourceGrid2.Cell(i + 1, 3).Text = sourceGrid2.Cell(i + 1, 3).Text + box.ToDisplayString() + Resources2.StringTable.GetString(38660);
                     SplitGrid.Cell(box.GetId(), 4).Text = SplitGrid.Cell(box.GetId(), 4).Text + (i + 1).ToString() + Resources2.StringTable.GetString(38666) + (box.GetCategory() * plate.Rank()).ToString() + Resources2.StringTable.GetString(38674);
                 }

@@ -44,8 +44,8 @@ namespace LabelPrinting
                         {
                             for (int elementIndex = 0; elementIndex < elementCount; elementIndex++)
                             {
-                                Combat.Item item = (Combat.Item)candidate.GetElements()[elementIndex];
-                                Consumables.ConsumableItem consumable = (Consumables.ConsumableItem)itemList[item.GetId() - 1];
+                                Parts.Item item = (Parts.Item)candidate.GetElements()[elementIndex];
+                                Parts.ConsumableItem consumable = (Parts.ConsumableItem)itemList[item.GetId() - 1];
                                 if (!counters.ContainsKey(item.GetId()))
                                 {
                                     counters.Add(item.GetId(), 0);
@@ -323,7 +323,7 @@ namespace LabelPrinting
 
                                 if (ReportMode == 0)
                                 {
-                                    Consumables.ConsumableItem consumable = (Consumables.ConsumableItem)itemList[itemIndex];
+                                    Parts.ConsumableItem consumable = (Parts.ConsumableItem)itemList[itemIndex];
                                     if (ReportCheckBox3.Checked)
                                     {
                                         outputGrid.Cell(block * 5 + 3 - breaks, col * 3 + 1).Text = consumable.GetLabel();

@@ -12,8 +12,7 @@ using Microsoft.VisualBasic;
 using VelvoLix;
 using App.Labels;
 using Model;
-using Combat;
-using Consumables;
+using Parts;
 
 
 namespace LabelPrinting

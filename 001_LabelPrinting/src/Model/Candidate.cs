@@ -55,7 +55,7 @@ namespace Model {
 			total.WriteState (ref b);
 			writer.Write(elements.Count);
 			for(int index=0;index<=elements.Count-1;index++) {
-				((Combat.Item)elements[index]).WriteTo(ref b);
+				((Parts.Item)elements[index]).WriteTo(ref b);
 			}
 			writer.Write(segments.Count);
 			for(int index=0;index<=segments.Count-1;index++) {
@@ -72,7 +72,7 @@ namespace Model {
 			int count = reader.ReadInt32();
 			elements.Clear();
 			for(int index=0;index<=count-1;index++) {
-                Combat.Item item = new Combat.Item();
+                Parts.Item item = new Parts.Item();
 				item.ReadFrom (ref b);
 				elements.Add(item.Clone() );
 			}
@@ -104,7 +104,7 @@ namespace Model {
 		public void SetSegments(System.Collections.ArrayList b) {
 			segments = b;
 		}
-		public void AddElement(Combat.Item b) {
+		public void AddElement(Parts.Item b) {
 			elements.Add(b);
 		}
 		public void AddSegment(Geometry.Unit b) {

@@ -65,7 +65,7 @@ namespace Plans
             /*画面布*/                    //从Layout的参数绘制面布
             for (int i0 = 0; i0 < b.GetElements().Count; i0++)
             {
-                Combat.Item dc = (Combat.Item)b.GetElements()[i0];
+                Parts.Item dc = (Parts.Item)b.GetElements()[i0];
                 double[] f2 = new double[8];
                 int x0 = dc.GetQuantity();
                 int y0 = dc.GetPriority();

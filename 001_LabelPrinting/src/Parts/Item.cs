@@ -4,13 +4,13 @@ namespace Lookup
 {
     static class LookupHelper
     {
-        internal static Combat.Item FindById(int id, System.Collections.ArrayList items)
+        internal static Parts.Item FindById(int id, System.Collections.ArrayList items)
         {
             int last = items.Count - 1;
             int i = 0;
             for (; i <= last; i++)
             {
-                Combat.Item item = (Combat.Item)items[i];
+                Parts.Item item = (Parts.Item)items[i];
                 if (item.GetId() == id)
                 {
                     return item;
@@ -55,7 +55,7 @@ namespace Lookup
         }
     }
 }
-namespace Combat
+namespace Parts
 {
     class Item
     {
@@ -278,10 +278,8 @@ namespace Combat
         }
     }
 }
-namespace Consumables
+namespace Parts
 {
-    using Combat;
-
     class ConsumableItem : Item
     {
         private int consumed;

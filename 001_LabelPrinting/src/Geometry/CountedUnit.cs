@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Runtime.CompilerServices;
 
-namespace GQOTELniO40aNGPpoJ
+namespace Geometry
 {
 	[Serializable]
 	internal class CountedUnit : Geometry.Unit
