@@ -28,7 +28,7 @@ namespace LabelPrinting.Tests
             Assert.Equal(8, placed);
         }
 
-        // A part that fits the sheet only turned: its "may rotate" flag (Item.GetEnabled, which Unit.CanReachAny
+        // A part that fits the sheet only turned: its "may rotate" flag (Item.GetEnabled, which Unit.CanFitAny
         // reads by late binding) decides whether the sheet can take it at all.
         [Theory]
         [InlineData(true)]
@@ -37,7 +37,7 @@ namespace LabelPrinting.Tests
         {
             Geometry.Unit sheet = new Geometry.Unit(1, "S", 1000f, 500f, 1, 0f, 0f);
             Parts.Item part = new Parts.Item(1, "P", 400f, 800f, 1, mayRotate, false);
-            Assert.Equal(mayRotate, sheet.CanReachAny(new ArrayList { part }));
+            Assert.Equal(mayRotate, sheet.CanFitAny(new ArrayList { part }));
             Model.Candidate plan = Cut(sheet, part);
             Assert.Equal(mayRotate, plan != null);
             if (mayRotate)

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace LabelPrinting.Tests
 {
-    // Geometry.Unit.TryGetRange: how many of a part fit across and down a sheet, kerf (attack) included;
+    // Geometry.Unit.TryGetFit: how many of a part fit across and down a sheet, kerf (attack) included;
     // VB's Int rounds down, and the part's quantity (category) caps each count.
     public class UnitFitTests
     {
@@ -15,7 +15,7 @@ namespace LabelPrinting.Tests
             Geometry.Unit sheet = new Geometry.Unit(1, "S", 1000f, 500f, 1, 4f, 0f);
             Parts.Item part = new Parts.Item(1, "P", 219f, 96f, quantity, true, false);
             int r = 0, c = 0;
-            Assert.Equal(fits, sheet.TryGetRange(part, rotated, ref r, ref c));
+            Assert.Equal(fits, sheet.TryGetFit(part, rotated, ref r, ref c));
             Assert.Equal(rows, r);
             Assert.Equal(columns, c);
         }

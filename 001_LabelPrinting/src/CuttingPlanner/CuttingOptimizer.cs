@@ -83,50 +83,50 @@ namespace CuttingPlanner
 		    {
 			break;
 		    }
-		    if (segment.TryGetRange(part, false, ref rows, ref columns))
+		    if (segment.TryGetFit(part, false, ref rows, ref columns))
 		    {
 			if (widthPartId == -1)
 			{
 			    widthPartId = part.GetId();
-			    widthWaste = segment.GetWidth() - columns * (part.GetLength() + segment.GetAttack());
+			    widthWaste = segment.GetWidth() - columns * (part.GetLength() + segment.GetKerf());
 			}
-			else if (segment.GetWidth() - columns * (part.GetLength() + segment.GetAttack()) < widthWaste)
+			else if (segment.GetWidth() - columns * (part.GetLength() + segment.GetKerf()) < widthWaste)
 			{
 			    widthPartId = part.GetId();
-			    widthWaste = segment.GetWidth() - columns * (part.GetLength() + segment.GetAttack());
+			    widthWaste = segment.GetWidth() - columns * (part.GetLength() + segment.GetKerf());
 			}
 			if (heightPartId == -1)
 			{
 			    heightPartId = part.GetId();
-			    heightWaste = segment.GetHeight() - rows * (part.GetWidth() + segment.GetAttack());
+			    heightWaste = segment.GetHeight() - rows * (part.GetWidth() + segment.GetKerf());
 			}
-			else if (segment.GetHeight() - rows * (part.GetWidth() + segment.GetAttack()) < heightWaste)
+			else if (segment.GetHeight() - rows * (part.GetWidth() + segment.GetKerf()) < heightWaste)
 			{
 			    heightPartId = part.GetId();
-			    heightWaste = segment.GetHeight() - rows * (part.GetWidth() + segment.GetAttack());
+			    heightWaste = segment.GetHeight() - rows * (part.GetWidth() + segment.GetKerf());
 			}
 		    }
-		    if (part.GetEnabled() && segment.TryGetRange(part, true, ref rows, ref columns))
+		    if (part.GetEnabled() && segment.TryGetFit(part, true, ref rows, ref columns))
 		    {
 			if (rotatedWidthPartId == -1)
 			{
 			    rotatedWidthPartId = part.GetId();
-			    rotatedWidthWaste = segment.GetWidth() - columns * (part.GetWidth() + segment.GetAttack());
+			    rotatedWidthWaste = segment.GetWidth() - columns * (part.GetWidth() + segment.GetKerf());
 			}
-			else if (segment.GetWidth() - columns * (part.GetWidth() + segment.GetAttack()) < rotatedWidthWaste)
+			else if (segment.GetWidth() - columns * (part.GetWidth() + segment.GetKerf()) < rotatedWidthWaste)
 			{
 			    rotatedWidthPartId = part.GetId();
-			    rotatedWidthWaste = segment.GetWidth() - columns * (part.GetWidth() + segment.GetAttack());
+			    rotatedWidthWaste = segment.GetWidth() - columns * (part.GetWidth() + segment.GetKerf());
 			}
 			if (rotatedHeightPartId == -1)
 			{
 			    rotatedHeightPartId = part.GetId();
-			    rotatedHeightWaste = segment.GetHeight() - rows * (part.GetLength() + segment.GetAttack());
+			    rotatedHeightWaste = segment.GetHeight() - rows * (part.GetLength() + segment.GetKerf());
 			}
-			else if (segment.GetHeight() - rows * (part.GetLength() + segment.GetAttack()) < rotatedHeightWaste)
+			else if (segment.GetHeight() - rows * (part.GetLength() + segment.GetKerf()) < rotatedHeightWaste)
 			{
 			    rotatedHeightPartId = part.GetId();
-			    rotatedHeightWaste = segment.GetHeight() - rows * (part.GetLength() + segment.GetAttack());
+			    rotatedHeightWaste = segment.GetHeight() - rows * (part.GetLength() + segment.GetKerf());
 			}
 		    }
 		}
@@ -187,25 +187,25 @@ namespace CuttingPlanner
 	    switch (choice)
 	    {
 		case 0:
-		    segment.TryGetRange(part, false, ref rows, ref columns);
+		    segment.TryGetFit(part, false, ref rows, ref columns);
 		    if (rows > Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)columns))
 		    {
 			rows = (int)Math.Round(Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)columns));
 		    }
 		    if (bestWaste > wasteTolerance)
 		    {
-			part.SetWeight(segment.GetBonus());
-			part.SetCost(segment.GetPenalty());
+			part.SetWeight(segment.GetX());
+			part.SetCost(segment.GetY());
 			part.SetPriority(rows);
 			part.SetQuantity(columns);
 			part.SetCategory(rows * columns);
 			part.SetLocked(false);
-			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetAttack()), rows * (part.GetWidth() + segment.GetAttack()) - segment.GetAttack(), 1, segment.GetAttack(), segment.GetDefense());
-			first.SetBonus(segment.GetBonus() + columns * (part.GetLength() + segment.GetAttack()));
-			first.SetPenalty(segment.GetPenalty());
-			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (part.GetWidth() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
-			second.SetBonus(segment.GetBonus());
-			second.SetPenalty(segment.GetPenalty() + rows * (part.GetWidth() + segment.GetAttack()));
+			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetKerf()), rows * (part.GetWidth() + segment.GetKerf()) - segment.GetKerf(), 1, segment.GetKerf(), segment.GetDefense());
+			first.SetX(segment.GetX() + columns * (part.GetLength() + segment.GetKerf()));
+			first.SetY(segment.GetY());
+			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (part.GetWidth() + segment.GetKerf()), 1, segment.GetKerf(), segment.GetDefense());
+			second.SetX(segment.GetX());
+			second.SetY(segment.GetY() + rows * (part.GetWidth() + segment.GetKerf()));
 			next = new Model.Candidate(layout);
 			next.GetSegments().RemoveAt(0);
 			next.AddElement(part);
@@ -218,12 +218,12 @@ namespace CuttingPlanner
 			    next.AddSegment(second);
 			}
 			results.Add(next.Clone2());
-			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetAttack()), segment.GetHeight(), 1, segment.GetAttack(), segment.GetDefense());
-			first.SetBonus(segment.GetBonus() + columns * (part.GetLength() + segment.GetAttack()));
-			first.SetPenalty(segment.GetPenalty());
-			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), columns * (part.GetLength() + segment.GetAttack()) - segment.GetAttack(), segment.GetHeight() - rows * (part.GetWidth() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
-			second.SetBonus(segment.GetBonus());
-			second.SetPenalty(segment.GetPenalty() + rows * (part.GetWidth() + segment.GetAttack()));
+			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetKerf()), segment.GetHeight(), 1, segment.GetKerf(), segment.GetDefense());
+			first.SetX(segment.GetX() + columns * (part.GetLength() + segment.GetKerf()));
+			first.SetY(segment.GetY());
+			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), columns * (part.GetLength() + segment.GetKerf()) - segment.GetKerf(), segment.GetHeight() - rows * (part.GetWidth() + segment.GetKerf()), 1, segment.GetKerf(), segment.GetDefense());
+			second.SetX(segment.GetX());
+			second.SetY(segment.GetY() + rows * (part.GetWidth() + segment.GetKerf()));
 			next = new Model.Candidate(layout);
 			next.GetSegments().RemoveAt(0);
 			next.AddElement(part);
@@ -238,14 +238,14 @@ namespace CuttingPlanner
 			results.Add(next.Clone2());
 			return results;
 		    }
-		    first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetAttack()), rows * (part.GetWidth() + segment.GetAttack()) - segment.GetAttack(), 1, segment.GetAttack(), segment.GetDefense());
-		    first.SetBonus(segment.GetBonus() + columns * (part.GetLength() + segment.GetAttack()));
-		    first.SetPenalty(segment.GetPenalty());
-		    second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (part.GetWidth() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
-		    second.SetBonus(segment.GetBonus());
-		    second.SetPenalty(segment.GetPenalty() + rows * (part.GetWidth() + segment.GetAttack()));
-		    part.SetWeight(segment.GetBonus());
-		    part.SetCost(segment.GetPenalty());
+		    first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetKerf()), rows * (part.GetWidth() + segment.GetKerf()) - segment.GetKerf(), 1, segment.GetKerf(), segment.GetDefense());
+		    first.SetX(segment.GetX() + columns * (part.GetLength() + segment.GetKerf()));
+		    first.SetY(segment.GetY());
+		    second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (part.GetWidth() + segment.GetKerf()), 1, segment.GetKerf(), segment.GetDefense());
+		    second.SetX(segment.GetX());
+		    second.SetY(segment.GetY() + rows * (part.GetWidth() + segment.GetKerf()));
+		    part.SetWeight(segment.GetX());
+		    part.SetCost(segment.GetY());
 		    part.SetPriority(rows);
 		    part.SetQuantity(columns);
 		    part.SetCategory(rows * columns);
@@ -264,25 +264,25 @@ namespace CuttingPlanner
 		    results.Add(next.Clone2());
 		    return results;
 		case 1:
-		    segment.TryGetRange(part, false, ref rows, ref columns);
+		    segment.TryGetFit(part, false, ref rows, ref columns);
 		    if (columns > Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)rows))
 		    {
 			columns = (int)Math.Round(Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)rows));
 		    }
 		    if (bestWaste > wasteTolerance)
 		    {
-			part.SetWeight(segment.GetBonus());
-			part.SetCost(segment.GetPenalty());
+			part.SetWeight(segment.GetX());
+			part.SetCost(segment.GetY());
 			part.SetPriority(rows);
 			part.SetQuantity(columns);
 			part.SetCategory(rows * columns);
 			part.SetLocked(false);
-			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetAttack()), rows * (part.GetWidth() + segment.GetAttack()) - segment.GetAttack(), 1, segment.GetAttack(), segment.GetDefense());
-			first.SetBonus(segment.GetBonus() + columns * (part.GetLength() + segment.GetAttack()));
-			first.SetPenalty(segment.GetPenalty());
-			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (part.GetWidth() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
-			second.SetBonus(segment.GetBonus());
-			second.SetPenalty(segment.GetPenalty() + rows * (part.GetWidth() + segment.GetAttack()));
+			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetKerf()), rows * (part.GetWidth() + segment.GetKerf()) - segment.GetKerf(), 1, segment.GetKerf(), segment.GetDefense());
+			first.SetX(segment.GetX() + columns * (part.GetLength() + segment.GetKerf()));
+			first.SetY(segment.GetY());
+			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (part.GetWidth() + segment.GetKerf()), 1, segment.GetKerf(), segment.GetDefense());
+			second.SetX(segment.GetX());
+			second.SetY(segment.GetY() + rows * (part.GetWidth() + segment.GetKerf()));
 			next = new Model.Candidate(layout);
 			next.GetSegments().RemoveAt(0);
 			next.AddElement(part);
@@ -295,12 +295,12 @@ namespace CuttingPlanner
 			    next.AddSegment(second);
 			}
 			results.Add(next.Clone2());
-			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetAttack()), segment.GetHeight(), 1, segment.GetAttack(), segment.GetDefense());
-			first.SetBonus(segment.GetBonus() + columns * (part.GetLength() + segment.GetAttack()));
-			first.SetPenalty(segment.GetPenalty());
-			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), columns * (part.GetLength() + segment.GetAttack()) - segment.GetAttack(), segment.GetHeight() - rows * (part.GetWidth() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
-			second.SetBonus(segment.GetBonus());
-			second.SetPenalty(segment.GetPenalty() + rows * (part.GetWidth() + segment.GetAttack()));
+			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetKerf()), segment.GetHeight(), 1, segment.GetKerf(), segment.GetDefense());
+			first.SetX(segment.GetX() + columns * (part.GetLength() + segment.GetKerf()));
+			first.SetY(segment.GetY());
+			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), columns * (part.GetLength() + segment.GetKerf()) - segment.GetKerf(), segment.GetHeight() - rows * (part.GetWidth() + segment.GetKerf()), 1, segment.GetKerf(), segment.GetDefense());
+			second.SetX(segment.GetX());
+			second.SetY(segment.GetY() + rows * (part.GetWidth() + segment.GetKerf()));
 			next = new Model.Candidate(layout);
 			next.GetSegments().RemoveAt(0);
 			next.AddElement(part);
@@ -315,14 +315,14 @@ namespace CuttingPlanner
 			results.Add(next.Clone2());
 			return results;
 		    }
-		    first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetAttack()), segment.GetHeight(), 1, segment.GetAttack(), segment.GetDefense());
-		    first.SetBonus(segment.GetBonus() + columns * (part.GetLength() + segment.GetAttack()));
-		    first.SetPenalty(segment.GetPenalty());
-		    second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), columns * (part.GetLength() + segment.GetAttack()) - segment.GetAttack(), segment.GetHeight() - rows * (part.GetWidth() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
-		    second.SetBonus(segment.GetBonus());
-		    second.SetPenalty(segment.GetPenalty() + rows * (part.GetWidth() + segment.GetAttack()));
-		    part.SetWeight(segment.GetBonus());
-		    part.SetCost(segment.GetPenalty());
+		    first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetKerf()), segment.GetHeight(), 1, segment.GetKerf(), segment.GetDefense());
+		    first.SetX(segment.GetX() + columns * (part.GetLength() + segment.GetKerf()));
+		    first.SetY(segment.GetY());
+		    second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), columns * (part.GetLength() + segment.GetKerf()) - segment.GetKerf(), segment.GetHeight() - rows * (part.GetWidth() + segment.GetKerf()), 1, segment.GetKerf(), segment.GetDefense());
+		    second.SetX(segment.GetX());
+		    second.SetY(segment.GetY() + rows * (part.GetWidth() + segment.GetKerf()));
+		    part.SetWeight(segment.GetX());
+		    part.SetCost(segment.GetY());
 		    part.SetPriority(rows);
 		    part.SetQuantity(columns);
 		    part.SetCategory(rows * columns);
@@ -341,25 +341,25 @@ namespace CuttingPlanner
 		    results.Add(next.Clone2());
 		    return results;
 		case 2:
-		    segment.TryGetRange(part, true, ref rows, ref columns);
+		    segment.TryGetFit(part, true, ref rows, ref columns);
 		    if (rows > Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)columns))
 		    {
 			rows = (int)Math.Round(Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)columns));
 		    }
 		    if (bestWaste > wasteTolerance)
 		    {
-			part.SetWeight(segment.GetBonus());
-			part.SetCost(segment.GetPenalty());
+			part.SetWeight(segment.GetX());
+			part.SetCost(segment.GetY());
 			part.SetPriority(rows);
 			part.SetQuantity(columns);
 			part.SetCategory(rows * columns);
 			part.SetLocked(true);
-			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetAttack()), rows * (part.GetLength() + segment.GetAttack()) - segment.GetAttack(), 1, segment.GetAttack(), segment.GetDefense());
-			first.SetBonus(segment.GetBonus() + columns * (part.GetWidth() + segment.GetAttack()));
-			first.SetPenalty(segment.GetPenalty());
-			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (part.GetLength() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
-			second.SetBonus(segment.GetBonus());
-			second.SetPenalty(segment.GetPenalty() + rows * (part.GetLength() + segment.GetAttack()));
+			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetKerf()), rows * (part.GetLength() + segment.GetKerf()) - segment.GetKerf(), 1, segment.GetKerf(), segment.GetDefense());
+			first.SetX(segment.GetX() + columns * (part.GetWidth() + segment.GetKerf()));
+			first.SetY(segment.GetY());
+			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (part.GetLength() + segment.GetKerf()), 1, segment.GetKerf(), segment.GetDefense());
+			second.SetX(segment.GetX());
+			second.SetY(segment.GetY() + rows * (part.GetLength() + segment.GetKerf()));
 			next = new Model.Candidate(layout);
 			next.GetSegments().RemoveAt(0);
 			next.AddElement(part);
@@ -372,12 +372,12 @@ namespace CuttingPlanner
 			    next.AddSegment(second);
 			}
 			results.Add(next.Clone2());
-			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetAttack()), segment.GetHeight(), 1, segment.GetAttack(), segment.GetDefense());
-			first.SetBonus(segment.GetBonus() + columns * (part.GetWidth() + segment.GetAttack()));
-			first.SetPenalty(segment.GetPenalty());
-			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), columns * (part.GetWidth() + segment.GetAttack()) - segment.GetAttack(), segment.GetHeight() - rows * (part.GetLength() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
-			second.SetBonus(segment.GetBonus());
-			second.SetPenalty(segment.GetPenalty() + rows * (part.GetLength() + segment.GetAttack()));
+			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetKerf()), segment.GetHeight(), 1, segment.GetKerf(), segment.GetDefense());
+			first.SetX(segment.GetX() + columns * (part.GetWidth() + segment.GetKerf()));
+			first.SetY(segment.GetY());
+			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), columns * (part.GetWidth() + segment.GetKerf()) - segment.GetKerf(), segment.GetHeight() - rows * (part.GetLength() + segment.GetKerf()), 1, segment.GetKerf(), segment.GetDefense());
+			second.SetX(segment.GetX());
+			second.SetY(segment.GetY() + rows * (part.GetLength() + segment.GetKerf()));
 			next = new Model.Candidate(layout);
 			next.GetSegments().RemoveAt(0);
 			next.AddElement(part);
@@ -392,14 +392,14 @@ namespace CuttingPlanner
 			results.Add(next.Clone2());
 			return results;
 		    }
-		    first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetAttack()), rows * (part.GetLength() + segment.GetAttack()) - segment.GetAttack(), 1, segment.GetAttack(), segment.GetDefense());
-		    first.SetBonus(segment.GetBonus() + columns * (part.GetWidth() + segment.GetAttack()));
-		    first.SetPenalty(segment.GetPenalty());
-		    second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (part.GetLength() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
-		    second.SetBonus(segment.GetBonus());
-		    second.SetPenalty(segment.GetPenalty() + rows * (part.GetLength() + segment.GetAttack()));
-		    part.SetWeight(segment.GetBonus());
-		    part.SetCost(segment.GetPenalty());
+		    first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetKerf()), rows * (part.GetLength() + segment.GetKerf()) - segment.GetKerf(), 1, segment.GetKerf(), segment.GetDefense());
+		    first.SetX(segment.GetX() + columns * (part.GetWidth() + segment.GetKerf()));
+		    first.SetY(segment.GetY());
+		    second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (part.GetLength() + segment.GetKerf()), 1, segment.GetKerf(), segment.GetDefense());
+		    second.SetX(segment.GetX());
+		    second.SetY(segment.GetY() + rows * (part.GetLength() + segment.GetKerf()));
+		    part.SetWeight(segment.GetX());
+		    part.SetCost(segment.GetY());
 		    part.SetPriority(rows);
 		    part.SetQuantity(columns);
 		    part.SetCategory(rows * columns);
@@ -418,21 +418,21 @@ namespace CuttingPlanner
 		    results.Add(next.Clone2());
 		    return results;
 		case 3:
-		    segment.TryGetRange(part, true, ref rows, ref columns);
+		    segment.TryGetFit(part, true, ref rows, ref columns);
 		    if (columns > Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)rows))
 		    {
 			columns = (int)Math.Round(Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)rows));
 		    }
 		    if (bestWaste <= wasteTolerance)
 		    {
-			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetAttack()), segment.GetHeight(), 1, segment.GetAttack(), segment.GetDefense());
-			first.SetBonus(segment.GetBonus() + columns * (part.GetWidth() + segment.GetAttack()));
-			first.SetPenalty(segment.GetPenalty());
-			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), columns * (part.GetWidth() + segment.GetAttack()) - segment.GetAttack(), segment.GetHeight() - rows * (part.GetLength() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
-			second.SetBonus(segment.GetBonus());
-			second.SetPenalty(segment.GetPenalty() + rows * (part.GetLength() + segment.GetAttack()));
-			part.SetWeight(segment.GetBonus());
-			part.SetCost(segment.GetPenalty());
+			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetKerf()), segment.GetHeight(), 1, segment.GetKerf(), segment.GetDefense());
+			first.SetX(segment.GetX() + columns * (part.GetWidth() + segment.GetKerf()));
+			first.SetY(segment.GetY());
+			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), columns * (part.GetWidth() + segment.GetKerf()) - segment.GetKerf(), segment.GetHeight() - rows * (part.GetLength() + segment.GetKerf()), 1, segment.GetKerf(), segment.GetDefense());
+			second.SetX(segment.GetX());
+			second.SetY(segment.GetY() + rows * (part.GetLength() + segment.GetKerf()));
+			part.SetWeight(segment.GetX());
+			part.SetCost(segment.GetY());
 			part.SetPriority(rows);
 			part.SetQuantity(columns);
 			part.SetCategory(rows * columns);
@@ -451,18 +451,18 @@ namespace CuttingPlanner
 			results.Add(next.Clone2());
 			return results;
 		    }
-		    part.SetWeight(segment.GetBonus());
-		    part.SetCost(segment.GetPenalty());
+		    part.SetWeight(segment.GetX());
+		    part.SetCost(segment.GetY());
 		    part.SetPriority(rows);
 		    part.SetQuantity(columns);
 		    part.SetCategory(rows * columns);
 		    part.SetLocked(true);
-		    first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetAttack()), rows * (part.GetLength() + segment.GetAttack()) - segment.GetAttack(), 1, segment.GetAttack(), segment.GetDefense());
-		    first.SetBonus(segment.GetBonus() + columns * (part.GetWidth() + segment.GetAttack()));
-		    first.SetPenalty(segment.GetPenalty());
-		    second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (part.GetLength() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
-		    second.SetBonus(segment.GetBonus());
-		    second.SetPenalty(segment.GetPenalty() + rows * (part.GetLength() + segment.GetAttack()));
+		    first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetKerf()), rows * (part.GetLength() + segment.GetKerf()) - segment.GetKerf(), 1, segment.GetKerf(), segment.GetDefense());
+		    first.SetX(segment.GetX() + columns * (part.GetWidth() + segment.GetKerf()));
+		    first.SetY(segment.GetY());
+		    second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (part.GetLength() + segment.GetKerf()), 1, segment.GetKerf(), segment.GetDefense());
+		    second.SetX(segment.GetX());
+		    second.SetY(segment.GetY() + rows * (part.GetLength() + segment.GetKerf()));
 		    next = new Model.Candidate(layout);
 		    next.GetSegments().RemoveAt(0);
 		    next.AddElement(part);
@@ -475,12 +475,12 @@ namespace CuttingPlanner
 			next.AddSegment(second);
 		    }
 		    results.Add(next.Clone2());
-		    first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetAttack()), segment.GetHeight(), 1, segment.GetAttack(), segment.GetDefense());
-		    first.SetBonus(segment.GetBonus() + columns * (part.GetWidth() + segment.GetAttack()));
-		    first.SetPenalty(segment.GetPenalty());
-		    second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), columns * (part.GetWidth() + segment.GetAttack()) - segment.GetAttack(), segment.GetHeight() - rows * (part.GetLength() + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
-		    second.SetBonus(segment.GetBonus());
-		    second.SetPenalty(segment.GetPenalty() + rows * (part.GetLength() + segment.GetAttack()));
+		    first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetKerf()), segment.GetHeight(), 1, segment.GetKerf(), segment.GetDefense());
+		    first.SetX(segment.GetX() + columns * (part.GetWidth() + segment.GetKerf()));
+		    first.SetY(segment.GetY());
+		    second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), columns * (part.GetWidth() + segment.GetKerf()) - segment.GetKerf(), segment.GetHeight() - rows * (part.GetLength() + segment.GetKerf()), 1, segment.GetKerf(), segment.GetDefense());
+		    second.SetX(segment.GetX());
+		    second.SetY(segment.GetY() + rows * (part.GetLength() + segment.GetKerf()));
 		    next = new Model.Candidate(layout);
 		    next.GetSegments().RemoveAt(0);
 		    next.AddElement(part);
@@ -603,7 +603,7 @@ namespace CuttingPlanner
 		int iterations = 0;
 		SortParts(sheet.GetWidth(), sheet.GetHeight(), totalQuantity, 1);
 		Parts.Item firstPart = (Parts.Item)parts[0];
-		if (!sheet.TryGetRange(firstPart, false, ref rows, ref columns))
+		if (!sheet.TryGetFit(firstPart, false, ref rows, ref columns))
 		{
 		    if (!firstPart.GetEnabled())
 		    {
@@ -628,12 +628,12 @@ namespace CuttingPlanner
 				placed.SetWeight(0f);
 				placed.SetCost(0f);
 				placed.SetLocked(false);
-				Geometry.Unit top = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth(), sheet.GetHeight() - row * (firstPart.GetWidth() + sheet.GetAttack()), 1, sheet.GetAttack(), sheet.GetDefense());
-				top.SetBonus(0f);
-				top.SetPenalty(row * (firstPart.GetWidth() + sheet.GetAttack()));
-				Geometry.Unit side = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth() - column * (firstPart.GetLength() + sheet.GetAttack()), row * (firstPart.GetWidth() + sheet.GetAttack()) - sheet.GetAttack(), 1, sheet.GetAttack(), sheet.GetDefense());
-				side.SetBonus(column * (firstPart.GetLength() + sheet.GetAttack()));
-				side.SetPenalty(0f);
+				Geometry.Unit top = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth(), sheet.GetHeight() - row * (firstPart.GetWidth() + sheet.GetKerf()), 1, sheet.GetKerf(), sheet.GetDefense());
+				top.SetX(0f);
+				top.SetY(row * (firstPart.GetWidth() + sheet.GetKerf()));
+				Geometry.Unit side = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth() - column * (firstPart.GetLength() + sheet.GetKerf()), row * (firstPart.GetWidth() + sheet.GetKerf()) - sheet.GetKerf(), 1, sheet.GetKerf(), sheet.GetDefense());
+				side.SetX(column * (firstPart.GetLength() + sheet.GetKerf()));
+				side.SetY(0f);
 				candidate.SetTotal(sheet);
 				candidate.AddElement(placed);
 				if (!((top.GetWidth() <= 0) || (top.GetHeight() <= 0)))
@@ -652,12 +652,12 @@ namespace CuttingPlanner
 				}
 				else
 				{
-				    top = new Geometry.Unit(0, sheet.GetLabel(), column * (firstPart.GetLength() + sheet.GetAttack()) - sheet.GetAttack(), sheet.GetHeight() - row * (firstPart.GetWidth() + sheet.GetAttack()), 1, sheet.GetAttack(), sheet.GetDefense());
-				    top.SetBonus(0f);
-				    top.SetPenalty(row * (firstPart.GetWidth() + sheet.GetAttack()));
-				    side = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth() - column * (firstPart.GetLength() + sheet.GetAttack()), sheet.GetHeight(), 1, sheet.GetAttack(), sheet.GetDefense());
-				    side.SetBonus(column * (firstPart.GetLength() + sheet.GetAttack()));
-				    side.SetPenalty(0f);
+				    top = new Geometry.Unit(0, sheet.GetLabel(), column * (firstPart.GetLength() + sheet.GetKerf()) - sheet.GetKerf(), sheet.GetHeight() - row * (firstPart.GetWidth() + sheet.GetKerf()), 1, sheet.GetKerf(), sheet.GetDefense());
+				    top.SetX(0f);
+				    top.SetY(row * (firstPart.GetWidth() + sheet.GetKerf()));
+				    side = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth() - column * (firstPart.GetLength() + sheet.GetKerf()), sheet.GetHeight(), 1, sheet.GetKerf(), sheet.GetDefense());
+				    side.SetX(column * (firstPart.GetLength() + sheet.GetKerf()));
+				    side.SetY(0f);
 				    candidate = new Model.Candidate();
 				    candidate.SetTotal(sheet);
 				    candidate.AddElement(placed);
@@ -680,7 +680,7 @@ namespace CuttingPlanner
 			}
 		    }
 		}
-		if (firstPart.GetEnabled() && sheet.TryGetRange(firstPart, true, ref rows, ref columns))
+		if (firstPart.GetEnabled() && sheet.TryGetFit(firstPart, true, ref rows, ref columns))
 		{
 		    int rowLimit = rows;
 		    for (int row = 1; row <= rowLimit; row++)
@@ -698,12 +698,12 @@ namespace CuttingPlanner
 				placed.SetWeight(0f);
 				placed.SetCost(0f);
 				placed.SetLocked(true);
-				Geometry.Unit top = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth(), sheet.GetHeight() - row * (firstPart.GetLength() + sheet.GetAttack()), 1, sheet.GetAttack(), sheet.GetDefense());
-				top.SetBonus(0f);
-				top.SetPenalty(row * (firstPart.GetLength() + sheet.GetAttack()));
-				Geometry.Unit side = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth() - column * (firstPart.GetWidth() + sheet.GetAttack()), row * (firstPart.GetLength() + sheet.GetAttack()) - sheet.GetAttack(), 1, sheet.GetAttack(), sheet.GetDefense());
-				side.SetBonus(column * (firstPart.GetWidth() + sheet.GetAttack()));
-				side.SetPenalty(0f);
+				Geometry.Unit top = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth(), sheet.GetHeight() - row * (firstPart.GetLength() + sheet.GetKerf()), 1, sheet.GetKerf(), sheet.GetDefense());
+				top.SetX(0f);
+				top.SetY(row * (firstPart.GetLength() + sheet.GetKerf()));
+				Geometry.Unit side = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth() - column * (firstPart.GetWidth() + sheet.GetKerf()), row * (firstPart.GetLength() + sheet.GetKerf()) - sheet.GetKerf(), 1, sheet.GetKerf(), sheet.GetDefense());
+				side.SetX(column * (firstPart.GetWidth() + sheet.GetKerf()));
+				side.SetY(0f);
 				candidate.SetTotal(sheet);
 				candidate.AddElement(placed);
 				if (!((top.GetWidth() <= 0) || (top.GetHeight() <= 0)))
@@ -722,12 +722,12 @@ namespace CuttingPlanner
 				}
 				else
 				{
-				    top = new Geometry.Unit(0, sheet.GetLabel(), column * (firstPart.GetWidth() + sheet.GetAttack()) - sheet.GetAttack(), sheet.GetHeight() - row * (firstPart.GetLength() + sheet.GetAttack()), 1, sheet.GetAttack(), sheet.GetDefense());
-				    top.SetBonus(0f);
-				    top.SetPenalty(row * (firstPart.GetLength() + sheet.GetAttack()));
-				    side = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth() - column * (firstPart.GetWidth() + sheet.GetAttack()), sheet.GetHeight(), 1, sheet.GetAttack(), sheet.GetDefense());
-				    side.SetBonus(column * (firstPart.GetWidth() + sheet.GetAttack()));
-				    side.SetPenalty(0f);
+				    top = new Geometry.Unit(0, sheet.GetLabel(), column * (firstPart.GetWidth() + sheet.GetKerf()) - sheet.GetKerf(), sheet.GetHeight() - row * (firstPart.GetLength() + sheet.GetKerf()), 1, sheet.GetKerf(), sheet.GetDefense());
+				    top.SetX(0f);
+				    top.SetY(row * (firstPart.GetLength() + sheet.GetKerf()));
+				    side = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth() - column * (firstPart.GetWidth() + sheet.GetKerf()), sheet.GetHeight(), 1, sheet.GetKerf(), sheet.GetDefense());
+				    side.SetX(column * (firstPart.GetWidth() + sheet.GetKerf()));
+				    side.SetY(0f);
 				    candidate = new Model.Candidate();
 				    candidate.SetTotal(sheet);
 				    candidate.AddElement(placed);
@@ -859,7 +859,7 @@ namespace CuttingPlanner
 		    for (int j = 0; j <= layout.GetSegments().Count - 1; j++)
 		    {
 			Geometry.Unit segment = (Geometry.Unit)layout.GetSegments()[j];
-			if (segment.CanReach(part))
+			if (segment.CanFit(part))
 			{
 			    return false;
 			}

@@ -45,7 +45,7 @@ namespace CuttingStock
 					int lastSegment = candidate.GetSegments().Count - 1;
 					for (int segmentIndex = 0; segmentIndex <= lastSegment; segmentIndex ++) {
 						Unit segment = (Unit)candidate.GetSegments()[segmentIndex];
-						if (segment.CanReach(item))
+						if (segment.CanFit(item))
 						{
 							return false;
 						}
@@ -86,8 +86,8 @@ namespace CuttingStock
 		}
 		private void PlaceItem (Item item, Unit segment, int rows, int columns, bool rotated)
 		{
-			item.SetWeight(segment.GetBonus());
-			item.SetCost(segment.GetPenalty());
+			item.SetWeight(segment.GetX());
+			item.SetCost(segment.GetY());
 			item.SetPriority(rows);
 			item.SetQuantity(columns);
 			item.SetCategory(rows * columns);
@@ -99,24 +99,24 @@ namespace CuttingStock
 			var pieceWidth = rotated ? item.GetLength() : item.GetWidth();
 			if (fullHeight)
 			{
-				right = new Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (pieceLength + segment.GetAttack()), segment.GetHeight(), 1, segment.GetAttack(), segment.GetDefense());
+				right = new Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (pieceLength + segment.GetKerf()), segment.GetHeight(), 1, segment.GetKerf(), segment.GetDefense());
 			}
 			else
 			{
-				right = new Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (pieceLength + segment.GetAttack()), rows * (pieceWidth + segment.GetAttack()) - segment.GetAttack(), 1, segment.GetAttack(), segment.GetDefense());
+				right = new Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (pieceLength + segment.GetKerf()), rows * (pieceWidth + segment.GetKerf()) - segment.GetKerf(), 1, segment.GetKerf(), segment.GetDefense());
 			}
-			right.SetBonus(segment.GetBonus() + columns * (pieceLength + segment.GetAttack()));
-			right.SetPenalty(segment.GetPenalty());
+			right.SetX(segment.GetX() + columns * (pieceLength + segment.GetKerf()));
+			right.SetY(segment.GetY());
 			if (fullHeight)
 			{
-				bottom = new Unit(segment.GetId(), segment.GetLabel(), columns * (pieceLength + segment.GetAttack()) - segment.GetAttack(), segment.GetHeight() - rows * (pieceWidth + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
+				bottom = new Unit(segment.GetId(), segment.GetLabel(), columns * (pieceLength + segment.GetKerf()) - segment.GetKerf(), segment.GetHeight() - rows * (pieceWidth + segment.GetKerf()), 1, segment.GetKerf(), segment.GetDefense());
 			}
 			else
 			{
-				bottom = new Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (pieceWidth + segment.GetAttack()), 1, segment.GetAttack(), segment.GetDefense());
+				bottom = new Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (pieceWidth + segment.GetKerf()), 1, segment.GetKerf(), segment.GetDefense());
 			}
-			bottom.SetBonus(segment.GetBonus());
-			bottom.SetPenalty(segment.GetPenalty() + rows * (pieceWidth + segment.GetAttack()));
+			bottom.SetX(segment.GetX());
+			bottom.SetY(segment.GetY() + rows * (pieceWidth + segment.GetKerf()));
 		}
 		private void AddCandidate (ArrayList result, Candidate source, Item item, Unit right, Unit bottom)
 		{
@@ -155,50 +155,50 @@ namespace CuttingStock
 				item.SetCategory(RemainingQuantity(item, candidate));
 				if (item.GetCategory() != 0)
 				{
-					if (segment.TryGetRange(item, false, ref rows, ref columns))
+					if (segment.TryGetFit(item, false, ref rows, ref columns))
 					{
 						if (normalWidthId == -1)
 						{
 							normalWidthId = item.GetId();
-							normalWidthWaste = segment.GetWidth() - columns * (item.GetLength() + segment.GetAttack());
+							normalWidthWaste = segment.GetWidth() - columns * (item.GetLength() + segment.GetKerf());
 						}
-						else if (segment.GetWidth() - columns * (item.GetLength() + segment.GetAttack()) < normalWidthWaste)
+						else if (segment.GetWidth() - columns * (item.GetLength() + segment.GetKerf()) < normalWidthWaste)
 						{
 							normalWidthId = item.GetId();
-							normalWidthWaste = segment.GetWidth() - columns * (item.GetLength() + segment.GetAttack());
+							normalWidthWaste = segment.GetWidth() - columns * (item.GetLength() + segment.GetKerf());
 						}
 						if (normalHeightId == -1)
 						{
 							normalHeightId = item.GetId();
-							normalHeightWaste = segment.GetHeight() - rows * (item.GetWidth() + segment.GetAttack());
+							normalHeightWaste = segment.GetHeight() - rows * (item.GetWidth() + segment.GetKerf());
 						}
-						else if (segment.GetHeight() - rows * (item.GetWidth() + segment.GetAttack()) < normalHeightWaste)
+						else if (segment.GetHeight() - rows * (item.GetWidth() + segment.GetKerf()) < normalHeightWaste)
 						{
 							normalHeightId = item.GetId();
-							normalHeightWaste = segment.GetHeight() - rows * (item.GetWidth() + segment.GetAttack());
+							normalHeightWaste = segment.GetHeight() - rows * (item.GetWidth() + segment.GetKerf());
 						}
 					}
-					if (item.GetEnabled() && segment.TryGetRange(item, true, ref rows, ref columns))
+					if (item.GetEnabled() && segment.TryGetFit(item, true, ref rows, ref columns))
 					{
 						if (rotatedWidthId == -1)
 						{
 							rotatedWidthId = item.GetId();
-							rotatedWidthWaste = segment.GetWidth() - columns * (item.GetWidth() + segment.GetAttack());
+							rotatedWidthWaste = segment.GetWidth() - columns * (item.GetWidth() + segment.GetKerf());
 						}
-						else if (segment.GetWidth() - columns * (item.GetWidth() + segment.GetAttack()) < rotatedWidthWaste)
+						else if (segment.GetWidth() - columns * (item.GetWidth() + segment.GetKerf()) < rotatedWidthWaste)
 						{
 							rotatedWidthId = item.GetId();
-							rotatedWidthWaste = segment.GetWidth() - columns * (item.GetWidth() + segment.GetAttack());
+							rotatedWidthWaste = segment.GetWidth() - columns * (item.GetWidth() + segment.GetKerf());
 						}
 						if (rotatedHeightId == -1)
 						{
 							rotatedHeightId = item.GetId();
-							rotatedHeightWaste = segment.GetHeight() - rows * (item.GetLength() + segment.GetAttack());
+							rotatedHeightWaste = segment.GetHeight() - rows * (item.GetLength() + segment.GetKerf());
 						}
-						else if (segment.GetHeight() - rows * (item.GetLength() + segment.GetAttack()) < rotatedHeightWaste)
+						else if (segment.GetHeight() - rows * (item.GetLength() + segment.GetKerf()) < rotatedHeightWaste)
 						{
 							rotatedHeightId = item.GetId();
-							rotatedHeightWaste = segment.GetHeight() - rows * (item.GetLength() + segment.GetAttack());
+							rotatedHeightWaste = segment.GetHeight() - rows * (item.GetLength() + segment.GetKerf());
 						}
 					}
 				}
@@ -269,7 +269,7 @@ namespace CuttingStock
 				return result;
 			}
 			bool rotated = mode >= 2;
-			segment.TryGetRange(item, rotated, ref rows, ref columns);
+			segment.TryGetFit(item, rotated, ref rows, ref columns);
 			if (mode == 0 || mode == 2)
 			{
 				if (rows > Conversion.Int((double)item.GetCategory() / (double)columns))
@@ -402,12 +402,12 @@ namespace CuttingStock
 						placed.SetWeight(0f);
 						placed.SetCost(0f);
 						placed.SetLocked(rotated);
-						Unit top = new Unit(0, sheet.GetLabel(), sheet.GetWidth(), sheet.GetHeight() - rows * (pieceWidth + sheet.GetAttack()), 1, sheet.GetAttack(), sheet.GetDefense());
-						top.SetBonus(0f);
-						top.SetPenalty(rows * (pieceWidth + sheet.GetAttack()));
-						Unit side = new Unit(0, sheet.GetLabel(), sheet.GetWidth() - columns * (pieceLength + sheet.GetAttack()), rows * (pieceWidth + sheet.GetAttack()) - sheet.GetAttack(), 1, sheet.GetAttack(), sheet.GetDefense());
-						side.SetBonus(columns * (pieceLength + sheet.GetAttack()));
-						side.SetPenalty(0f);
+						Unit top = new Unit(0, sheet.GetLabel(), sheet.GetWidth(), sheet.GetHeight() - rows * (pieceWidth + sheet.GetKerf()), 1, sheet.GetKerf(), sheet.GetDefense());
+						top.SetX(0f);
+						top.SetY(rows * (pieceWidth + sheet.GetKerf()));
+						Unit side = new Unit(0, sheet.GetLabel(), sheet.GetWidth() - columns * (pieceLength + sheet.GetKerf()), rows * (pieceWidth + sheet.GetKerf()) - sheet.GetKerf(), 1, sheet.GetKerf(), sheet.GetDefense());
+						side.SetX(columns * (pieceLength + sheet.GetKerf()));
+						side.SetY(0f);
 						Candidate pattern = new Candidate();
 						pattern.SetTotal(sheet);
 						pattern.AddElement(placed);
@@ -427,12 +427,12 @@ namespace CuttingStock
 						}
 						else
 						{
-							top = new Unit(0, sheet.GetLabel(), columns * (pieceLength + sheet.GetAttack()) - sheet.GetAttack(), sheet.GetHeight() - rows * (pieceWidth + sheet.GetAttack()), 1, sheet.GetAttack(), sheet.GetDefense());
-							top.SetBonus(0f);
-							top.SetPenalty(rows * (pieceWidth + sheet.GetAttack()));
-							side = new Unit(0, sheet.GetLabel(), sheet.GetWidth() - columns * (pieceLength + sheet.GetAttack()), sheet.GetHeight(), 1, sheet.GetAttack(), sheet.GetDefense());
-							side.SetBonus(columns * (pieceLength + sheet.GetAttack()));
-							side.SetPenalty(0f);
+							top = new Unit(0, sheet.GetLabel(), columns * (pieceLength + sheet.GetKerf()) - sheet.GetKerf(), sheet.GetHeight() - rows * (pieceWidth + sheet.GetKerf()), 1, sheet.GetKerf(), sheet.GetDefense());
+							top.SetX(0f);
+							top.SetY(rows * (pieceWidth + sheet.GetKerf()));
+							side = new Unit(0, sheet.GetLabel(), sheet.GetWidth() - columns * (pieceLength + sheet.GetKerf()), sheet.GetHeight(), 1, sheet.GetKerf(), sheet.GetDefense());
+							side.SetX(columns * (pieceLength + sheet.GetKerf()));
+							side.SetY(0f);
 							pattern = new Candidate();
 							pattern.SetTotal(sheet);
 							pattern.AddElement(placed);
@@ -469,7 +469,7 @@ namespace CuttingStock
 				patterns[index] = new ArrayList();
 				this.SortParts(sheet.GetWidth(), sheet.GetHeight(), this.totalQuantity, this.sortOrder);
 				Item first = (Item)this.parts[0];
-				if (!sheet.TryGetRange(first, false, ref rowCount, ref columnCount))
+				if (!sheet.TryGetFit(first, false, ref rowCount, ref columnCount))
 				{
 					if (!first.GetEnabled())
 					{
@@ -480,7 +480,7 @@ namespace CuttingStock
 				{
 					AddStartPatterns(sheet, first, false, rowCount, columnCount, patterns[index], results, index);
 				}
-				if (first.GetEnabled() && sheet.TryGetRange(first, true, ref rowCount, ref columnCount))
+				if (first.GetEnabled() && sheet.TryGetFit(first, true, ref rowCount, ref columnCount))
 				{
 					AddStartPatterns(sheet, first, true, rowCount, columnCount, patterns[index], results, index);
 				}

@@ -13,13 +13,13 @@ namespace Geometry
 
 		private float height;
 
-		private float attack;
+		private float kerf;
 
 		private float defense;
 
-		private float bonus;
+		private float x;
 
-		private float penalty;
+		private float y;
 
 		private int id;
 
@@ -30,39 +30,39 @@ namespace Geometry
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal Unit()
 		{
-			this.bonus = 0f;
-			this.penalty = 0f;
+			this.x = 0f;
+			this.y = 0f;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal Unit(Unit source)
 		{
-			this.bonus = 0f;
-			this.penalty = 0f;
+			this.x = 0f;
+			this.y = 0f;
 			Unit unit = this;
 			unit.SetId(source.GetId());
 			unit.SetLabel(source.GetLabel());
 			unit.SetWidth(source.GetWidth());
 			unit.SetHeight(source.GetHeight());
 			unit.SetLimit(source.GetLimit());
-			unit.SetAttack(source.GetAttack());
+			unit.SetKerf(source.GetKerf());
 			unit.SetDefense(source.GetDefense());
-			unit.SetBonus(source.GetBonus());
-			unit.SetPenalty(source.GetPenalty());
+			unit.SetX(source.GetX());
+			unit.SetY(source.GetY());
 			unit = null;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal Unit(int id, string label, float width, float height, int limit, float attack, float defense)
+		internal Unit(int id, string label, float width, float height, int limit, float kerf, float defense)
 		{
-			this.bonus = 0f;
-			this.penalty = 0f;
+			this.x = 0f;
+			this.y = 0f;
 			this.id = id;
 			this.label = label;
 			this.width = width;
 			this.height = height;
 			this.limit = limit;
-			this.attack = attack;
+			this.kerf = kerf;
 			this.defense = defense;
 		}
 
@@ -85,15 +85,15 @@ namespace Geometry
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal float GetAttack()
+		internal float GetKerf()
 		{
-			return this.attack;
+			return this.kerf;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal void SetAttack(float value)
+		internal void SetKerf(float value)
 		{
-			this.attack = value;
+			this.kerf = value;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -109,39 +109,39 @@ namespace Geometry
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal float GetBonus()
+		internal float GetX()
 		{
-			return this.bonus;
+			return this.x;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal void SetBonus(float value)
+		internal void SetX(float value)
 		{
-			this.bonus = value;
+			this.x = value;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal float GetPenalty()
+		internal float GetY()
 		{
-			return this.penalty;
+			return this.y;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal void SetPenalty(float value)
+		internal void SetY(float value)
 		{
-			this.penalty = value;
+			this.y = value;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal double GetHorizontalReach()
+		internal double GetFitWidth()
 		{
-			return (double)(this.GetWidth() + this.GetAttack() + this.GetDefense());
+			return (double)(this.GetWidth() + this.GetKerf() + this.GetDefense());
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal double GetVerticalReach()
+		internal double GetFitHeight()
 		{
-			return (double)(this.GetHeight() + this.GetAttack() + this.GetDefense());
+			return (double)(this.GetHeight() + this.GetKerf() + this.GetDefense());
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -151,7 +151,7 @@ namespace Geometry
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal bool TryGetRange(Parts.Item item, bool rotated, ref int rows, ref int columns)
+		internal bool TryGetFit(Parts.Item item, bool rotated, ref int rows, ref int columns)
 		{
 			if (item.GetCategory() == 0)
 			{
@@ -161,12 +161,12 @@ namespace Geometry
 			int num4;
 			if (rotated)
 			{
-				num3 = (int)Math.Round(Conversion.Int(this.GetHorizontalReach() / (item.GetWidth() + (double)this.GetAttack())));
+				num3 = (int)Math.Round(Conversion.Int(this.GetFitWidth() / (item.GetWidth() + (double)this.GetKerf())));
 				if (num3 > item.GetCategory())
 				{
 					num3 = item.GetCategory();
 				}
-				num4 = (int)Math.Round(Conversion.Int(this.GetVerticalReach() / (item.GetLength() + (double)this.GetAttack())));
+				num4 = (int)Math.Round(Conversion.Int(this.GetFitHeight() / (item.GetLength() + (double)this.GetKerf())));
 				if (num4 > item.GetCategory())
 				{
 					num4 = item.GetCategory();
@@ -176,12 +176,12 @@ namespace Geometry
 			}
 			else
 			{
-				num3 = (int)Math.Round(Conversion.Int(this.GetHorizontalReach() / (item.GetLength() + (double)this.GetAttack())));
+				num3 = (int)Math.Round(Conversion.Int(this.GetFitWidth() / (item.GetLength() + (double)this.GetKerf())));
 				if (num3 > item.GetCategory())
 				{
 					num3 = item.GetCategory();
 				}
-				num4 = (int)Math.Round(Conversion.Int(this.GetVerticalReach() / (item.GetWidth() + (double)this.GetAttack())));
+				num4 = (int)Math.Round(Conversion.Int(this.GetFitHeight() / (item.GetWidth() + (double)this.GetKerf())));
 				if (num4 > item.GetCategory())
 				{
 					num4 = item.GetCategory();
@@ -197,7 +197,7 @@ namespace Geometry
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal bool CanReachAny(ArrayList items)
+		internal bool CanFitAny(ArrayList items)
 		{
 			int num = items.Count - 1;
 			for (int i = 0; i <= num; i++)
@@ -206,7 +206,7 @@ namespace Geometry
 				int num3 = 0;
 				if (Conversions.ToBoolean(NewLateBinding.LateGet(items[i], null, "GetEnabled", new object[0], null, null, null)))
 				{
-					if (!this.TryGetRange((Parts.Item)items[i], true, ref num2, ref num3) & !this.TryGetRange((Parts.Item)items[i], false, ref num2, ref num3))
+					if (!this.TryGetFit((Parts.Item)items[i], true, ref num2, ref num3) & !this.TryGetFit((Parts.Item)items[i], false, ref num2, ref num3))
 					{
 						continue;
 					}
@@ -214,7 +214,7 @@ namespace Geometry
 				}
 				else
 				{
-					if (this.TryGetRange((Parts.Item)items[i], false, ref num2, ref num3))
+					if (this.TryGetFit((Parts.Item)items[i], false, ref num2, ref num3))
 					{
 						return true;
 					}
@@ -225,19 +225,19 @@ namespace Geometry
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal bool CanReach(Parts.Item item)
+		internal bool CanFit(Parts.Item item)
 		{
 			int num = 0;
 			int num2 = 0;
 			if (item.GetEnabled())
 			{
-				if (!this.TryGetRange(item, true, ref num, ref num2) & !this.TryGetRange(item, false, ref num, ref num2))
+				if (!this.TryGetFit(item, true, ref num, ref num2) & !this.TryGetFit(item, false, ref num, ref num2))
 				{
 					return false;
 				}
 				return true;
 			}
-			if (this.TryGetRange(item, false, ref num, ref num2))
+			if (this.TryGetFit(item, false, ref num, ref num2))
 			{
 				return true;
 			}
@@ -301,10 +301,10 @@ namespace Geometry
 			binaryWriter.Write(this.width);
 			binaryWriter.Write(this.height);
 			binaryWriter.Write(this.limit);
-			binaryWriter.Write(this.attack);
+			binaryWriter.Write(this.kerf);
 			binaryWriter.Write(this.defense);
-			binaryWriter.Write(this.bonus);
-			binaryWriter.Write(this.penalty);
+			binaryWriter.Write(this.x);
+			binaryWriter.Write(this.y);
 			binaryWriter = null;
 		}
 
@@ -317,10 +317,10 @@ namespace Geometry
 			this.width = binaryReader.ReadSingle();
 			this.height = binaryReader.ReadSingle();
 			this.limit = binaryReader.ReadInt32();
-			this.attack = binaryReader.ReadSingle();
+			this.kerf = binaryReader.ReadSingle();
 			this.defense = binaryReader.ReadSingle();
-			this.bonus = binaryReader.ReadSingle();
-			this.penalty = binaryReader.ReadSingle();
+			this.x = binaryReader.ReadSingle();
+			this.y = binaryReader.ReadSingle();
 			binaryReader = null;
 		}
 	}

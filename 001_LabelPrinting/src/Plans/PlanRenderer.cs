@@ -76,25 +76,25 @@ namespace Plans
                     {
                         if (dc.GetLocked())
                         {
-                            f2[0] = dc.GetWeight() + x * (dc.GetWidth() + b.GetTotal().GetAttack());
-                            f2[1] = dc.GetCost() + y * (dc.GetLength() + b.GetTotal().GetAttack());
-                            f2[2] = dc.GetWeight() + (x + 1) * (dc.GetWidth() + b.GetTotal().GetAttack()) - b.GetTotal().GetAttack();
-                            f2[3] = dc.GetCost() + y * (dc.GetLength() + b.GetTotal().GetAttack());
-                            f2[4] = dc.GetWeight() + (x + 1) * (dc.GetWidth() + b.GetTotal().GetAttack()) - b.GetTotal().GetAttack();
-                            f2[5] = dc.GetCost() + (y + 1) * (dc.GetLength() + b.GetTotal().GetAttack()) - b.GetTotal().GetAttack();
-                            f2[6] = dc.GetWeight() + x * (dc.GetWidth() + b.GetTotal().GetAttack());
-                            f2[7] = dc.GetCost() + (y + 1) * (dc.GetLength() + b.GetTotal().GetAttack()) - b.GetTotal().GetAttack();
+                            f2[0] = dc.GetWeight() + x * (dc.GetWidth() + b.GetTotal().GetKerf());
+                            f2[1] = dc.GetCost() + y * (dc.GetLength() + b.GetTotal().GetKerf());
+                            f2[2] = dc.GetWeight() + (x + 1) * (dc.GetWidth() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
+                            f2[3] = dc.GetCost() + y * (dc.GetLength() + b.GetTotal().GetKerf());
+                            f2[4] = dc.GetWeight() + (x + 1) * (dc.GetWidth() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
+                            f2[5] = dc.GetCost() + (y + 1) * (dc.GetLength() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
+                            f2[6] = dc.GetWeight() + x * (dc.GetWidth() + b.GetTotal().GetKerf());
+                            f2[7] = dc.GetCost() + (y + 1) * (dc.GetLength() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
                         }
                         else
                         {
-                            f2[0] = dc.GetWeight() + x * (dc.GetLength() + b.GetTotal().GetAttack());
-                            f2[1] = dc.GetCost() + y * (dc.GetWidth() + b.GetTotal().GetAttack());
-                            f2[2] = dc.GetWeight() + (x + 1) * (dc.GetLength() + b.GetTotal().GetAttack()) - b.GetTotal().GetAttack();
-                            f2[3] = dc.GetCost() + y * (dc.GetWidth() + b.GetTotal().GetAttack());
-                            f2[4] = dc.GetWeight() + (x + 1) * (dc.GetLength() + b.GetTotal().GetAttack()) - b.GetTotal().GetAttack();
-                            f2[5] = dc.GetCost() + (y + 1) * (dc.GetWidth() + b.GetTotal().GetAttack()) - b.GetTotal().GetAttack();
-                            f2[6] = dc.GetWeight() + x * (dc.GetLength() + b.GetTotal().GetAttack());
-                            f2[7] = dc.GetCost() + (y + 1) * (dc.GetWidth() + b.GetTotal().GetAttack()) - b.GetTotal().GetAttack();
+                            f2[0] = dc.GetWeight() + x * (dc.GetLength() + b.GetTotal().GetKerf());
+                            f2[1] = dc.GetCost() + y * (dc.GetWidth() + b.GetTotal().GetKerf());
+                            f2[2] = dc.GetWeight() + (x + 1) * (dc.GetLength() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
+                            f2[3] = dc.GetCost() + y * (dc.GetWidth() + b.GetTotal().GetKerf());
+                            f2[4] = dc.GetWeight() + (x + 1) * (dc.GetLength() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
+                            f2[5] = dc.GetCost() + (y + 1) * (dc.GetWidth() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
+                            f2[6] = dc.GetWeight() + x * (dc.GetLength() + b.GetTotal().GetKerf());
+                            f2[7] = dc.GetCost() + (y + 1) * (dc.GetWidth() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
                         }
 
 
@@ -149,11 +149,11 @@ namespace Plans
             {
                 Geometry.Unit gc = (Geometry.Unit)b.GetSegments()[i0];
 
-                polypoints[0] = new PointF((float)(gc.GetBonus() * mr), (float)(gc.GetPenalty() * mr));
-                polypoints[1] = new PointF((float)((gc.GetBonus() + gc.GetWidth()) * mr), (float)(gc.GetPenalty() * mr));
-                polypoints[2] = new PointF((float)((gc.GetBonus() + gc.GetWidth()) * mr), (float)((gc.GetPenalty() + gc.GetHeight()) * mr));
-                polypoints[3] = new PointF((float)(gc.GetBonus() * mr), (float)((gc.GetPenalty() + gc.GetHeight()) * mr));
-                polypoints[4] = new PointF((float)(gc.GetBonus() * mr), (float)(gc.GetPenalty() * mr));
+                polypoints[0] = new PointF((float)(gc.GetX() * mr), (float)(gc.GetY() * mr));
+                polypoints[1] = new PointF((float)((gc.GetX() + gc.GetWidth()) * mr), (float)(gc.GetY() * mr));
+                polypoints[2] = new PointF((float)((gc.GetX() + gc.GetWidth()) * mr), (float)((gc.GetY() + gc.GetHeight()) * mr));
+                polypoints[3] = new PointF((float)(gc.GetX() * mr), (float)((gc.GetY() + gc.GetHeight()) * mr));
+                polypoints[4] = new PointF((float)(gc.GetX() * mr), (float)(gc.GetY() * mr));
 
                 AdjustHeight(ref polypoints, (float)(mh * mr));
                 if (gc.GetWidth() >= @as[0] && gc.GetHeight() >= @as[1])//判断该覆膜区的长度是否小于扫描位的长度和宽度
