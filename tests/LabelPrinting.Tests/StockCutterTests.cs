@@ -23,12 +23,12 @@ namespace LabelPrinting.Tests
             int placed = 0;
             foreach (Parts.Item item in plan.GetElements())
             {
-                placed += item.GetCategory();
+                placed += item.GetCount();
             }
             Assert.Equal(8, placed);
         }
 
-        // A part that fits the sheet only turned: its "may rotate" flag (Item.GetEnabled, which Unit.CanFitAny
+        // A part that fits the sheet only turned: its "may rotate" flag (Item.GetRotatable, which Unit.CanFitAny
         // reads by late binding) decides whether the sheet can take it at all.
         [Theory]
         [InlineData(true)]
@@ -43,7 +43,7 @@ namespace LabelPrinting.Tests
             if (mayRotate)
             {
                 Assert.Single(plan.GetElements());
-                Assert.True(((Parts.Item)plan.GetElements()[0]).GetLocked());
+                Assert.True(((Parts.Item)plan.GetElements()[0]).GetRotated());
             }
         }
     }

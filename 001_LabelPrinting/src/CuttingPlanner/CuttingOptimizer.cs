@@ -24,7 +24,7 @@ namespace CuttingPlanner
 	    this.parts = parts;
 	    for (int i = 0; i <= this.parts.Count - 1; i++)
 	    {
-		totalQuantity += ((Parts.Item)this.parts[i]).GetCategory();
+		totalQuantity += ((Parts.Item)this.parts[i]).GetCount();
 	    }
 	}
 
@@ -47,10 +47,10 @@ namespace CuttingPlanner
 		Parts.Item placed = (Parts.Item)layout.GetElements()[i];
 		if (placed.GetId() == copy.GetId())
 		{
-		    used += placed.GetCategory();
+		    used += placed.GetCount();
 		}
 	    }
-	    return copy.GetCategory() - used;
+	    return copy.GetCount() - used;
 	}
 
 	private ArrayList ExpandCandidate(Model.Candidate layout, ArrayList partList, int start)
@@ -76,8 +76,8 @@ namespace CuttingPlanner
 	    for (int i = start; i <= partList.Count - 1; i++)
 	    {
 		part = ((Parts.Item)partList[i]).Clone();
-		part.SetCategory(GetRemainingQuantity(part, layout));
-		if (part.GetCategory() != 0)
+		part.SetCount(GetRemainingQuantity(part, layout));
+		if (part.GetCount() != 0)
 		{
 		    if (i > Microsoft.VisualBasic.Conversion.Int((partList.Count - start) / 3d) && (widthPartId != -1 || heightPartId != -1 || rotatedWidthPartId != -1 || rotatedHeightPartId != -1))
 		    {
@@ -106,7 +106,7 @@ namespace CuttingPlanner
 			    heightWaste = segment.GetHeight() - rows * (part.GetWidth() + segment.GetKerf());
 			}
 		    }
-		    if (part.GetEnabled() && segment.TryGetFit(part, true, ref rows, ref columns))
+		    if (part.GetRotatable() && segment.TryGetFit(part, true, ref rows, ref columns))
 		    {
 			if (rotatedWidthPartId == -1)
 			{
@@ -183,23 +183,23 @@ namespace CuttingPlanner
 		bestWaste = rotatedHeightWaste;
 		part = FindPart(partList, rotatedHeightPartId).Clone();
 	    }
-	    part.SetCategory(GetRemainingQuantity(part, layout));
+	    part.SetCount(GetRemainingQuantity(part, layout));
 	    switch (choice)
 	    {
 		case 0:
 		    segment.TryGetFit(part, false, ref rows, ref columns);
-		    if (rows > Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)columns))
+		    if (rows > Microsoft.VisualBasic.Conversion.Int((double)part.GetCount() / (double)columns))
 		    {
-			rows = (int)Math.Round(Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)columns));
+			rows = (int)Math.Round(Microsoft.VisualBasic.Conversion.Int((double)part.GetCount() / (double)columns));
 		    }
 		    if (bestWaste > wasteTolerance)
 		    {
-			part.SetWeight(segment.GetX());
-			part.SetCost(segment.GetY());
-			part.SetPriority(rows);
-			part.SetQuantity(columns);
-			part.SetCategory(rows * columns);
-			part.SetLocked(false);
+			part.SetX(segment.GetX());
+			part.SetY(segment.GetY());
+			part.SetRows(rows);
+			part.SetColumns(columns);
+			part.SetCount(rows * columns);
+			part.SetRotated(false);
 			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetKerf()), rows * (part.GetWidth() + segment.GetKerf()) - segment.GetKerf(), 1, segment.GetKerf(), segment.GetDefense());
 			first.SetX(segment.GetX() + columns * (part.GetLength() + segment.GetKerf()));
 			first.SetY(segment.GetY());
@@ -244,12 +244,12 @@ namespace CuttingPlanner
 		    second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (part.GetWidth() + segment.GetKerf()), 1, segment.GetKerf(), segment.GetDefense());
 		    second.SetX(segment.GetX());
 		    second.SetY(segment.GetY() + rows * (part.GetWidth() + segment.GetKerf()));
-		    part.SetWeight(segment.GetX());
-		    part.SetCost(segment.GetY());
-		    part.SetPriority(rows);
-		    part.SetQuantity(columns);
-		    part.SetCategory(rows * columns);
-		    part.SetLocked(false);
+		    part.SetX(segment.GetX());
+		    part.SetY(segment.GetY());
+		    part.SetRows(rows);
+		    part.SetColumns(columns);
+		    part.SetCount(rows * columns);
+		    part.SetRotated(false);
 		    next = new Model.Candidate(layout);
 		    next.GetSegments().RemoveAt(0);
 		    next.AddElement(part);
@@ -265,18 +265,18 @@ namespace CuttingPlanner
 		    return results;
 		case 1:
 		    segment.TryGetFit(part, false, ref rows, ref columns);
-		    if (columns > Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)rows))
+		    if (columns > Microsoft.VisualBasic.Conversion.Int((double)part.GetCount() / (double)rows))
 		    {
-			columns = (int)Math.Round(Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)rows));
+			columns = (int)Math.Round(Microsoft.VisualBasic.Conversion.Int((double)part.GetCount() / (double)rows));
 		    }
 		    if (bestWaste > wasteTolerance)
 		    {
-			part.SetWeight(segment.GetX());
-			part.SetCost(segment.GetY());
-			part.SetPriority(rows);
-			part.SetQuantity(columns);
-			part.SetCategory(rows * columns);
-			part.SetLocked(false);
+			part.SetX(segment.GetX());
+			part.SetY(segment.GetY());
+			part.SetRows(rows);
+			part.SetColumns(columns);
+			part.SetCount(rows * columns);
+			part.SetRotated(false);
 			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetKerf()), rows * (part.GetWidth() + segment.GetKerf()) - segment.GetKerf(), 1, segment.GetKerf(), segment.GetDefense());
 			first.SetX(segment.GetX() + columns * (part.GetLength() + segment.GetKerf()));
 			first.SetY(segment.GetY());
@@ -321,12 +321,12 @@ namespace CuttingPlanner
 		    second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), columns * (part.GetLength() + segment.GetKerf()) - segment.GetKerf(), segment.GetHeight() - rows * (part.GetWidth() + segment.GetKerf()), 1, segment.GetKerf(), segment.GetDefense());
 		    second.SetX(segment.GetX());
 		    second.SetY(segment.GetY() + rows * (part.GetWidth() + segment.GetKerf()));
-		    part.SetWeight(segment.GetX());
-		    part.SetCost(segment.GetY());
-		    part.SetPriority(rows);
-		    part.SetQuantity(columns);
-		    part.SetCategory(rows * columns);
-		    part.SetLocked(false);
+		    part.SetX(segment.GetX());
+		    part.SetY(segment.GetY());
+		    part.SetRows(rows);
+		    part.SetColumns(columns);
+		    part.SetCount(rows * columns);
+		    part.SetRotated(false);
 		    next = new Model.Candidate(layout);
 		    next.GetSegments().RemoveAt(0);
 		    next.AddElement(part);
@@ -342,18 +342,18 @@ namespace CuttingPlanner
 		    return results;
 		case 2:
 		    segment.TryGetFit(part, true, ref rows, ref columns);
-		    if (rows > Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)columns))
+		    if (rows > Microsoft.VisualBasic.Conversion.Int((double)part.GetCount() / (double)columns))
 		    {
-			rows = (int)Math.Round(Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)columns));
+			rows = (int)Math.Round(Microsoft.VisualBasic.Conversion.Int((double)part.GetCount() / (double)columns));
 		    }
 		    if (bestWaste > wasteTolerance)
 		    {
-			part.SetWeight(segment.GetX());
-			part.SetCost(segment.GetY());
-			part.SetPriority(rows);
-			part.SetQuantity(columns);
-			part.SetCategory(rows * columns);
-			part.SetLocked(true);
+			part.SetX(segment.GetX());
+			part.SetY(segment.GetY());
+			part.SetRows(rows);
+			part.SetColumns(columns);
+			part.SetCount(rows * columns);
+			part.SetRotated(true);
 			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetKerf()), rows * (part.GetLength() + segment.GetKerf()) - segment.GetKerf(), 1, segment.GetKerf(), segment.GetDefense());
 			first.SetX(segment.GetX() + columns * (part.GetWidth() + segment.GetKerf()));
 			first.SetY(segment.GetY());
@@ -398,12 +398,12 @@ namespace CuttingPlanner
 		    second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth(), segment.GetHeight() - rows * (part.GetLength() + segment.GetKerf()), 1, segment.GetKerf(), segment.GetDefense());
 		    second.SetX(segment.GetX());
 		    second.SetY(segment.GetY() + rows * (part.GetLength() + segment.GetKerf()));
-		    part.SetWeight(segment.GetX());
-		    part.SetCost(segment.GetY());
-		    part.SetPriority(rows);
-		    part.SetQuantity(columns);
-		    part.SetCategory(rows * columns);
-		    part.SetLocked(true);
+		    part.SetX(segment.GetX());
+		    part.SetY(segment.GetY());
+		    part.SetRows(rows);
+		    part.SetColumns(columns);
+		    part.SetCount(rows * columns);
+		    part.SetRotated(true);
 		    next = new Model.Candidate(layout);
 		    next.GetSegments().RemoveAt(0);
 		    next.AddElement(part);
@@ -419,9 +419,9 @@ namespace CuttingPlanner
 		    return results;
 		case 3:
 		    segment.TryGetFit(part, true, ref rows, ref columns);
-		    if (columns > Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)rows))
+		    if (columns > Microsoft.VisualBasic.Conversion.Int((double)part.GetCount() / (double)rows))
 		    {
-			columns = (int)Math.Round(Microsoft.VisualBasic.Conversion.Int((double)part.GetCategory() / (double)rows));
+			columns = (int)Math.Round(Microsoft.VisualBasic.Conversion.Int((double)part.GetCount() / (double)rows));
 		    }
 		    if (bestWaste <= wasteTolerance)
 		    {
@@ -431,12 +431,12 @@ namespace CuttingPlanner
 			second = new Geometry.Unit(segment.GetId(), segment.GetLabel(), columns * (part.GetWidth() + segment.GetKerf()) - segment.GetKerf(), segment.GetHeight() - rows * (part.GetLength() + segment.GetKerf()), 1, segment.GetKerf(), segment.GetDefense());
 			second.SetX(segment.GetX());
 			second.SetY(segment.GetY() + rows * (part.GetLength() + segment.GetKerf()));
-			part.SetWeight(segment.GetX());
-			part.SetCost(segment.GetY());
-			part.SetPriority(rows);
-			part.SetQuantity(columns);
-			part.SetCategory(rows * columns);
-			part.SetLocked(true);
+			part.SetX(segment.GetX());
+			part.SetY(segment.GetY());
+			part.SetRows(rows);
+			part.SetColumns(columns);
+			part.SetCount(rows * columns);
+			part.SetRotated(true);
 			next = new Model.Candidate(layout);
 			next.GetSegments().RemoveAt(0);
 			next.AddElement(part);
@@ -451,12 +451,12 @@ namespace CuttingPlanner
 			results.Add(next.Clone2());
 			return results;
 		    }
-		    part.SetWeight(segment.GetX());
-		    part.SetCost(segment.GetY());
-		    part.SetPriority(rows);
-		    part.SetQuantity(columns);
-		    part.SetCategory(rows * columns);
-		    part.SetLocked(true);
+		    part.SetX(segment.GetX());
+		    part.SetY(segment.GetY());
+		    part.SetRows(rows);
+		    part.SetColumns(columns);
+		    part.SetCount(rows * columns);
+		    part.SetRotated(true);
 		    first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetKerf()), rows * (part.GetLength() + segment.GetKerf()) - segment.GetKerf(), 1, segment.GetKerf(), segment.GetDefense());
 		    first.SetX(segment.GetX() + columns * (part.GetWidth() + segment.GetKerf()));
 		    first.SetY(segment.GetY());
@@ -519,7 +519,7 @@ namespace CuttingPlanner
 		    switch (mode)
 		    {
 			case 0:
-			    if (earlier.GetLength() * earlier.GetWidth() / (width * height) + (double)earlier.GetCategory() / (double)total < later.GetLength() * later.GetWidth() / (width * height) + (double)later.GetCategory() / (double)total)
+			    if (earlier.GetLength() * earlier.GetWidth() / (width * height) + (double)earlier.GetCount() / (double)total < later.GetLength() * later.GetWidth() / (width * height) + (double)later.GetCount() / (double)total)
 			    {
 				swap = later.Clone();
 				parts[j] = earlier.Clone();
@@ -543,7 +543,7 @@ namespace CuttingPlanner
 			    }
 			    break;
 			case 3:
-			    if ((double)earlier.GetCategory() / (double)total < (double)later.GetCategory() / (double)total)
+			    if ((double)earlier.GetCount() / (double)total < (double)later.GetCount() / (double)total)
 			    {
 				swap = later.Clone();
 				parts[j] = earlier.Clone();
@@ -551,7 +551,7 @@ namespace CuttingPlanner
 			    }
 			    break;
 			case 4:
-			    if (earlier.GetLength() * earlier.GetWidth() / (width * height) * 2d + (double)earlier.GetCategory() / (double)total < later.GetLength() * later.GetWidth() / (width * height) * 2d + (double)later.GetCategory() / (double)total)
+			    if (earlier.GetLength() * earlier.GetWidth() / (width * height) * 2d + (double)earlier.GetCount() / (double)total < later.GetLength() * later.GetWidth() / (width * height) * 2d + (double)later.GetCount() / (double)total)
 			    {
 				swap = later.Clone();
 				parts[j] = earlier.Clone();
@@ -605,7 +605,7 @@ namespace CuttingPlanner
 		Parts.Item firstPart = (Parts.Item)parts[0];
 		if (!sheet.TryGetFit(firstPart, false, ref rows, ref columns))
 		{
-		    if (!firstPart.GetEnabled())
+		    if (!firstPart.GetRotatable())
 		    {
 			continue;
 		    }
@@ -618,16 +618,16 @@ namespace CuttingPlanner
 			int columnLimit = columns;
 			for (int column = 1; column <= columnLimit; column++)
 			{
-			    if (firstPart.GetCategory() >= column * row)
+			    if (firstPart.GetCount() >= column * row)
 			    {
 				Model.Candidate candidate = new Model.Candidate();
 				Parts.Item placed = new Parts.Item(firstPart);
-				placed.SetCategory(column * row);
-				placed.SetPriority(row);
-				placed.SetQuantity(column);
-				placed.SetWeight(0f);
-				placed.SetCost(0f);
-				placed.SetLocked(false);
+				placed.SetCount(column * row);
+				placed.SetRows(row);
+				placed.SetColumns(column);
+				placed.SetX(0f);
+				placed.SetY(0f);
+				placed.SetRotated(false);
 				Geometry.Unit top = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth(), sheet.GetHeight() - row * (firstPart.GetWidth() + sheet.GetKerf()), 1, sheet.GetKerf(), sheet.GetDefense());
 				top.SetX(0f);
 				top.SetY(row * (firstPart.GetWidth() + sheet.GetKerf()));
@@ -680,7 +680,7 @@ namespace CuttingPlanner
 			}
 		    }
 		}
-		if (firstPart.GetEnabled() && sheet.TryGetFit(firstPart, true, ref rows, ref columns))
+		if (firstPart.GetRotatable() && sheet.TryGetFit(firstPart, true, ref rows, ref columns))
 		{
 		    int rowLimit = rows;
 		    for (int row = 1; row <= rowLimit; row++)
@@ -688,16 +688,16 @@ namespace CuttingPlanner
 			int columnLimit = columns;
 			for (int column = 1; column <= columnLimit; column++)
 			{
-			    if (firstPart.GetCategory() >= column * row)
+			    if (firstPart.GetCount() >= column * row)
 			    {
 				Model.Candidate candidate = new Model.Candidate();
 				Parts.Item placed = new Parts.Item(firstPart);
-				placed.SetCategory(column * row);
-				placed.SetPriority(row);
-				placed.SetQuantity(column);
-				placed.SetWeight(0f);
-				placed.SetCost(0f);
-				placed.SetLocked(true);
+				placed.SetCount(column * row);
+				placed.SetRows(row);
+				placed.SetColumns(column);
+				placed.SetX(0f);
+				placed.SetY(0f);
+				placed.SetRotated(true);
 				Geometry.Unit top = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth(), sheet.GetHeight() - row * (firstPart.GetLength() + sheet.GetKerf()), 1, sheet.GetKerf(), sheet.GetDefense());
 				top.SetX(0f);
 				top.SetY(row * (firstPart.GetLength() + sheet.GetKerf()));

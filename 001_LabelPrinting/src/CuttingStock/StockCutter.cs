@@ -25,7 +25,7 @@ namespace CuttingStock
 			this.parts = parts;
 			int last = this.parts.Count - 1;
 			for (int index = 0; index <= last; index ++) {
-				totalQuantity = totalQuantity + ((Item)this.parts[index]).GetCategory();
+				totalQuantity = totalQuantity + ((Item)this.parts[index]).GetCount();
 			}
 		}
 		internal double GetThreshold ()
@@ -75,10 +75,10 @@ namespace CuttingStock
 				Item element = (Item)candidate.GetElements()[index];
 				if (element.GetId() == copy.GetId())
 				{
-					used = used + element.GetCategory();
+					used = used + element.GetCount();
 				}
 			}
-			return copy.GetCategory() - used;
+			return copy.GetCount() - used;
 		}
 		private static bool HasArea (Unit unit)
 		{
@@ -86,12 +86,12 @@ namespace CuttingStock
 		}
 		private void PlaceItem (Item item, Unit segment, int rows, int columns, bool rotated)
 		{
-			item.SetWeight(segment.GetX());
-			item.SetCost(segment.GetY());
-			item.SetPriority(rows);
-			item.SetQuantity(columns);
-			item.SetCategory(rows * columns);
-			item.SetLocked(rotated);
+			item.SetX(segment.GetX());
+			item.SetY(segment.GetY());
+			item.SetRows(rows);
+			item.SetColumns(columns);
+			item.SetCount(rows * columns);
+			item.SetRotated(rotated);
 		}
 		private void CreateSegments (Unit segment, Item item, bool rotated, int rows, int columns, bool fullHeight, out Unit right, out Unit bottom)
 		{
@@ -152,8 +152,8 @@ namespace CuttingStock
 			int last = items.Count - 1;
 			for (int index = startIndex; index <= last; index ++) {
 				item = ((Item)items[index]).Clone();
-				item.SetCategory(RemainingQuantity(item, candidate));
-				if (item.GetCategory() != 0)
+				item.SetCount(RemainingQuantity(item, candidate));
+				if (item.GetCount() != 0)
 				{
 					if (segment.TryGetFit(item, false, ref rows, ref columns))
 					{
@@ -178,7 +178,7 @@ namespace CuttingStock
 							normalHeightWaste = segment.GetHeight() - rows * (item.GetWidth() + segment.GetKerf());
 						}
 					}
-					if (item.GetEnabled() && segment.TryGetFit(item, true, ref rows, ref columns))
+					if (item.GetRotatable() && segment.TryGetFit(item, true, ref rows, ref columns))
 					{
 						if (rotatedWidthId == -1)
 						{
@@ -255,7 +255,7 @@ namespace CuttingStock
 				bestWaste = rotatedHeightWaste;
 				item = FindItem(items, rotatedHeightId).Clone();
 			}
-			item.SetCategory(RemainingQuantity(item, candidate));
+			item.SetCount(RemainingQuantity(item, candidate));
 			if (mode == -1)
 			{
 				Candidate remainder = new Candidate(candidate);
@@ -272,16 +272,16 @@ namespace CuttingStock
 			segment.TryGetFit(item, rotated, ref rows, ref columns);
 			if (mode == 0 || mode == 2)
 			{
-				if (rows > Conversion.Int((double)item.GetCategory() / (double)columns))
+				if (rows > Conversion.Int((double)item.GetCount() / (double)columns))
 				{
-					rows = (int)Math.Round(Conversion.Int((double)item.GetCategory() / (double)columns));
+					rows = (int)Math.Round(Conversion.Int((double)item.GetCount() / (double)columns));
 				}
 			}
 			else
 			{
-				if (columns > Conversion.Int((double)item.GetCategory() / (double)rows))
+				if (columns > Conversion.Int((double)item.GetCount() / (double)rows))
 				{
-					columns = (int)Math.Round(Conversion.Int((double)item.GetCategory() / (double)rows));
+					columns = (int)Math.Round(Conversion.Int((double)item.GetCount() / (double)rows));
 				}
 			}
 			Unit right;
@@ -312,7 +312,7 @@ namespace CuttingStock
 					switch (sortOrder)
 					{
 					case 0:
-						if (!(left.GetLength() * left.GetWidth() / (sheetWidth * sheetHeight) + (double)left.GetCategory() / (double)totalQuantity < right.GetLength() * right.GetWidth() / (sheetWidth * sheetHeight) + (double)right.GetCategory() / (double)totalQuantity)) {
+						if (!(left.GetLength() * left.GetWidth() / (sheetWidth * sheetHeight) + (double)left.GetCount() / (double)totalQuantity < right.GetLength() * right.GetWidth() / (sheetWidth * sheetHeight) + (double)right.GetCount() / (double)totalQuantity)) {
 							continue;
 						}
 						held = right.Clone();
@@ -336,7 +336,7 @@ namespace CuttingStock
 						parts[outer] = (object)held.Clone();
 						break;
 					case 3:
-						if (!((double)left.GetCategory() / (double)totalQuantity < (double)right.GetCategory() / (double)totalQuantity)) {
+						if (!((double)left.GetCount() / (double)totalQuantity < (double)right.GetCount() / (double)totalQuantity)) {
 							continue;
 						}
 						held = right.Clone();
@@ -344,7 +344,7 @@ namespace CuttingStock
 						parts[outer] = (object)held.Clone();
 						break;
 					case 4:
-						if (!(left.GetLength() * left.GetWidth() / (sheetWidth * sheetHeight) * 2.0 + (double)left.GetCategory() / (double)totalQuantity < right.GetLength() * right.GetWidth() / (sheetWidth * sheetHeight) * 2.0 + (double)right.GetCategory() / (double)totalQuantity)) {
+						if (!(left.GetLength() * left.GetWidth() / (sheetWidth * sheetHeight) * 2.0 + (double)left.GetCount() / (double)totalQuantity < right.GetLength() * right.GetWidth() / (sheetWidth * sheetHeight) * 2.0 + (double)right.GetCount() / (double)totalQuantity)) {
 							continue;
 						}
 						held = right.Clone();
@@ -393,15 +393,15 @@ namespace CuttingStock
 			{
 				for (int columns = 1; columns <= columnCount; columns = columns + 1)
 				{
-					if (part.GetCategory() >= columns * rows)
+					if (part.GetCount() >= columns * rows)
 					{
 						Item placed = new Item(part);
-						placed.SetCategory(columns * rows);
-						placed.SetPriority(rows);
-						placed.SetQuantity(columns);
-						placed.SetWeight(0f);
-						placed.SetCost(0f);
-						placed.SetLocked(rotated);
+						placed.SetCount(columns * rows);
+						placed.SetRows(rows);
+						placed.SetColumns(columns);
+						placed.SetX(0f);
+						placed.SetY(0f);
+						placed.SetRotated(rotated);
 						Unit top = new Unit(0, sheet.GetLabel(), sheet.GetWidth(), sheet.GetHeight() - rows * (pieceWidth + sheet.GetKerf()), 1, sheet.GetKerf(), sheet.GetDefense());
 						top.SetX(0f);
 						top.SetY(rows * (pieceWidth + sheet.GetKerf()));
@@ -471,7 +471,7 @@ namespace CuttingStock
 				Item first = (Item)this.parts[0];
 				if (!sheet.TryGetFit(first, false, ref rowCount, ref columnCount))
 				{
-					if (!first.GetEnabled())
+					if (!first.GetRotatable())
 					{
 						continue;
 					}
@@ -480,7 +480,7 @@ namespace CuttingStock
 				{
 					AddStartPatterns(sheet, first, false, rowCount, columnCount, patterns[index], results, index);
 				}
-				if (first.GetEnabled() && sheet.TryGetFit(first, true, ref rowCount, ref columnCount))
+				if (first.GetRotatable() && sheet.TryGetFit(first, true, ref rowCount, ref columnCount))
 				{
 					AddStartPatterns(sheet, first, true, rowCount, columnCount, patterns[index], results, index);
 				}

@@ -153,7 +153,7 @@ namespace Geometry
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal bool TryGetFit(Parts.Item item, bool rotated, ref int rows, ref int columns)
 		{
-			if (item.GetCategory() == 0)
+			if (item.GetCount() == 0)
 			{
 				return false;
 			}
@@ -162,14 +162,14 @@ namespace Geometry
 			if (rotated)
 			{
 				num3 = (int)Math.Round(Conversion.Int(this.GetFitWidth() / (item.GetWidth() + (double)this.GetKerf())));
-				if (num3 > item.GetCategory())
+				if (num3 > item.GetCount())
 				{
-					num3 = item.GetCategory();
+					num3 = item.GetCount();
 				}
 				num4 = (int)Math.Round(Conversion.Int(this.GetFitHeight() / (item.GetLength() + (double)this.GetKerf())));
-				if (num4 > item.GetCategory())
+				if (num4 > item.GetCount())
 				{
-					num4 = item.GetCategory();
+					num4 = item.GetCount();
 				}
 				rows = num4;
 				columns = num3;
@@ -177,14 +177,14 @@ namespace Geometry
 			else
 			{
 				num3 = (int)Math.Round(Conversion.Int(this.GetFitWidth() / (item.GetLength() + (double)this.GetKerf())));
-				if (num3 > item.GetCategory())
+				if (num3 > item.GetCount())
 				{
-					num3 = item.GetCategory();
+					num3 = item.GetCount();
 				}
 				num4 = (int)Math.Round(Conversion.Int(this.GetFitHeight() / (item.GetWidth() + (double)this.GetKerf())));
-				if (num4 > item.GetCategory())
+				if (num4 > item.GetCount())
 				{
-					num4 = item.GetCategory();
+					num4 = item.GetCount();
 				}
 				rows = num4;
 				columns = num3;
@@ -204,7 +204,7 @@ namespace Geometry
 			{
 				int num2 = 0;
 				int num3 = 0;
-				if (Conversions.ToBoolean(NewLateBinding.LateGet(items[i], null, "GetEnabled", new object[0], null, null, null)))
+				if (Conversions.ToBoolean(NewLateBinding.LateGet(items[i], null, "GetRotatable", new object[0], null, null, null)))
 				{
 					if (!this.TryGetFit((Parts.Item)items[i], true, ref num2, ref num3) & !this.TryGetFit((Parts.Item)items[i], false, ref num2, ref num3))
 					{
@@ -229,7 +229,7 @@ namespace Geometry
 		{
 			int num = 0;
 			int num2 = 0;
-			if (item.GetEnabled())
+			if (item.GetRotatable())
 			{
 				if (!this.TryGetFit(item, true, ref num, ref num2) & !this.TryGetFit(item, false, ref num, ref num2))
 				{

@@ -77,7 +77,7 @@ namespace LabelPrinting
 				for (; p <= lastPiece; p++)
 				{
 					piece = (Geometry.Unit)pieceList[p];
-					if (item.GetEnabled())
+					if (item.GetRotatable())
 					{
 						if ((item.GetLength() > piece.GetWidth() || item.GetWidth() > piece.GetHeight()) && (item.GetLength() > piece.GetHeight() || item.GetWidth() > piece.GetWidth()))
 						{
@@ -255,11 +255,11 @@ namespace LabelPrinting
 					var leftover = LookupHelper.FindById(consumable.GetId(), remainingItems[bestOrder]);
 					if (leftover == null)
 					{
-						consumable.Consume(consumable.GetCategory());
+						consumable.Consume(consumable.GetCount());
 					}
 					else
 					{
-						consumable.Consume(consumable.GetCategory() - leftover.GetCategory());
+						consumable.Consume(consumable.GetCount() - leftover.GetCount());
 					}
 					itemList.Add(consumable);
 				}
@@ -314,7 +314,7 @@ namespace LabelPrinting
 					if (k < merged.Length)
 					{
 						var found = k;
-						merged[found].SetCategory(merged[found].GetCategory() + element.GetCategory());
+						merged[found].SetCount(merged[found].GetCount() + element.GetCount());
 					}
 					if (k == merged.Length)
 					{
@@ -324,16 +324,16 @@ namespace LabelPrinting
 				}
 			}
 			var entry = merged[0];
-			var repeat = (int)Math.Round(Conversion.Int(LookupHelper.FindById(entry.GetId(), items).GetCategory() / (double)entry.GetCategory()));
+			var repeat = (int)Math.Round(Conversion.Int(LookupHelper.FindById(entry.GetId(), items).GetCount() / (double)entry.GetCount()));
 			var lastEntry = merged.Length - 1;
 			Parts.Item stock;
 			for (var i = 1; i <= lastEntry; i++)
 			{
 				entry = merged[i];
 				stock = LookupHelper.FindById(entry.GetId(), items);
-				if (repeat > Conversion.Int(stock.GetCategory() / (double)entry.GetCategory()))
+				if (repeat > Conversion.Int(stock.GetCount() / (double)entry.GetCount()))
 				{
-					repeat = (int)Math.Round(Conversion.Int(stock.GetCategory() / (double)entry.GetCategory()));
+					repeat = (int)Math.Round(Conversion.Int(stock.GetCount() / (double)entry.GetCount()));
 				}
 			}
 			var unit = LookupHelper.FindByKey(candidate.GetTotal().GetId(), units);
@@ -379,8 +379,8 @@ namespace LabelPrinting
 					continue;
 				}
 				var target = stockItem;
-				target.SetCategory(target.GetCategory() - entry.GetCategory() * candidate.Rank());
-				if (stockItem.GetCategory() == 0)
+				target.SetCount(target.GetCount() - entry.GetCount() * candidate.Rank());
+				if (stockItem.GetCount() == 0)
 				{
 					items.Remove(stockItem);
 					var bar = progressBar;
@@ -437,11 +437,11 @@ namespace LabelPrinting
 				var consumable = (Parts.ConsumableItem)itemList[i];
 				cells.Cell(i + 1, 1).Text = Conversions.ToString(consumable.GetLength());
 				cells.Cell(i + 1, 2).Text = Conversions.ToString(consumable.GetWidth());
-				cells.Cell(i + 1, 3).Text = Conversions.ToString(consumable.GetCategory());
+				cells.Cell(i + 1, 3).Text = Conversions.ToString(consumable.GetCount());
 				cells.Cell(i + 1, 4).Text = Conversions.ToString(consumable.OriginalLabel);
 				cells.Cell(i + 1, 5).Text = Conversions.ToString(consumable.GetConsumed());
 				cells.Cell(i + 1, 6).Text = Conversions.ToString(consumable.GetRemaining());
-				cells.Cell(i + 1, 7).Text = Conversions.ToString(consumable.GetEnabled());
+				cells.Cell(i + 1, 7).Text = Conversions.ToString(consumable.GetRotatable());
 			}
 			InfoGrid.AutoRedraw = true;
 			sourceGrid.AutoRedraw = true;

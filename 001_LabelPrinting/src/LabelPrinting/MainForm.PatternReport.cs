@@ -229,7 +229,7 @@ namespace LabelPrinting
 						string itemText = ((((single.GetId() + "-" +
 							single.GetLength()) + "-" +
 												 single.GetWidth()) + "-") +
-										   (single.GetCategory() *
+										   (single.GetCount() *
 							candidate.Rank()));
 						textY = textY + 12f;
 

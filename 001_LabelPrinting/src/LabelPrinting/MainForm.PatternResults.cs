@@ -24,7 +24,7 @@ namespace LabelPrinting
 			{
                 Parts.ConsumableItem oBox = (Parts.ConsumableItem)itemList[i];
 				partCount+=oBox.GetConsumed();
-                partArea += oBox.GetArea() / 1000000.0 * oBox.GetCategory();
+                partArea += oBox.GetArea() / 1000000.0 * oBox.GetCount();
                 SplitGrid.Cell(i + 1, 1).Text = oBox.GetLength().ToString();
                 SplitGrid.Cell(i + 1, 2).Text = oBox.GetWidth().ToString();
                 SplitGrid.Cell(i + 1, 3).Text = oBox.GetConsumed().ToString();
@@ -61,7 +61,7 @@ namespace LabelPrinting
 				{
 					Parts.Item box=(Parts.Item)plate.GetElements()[j];
                     sourceGrid2.Cell(i + 1, 3).Text = sourceGrid2.Cell(i + 1, 3).Text + box.ToDisplayString() + Resources2.StringTable.GetString(38660);
-                    SplitGrid.Cell(box.GetId(), 4).Text = SplitGrid.Cell(box.GetId(), 4).Text + (i + 1).ToString() + Resources2.StringTable.GetString(38666) + (box.GetCategory() * plate.Rank()).ToString() + Resources2.StringTable.GetString(38674);
+                    SplitGrid.Cell(box.GetId(), 4).Text = SplitGrid.Cell(box.GetId(), 4).Text + (i + 1).ToString() + Resources2.StringTable.GetString(38666) + (box.GetCount() * plate.Rank()).ToString() + Resources2.StringTable.GetString(38674);
                 }
                 if (!Convert.ToBoolean(configValues[6]))
                 {

@@ -180,7 +180,7 @@ namespace LabelPrinting
 											{
 												dictionary.Add(element.GetId(), 0);
 											}
-											num5 = element.GetCategory() * candidate.Rank();
+											num5 = element.GetCount() * candidate.Rank();
 											for (num6 = 1; num6 <= num5; num6++)
 											{
 												dictionary[element.GetId()] = dictionary[element.GetId()] + 1;

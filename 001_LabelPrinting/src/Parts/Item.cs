@@ -37,19 +37,19 @@ namespace Lookup
         internal static double[] ComputeWeightedAverage(System.Collections.ArrayList candidates)
         {
             double weightedSum = 0;
-            int totalRank = 0;
+            int totalSheets = 0;
             int last = candidates.Count - 1;
             int i = 0;
             for (; i <= last; i++)
             {
                 Model.Candidate candidate = (Model.Candidate)candidates[i];
                 weightedSum = weightedSum + candidate.Residual() * candidate.Rank();
-                totalRank = totalRank + candidate.Rank();
+                totalSheets = totalSheets + candidate.Rank();
             }
             double[] result = new double[2]
             {
-                System.Math.Round((weightedSum / totalRank), 6),
-                totalRank
+                System.Math.Round((weightedSum / totalSheets), 6),
+                totalSheets
             };
             return result;
         }
@@ -59,59 +59,59 @@ namespace Parts
 {
     class Item
     {
-        private bool enabled;
-        private bool locked;
+        private bool rotatable;
+        private bool rotated;
         private float length;
         private float width;
-        private float weight;
-        private float cost;
+        private float x;
+        private float y;
         private int id;
-        private int category;
-        private int quantity;
-        private int priority;
+        private int count;
+        private int columns;
+        private int rows;
         private string label;
 
         internal Item()
         {
-            weight = 0.00f;
-            cost = 0.00f;
-            quantity = 1;
-            priority = 1;
+            x = 0.00f;
+            y = 0.00f;
+            columns = 1;
+            rows = 1;
         }
 
         internal Item(Item other)
         {
-            weight = 0.00f;
-            cost = 0.00f;
-            quantity = 1;
-            priority = 1;
+            x = 0.00f;
+            y = 0.00f;
+            columns = 1;
+            rows = 1;
             Item source = other;
             id = source.GetId();
             length = source.GetLength();
             width = source.GetWidth();
-            category = source.GetCategory();
-            enabled = source.GetEnabled();
-            locked = source.GetLocked();
-            weight = source.GetWeight();
-            cost = source.GetCost();
-            quantity = source.GetQuantity();
-            priority = source.GetPriority();
+            count = source.GetCount();
+            rotatable = source.GetRotatable();
+            rotated = source.GetRotated();
+            x = source.GetX();
+            y = source.GetY();
+            columns = source.GetColumns();
+            rows = source.GetRows();
             label = source.GetLabel();
         }
 
-        internal Item(int id, string label, float length, float width, int category, bool enabled = true, bool locked = false)
+        internal Item(int id, string label, float length, float width, int count, bool rotatable = true, bool rotated = false)
         {
-            weight = 0.00f;
-            cost = 0.00f;
-            quantity = 1;
-            priority = 1;
+            x = 0.00f;
+            y = 0.00f;
+            columns = 1;
+            rows = 1;
             this.id = id;
             this.label = label;
             this.length = length;
             this.width = width;
-            this.category = category;
-            this.enabled = enabled;
-            this.locked = locked;
+            this.count = count;
+            this.rotatable = rotatable;
+            this.rotated = rotated;
         }
 
         internal Item Clone()
@@ -129,54 +129,54 @@ namespace Parts
             id = value;
         }
 
-        public bool GetEnabled()
+        public bool GetRotatable()
         {
-            return enabled;
+            return rotatable;
         }
 
-        internal void SetEnabled(bool value)
+        internal void SetRotatable(bool value)
         {
-            enabled = value;
+            rotatable = value;
         }
 
-        internal bool GetLocked()
+        internal bool GetRotated()
         {
-            return locked;
+            return rotated;
         }
 
-        internal void SetLocked(bool value)
+        internal void SetRotated(bool value)
         {
-            locked = value;
+            rotated = value;
         }
 
-        internal float GetWeight()
+        internal float GetX()
         {
-            return weight;
+            return x;
         }
 
-        internal void SetWeight(float value)
+        internal void SetX(float value)
         {
-            weight = value;
+            x = value;
         }
 
-        internal float GetCost()
+        internal float GetY()
         {
-            return cost;
+            return y;
         }
 
-        internal void SetCost(float value)
+        internal void SetY(float value)
         {
-            cost = value;
+            y = value;
         }
 
-        internal int GetQuantity()
+        internal int GetColumns()
         {
-            return quantity;
+            return columns;
         }
 
-        internal void SetQuantity(int value)
+        internal void SetColumns(int value)
         {
-            quantity = value;
+            columns = value;
         }
 
         internal string GetLabel()
@@ -184,14 +184,14 @@ namespace Parts
             return label;
         }
 
-        internal int GetPriority()
+        internal int GetRows()
         {
-            return priority;
+            return rows;
         }
 
-        internal void SetPriority(int value)
+        internal void SetRows(int value)
         {
-            priority = value;
+            rows = value;
         }
 
         internal double GetArea()
@@ -224,14 +224,14 @@ namespace Parts
             width = value;
         }
 
-        internal int GetCategory()
+        internal int GetCount()
         {
-            return category;
+            return count;
         }
 
-        internal void SetCategory(int value)
+        internal void SetCount(int value)
         {
-            category = value;
+            count = value;
         }
 
         internal string ToDisplayString()
@@ -242,7 +242,7 @@ namespace Parts
                 "×",
                 GetWidth().ToString(),
                 " (×1)",
-                GetCategory().ToString()
+                GetCount().ToString()
             };
             return string.Concat(parts);
         }
@@ -253,13 +253,13 @@ namespace Parts
             writer.Write(id);
             writer.Write(length);
             writer.Write(width);
-            writer.Write(category);
-            writer.Write(enabled);
-            writer.Write(locked);
-            writer.Write(weight);
-            writer.Write(cost);
-            writer.Write(quantity);
-            writer.Write(priority);
+            writer.Write(count);
+            writer.Write(rotatable);
+            writer.Write(rotated);
+            writer.Write(x);
+            writer.Write(y);
+            writer.Write(columns);
+            writer.Write(rows);
         }
 
         internal virtual void ReadFrom(ref System.IO.BinaryReader input)
@@ -268,13 +268,13 @@ namespace Parts
             id = reader.ReadInt32();
             length = reader.ReadSingle();
             width = reader.ReadSingle();
-            category = reader.ReadInt32();
-            enabled = reader.ReadBoolean();
-            locked = reader.ReadBoolean();
-            weight = reader.ReadSingle();
-            cost = reader.ReadSingle();
-            quantity = reader.ReadInt32();
-            priority = reader.ReadInt32();
+            count = reader.ReadInt32();
+            rotatable = reader.ReadBoolean();
+            rotated = reader.ReadBoolean();
+            x = reader.ReadSingle();
+            y = reader.ReadSingle();
+            columns = reader.ReadInt32();
+            rows = reader.ReadInt32();
         }
     }
 }
@@ -293,7 +293,7 @@ namespace Parts
             : base(source)
         {
             consumed = 0;
-            remaining = GetCategory();
+            remaining = GetCount();
             OriginalLabel = GetLabel();
         }
 

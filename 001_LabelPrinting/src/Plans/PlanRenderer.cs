@@ -67,34 +67,34 @@ namespace Plans
             {
                 Parts.Item dc = (Parts.Item)b.GetElements()[i0];
                 double[] f2 = new double[8];
-                int x0 = dc.GetQuantity();
-                int y0 = dc.GetPriority();
+                int x0 = dc.GetColumns();
+                int y0 = dc.GetRows();
 
                 /*循环画每个丝网的方格*/
                 for (int y = 0; y <= y0 - 1; y++)
                     for (int x = 0; x <= x0 - 1; x++)
                     {
-                        if (dc.GetLocked())
+                        if (dc.GetRotated())
                         {
-                            f2[0] = dc.GetWeight() + x * (dc.GetWidth() + b.GetTotal().GetKerf());
-                            f2[1] = dc.GetCost() + y * (dc.GetLength() + b.GetTotal().GetKerf());
-                            f2[2] = dc.GetWeight() + (x + 1) * (dc.GetWidth() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
-                            f2[3] = dc.GetCost() + y * (dc.GetLength() + b.GetTotal().GetKerf());
-                            f2[4] = dc.GetWeight() + (x + 1) * (dc.GetWidth() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
-                            f2[5] = dc.GetCost() + (y + 1) * (dc.GetLength() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
-                            f2[6] = dc.GetWeight() + x * (dc.GetWidth() + b.GetTotal().GetKerf());
-                            f2[7] = dc.GetCost() + (y + 1) * (dc.GetLength() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
+                            f2[0] = dc.GetX() + x * (dc.GetWidth() + b.GetTotal().GetKerf());
+                            f2[1] = dc.GetY() + y * (dc.GetLength() + b.GetTotal().GetKerf());
+                            f2[2] = dc.GetX() + (x + 1) * (dc.GetWidth() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
+                            f2[3] = dc.GetY() + y * (dc.GetLength() + b.GetTotal().GetKerf());
+                            f2[4] = dc.GetX() + (x + 1) * (dc.GetWidth() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
+                            f2[5] = dc.GetY() + (y + 1) * (dc.GetLength() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
+                            f2[6] = dc.GetX() + x * (dc.GetWidth() + b.GetTotal().GetKerf());
+                            f2[7] = dc.GetY() + (y + 1) * (dc.GetLength() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
                         }
                         else
                         {
-                            f2[0] = dc.GetWeight() + x * (dc.GetLength() + b.GetTotal().GetKerf());
-                            f2[1] = dc.GetCost() + y * (dc.GetWidth() + b.GetTotal().GetKerf());
-                            f2[2] = dc.GetWeight() + (x + 1) * (dc.GetLength() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
-                            f2[3] = dc.GetCost() + y * (dc.GetWidth() + b.GetTotal().GetKerf());
-                            f2[4] = dc.GetWeight() + (x + 1) * (dc.GetLength() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
-                            f2[5] = dc.GetCost() + (y + 1) * (dc.GetWidth() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
-                            f2[6] = dc.GetWeight() + x * (dc.GetLength() + b.GetTotal().GetKerf());
-                            f2[7] = dc.GetCost() + (y + 1) * (dc.GetWidth() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
+                            f2[0] = dc.GetX() + x * (dc.GetLength() + b.GetTotal().GetKerf());
+                            f2[1] = dc.GetY() + y * (dc.GetWidth() + b.GetTotal().GetKerf());
+                            f2[2] = dc.GetX() + (x + 1) * (dc.GetLength() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
+                            f2[3] = dc.GetY() + y * (dc.GetWidth() + b.GetTotal().GetKerf());
+                            f2[4] = dc.GetX() + (x + 1) * (dc.GetLength() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
+                            f2[5] = dc.GetY() + (y + 1) * (dc.GetWidth() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
+                            f2[6] = dc.GetX() + x * (dc.GetLength() + b.GetTotal().GetKerf());
+                            f2[7] = dc.GetY() + (y + 1) * (dc.GetWidth() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
                         }
 
 
@@ -110,7 +110,7 @@ namespace Plans
                         g.DrawLines(Pens.Navy, polypoints);                 //添加丝网边框
 
                         string s0;
-                        if (!dc.GetLocked())
+                        if (!dc.GetRotated())
                             s = dc.GetId() + StringTable.Get(47858) + dc.GetLabel();
                         else
                             s = dc.GetId() + StringTable.Get(47866) + dc.GetLabel();
@@ -121,7 +121,7 @@ namespace Plans
                         if (y == 0 && x == 0)                             //添加丝网的长度和宽度
                         {
 
-                            if (!dc.GetLocked())
+                            if (!dc.GetRotated())
                             {
                                 s = dc.GetLength().ToString();
                                 s0 = dc.GetWidth().ToString();
