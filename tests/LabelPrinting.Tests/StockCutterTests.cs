@@ -19,7 +19,7 @@ namespace LabelPrinting.Tests
         public void PartsThatTileTheSheetFillItWhole()
         {
             Model.Candidate plan = Cut(new Geometry.Unit(1, "S", 1000f, 500f, 1, 0f, 0f), new Parts.Item(1, "P", 250f, 250f, 8, false, false));
-            Assert.Equal(1.0, plan.Residual());
+            Assert.Equal(1.0, plan.Yield());
             int placed = 0;
             foreach (Parts.Item item in plan.GetElements())
             {

@@ -62,7 +62,7 @@ namespace CuttingPlanner
 	    double rotatedWidthWaste = 0;
 	    double rotatedHeightWaste = 0;
 	    double bestWaste = 0;
-	    layout.Clone2();
+	    layout.Clone();
 	    Geometry.Unit first;
 	    Geometry.Unit second;
 	    Model.Candidate next = new Model.Candidate();
@@ -217,7 +217,7 @@ namespace CuttingPlanner
 			{
 			    next.AddSegment(second);
 			}
-			results.Add(next.Clone2());
+			results.Add(next.Clone());
 			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetKerf()), segment.GetHeight(), 1, segment.GetKerf(), segment.GetDefense());
 			first.SetX(segment.GetX() + columns * (part.GetLength() + segment.GetKerf()));
 			first.SetY(segment.GetY());
@@ -235,7 +235,7 @@ namespace CuttingPlanner
 			{
 			    next.AddSegment(second);
 			}
-			results.Add(next.Clone2());
+			results.Add(next.Clone());
 			return results;
 		    }
 		    first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetKerf()), rows * (part.GetWidth() + segment.GetKerf()) - segment.GetKerf(), 1, segment.GetKerf(), segment.GetDefense());
@@ -261,7 +261,7 @@ namespace CuttingPlanner
 		    {
 			next.AddSegment(second);
 		    }
-		    results.Add(next.Clone2());
+		    results.Add(next.Clone());
 		    return results;
 		case 1:
 		    segment.TryGetFit(part, false, ref rows, ref columns);
@@ -294,7 +294,7 @@ namespace CuttingPlanner
 			{
 			    next.AddSegment(second);
 			}
-			results.Add(next.Clone2());
+			results.Add(next.Clone());
 			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetKerf()), segment.GetHeight(), 1, segment.GetKerf(), segment.GetDefense());
 			first.SetX(segment.GetX() + columns * (part.GetLength() + segment.GetKerf()));
 			first.SetY(segment.GetY());
@@ -312,7 +312,7 @@ namespace CuttingPlanner
 			{
 			    next.AddSegment(second);
 			}
-			results.Add(next.Clone2());
+			results.Add(next.Clone());
 			return results;
 		    }
 		    first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetLength() + segment.GetKerf()), segment.GetHeight(), 1, segment.GetKerf(), segment.GetDefense());
@@ -338,7 +338,7 @@ namespace CuttingPlanner
 		    {
 			next.AddSegment(second);
 		    }
-		    results.Add(next.Clone2());
+		    results.Add(next.Clone());
 		    return results;
 		case 2:
 		    segment.TryGetFit(part, true, ref rows, ref columns);
@@ -371,7 +371,7 @@ namespace CuttingPlanner
 			{
 			    next.AddSegment(second);
 			}
-			results.Add(next.Clone2());
+			results.Add(next.Clone());
 			first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetKerf()), segment.GetHeight(), 1, segment.GetKerf(), segment.GetDefense());
 			first.SetX(segment.GetX() + columns * (part.GetWidth() + segment.GetKerf()));
 			first.SetY(segment.GetY());
@@ -389,7 +389,7 @@ namespace CuttingPlanner
 			{
 			    next.AddSegment(second);
 			}
-			results.Add(next.Clone2());
+			results.Add(next.Clone());
 			return results;
 		    }
 		    first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetKerf()), rows * (part.GetLength() + segment.GetKerf()) - segment.GetKerf(), 1, segment.GetKerf(), segment.GetDefense());
@@ -415,7 +415,7 @@ namespace CuttingPlanner
 		    {
 			next.AddSegment(second);
 		    }
-		    results.Add(next.Clone2());
+		    results.Add(next.Clone());
 		    return results;
 		case 3:
 		    segment.TryGetFit(part, true, ref rows, ref columns);
@@ -448,7 +448,7 @@ namespace CuttingPlanner
 			{
 			    next.AddSegment(second);
 			}
-			results.Add(next.Clone2());
+			results.Add(next.Clone());
 			return results;
 		    }
 		    part.SetX(segment.GetX());
@@ -474,7 +474,7 @@ namespace CuttingPlanner
 		    {
 			next.AddSegment(second);
 		    }
-		    results.Add(next.Clone2());
+		    results.Add(next.Clone());
 		    first = new Geometry.Unit(segment.GetId(), segment.GetLabel(), segment.GetWidth() - columns * (part.GetWidth() + segment.GetKerf()), segment.GetHeight(), 1, segment.GetKerf(), segment.GetDefense());
 		    first.SetX(segment.GetX() + columns * (part.GetWidth() + segment.GetKerf()));
 		    first.SetY(segment.GetY());
@@ -492,7 +492,7 @@ namespace CuttingPlanner
 		    {
 			next.AddSegment(second);
 		    }
-		    results.Add(next.Clone2());
+		    results.Add(next.Clone());
 		    return results;
 		default:
 		    next = new Model.Candidate(layout);
@@ -502,7 +502,7 @@ namespace CuttingPlanner
 		    {
 			next.AddSegment(first.Clone());
 		    }
-		    results.Add(next.Clone2());
+		    results.Add(next.Clone());
 		    return results;
 	    }
 	}
@@ -634,7 +634,7 @@ namespace CuttingPlanner
 				Geometry.Unit side = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth() - column * (firstPart.GetLength() + sheet.GetKerf()), row * (firstPart.GetWidth() + sheet.GetKerf()) - sheet.GetKerf(), 1, sheet.GetKerf(), sheet.GetDefense());
 				side.SetX(column * (firstPart.GetLength() + sheet.GetKerf()));
 				side.SetY(0f);
-				candidate.SetTotal(sheet);
+				candidate.SetSheet(sheet);
 				candidate.AddElement(placed);
 				if (!((top.GetWidth() <= 0) || (top.GetHeight() <= 0)))
 				{
@@ -644,11 +644,11 @@ namespace CuttingPlanner
 				{
 				    candidate.AddSegment(side);
 				}
-				layouts[sheetIndex].Add(candidate.Clone2());
-				if (candidate.Residual() >= completionThreshold)
+				layouts[sheetIndex].Add(candidate.Clone());
+				if (candidate.Yield() >= completionThreshold)
 				{
 				    candidate.SetIsComplete(true);
-				    best[sheetIndex] = candidate.Clone2();
+				    best[sheetIndex] = candidate.Clone();
 				}
 				else
 				{
@@ -659,7 +659,7 @@ namespace CuttingPlanner
 				    side.SetX(column * (firstPart.GetLength() + sheet.GetKerf()));
 				    side.SetY(0f);
 				    candidate = new Model.Candidate();
-				    candidate.SetTotal(sheet);
+				    candidate.SetSheet(sheet);
 				    candidate.AddElement(placed);
 				    if (!((top.GetWidth() <= 0) || (top.GetHeight() <= 0)))
 				    {
@@ -669,11 +669,11 @@ namespace CuttingPlanner
 				    {
 					candidate.AddSegment(side);
 				    }
-				    layouts[sheetIndex].Add(candidate.Clone2());
-				    if (candidate.Residual() >= completionThreshold)
+				    layouts[sheetIndex].Add(candidate.Clone());
+				    if (candidate.Yield() >= completionThreshold)
 				    {
 					candidate.SetIsComplete(true);
-					best[sheetIndex] = candidate.Clone2();
+					best[sheetIndex] = candidate.Clone();
 				    }
 				}
 			    }
@@ -704,7 +704,7 @@ namespace CuttingPlanner
 				Geometry.Unit side = new Geometry.Unit(0, sheet.GetLabel(), sheet.GetWidth() - column * (firstPart.GetWidth() + sheet.GetKerf()), row * (firstPart.GetLength() + sheet.GetKerf()) - sheet.GetKerf(), 1, sheet.GetKerf(), sheet.GetDefense());
 				side.SetX(column * (firstPart.GetWidth() + sheet.GetKerf()));
 				side.SetY(0f);
-				candidate.SetTotal(sheet);
+				candidate.SetSheet(sheet);
 				candidate.AddElement(placed);
 				if (!((top.GetWidth() <= 0) || (top.GetHeight() <= 0)))
 				{
@@ -714,11 +714,11 @@ namespace CuttingPlanner
 				{
 				    candidate.AddSegment(side);
 				}
-				layouts[sheetIndex].Add(candidate.Clone2());
-				if (candidate.Residual() >= completionThreshold)
+				layouts[sheetIndex].Add(candidate.Clone());
+				if (candidate.Yield() >= completionThreshold)
 				{
 				    candidate.SetIsComplete(true);
-				    best[sheetIndex] = candidate.Clone2();
+				    best[sheetIndex] = candidate.Clone();
 				}
 				else
 				{
@@ -729,7 +729,7 @@ namespace CuttingPlanner
 				    side.SetX(column * (firstPart.GetWidth() + sheet.GetKerf()));
 				    side.SetY(0f);
 				    candidate = new Model.Candidate();
-				    candidate.SetTotal(sheet);
+				    candidate.SetSheet(sheet);
 				    candidate.AddElement(placed);
 				    if (!((top.GetWidth() <= 0) || (top.GetHeight() <= 0)))
 				    {
@@ -739,11 +739,11 @@ namespace CuttingPlanner
 				    {
 					candidate.AddSegment(side);
 				    }
-				    layouts[sheetIndex].Add(candidate.Clone2());
-				    if (candidate.Residual() >= completionThreshold)
+				    layouts[sheetIndex].Add(candidate.Clone());
+				    if (candidate.Yield() >= completionThreshold)
 				    {
 					candidate.SetIsComplete(true);
-					best[sheetIndex] = candidate.Clone2();
+					best[sheetIndex] = candidate.Clone();
 				    }
 				}
 			    }
@@ -769,12 +769,12 @@ namespace CuttingPlanner
 			    Model.Candidate candidate = (Model.Candidate)current[k];
 			    if (candidate.IsComplete())
 			    {
-				expanded.Add(candidate.Clone2());
+				expanded.Add(candidate.Clone());
 			    }
 			    else if (NoPartFits(candidate, parts, startIndex))
 			    {
 				candidate.SetIsComplete(true);
-				expanded.Add(candidate.Clone2());
+				expanded.Add(candidate.Clone());
 			    }
 			    else
 			    {
@@ -782,7 +782,7 @@ namespace CuttingPlanner
 				for (int c = 0; c <= children.Count - 1; c++)
 				{
 				    Model.Candidate child = (Model.Candidate)children[c];
-				    expanded.Add(child.Clone2());
+				    expanded.Add(child.Clone());
 				}
 				iterations++;
 			    }
@@ -805,17 +805,17 @@ namespace CuttingPlanner
 		    }
 		    Model.Candidate chosen = (Model.Candidate)current[0];
 		    int topIndex = 0;
-		    double topResidual = chosen.Residual();
+		    double topResidual = chosen.Yield();
 		    for (int k = 1; k <= current.Count - 1; k++)
 		    {
 			chosen = (Model.Candidate)current[k];
-			if (chosen.Residual() > topResidual)
+			if (chosen.Yield() > topResidual)
 			{
 			    topIndex = k;
-			    topResidual = chosen.Residual();
+			    topResidual = chosen.Yield();
 			}
 		    }
-		    best[sheetIndex] = ((Model.Candidate)current[topIndex]).Clone2();
+		    best[sheetIndex] = ((Model.Candidate)current[topIndex]).Clone();
 		}
 	    }
 	    int firstIndex = 0;
@@ -828,21 +828,21 @@ namespace CuttingPlanner
 		bestLayout = null;
 		return;
 	    }
-	    double bestResidual = best[firstIndex].Residual();
+	    double bestResidual = best[firstIndex].Yield();
 	    int bestIndex = firstIndex;
 	    for (sheetIndex = firstIndex; sheetIndex <= best.Length - 1; sheetIndex++)
 	    {
 		if (best[sheetIndex] != null)
 		{
-		    if (best[sheetIndex].Residual() > bestResidual)
+		    if (best[sheetIndex].Yield() > bestResidual)
 		    {
 			bestIndex = sheetIndex;
-			bestResidual = best[sheetIndex].Residual();
+			bestResidual = best[sheetIndex].Yield();
 		    }
-		    else if (best[sheetIndex].Residual() == bestResidual && !(best[sheetIndex].GetTotal().GetArea() >= best[bestIndex].GetTotal().GetArea()))
+		    else if (best[sheetIndex].Yield() == bestResidual && !(best[sheetIndex].GetSheet().GetArea() >= best[bestIndex].GetSheet().GetArea()))
 		    {
 			bestIndex = sheetIndex;
-			bestResidual = best[sheetIndex].Residual();
+			bestResidual = best[sheetIndex].Yield();
 		    }
 		}
 	    }

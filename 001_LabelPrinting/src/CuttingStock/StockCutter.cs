@@ -131,7 +131,7 @@ namespace CuttingStock
 			{
 				next.AddSegment(bottom);
 			}
-			result.Add(next.Clone2());
+			result.Add(next.Clone());
 		}
 		private ArrayList ExpandCandidate (Candidate candidate, ArrayList items, int startIndex)
 		{
@@ -265,7 +265,7 @@ namespace CuttingStock
 				{
 					remainder.AddSegment(copy.Clone());
 				}
-				result.Add(remainder.Clone2());
+				result.Add(remainder.Clone());
 				return result;
 			}
 			bool rotated = mode >= 2;
@@ -409,7 +409,7 @@ namespace CuttingStock
 						side.SetX(columns * (pieceLength + sheet.GetKerf()));
 						side.SetY(0f);
 						Candidate pattern = new Candidate();
-						pattern.SetTotal(sheet);
+						pattern.SetSheet(sheet);
 						pattern.AddElement(placed);
 						if (HasArea(top))
 						{
@@ -419,11 +419,11 @@ namespace CuttingStock
 						{
 							pattern.AddSegment(side);
 						}
-						patterns.Add(pattern.Clone2());
-						if (pattern.Residual() >= this.threshold)
+						patterns.Add(pattern.Clone());
+						if (pattern.Yield() >= this.threshold)
 						{
 							pattern.SetIsComplete(true);
-							results[index] = pattern.Clone2();
+							results[index] = pattern.Clone();
 						}
 						else
 						{
@@ -434,7 +434,7 @@ namespace CuttingStock
 							side.SetX(columns * (pieceLength + sheet.GetKerf()));
 							side.SetY(0f);
 							pattern = new Candidate();
-							pattern.SetTotal(sheet);
+							pattern.SetSheet(sheet);
 							pattern.AddElement(placed);
 							if (HasArea(top))
 							{
@@ -444,11 +444,11 @@ namespace CuttingStock
 							{
 								pattern.AddSegment(side);
 							}
-							patterns.Add(pattern.Clone2());
-							if (pattern.Residual() >= this.threshold)
+							patterns.Add(pattern.Clone());
+							if (pattern.Yield() >= this.threshold)
 							{
 								pattern.SetIsComplete(true);
-								results[index] = pattern.Clone2();
+								results[index] = pattern.Clone();
 							}
 						}
 					}
@@ -504,12 +504,12 @@ namespace CuttingStock
 						Candidate current = (Candidate)pending[pendingIndex];
 						if (current.IsComplete())
 						{
-							expanded.Add(current.Clone2());
+							expanded.Add(current.Clone());
 						}
 						else if (this.NoPartFits(current, this.parts, startIndex))
 						{
 							current.SetIsComplete(true);
-							expanded.Add(current.Clone2());
+							expanded.Add(current.Clone());
 						}
 						else
 						{
@@ -518,7 +518,7 @@ namespace CuttingStock
 							for (int childIndex = 0; childIndex <= lastChild; childIndex ++)
 							{
 								Candidate child = (Candidate)children[childIndex];
-								expanded.Add(child.Clone2());
+								expanded.Add(child.Clone());
 							}
 							patternCount = patternCount + 1;
 						}
@@ -542,18 +542,18 @@ namespace CuttingStock
 				}
 				Candidate best = (Candidate)pending[0];
 				int bestIndex = 0;
-				double bestResidual = best.Residual();
+				double bestResidual = best.Yield();
 				int lastCandidate = pending.Count - 1;
 				for (int candidateIndex = 1; candidateIndex <= lastCandidate; candidateIndex = candidateIndex + 1)
 				{
 					best = (Candidate)pending[candidateIndex];
-					if (best.Residual() > bestResidual)
+					if (best.Yield() > bestResidual)
 					{
 						bestIndex = candidateIndex;
-						bestResidual = best.Residual();
+						bestResidual = best.Yield();
 					}
 				}
-				results[index] = ((Candidate)pending[bestIndex]).Clone2();
+				results[index] = ((Candidate)pending[bestIndex]).Clone();
 			}
 			int firstFound = 0;
 			while (firstFound < results.Length && results[firstFound] == null)
@@ -565,7 +565,7 @@ namespace CuttingStock
 				this.bestSheet = null;
 				return;
 			}
-			double bestValue = results[firstFound].Residual();
+			double bestValue = results[firstFound].Yield();
 			int chosen = firstFound;
 			int lastResult = results.Length - 1;
 			index = firstFound;
@@ -573,15 +573,15 @@ namespace CuttingStock
 			{
 				if (results[index] != null)
 				{
-					if (results[index].Residual() > bestValue)
+					if (results[index].Yield() > bestValue)
 					{
 						chosen = index;
-						bestValue = results[index].Residual();
+						bestValue = results[index].Yield();
 					}
-					else if (results[index].Residual() == bestValue && results[index].GetTotal().GetArea() < results[chosen].GetTotal().GetArea())
+					else if (results[index].Yield() == bestValue && results[index].GetSheet().GetArea() < results[chosen].GetSheet().GetArea())
 					{
 						chosen = index;
-						bestValue = results[index].Residual();
+						bestValue = results[index].Yield();
 					}
 				}
 			}

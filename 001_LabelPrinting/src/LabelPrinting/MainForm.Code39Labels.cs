@@ -90,7 +90,7 @@ namespace LabelPrinting {
                             var consumable = (Parts.ConsumableItem) itemList[element.GetId() - 1];
                             if (counters.ContainsKey(element.GetId()) == false) counters.Add(element.GetId(), 0);
                             sizeText = element.GetLength() + "×" + element.GetWidth();
-                            var repeat = element.GetCount() * candidate.Rank();
+                            var repeat = element.GetCount() * candidate.SheetCount();
                             for (Int32 n = 1; n <= repeat; n++) {
                                 counters[element.GetId()]++;
                                 counterText = "[" + counters[element.GetId()] + "(" + consumable.GetConsumed() + ")]";

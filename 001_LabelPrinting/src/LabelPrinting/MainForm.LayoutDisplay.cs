@@ -330,7 +330,7 @@ namespace LabelPrinting
 							Resources2.StringTable.GetString(29484),
 							item.GetWidth(),
 							Resources2.StringTable.GetString(29490),
-							item.GetCount() * candidate.Rank()
+							item.GetCount() * candidate.SheetCount()
 						});
 						num += 12f;
 						graphics.DrawString(s, drawFont, brush, x + 5f, num);

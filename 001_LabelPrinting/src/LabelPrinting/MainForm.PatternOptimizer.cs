@@ -273,7 +273,7 @@ namespace LabelPrinting
 				for (var i = 0; i <= lastGroup; i++)
 				{
 					var candidate = (Model.Candidate)groupList[i];
-					((Geometry.CountedUnit)LookupHelper.FindByKey(candidate.GetTotal().GetId(), vehicleResults)).AddCount(candidate.Rank(), candidate.Residual());
+					((Geometry.CountedUnit)LookupHelper.FindByKey(candidate.GetSheet().GetId(), vehicleResults)).AddCount(candidate.SheetCount(), candidate.Yield());
 				}
 				ReportMode = 0;
 				RefreshGrids();
@@ -336,12 +336,12 @@ namespace LabelPrinting
 					repeat = (int)Math.Round(Conversion.Int(stock.GetCount() / (double)entry.GetCount()));
 				}
 			}
-			var unit = LookupHelper.FindByKey(candidate.GetTotal().GetId(), units);
+			var unit = LookupHelper.FindByKey(candidate.GetSheet().GetId(), units);
 			if (unit.GetLimit() != -1 && unit.GetLimit() < repeat)
 			{
 				repeat = unit.GetLimit();
 			}
-			candidate.SetRank(repeat);
+			candidate.SetSheetCount(repeat);
 			if (unit.GetLimit() != -1)
 			{
 				var limited = unit;
@@ -379,7 +379,7 @@ namespace LabelPrinting
 					continue;
 				}
 				var target = stockItem;
-				target.SetCount(target.GetCount() - entry.GetCount() * candidate.Rank());
+				target.SetCount(target.GetCount() - entry.GetCount() * candidate.SheetCount());
 				if (stockItem.GetCount() == 0)
 				{
 					items.Remove(stockItem);

@@ -203,8 +203,8 @@ namespace LabelPrinting
 				renderer.GetImage();
 				Candidate candidate =
 					(Candidate)groupList[k];
-				double width = candidate.GetTotal().GetWidth();
-				double height = candidate.GetTotal().GetHeight();
+				double width = candidate.GetSheet().GetWidth();
+				double height = candidate.GetSheet().GetHeight();
 				double ratio = Math.Min(((double)(pictureBox2.Width - pagewidth) / width), ((double)(pictureBox2.Height - 5) / height));
 				float textX = (float)(width * ratio);
 				float textY = 2f;
@@ -214,7 +214,7 @@ namespace LabelPrinting
 					"x",
 					height,
 					" #",
-					candidate.Rank()
+					candidate.SheetCount()
 				});
 				if (Convert.ToBoolean(configValues[6]) || k % 2 == 0)
 				{
@@ -230,7 +230,7 @@ namespace LabelPrinting
 							single.GetLength()) + "-" +
 												 single.GetWidth()) + "-") +
 										   (single.GetCount() *
-							candidate.Rank()));
+							candidate.SheetCount()));
 						textY = textY + 12f;
 
 						bmp_g.DrawString(itemText, font, sb_pen,

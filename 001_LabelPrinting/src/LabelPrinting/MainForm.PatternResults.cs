@@ -44,24 +44,24 @@ namespace LabelPrinting
 			{
 				Model.Candidate plate=(Model.Candidate)groupList[i];
 				
-				sheetCount+=plate.Rank();
-				usedArea+=plate.Residual() * plate.Rank();
-                double sumheight = plate.GetTotal().GetArea() / 1000000.0;
-                sumPlateArea += sumheight * plate.Rank();
-                if ( plate.Residual() < height)
+				sheetCount+=plate.SheetCount();
+				usedArea+=plate.Yield() * plate.SheetCount();
+                double sumheight = plate.GetSheet().GetArea() / 1000000.0;
+                sumPlateArea += sumheight * plate.SheetCount();
+                if ( plate.Yield() < height)
                 {
-                    height = plate.Residual();
-                    xsflRebateHeight = plate.Residual() * sumheight;
+                    height = plate.Yield();
+                    xsflRebateHeight = plate.Yield() * sumheight;
                     xsflPlateHeight = sumheight;
                 }
                 
-				sourceGrid2.Cell(i+1,1).Text=plate.GetTotal().GetWidth()+Resources2.StringTable.GetString(38640)+plate.GetTotal().GetHeight()+Resources2.StringTable.GetString(38646)+plate.Rank();
-				sourceGrid2.Cell(i+1,2).Text=plate.Residual().ToString(Resources2.StringTable.GetString(38652));
+				sourceGrid2.Cell(i+1,1).Text=plate.GetSheet().GetWidth()+Resources2.StringTable.GetString(38640)+plate.GetSheet().GetHeight()+Resources2.StringTable.GetString(38646)+plate.SheetCount();
+				sourceGrid2.Cell(i+1,2).Text=plate.Yield().ToString(Resources2.StringTable.GetString(38652));
 				for (int j = 0; j < plate.GetElements().Count; j++) 
 				{
 					Parts.Item box=(Parts.Item)plate.GetElements()[j];
                     sourceGrid2.Cell(i + 1, 3).Text = sourceGrid2.Cell(i + 1, 3).Text + box.ToDisplayString() + Resources2.StringTable.GetString(38660);
-                    SplitGrid.Cell(box.GetId(), 4).Text = SplitGrid.Cell(box.GetId(), 4).Text + (i + 1).ToString() + Resources2.StringTable.GetString(38666) + (box.GetCount() * plate.Rank()).ToString() + Resources2.StringTable.GetString(38674);
+                    SplitGrid.Cell(box.GetId(), 4).Text = SplitGrid.Cell(box.GetId(), 4).Text + (i + 1).ToString() + Resources2.StringTable.GetString(38666) + (box.GetCount() * plate.SheetCount()).ToString() + Resources2.StringTable.GetString(38674);
                 }
                 if (!Convert.ToBoolean(configValues[6]))
                 {
@@ -83,7 +83,7 @@ namespace LabelPrinting
 					    
 						ResultGrid.Cell(part,1).Text=rect.GetWidth().ToString(Resources2.StringTable.GetString(38690));
 						ResultGrid.Cell(part,2).Text=rect.GetHeight().ToString(Resources2.StringTable.GetString(38698));
-						ResultGrid.Cell(part,3).Text=plate.Rank().ToString();
+						ResultGrid.Cell(part,3).Text=plate.SheetCount().ToString();
 						part++;
 					}
 				}

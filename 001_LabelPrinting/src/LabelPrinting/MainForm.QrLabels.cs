@@ -51,7 +51,7 @@ namespace LabelPrinting
                                     counters.Add(item.GetId(), 0);
                                 }
                                 sizeText = item.GetLength() + Resources2.StringTable.GetString(39522) + item.GetWidth();
-                                int quantity = item.GetCount() * candidate.Rank();
+                                int quantity = item.GetCount() * candidate.SheetCount();
                                 for (int copy = 1; copy <= quantity; copy++)
                                 {
                                     counters[item.GetId()] = counters[item.GetId()] + 1;

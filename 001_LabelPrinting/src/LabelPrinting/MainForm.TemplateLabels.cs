@@ -180,7 +180,7 @@ namespace LabelPrinting
 											{
 												dictionary.Add(element.GetId(), 0);
 											}
-											num5 = element.GetCount() * candidate.Rank();
+											num5 = element.GetCount() * candidate.SheetCount();
 											for (num6 = 1; num6 <= num5; num6++)
 											{
 												dictionary[element.GetId()] = dictionary[element.GetId()] + 1;

@@ -5,8 +5,8 @@ namespace Model {
     class Candidate:System.Collections.IComparer {
         System.Collections.ArrayList elements,segments;
 		bool isComplete;
-        Geometry.Unit total;
-		int rank;
+        Geometry.Unit sheet;
+		int sheetCount;
 		
 		public Candidate() {
 			elements = new System.Collections.ArrayList();
@@ -18,13 +18,13 @@ namespace Model {
 			elements = new System.Collections.ArrayList();
 			segments = new System.Collections.ArrayList();
 			isComplete = false;
-			total = b.GetTotal().Clone();
+			sheet = b.GetSheet().Clone();
 			elements = (System.Collections.ArrayList)b.GetElements().Clone();
-			rank = b.Rank();
+			sheetCount = b.SheetCount();
 			segments = (System.Collections.ArrayList)b.GetSegments().Clone();
 			isComplete = b.IsComplete();
 		}
-		public Candidate Clone2() {
+		public Candidate Clone() {
 			return new Candidate(this);
 		}
 		public bool IsComplete() {
@@ -33,26 +33,26 @@ namespace Model {
 		public void SetIsComplete(bool b) {
 			isComplete = b;
 		}
-		public int Rank() {
-            return rank;
+		public int SheetCount() {
+            return sheetCount;
 		}
-		public void Rank(int b) {
-			rank = b;
+		public void SheetCount(int b) {
+			sheetCount = b;
 		}
-		public void SetRank(int b) {
-			rank = b;
+		public void SetSheetCount(int b) {
+			sheetCount = b;
 		}
-		public double Residual() {
+		public double Yield() {
 			double segmentArea = 0;
 			for(int index=0;index<=segments.Count-1;index++) {
 				Geometry.Unit segment = (Geometry.Unit)segments[index];
 				segmentArea += segment.GetArea();
 			}
-			return Math.Round(1-segmentArea/total.GetArea(), 4);
+			return Math.Round(1-segmentArea/sheet.GetArea(), 4);
 		}
 		public void WriteTo(ref BinaryWriter b) {
             BinaryWriter writer = b;
-			total.WriteState (ref b);
+			sheet.WriteState (ref b);
 			writer.Write(elements.Count);
 			for(int index=0;index<=elements.Count-1;index++) {
 				((Parts.Item)elements[index]).WriteTo(ref b);
@@ -61,14 +61,14 @@ namespace Model {
 			for(int index=0;index<=segments.Count-1;index++) {
 				((Geometry.Unit)segments[index]).WriteState(ref b);
 			}
-			writer.Write(rank);
+			writer.Write(sheetCount);
 			writer.Write(isComplete);
 		}
 
 		public void ReadFrom(ref BinaryReader b) {
 			BinaryReader reader = b;
-			total = new Geometry.Unit();
-			total.ReadState(ref b);
+			sheet = new Geometry.Unit();
+			sheet.ReadState(ref b);
 			int count = reader.ReadInt32();
 			elements.Clear();
 			for(int index=0;index<=count-1;index++) {
@@ -83,14 +83,14 @@ namespace Model {
 				segment.ReadState(ref b);
 				segments.Add(segment.Clone());
 			}
-			rank = reader.ReadInt32();
+			sheetCount = reader.ReadInt32();
 			isComplete = reader.ReadBoolean();
 		}
-		public Geometry.Unit GetTotal() {
-			return (Geometry.Unit) total;
+		public Geometry.Unit GetSheet() {
+			return (Geometry.Unit) sheet;
 		}
-		public void SetTotal(Geometry.Unit b) {
-			total = b;
+		public void SetSheet(Geometry.Unit b) {
+			sheet = b;
 		}
 		public System.Collections.ArrayList GetElements() {
 			return elements;
@@ -115,13 +115,13 @@ namespace Model {
 			Candidate right = second as Candidate;
 			int result = -2;
 			if (first!=null && second!=null) {
-				int rightRank;
+				int rightSheetCount;
 				double rightResidual;
-				rightRank = right.Rank();
-				result = rightRank.CompareTo(left.Rank());
+				rightSheetCount = right.SheetCount();
+				result = rightSheetCount.CompareTo(left.SheetCount());
 				if(result==0) {
-					rightResidual = right.Residual();
-					result = rightResidual. CompareTo( left.Residual() );
+					rightResidual = right.Yield();
+					result = rightResidual. CompareTo( left.Yield() );
 				}
 			}
 			return result ;

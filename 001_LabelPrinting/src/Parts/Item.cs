@@ -43,8 +43,8 @@ namespace Lookup
             for (; i <= last; i++)
             {
                 Model.Candidate candidate = (Model.Candidate)candidates[i];
-                weightedSum = weightedSum + candidate.Residual() * candidate.Rank();
-                totalSheets = totalSheets + candidate.Rank();
+                weightedSum = weightedSum + candidate.Yield() * candidate.SheetCount();
+                totalSheets = totalSheets + candidate.SheetCount();
             }
             double[] result = new double[2]
             {

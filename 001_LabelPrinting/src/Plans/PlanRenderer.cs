@@ -35,8 +35,8 @@ namespace Plans
 
             RectangleF rf;
             string s = "";
-            double mw = b.GetTotal().GetWidth();
-            double mh = b.GetTotal().GetHeight();
+            double mw = b.GetSheet().GetWidth();
+            double mh = b.GetSheet().GetHeight();
             int mx = 0, my = 0;
             double mr = Math.Min(Width / mw, Height / mh);           //缩放比例
 
@@ -76,25 +76,25 @@ namespace Plans
                     {
                         if (dc.GetRotated())
                         {
-                            f2[0] = dc.GetX() + x * (dc.GetWidth() + b.GetTotal().GetKerf());
-                            f2[1] = dc.GetY() + y * (dc.GetLength() + b.GetTotal().GetKerf());
-                            f2[2] = dc.GetX() + (x + 1) * (dc.GetWidth() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
-                            f2[3] = dc.GetY() + y * (dc.GetLength() + b.GetTotal().GetKerf());
-                            f2[4] = dc.GetX() + (x + 1) * (dc.GetWidth() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
-                            f2[5] = dc.GetY() + (y + 1) * (dc.GetLength() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
-                            f2[6] = dc.GetX() + x * (dc.GetWidth() + b.GetTotal().GetKerf());
-                            f2[7] = dc.GetY() + (y + 1) * (dc.GetLength() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
+                            f2[0] = dc.GetX() + x * (dc.GetWidth() + b.GetSheet().GetKerf());
+                            f2[1] = dc.GetY() + y * (dc.GetLength() + b.GetSheet().GetKerf());
+                            f2[2] = dc.GetX() + (x + 1) * (dc.GetWidth() + b.GetSheet().GetKerf()) - b.GetSheet().GetKerf();
+                            f2[3] = dc.GetY() + y * (dc.GetLength() + b.GetSheet().GetKerf());
+                            f2[4] = dc.GetX() + (x + 1) * (dc.GetWidth() + b.GetSheet().GetKerf()) - b.GetSheet().GetKerf();
+                            f2[5] = dc.GetY() + (y + 1) * (dc.GetLength() + b.GetSheet().GetKerf()) - b.GetSheet().GetKerf();
+                            f2[6] = dc.GetX() + x * (dc.GetWidth() + b.GetSheet().GetKerf());
+                            f2[7] = dc.GetY() + (y + 1) * (dc.GetLength() + b.GetSheet().GetKerf()) - b.GetSheet().GetKerf();
                         }
                         else
                         {
-                            f2[0] = dc.GetX() + x * (dc.GetLength() + b.GetTotal().GetKerf());
-                            f2[1] = dc.GetY() + y * (dc.GetWidth() + b.GetTotal().GetKerf());
-                            f2[2] = dc.GetX() + (x + 1) * (dc.GetLength() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
-                            f2[3] = dc.GetY() + y * (dc.GetWidth() + b.GetTotal().GetKerf());
-                            f2[4] = dc.GetX() + (x + 1) * (dc.GetLength() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
-                            f2[5] = dc.GetY() + (y + 1) * (dc.GetWidth() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
-                            f2[6] = dc.GetX() + x * (dc.GetLength() + b.GetTotal().GetKerf());
-                            f2[7] = dc.GetY() + (y + 1) * (dc.GetWidth() + b.GetTotal().GetKerf()) - b.GetTotal().GetKerf();
+                            f2[0] = dc.GetX() + x * (dc.GetLength() + b.GetSheet().GetKerf());
+                            f2[1] = dc.GetY() + y * (dc.GetWidth() + b.GetSheet().GetKerf());
+                            f2[2] = dc.GetX() + (x + 1) * (dc.GetLength() + b.GetSheet().GetKerf()) - b.GetSheet().GetKerf();
+                            f2[3] = dc.GetY() + y * (dc.GetWidth() + b.GetSheet().GetKerf());
+                            f2[4] = dc.GetX() + (x + 1) * (dc.GetLength() + b.GetSheet().GetKerf()) - b.GetSheet().GetKerf();
+                            f2[5] = dc.GetY() + (y + 1) * (dc.GetWidth() + b.GetSheet().GetKerf()) - b.GetSheet().GetKerf();
+                            f2[6] = dc.GetX() + x * (dc.GetLength() + b.GetSheet().GetKerf());
+                            f2[7] = dc.GetY() + (y + 1) * (dc.GetWidth() + b.GetSheet().GetKerf()) - b.GetSheet().GetKerf();
                         }
 
 
