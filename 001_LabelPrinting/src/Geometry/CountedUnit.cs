@@ -11,7 +11,7 @@ namespace Geometry
 
 		private int remaining;
 
-		private double totalWeight;
+		private double totalYield;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal CountedUnit()
@@ -30,7 +30,7 @@ namespace Geometry
 		{
 			this.count = source.GetCount();
 			this.remaining = source.GetRemaining();
-			this.totalWeight = this.count == 0 ? 0.0 : source.GetAverageWeight() * (double)this.count;
+			this.totalYield = this.count == 0 ? 0.0 : source.GetAverageYield() * (double)this.count;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -40,10 +40,10 @@ namespace Geometry
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal void AddCount(int num, double weight)
+		internal void AddCount(int num, double sheetYield)
 		{
 			this.count = this.count + num;
-			this.totalWeight = this.totalWeight + (double)num * weight;
+			this.totalYield = this.totalYield + (double)num * sheetYield;
 			if (base.GetLimit() != -1)
 			{
 				this.remaining = this.remaining - num;
@@ -57,7 +57,7 @@ namespace Geometry
 			BinaryWriter binaryWriter = writer;
 			binaryWriter.Write(this.count);
 			binaryWriter.Write(this.remaining);
-			binaryWriter.Write(this.totalWeight);
+			binaryWriter.Write(this.totalYield);
 			binaryWriter = null;
 		}
 
@@ -68,7 +68,7 @@ namespace Geometry
 			BinaryReader binaryReader = reader;
 			this.count = binaryReader.ReadInt32();
 			this.remaining = binaryReader.ReadInt32();
-			this.totalWeight = binaryReader.ReadDouble();
+			this.totalYield = binaryReader.ReadDouble();
 			binaryReader = null;
 		}
 
@@ -95,9 +95,9 @@ namespace Geometry
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal double GetAverageWeight()
+		internal double GetAverageYield()
 		{
-			return this.totalWeight / (double)this.count;
+			return this.totalYield / (double)this.count;
 		}
 	}
 }

@@ -418,7 +418,7 @@ namespace LabelPrinting
 				grid.Cell(i + 1, 5).Text = Conversions.ToString(unit.GetCount());
 				if (unit.GetCount() > 0)
 				{
-					grid.Cell(i + 1, 6).Text = Conversions.ToString(Math.Round(unit.GetAverageWeight(), 4) * 100d) + Resources2.StringTable.GetString(37978);
+					grid.Cell(i + 1, 6).Text = Conversions.ToString(Math.Round(unit.GetAverageYield(), 4) * 100d) + Resources2.StringTable.GetString(37978);
 					double area = unit.GetWidth() * unit.GetHeight() * unit.GetCount() / 1000000f;
 					object[] parts = {ReportText, unit.GetWidth().ToString(), Resources2.StringTable.GetString(37984), unit.GetHeight().ToString(), Resources2.StringTable.GetString(37990), unit.GetCount(), Resources2.StringTable.GetString(37996), area.ToString(Resources2.StringTable.GetString(38004)), Resources2.StringTable.GetString(38012)};
 					ReportText = string.Concat(parts);
