@@ -1,6 +1,6 @@
 // Stands in for the DataGridViewAutoFilter library (the auto-filter DataGridView column): a header that lists the
 // column's values and filters the grid's bound list (BindingSource.Filter or the DataTable's view), and
-// RemoveFilter(DataGridView) as Form1.cs calls it.
+// RemoveFilter(DataGridView) as MainForm.OrderRecords.cs calls it.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

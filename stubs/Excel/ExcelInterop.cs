@@ -1,6 +1,6 @@
 // Stands in for Microsoft.Office.Interop.Excel (Excel, a host program): a plain Application whose active workbook is
 // the .xlsx file named by the environment variable LABELPRINTING_EXCEL_WORKBOOK, read through ClosedXML, and whose
-// selection is the used range of that workbook's first sheet. Only what OrderImportPreCheckForm.cs calls.
+// selection is the used range of that workbook's first sheet. Only what MainForm.ExcelImport.cs calls.
 using System;
 using System.IO;
 using System.Runtime.InteropServices;

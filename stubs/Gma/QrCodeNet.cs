@@ -1,4 +1,4 @@
-// Stands in for Gma.QrCodeNet (QrCode.Net): the QR encoder and its System.Drawing renderer, as MainForm.3.cs
+// Stands in for Gma.QrCodeNet (QrCode.Net): the QR encoder and its System.Drawing renderer, as MainForm.TemplateLabels.cs
 // (WriteQrCodePng) calls them. The symbol itself is built by QRCoder; this file only draws its modules.
 using System;
 using System.Collections;

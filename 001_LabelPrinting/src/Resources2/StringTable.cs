@@ -9,13 +9,13 @@ namespace Resources2
 	{
 		private static readonly Dictionary<int, string> strings = new Dictionary<int, string>
 		{
-			// source/MainForm.cs: score formats (read back with ToSingle)
+			// LabelPrinting/MainForm.CandidateScore.cs: score formats (read back with ToSingle)
 			{ 25440, "0.000000" },
 			{ 25460, "0.000000" },
 			// LabelPrinting/MainForm.cs: Jet connection string around the database path (LoadFormState)
 			{ 27040, "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" },
 			{ 27134, ";User ID=Admin" },
-			// newF3DCut/Form1.cs: layout export, stock/part checks, layout table texts and log
+			// LabelPrinting/MainForm.EngineRun.cs: layout export, stock/part checks, layout table texts and log
 			{ 27990, "请先进行排版计算！" },
 			{ 28018, "系统提示" },
 			{ 28030, "没有可以导出的排版数据！" },
@@ -68,7 +68,7 @@ namespace Resources2
 			{ 28950, "单面排版" },
 			{ 28962, "\r\n双面排版模式\r\n" },
 			{ 28984, " 排版数：" },
-			// Zaldavan/.../LabelPrinting/MainForm.cs: run record, layout table, drawing, settings save
+			// LabelPrinting/MainForm.LayoutDisplay.cs: run record, layout table, drawing, settings save
 			{ 28998, "系统提示" },
 			{ 29010, "排版完成，用时(秒)：" },
 			{ 29028, "2" },
@@ -128,7 +128,7 @@ namespace Resources2
 			{ 30452, "InfoGrid" },
 			{ 30472, "请重新勾选板材！" },
 			{ 30492, "sourceGrid" },
-			// LabelPrinting/MainForm.2.cs: which grid has the focus, row totals
+			// LabelPrinting/MainForm.GridEditing.cs: which grid has the focus, row totals
 			{ 30512, "sourceGrid" },
 			{ 30532, "InfoGrid" },
 			{ 30554, "sourceGrid" },
@@ -152,7 +152,7 @@ namespace Resources2
 			{ 30888, "0.000" },
 			{ 30902, "False" },
 			{ 30916, "True" },
-			// Form1.cs: order list (OrderList), its parts (PartList) and its saved plan
+			// LabelPrinting/MainForm.OrderRecords.cs: order list (OrderList), its parts (PartList) and its saved plan
 			{ 31516, "select ID,OrderName,Customer,OrderDate,Tel,Address,Linkman,Due,Memo from OrderList order by ID" },
 			{ 31678, "T" },
 			{ 31684, "T" },
@@ -218,7 +218,7 @@ namespace Resources2
 			{ 33930, "0" },
 			{ 33936, "订单“{0}”共保存{1}条零件记录" },
 			{ 33980, "保存成功" },
-			// client2/SSTHandy.cs: settings read after the settings dialog, Excel/PDF export
+			// LabelPrinting/MainForm.PrintExport.cs: settings read after the settings dialog, Excel/PDF export
 			{ 33992, "\\yntStaticcnn.xml" },
 			{ 34022, "/yntStaticcnn/HCagoIvicko" },
 			{ 34076, "/yntStaticcnn/HYpedobymu" },
@@ -242,7 +242,7 @@ namespace Resources2
 			{ 34798, "导出PDF文件成功！" },
 			{ 34826, "导出PDF" },
 			{ 34844, "DataTable" },
-			// LorvaRa/LorvaRa/MainForm.cs: report grid (BuildReportGrid) texts
+			// LabelPrinting/MainForm.EngineReport.cs: report grid (BuildReportGrid) texts
 			{ 34866, "Microsoft Sans Serif" },
 			{ 34874, "Cutting Diagram" },
 			{ 34884, "Material Requirement" },
@@ -291,7 +291,7 @@ namespace Resources2
 			{ 35404, "" },
 			{ 35434, "This Document is computer Generated and Does not need any signature ~ Sample Works ~ The Netherlands" },
 			{ 35446, "Arial" },
-			// RenlaTra/.../MainForm.cs: report grid (BuildReportGrid2) texts and input checks
+			// LabelPrinting/MainForm.SolverReport.cs: report grid (BuildReportGrid2) texts and input checks
 			{ 35480, "Microsoft Sans Serif" },
 			{ 35488, "Cutting Diagram" },
 			{ 35498, "Material Requirement" },
@@ -347,7 +347,7 @@ namespace Resources2
 			{ 36138, "请至少勾选一种板材！" },
 			{ 36166, "系统提示" },
 			{ 36178, "0" },
-			// LabelPrinting/MainForm.3.cs: layout chart (DrawChart) fonts and captions
+			// LabelPrinting/MainForm.LayoutChart.cs: layout chart (DrawChart) fonts and captions
 			{ 36258, "宋体" },
 			{ 36266, "Tahoma" },
 			{ 36282, "测试" },
@@ -362,7 +362,7 @@ namespace Resources2
 			{ 36354, " -" },
 			{ 36362, "R-" },
 			{ 36370, "Cutting Diagram" },
-			// _/LabelPrinting/MainForm.cs: progress window figures and run time
+			// LabelPrinting/MainForm.SolveWorker.cs: progress window figures and run time
 			{ 36404, "##0.00" },
 			{ 36420, "##0.00" },
 			{ 36436, "##0.00" },
@@ -394,7 +394,7 @@ namespace Resources2
 			{ 36818, "\r\n用时：" },
 			{ 36832, "F2" },
 			{ 36840, "秒" },
-			// taldebex-fenlerel/__LabelPrinting/MainForm_.cs: layout table and totals
+			// LabelPrinting/MainForm.SolverResults.cs: layout table and totals
 			{ 36846, "×" },
 			{ 36852, "×" },
 			{ 36858, "×" },
@@ -413,7 +413,7 @@ namespace Resources2
 			{ 36962, "0.000" },
 			{ 36976, "0.00" },
 			{ 36990, "1" },
-			// CutPlanner/LabelPrinting/MainForm.cs: cost report and run record
+			// LabelPrinting/MainForm.CostReport.cs: cost report and run record
 			{ 36996, "F2" },
 			{ 37004, "F2" },
 			{ 37012, "×" },
@@ -449,7 +449,7 @@ namespace Resources2
 			{ 37468, "update OrderList set SheetRows='{0}',OffcutRows='{1}',Settings='{2}' where ID={3}" },
 			{ 37620, "排版结果保存失败！" },
 			{ 37648, "系统错误" },
-			// LabelPrinting/MainForm.4.cs: stock cutter run (StockCutter), summary table and sheet report
+			// LabelPrinting/MainForm.PatternOptimizer.cs: stock cutter run (StockCutter), summary table and sheet report
 			{ 37660, "请输入零件数据" },
 			{ 37678, "系统提示" },
 			{ 37690, "请选择板材数据" },
@@ -475,7 +475,7 @@ namespace Resources2
 			{ 38004, "F2" },
 			{ 38012, "㎡\r\n" },
 			{ 38022, "True" },
-			// DRARATRO/MainForm.cs: stock cutter result table, log, help file, offcut saving
+			// LabelPrinting/MainForm.PatternResults.cs: stock cutter result table, log, help file, offcut saving
 			{ 38640, "×" },
 			{ 38646, "×" },
 			{ 38652, "P2" },
@@ -513,7 +513,7 @@ namespace Resources2
 			{ 39420, "保存成功" },
 			{ 39432, "保存余料失败：" },
 			{ 39450, "系统错误" },
-			// vulnerable_app/src/LabelPrinting.cs: label text pieces
+			// LabelPrinting/MainForm.QrLabels.cs: label text pieces
 			{ 39468, "定額配置も部品リストも入力して下さい。" },
 			{ 39504, " Ln:" },
 			{ 39512, "同上。" },
@@ -544,7 +544,7 @@ namespace Resources2
 			{ 39680, ")" },
 			{ 39686, ":" },
 			{ 39692, "@" },
-			// MainForm.3.cs: Excel export, label generation (template, placeholders, QR codes)
+			// LabelPrinting/MainForm.TemplateLabels.cs: Excel export, label generation (template, placeholders, QR codes)
 			{ 39964, "导出成功！" },
 			{ 39978, "提示" },
 			{ 39986, ":" },
@@ -611,7 +611,7 @@ namespace Resources2
 			{ 40614, "False" },
 			{ 40628, "否" },
 			{ 40634, "是" },
-			// CF2DCut/MainForm/MainForm.cs: edge banding flags and summary sheet
+			// LabelPrinting/MainForm.EdgeBanding.cs: edge banding flags and summary sheet
 			{ 40640, "否" },
 			{ 40646, "是" },
 			{ 40652, "否" },
@@ -647,7 +647,7 @@ namespace Resources2
 			{ 40880, "合计" },
 			{ 40888, "导出成功！" },
 			{ 40902, "系统提示" },
-			// source/Manual_Order/New_Batch_2.cs: cutting record of the selected order (HistoryGrid)
+			// LabelPrinting/MainForm.OrderHistory.cs: cutting record of the selected order (HistoryGrid)
 			{ 40914, "False" },
 			{ 40928, "试用版不能使用此功能" },
 			{ 40952, "系统提示" },
@@ -775,7 +775,7 @@ namespace Resources2
 			{ 43052, "Linkman" },
 			{ 43070, "联系" },
 			{ 43078, "Linkman" },
-			// MainForm.4.cs: cutting record report (Report3) and the record update
+			// LabelPrinting/MainForm.HistoryReport.cs: cutting record report (Report3) and the record update
 			{ 43096, "客户名称" },
 			{ 43108, "板材名称" },
 			{ 43120, "送货地址" },
@@ -866,7 +866,7 @@ namespace Resources2
 			{ 44430, "UPrice" },
 			{ 44446, "0" },
 			{ 44452, "Cost" },
-			// ___/sj/progress.cs: designer names and captions of the progress window
+			// VelvoLix/progress.cs: designer names and captions of the progress window
 			{ 44464, "宋体" },
 			{ 44472, "groupBox1" },
 			{ 44494, "排版计算进度" },
@@ -921,7 +921,7 @@ namespace Resources2
 			{ 45420, "$this.Icon" },
 			{ 45444, "progress" },
 			{ 45464, "排版计算中，请稍候…" },
-			// ___/sj/CustomGridReport.cs: Grid++Report designer
+			// VelvoLix/CustomGridReport.cs: Grid++Report designer
 			{ 45486, "6F9B2C0E-4F5D-4FAE-8A65-7E4D57F8C0B1" },
 			{ 45562, "\\Report.grf" },
 			{ 45586, "GRPViewer" },
@@ -935,14 +935,14 @@ namespace Resources2
 			{ 45770, "LabColumn" },
 			{ 45792, "GeneralLab" },
 			{ 45816, "LabContent" },
-			// DraroLio_fixed/DraroLio/RPackCylinder.cs: drawing font and labels
+			// Plans/PlanRenderer.cs: drawing font and labels
 			{ 47842, "宋体" },
 			{ 47850, "测试" },
 			{ 47858, " -" },
 			{ 47866, " *" },
 			{ 47874, "测试" },
 			{ 47882, "覆膜" },
-			// DraroLio_fixed/DraroLio/Program.cs: settings file, connection string, licence and trial messages
+			// Launcher/Program.cs: settings file, connection string, licence and trial messages
 			{ 47890, "\\yntStaticcnn.xml" },
 			{ 47920, "\\GMA_Can_QCut" },
 			{ 47950, "\\yntStaticcnn.xml" },
@@ -969,7 +969,7 @@ namespace Resources2
 			{ 48648, "试用版可免费使用20次，这是您第" },
 			{ 48686, "次" },
 			{ 48692, "试用提示" },
-			// Part_Base.cs, Part_Rect.cs, PartLayout.cs: part captions on the layout drawing
+			// VelvoLix/Part_Base.cs, Part_Rect.cs, PartLayout.cs: part captions on the layout drawing
 			{ 48704, "余料" },
 			{ 48712, "Arial" },
 			{ 48726, "{0}*{1}(rotated)" },
