@@ -707,7 +707,7 @@ public abstract class NetworkSolverBase
     private void SelectBySubsetSolver(IntVector items, int capacity, BitArray selection)
     {
         this.BuildConflicts(items);
-        this.subsetSolver = SolverFactory2.CreateSolver(this.itemSizes, capacity);
+        this.subsetSolver = SubsetSolverFactory.CreateSolver(this.itemSizes, capacity);
         this.subsetSolver.Conflicts = this.conflicts;
         this.subsetSolver.MinSpacing = this.minimumGap;
         this.subsetSolver.Solve();

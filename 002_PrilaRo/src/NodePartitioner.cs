@@ -25,7 +25,7 @@ namespace PrilaRo
         {
             CollectPieces();
 
-            SubsetSolverBase gclass = SolverFactory2.CreateSolver(sizes, groupSet.GetStartKey());
+            SubsetSolverBase gclass = SubsetSolverFactory.CreateSolver(sizes, groupSet.GetStartKey());
             gclass.MinSpacing = groupSet.GetMinimumGap();
             gclass.MaxWidth = groupSet.GetUserValue();
             gclass.Solve();

@@ -227,7 +227,7 @@ public sealed partial class ScoringPass : ScoringStageBase
 				this.resultCount = 0;
 				if (this.sizes.GetCount() > 0)
 				{
-					SubsetSolverBase solver = SolverFactory2.CreateSolver(this.sizes, this.size);
+					SubsetSolverBase solver = SubsetSolverFactory.CreateSolver(this.sizes, this.size);
 					solver.MinSpacing = this.lowerBound;
 					solver.MaxWidth = this.upperBound;
 					solver.Solve();

@@ -7,7 +7,7 @@ using static LabelPrinting.Tests.EngineFoundationTests;
 namespace LabelPrinting.Tests
 {
     // The engine's 1D layer against exact answers worked out here: bin packing (BinPacker and its bounds),
-    // subset-sum (SolverFactory2), the knapsack (AdaptiveSolver), packing into several stock lengths.
+    // subset-sum (SubsetSolverFactory), the knapsack (AdaptiveSolver), packing into several stock lengths.
     public class EngineSolverTests
     {
         [Fact]
@@ -54,12 +54,12 @@ namespace LabelPrinting.Tests
                         reachable[sum] |= reachable[sum - size];
                     }
                 }
-                SubsetSolverBase solver = SolverFactory2.CreateSolver(Vector(sizes), target);
+                SubsetSolverBase solver = SubsetSolverFactory.CreateSolver(Vector(sizes), target);
                 solver.Solve();
                 Assert.Equal(Array.LastIndexOf(reachable, true), solver.GetBestSum());
                 Assert.Equal(solver.GetBestSum(), Enumerable.Range(0, sizes.Length).Where(solver.IsSelected).Sum(i => sizes[i]));
             }
-            SubsetSolverBase apart = SolverFactory2.CreateSolver(Vector(6, 4, 3, 5), 10);
+            SubsetSolverBase apart = SubsetSolverFactory.CreateSolver(Vector(6, 4, 3, 5), 10);
             apart.Conflicts = new ConflictGraph(); // 6 + 4 would fill 10, but they exclude each other
             apart.Conflicts.Reset(4);
             apart.Conflicts.AddEdge(0, 1, false);

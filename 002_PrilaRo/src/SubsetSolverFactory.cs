@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 
 [ComVisible(false)]
-public sealed class SolverFactory2
+public sealed class SubsetSolverFactory
 {
     // Methods
     public static SubsetSolverBase CreateSolver(IntVector pieceSizes, int targetSum)
