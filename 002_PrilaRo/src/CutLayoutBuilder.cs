@@ -285,15 +285,15 @@ namespace PrilaRo
             mergedCutLines.Sort(CompareForCutting);
         }
 
-        private CutNode2 LinkCuts()
+        private CutLineNode LinkCuts()
         {
             if (mergedCutLines.Count == 0)
             {
                 return null;
             }
             Segment class2 = mergedCutLines[0];
-            CutNode2 gclass = CreateCut(class2);
-            CutNode2 gclass2 = gclass;
+            CutLineNode gclass = CreateCut(class2);
+            CutLineNode gclass2 = gclass;
             for (int i = 1; i < mergedCutLines.Count; i++)
             {
                 class2 = mergedCutLines[i];
@@ -385,9 +385,9 @@ namespace PrilaRo
             // add in done
             AddRectangleCutLines(x, y, node.GetFirstValue(), node.GetSecondValue());
         }
-        private CutNode2 CreateCut(Segment line)
+        private CutLineNode CreateCut(Segment line)
         {
-            CutNode2 gclass = new CutNode2();
+            CutLineNode gclass = new CutLineNode();
             gclass.Start.X = (double)line.X1 * Scale;
             gclass.End.X = (double)line.X2 * Scale;
             gclass.Start.Y = (double)line.Y1 * Scale;
@@ -443,7 +443,7 @@ namespace PrilaRo
             sheetCount = Chains.GetCount();
         }
         // find guillotine cuts of on sheet
-        private CutNode2 BuildSheetCuts(NodeChain chain)
+        private CutLineNode BuildSheetCuts(NodeChain chain)
         {
             cutLines.Clear();
             cutLineKeys.Clear();
@@ -495,12 +495,12 @@ namespace PrilaRo
 
             for (currentSheet = 0; currentSheet < sheetCount; currentSheet++)
             {
-                CutNode2 sheetCut = Segments.GetSegment(SheetOffset + currentSheet);
+                CutLineNode sheetCut = Segments.GetSegment(SheetOffset + currentSheet);
                 int i = currentSheet;
                 // If the sheet has a node tree
                 if (Chains.GetCount() > i)
                 {
-                    CutNode2 cuts = BuildSheetCuts(Chains.Get(i));
+                    CutLineNode cuts = BuildSheetCuts(Chains.Get(i));
                     // add into solution
                     sheetCut.GetLast().SetFirstChild(cuts);
                 }

@@ -38,9 +38,9 @@ namespace PrilaRo
 		protected int CurrentPass;
 		protected bool IsDirty;
 		protected SegmentCollection sheet;
-		protected CutNode2 rootCut;
-		protected CutNode2 currentCut;
-		protected CutNode2 previousCut;
+		protected CutLineNode rootCut;
+		protected CutLineNode currentCut;
+		protected CutLineNode previousCut;
 		protected PlacementRectangle[] candidateSnapshot;
 		protected int MinWidthUnits;
 		protected int MinHeightUnits;

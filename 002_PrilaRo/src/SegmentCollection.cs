@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 [ComVisible(false), DefaultMember("Item")]
 public sealed class SegmentCollection
 {
-	private bool IsVisibleSegment(CutNode2 node)
+	private bool IsVisibleSegment(CutLineNode node)
 	{
 		if (node.Start.X < 0.0)
 		{
@@ -23,8 +23,8 @@ public sealed class SegmentCollection
 			{
 				return false;
 			}
-			double bottom = CutNode2.GetCurrentHeight() - CutNode2.HeightOffset;
-			double right = CutNode2.GetCurrentWidth() - CutNode2.WidthOffset;
+			double bottom = CutLineNode.GetCurrentHeight() - CutLineNode.HeightOffset;
+			double right = CutLineNode.GetCurrentWidth() - CutLineNode.WidthOffset;
 			if ((MathUtil.AlmostEquals(node.Start.Y, bottom) && MathUtil.AlmostEquals(node.End.Y, bottom)) || (MathUtil.AlmostEquals(node.Start.X, right) && MathUtil.AlmostEquals(node.End.X, right)))
 			{
 				return false;
@@ -33,7 +33,7 @@ public sealed class SegmentCollection
 		return true;
 	}
 
-	private void CollectSegments(CutNode2 node)
+	private void CollectSegments(CutLineNode node)
 	{
 		if (node == null)
 		{
@@ -64,11 +64,11 @@ public sealed class SegmentCollection
 		for (int i = 0; i < this.GetCount(); i++)
 		{
 			this.currentIndex = i;
-			CutNode2.CurrentIndex = i;
+			CutLineNode.CurrentIndex = i;
 			this.CollectSegments(this.GetSegment(i));
-			if (CutNode2.Widths.GetCount() == this.GetCount() && CutNode2.Heights.GetCount() == this.GetCount())
+			if (CutLineNode.Widths.GetCount() == this.GetCount() && CutLineNode.Heights.GetCount() == this.GetCount())
 			{
-				this.output.SetSheetSize(i, CutNode2.Widths.GetValue(i), CutNode2.Heights.GetValue(i), CutNode2.HorizontalTrim);
+				this.output.SetSheetSize(i, CutLineNode.Widths.GetValue(i), CutLineNode.Heights.GetValue(i), CutLineNode.HorizontalTrim);
 			}
 		}
 	}
@@ -78,7 +78,7 @@ public sealed class SegmentCollection
 		this.output.Clear();
 	}
 
-	public int AddSegment(CutNode2 node)
+	public int AddSegment(CutLineNode node)
 	{
 		this.segments.Add(node);
 		return this.segments.Count - 1;
@@ -89,7 +89,7 @@ public sealed class SegmentCollection
 		this.segments.Clear();
 		while (count > 0)
 		{
-			this.segments.Add(new CutNode2());
+			this.segments.Add(new CutLineNode());
 			count--;
 		}
 	}
@@ -100,10 +100,10 @@ public sealed class SegmentCollection
 		this.ClearOutput();
 		this.currentIndex = 0;
 		this.enabled = true;
-		CutNode2.Widths.Clear();
-		CutNode2.Heights.Clear();
-		CutNode2.HorizontalTrim = 0.0;
-		CutNode2.CurrentIndex = -1;
+		CutLineNode.Widths.Clear();
+		CutLineNode.Heights.Clear();
+		CutLineNode.HorizontalTrim = 0.0;
+		CutLineNode.CurrentIndex = -1;
 	}
 
 	public void CopyFrom(SegmentCollection source)
@@ -126,56 +126,56 @@ public sealed class SegmentCollection
 
 	private void StoreSizes(ItemCollectionModel model, double leftTrim, double rightTrim)
 	{
-		CutNode2.Widths.SetCount(0);
-		CutNode2.Heights.SetCount(0);
+		CutLineNode.Widths.SetCount(0);
+		CutLineNode.Heights.SetCount(0);
 		for (int i = 0; i < this.GetCount(); i++)
 		{
 			model.SelectIndex(i);
-			CutNode2.Widths.Add(model.GetWidth());
-			CutNode2.Heights.Add(model.GetHeight());
+			CutLineNode.Widths.Add(model.GetWidth());
+			CutLineNode.Heights.Add(model.GetHeight());
 		}
-		CutNode2.HorizontalTrim = leftTrim + rightTrim;
+		CutLineNode.HorizontalTrim = leftTrim + rightTrim;
 	}
 
 	public void AssignGeometry(double leftTrim, double rightTrim, double topTrim, double bottomTrim, double kerf, ItemCollectionModel model)
 	{
 		this.StoreSizes(model, leftTrim, rightTrim);
 		double offset = -kerf / 2.0;
-		CutNode2.HeightOffset = bottomTrim + offset;
-		CutNode2.WidthOffset = rightTrim + offset;
+		CutLineNode.HeightOffset = bottomTrim + offset;
+		CutLineNode.WidthOffset = rightTrim + offset;
 		for (int i = 0; i < this.GetCount(); i++)
 		{
 			model.SelectIndex(i);
-			CutNode2.CurrentIndex = i;
+			CutLineNode.CurrentIndex = i;
 			this.GetSegment(i).ApplyGeometry(leftTrim, topTrim, offset);
 			this.GetSegment(i).Normalize();
 		}
 		this.ClearOutput();
 	}
 
-	public CutNode2 GetSegment(int index)
+	public CutLineNode GetSegment(int index)
 	{
 		return this.segments[index];
 	}
 
-	public void SetSegment(int index, CutNode2 node)
+	public void SetSegment(int index, CutLineNode node)
 	{
 		this.segments[index] = node;
 	}
 
-	public void InsertSegment(CutNode2 node, CutType type, double length, double position)
+	public void InsertSegment(CutLineNode node, CutType type, double length, double position)
 	{
 		this.InsertSegmentDetailed(node, type, 0.0, position, length, position, 0);
 	}
 
-	public void InsertSegmentBetween(CutNode2 node, CutType type, double startX, double startY, double endX, double endY)
+	public void InsertSegmentBetween(CutLineNode node, CutType type, double startX, double startY, double endX, double endY)
 	{
 		this.InsertSegmentDetailed(node, type, startX, startY, endX, endY, 0);
 	}
 
-	public void InsertSegmentDetailed(CutNode2 node, CutType type, double startX, double startY, double endX, double endY, int level)
+	public void InsertSegmentDetailed(CutLineNode node, CutType type, double startX, double startY, double endX, double endY, int level)
 	{
-		CutNode2 copy = new CutNode2();
+		CutLineNode copy = new CutLineNode();
 		copy.CopyFrom(node);
 		node.SetFirstChild(copy);
 		node.SetSecondChild(null);
@@ -187,7 +187,7 @@ public sealed class SegmentCollection
 		node.Level = level;
 	}
 
-	private void RemoveBorderSegments(CutNode2 node)
+	private void RemoveBorderSegments(CutLineNode node)
 	{
 		if (node == null)
 		{
@@ -207,7 +207,7 @@ public sealed class SegmentCollection
 		}
 	}
 
-	private void RemoveDuplicateSegments(CutNode2 node)
+	private void RemoveDuplicateSegments(CutLineNode node)
 	{
 		if (node == null)
 		{
@@ -245,7 +245,7 @@ public sealed class SegmentCollection
 
 	public void MoveSegment(int fromIndex, int toIndex)
 	{
-		CutNode2 value = this.segments[fromIndex];
+		CutLineNode value = this.segments[fromIndex];
 		this.segments.RemoveAt(fromIndex);
 		this.segments.Insert(toIndex, value);
 	}
@@ -284,7 +284,7 @@ public sealed class SegmentCollection
 
 	private int currentIndex;
 
-	private List<CutNode2> segments = new List<CutNode2>();
+	private List<CutLineNode> segments = new List<CutLineNode>();
 
 	private CutGeometry output = new CutGeometry();
 

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 // the cut that follows it (first child) and a branch (second child). The statics hold the sizes of the sheets
 // and the offsets of the sheet that is being worked on.
 [ComVisible(false)]
-public sealed class CutNode2
+public sealed class CutLineNode
 {
 	public static DoubleArray Widths = new DoubleArray();
 
@@ -26,9 +26,9 @@ public sealed class CutNode2
 
 	public int Level;
 
-	private CutNode2 firstChild;
+	private CutLineNode firstChild;
 
-	private CutNode2 secondChild;
+	private CutLineNode secondChild;
 
 	private bool flagged;
 
@@ -51,30 +51,30 @@ public sealed class CutNode2
 		return Heights.GetValue(CurrentIndex);
 	}
 
-	public CutNode2 GetFirstChild()
+	public CutLineNode GetFirstChild()
 	{
 		return this.firstChild;
 	}
 
-	public void SetFirstChild(CutNode2 node)
+	public void SetFirstChild(CutLineNode node)
 	{
 		this.firstChild = node;
 	}
 
-	public CutNode2 GetSecondChild()
+	public CutLineNode GetSecondChild()
 	{
 		return this.secondChild;
 	}
 
-	public void SetSecondChild(CutNode2 node)
+	public void SetSecondChild(CutLineNode node)
 	{
 		this.secondChild = node;
 	}
 
 	// the last node of the first-child list
-	public CutNode2 GetLast()
+	public CutLineNode GetLast()
 	{
-		CutNode2 node = this;
+		CutLineNode node = this;
 		while (node.firstChild != null)
 		{
 			node = node.firstChild;
@@ -105,7 +105,7 @@ public sealed class CutNode2
 		}
 	}
 
-	public void CopyFrom(CutNode2 source)
+	public void CopyFrom(CutLineNode source)
 	{
 		this.Start = source.Start;
 		this.End = source.End;
@@ -116,9 +116,9 @@ public sealed class CutNode2
 		this.secondChild = source.secondChild;
 	}
 
-	public CutNode2 Clone()
+	public CutLineNode Clone()
 	{
-		CutNode2 copy = new CutNode2();
+		CutLineNode copy = new CutLineNode();
 		copy.CopyFrom(this);
 		if (this.firstChild != null)
 		{
