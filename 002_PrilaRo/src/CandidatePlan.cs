@@ -36,7 +36,7 @@ namespace PrilaRo
 		private void RebuildSegments(PlacementController controller, ChainList chainList)
 		{
 			SegmentBuilder builder = new SegmentBuilder();
-			List<WeightedEdge> list = new List<WeightedEdge>();
+			List<IndexRange> list = new List<IndexRange>();
 			builder.SetOwner(controller);
 			builder.Chains = chainList;
 			builder.Rectangles = controller.GetEngine().rectangles;

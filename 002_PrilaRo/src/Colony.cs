@@ -247,7 +247,7 @@ public sealed class Colony
 	private void RebuildSegments(PlacementController controller, CandidatePlan plan)
 	{
 		SegmentBuilder builder = new SegmentBuilder();
-		List<WeightedEdge> list = new List<WeightedEdge>();
+		List<IndexRange> list = new List<IndexRange>();
 		builder.SetOwner(controller);
 		builder.Chains = plan.chains;
 		builder.Rectangles = controller.GetEngine().rectangles;

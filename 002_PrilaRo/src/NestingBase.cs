@@ -28,7 +28,7 @@ public abstract class NestingBase {
 	private PartCollection parts;
 	private ItemCollectionModel sheets;
 	private CutGeometry cutGeometry;
-	private List<WeightedEdge> sheetGroups;
+	private List<IndexRange> sheetGroups;
 	private double wasteRatio;
 	private int currentSheetIndex;
 	private int placedCount;
@@ -333,19 +333,19 @@ public abstract class NestingBase {
 			if (!sheet.IsVisible()) {
 				text = string.Empty;
 				if (num2 != -1) {
-					this.sheetGroups.Add(new WeightedEdge(num2, i - num2));
+					this.sheetGroups.Add(new IndexRange(num2, i - num2));
 				}
 				num2 = -1;
 			} else if (sheet.GetTitle() != text || i - num2 == num) {
 				text = sheet.GetTitle();
 				if (num2 != -1) {
-					this.sheetGroups.Add(new WeightedEdge(num2, i - num2));
+					this.sheetGroups.Add(new IndexRange(num2, i - num2));
 				}
 				num2 = i;
 			}
 		}
 		if (num2 != -1) {
-			this.sheetGroups.Add(new WeightedEdge(num2, this.GetSheets().Count() - num2));
+			this.sheetGroups.Add(new IndexRange(num2, this.GetSheets().Count() - num2));
 		}
 	}
 	public bool Run()
@@ -465,11 +465,11 @@ public abstract class NestingBase {
 	{
 		this.maxCutLength = value;
 	}
-	public List<WeightedEdge> GetSheetGroups()
+	public List<IndexRange> GetSheetGroups()
 	{
 		return this.sheetGroups;
 	}
-	public void SetSheetGroups(List<WeightedEdge> value)
+	public void SetSheetGroups(List<IndexRange> value)
 	{
 		this.sheetGroups = value;
 	}

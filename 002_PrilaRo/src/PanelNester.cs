@@ -10,7 +10,7 @@ public sealed class PanelNester
       private PartCollection sourceParts = new PartCollection();
       private PartCollection targetParts = new PartCollection();
       private ItemCollectionModel boundSize = new ItemCollectionModel(0.0, 0.0);
-      private List<WeightedEdge> resultRegions = new List<WeightedEdge>();
+      private List<IndexRange> resultRegions = new List<IndexRange>();
       private List<IntVector> sourceGroups = new List<IntVector>();
       private List<IntVector> targetGroups = new List<IntVector>();
       private int maxSourceKinds = 1000;
@@ -351,7 +351,7 @@ public sealed class PanelNester
         return this.boundSize;
       }
 
-      public List<WeightedEdge> GetResultRegions()
+      public List<IndexRange> GetResultRegions()
       {
         return this.resultRegions;
       }

@@ -101,12 +101,12 @@ namespace PrilaRo
 					text = this.keys[i];
 					if (num != -1)
 					{
-						this.segments.Add(new WeightedEdge(this.startIndex + num, i - num));
+						this.segments.Add(new IndexRange(this.startIndex + num, i - num));
 					}
 					num = i;
 				}
 			}
-			this.segments.Add(new WeightedEdge(this.startIndex + num, this.Chains.GetCount() - num));
+			this.segments.Add(new IndexRange(this.startIndex + num, this.Chains.GetCount() - num));
 		}
 
 		public void Build(int start)
@@ -117,12 +117,12 @@ namespace PrilaRo
 			this.CollectSegments();
 		}
 
-		public List<WeightedEdge> GetSegments()
+		public List<IndexRange> GetSegments()
 		{
 			return this.segments;
 		}
 
-		public void SetSegments(List<WeightedEdge> value)
+		public void SetSegments(List<IndexRange> value)
 		{
 			this.segments = value;
 		}
@@ -131,7 +131,7 @@ namespace PrilaRo
 
 		private int startIndex;
 
-		private List<WeightedEdge> segments;
+		private List<IndexRange> segments;
 
 		private IntVector order = new IntVector();
 	}

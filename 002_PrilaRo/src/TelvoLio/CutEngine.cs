@@ -359,7 +359,7 @@ namespace TelvoLio
         {
             if (aLayout < Manager.GetResultRegions().Count && aLayout >= 0)
             {
-                WeightedEdge region = Manager.GetResultRegions()[aLayout];
+                IndexRange region = Manager.GetResultRegions()[aLayout];
                 aFirstStock = region.From;
                 aStockCount = region.To;
                 return true;
