@@ -1,14 +1,14 @@
 using System.Runtime.InteropServices;
 
-// A pair of indexes: a run of sheets (first, count) or a segment of chains.
+// A range of indexes, its first index and how many: a run of sheets or a segment of chains.
 [ComVisible(false)]
 public sealed class IndexRange {
-  public int From;
+  public int First;
 
-  public int To;
+  public int Count;
 
-  public IndexRange(int from, int to) {
-    this.From = from;
-    this.To = to;
+  public IndexRange(int first, int count) {
+    this.First = first;
+    this.Count = count;
   }
 }

@@ -123,7 +123,7 @@ namespace LabelPrinting.Tests
             Assert.Equal(8, parts.Count);
             CheckLayout(parts, 6000, 55, 5, 0); // a linear plan keeps the kerf in the parts' widths (CuttingJob.ApplyTrims)
             Assert.Equal(3, nester.GetSheetCount());
-            Assert.Equal(3, nester.GetResultRegions().Sum(r => r.To));
+            Assert.Equal(3, nester.GetResultRegions().Sum(r => r.Count));
         }
 
         [Fact]

@@ -360,8 +360,8 @@ namespace TelvoLio
             if (aLayout < Manager.GetResultRegions().Count && aLayout >= 0)
             {
                 IndexRange region = Manager.GetResultRegions()[aLayout];
-                aFirstStock = region.From;
-                aStockCount = region.To;
+                aFirstStock = region.First;
+                aStockCount = region.Count;
                 return true;
             }
             aFirstStock = 0;
