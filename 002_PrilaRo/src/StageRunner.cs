@@ -60,7 +60,7 @@ namespace PrilaRo
 
 		private OptimizerBase secondStage = new LinkRebuilder();
 
-		private OptimizerBase thirdStage = new LinkRelaxer();
+		private OptimizerBase thirdStage = new BestFitOptimizer();
 
 		private OptimizerBase fourthStage = new SwapOptimizer();
 

@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 
 [ComVisible(false)]
-public sealed class LinkRelaxer : OptimizerBase
+public sealed class BestFitOptimizer : OptimizerBase
 {
     protected override void Execute()
     {
