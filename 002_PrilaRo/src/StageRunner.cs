@@ -58,7 +58,7 @@ namespace PrilaRo
 
 		private OptimizerBase firstStage = new ReassignOptimizer();
 
-		private OptimizerBase secondStage = new LinkRebuilder();
+		private OptimizerBase secondStage = new WorstFitOptimizer();
 
 		private OptimizerBase thirdStage = new BestFitOptimizer();
 

@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 
 // Worst fit: each free item goes to the group with the most room left, or to a new group when none holds it.
 [ComVisible(false)]
-public sealed class LinkRebuilder : OptimizerBase
+public sealed class WorstFitOptimizer : OptimizerBase
 {
 	protected override void Execute()
 	{
