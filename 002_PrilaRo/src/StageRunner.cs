@@ -56,7 +56,7 @@ namespace PrilaRo
 			return this.fifthStage;
 		}
 
-		private OptimizerBase firstStage = new ReassignOptimizer();
+		private OptimizerBase firstStage = new NextFitOptimizer();
 
 		private OptimizerBase secondStage = new WorstFitOptimizer();
 

@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 
 [ComVisible(false)]
-public sealed class ReassignOptimizer : OptimizerBase
+public sealed class NextFitOptimizer : OptimizerBase
 {
 	protected override void Execute()
 	{
