@@ -25,7 +25,7 @@ public class CuttingJob : XmlSerializerBase
 
 	private ElementList holes = new ElementList();
 
-	private PartList stocks = new DetailedPartList();
+	private PartList stocks = new StockList();
 
 	private bool stockDetection;
 

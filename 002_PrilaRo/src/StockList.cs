@@ -1,5 +1,5 @@
 [System.Runtime.InteropServices.ComVisible(false)]
-    public sealed class DetailedPartList : PartList
+    public sealed class StockList : PartList
     {
       protected override PlaceableItem CreatePart()
       {
