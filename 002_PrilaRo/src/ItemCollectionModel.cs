@@ -79,9 +79,9 @@ namespace PrilaRo
 			return this.AddItemWithOptions(width, height, false, 0, this.items.GetCount().ToString());
 		}
 
-		public WidgetGroup AddItemWithOptions(double width, double height, bool visible, int sortDirection, string name)
+		public WidgetGroup AddItemWithOptions(double width, double height, bool visible, int priority, string name)
 		{
-			WidgetGroup group = new WidgetGroup(width, height, sortDirection, name);
+			WidgetGroup group = new WidgetGroup(width, height, priority, name);
 			group.SetVisible(visible);
 			this.items.Add(group);
 			if (this.GetWidth() < width)
@@ -206,7 +206,7 @@ namespace PrilaRo
 			{
 				WidgetGroup group = (WidgetGroup)first;
 				WidgetGroup group2 = (WidgetGroup)second;
-				int num = group2.GetSortDirection() - group.GetSortDirection();
+				int num = group2.GetPriority() - group.GetPriority();
 				if (num == 0)
 				{
 					double value = group.GetWeight() / group.GetArea();
@@ -232,7 +232,7 @@ namespace PrilaRo
 			{
 				WidgetGroup group = (WidgetGroup)first;
 				WidgetGroup group2 = (WidgetGroup)second;
-				int num = group2.GetSortDirection() - group.GetSortDirection();
+				int num = group2.GetPriority() - group.GetPriority();
 				if (num == 0)
 				{
 					double value = group.GetWidth() * group.GetHeight();

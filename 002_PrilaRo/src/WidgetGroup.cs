@@ -25,7 +25,7 @@ public sealed class WidgetGroup : Widget {
 
   private double weight;
 
-  private int sortDirection;
+  private int priority;
 
   private PartCollection children = new PartCollection();
 
@@ -35,8 +35,8 @@ public sealed class WidgetGroup : Widget {
 
   private string name = string.Empty;
 
-  public WidgetGroup(double width, double height, int sortDirection, string name) : base(0.0, 0.0, width, height) {
-    this.SetSortDirection(sortDirection);
+  public WidgetGroup(double width, double height, int priority, string name) : base(0.0, 0.0, width, height) {
+    this.SetPriority(priority);
     this.name = name;
   }
 
@@ -51,7 +51,7 @@ public sealed class WidgetGroup : Widget {
     WidgetGroup group = (WidgetGroup)source;
     this.SetTitle(group.GetTitle());
     this.SetWeight(group.GetWeight());
-    this.SetSortDirection(group.GetSortDirection());
+    this.SetPriority(group.GetPriority());
     for (int i = 0; i < group.GetChildCount(); i++) {
       Widget child = group.GetChild(i);
       this.AddChildWithVisibility(child.GetX(), child.GetY(), child.GetWidth(), child.GetHeight(), child.IsVisible());
@@ -62,7 +62,7 @@ public sealed class WidgetGroup : Widget {
     this.children.Clear();
     this.SetWidth(0.0);
     this.SetHeight(0.0);
-    this.SetSortDirection(0);
+    this.SetPriority(0);
   }
 
   public void AddChild(double x, double y, double width, double height) {
@@ -118,12 +118,12 @@ public sealed class WidgetGroup : Widget {
     this.selectedIndex = value;
   }
 
-  public int GetSortDirection() {
-    return this.sortDirection;
+  public int GetPriority() {
+    return this.priority;
   }
 
-  public void SetSortDirection(int value) {
-    this.sortDirection = value;
+  public void SetPriority(int value) {
+    this.priority = value;
   }
 
   public string GetName() {
