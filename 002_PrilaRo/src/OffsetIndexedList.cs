@@ -29,14 +29,14 @@ public sealed class OffsetIndexedList
         }
     }
 
-    public void SetEntry(ushort key, string name, string symbol, double factor)
+    public void SetEntry(ushort key, string symbol, string name, double factor)
     {
         int index = this.ToListIndex(key);
         if (this.items.Count <= index)
         {
             this.EnsureSize(index + 1);
         }
-        this.items[index] = new ScaledUnit(name, symbol, factor);
+        this.items[index] = new ScaledUnit(symbol, name, factor);
     }
 
     public void SetItem(ushort key, Unit unit)
