@@ -113,7 +113,7 @@ namespace LabelPrinting
 				{
 					this.BestRatio = ratio;
 					this.BestScore = score;
-					this.FASu0FNMAR = lastStockWaste;
+					this.bestLastSheetWaste = lastStockWaste;
 					this.BestIndex = b;
 					this.Data.Priority = this.Data.StockCount;
 					int stockEnd = checked(this.Data.StockCount - 1);
@@ -143,7 +143,7 @@ namespace LabelPrinting
 				if (score + edgeTotal / this.RiskWeights[b] / this.Period > this.BestRatio & this.Mode == 1f)
 				{
 					this.BestRatio = score + edgeTotal / this.RiskWeights[b] / this.Period;
-					this.FASu0FNMAR = lastStockWaste;
+					this.bestLastSheetWaste = lastStockWaste;
 					this.BestIndex = b;
 					this.Data.Priority = this.Data.StockCount;
 					int stockEnd = checked(this.Data.StockCount - 1);

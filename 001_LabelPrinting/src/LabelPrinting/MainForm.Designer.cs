@@ -1,4 +1,4 @@
-// The main window's view (its InitializeComponent, called by the constructor as FRIPpxrWdT), written in its plainest
+// The main window's view (its InitializeComponent, called by the constructor), written in its plainest
 // working form because the original designer file was not recovered: every control MainForm.cs declares, laid out
 // with Dock, and every handler of the MainForm files wired to its control and event.
 using System;
@@ -13,7 +13,7 @@ namespace LabelPrinting
 		private MenuStrip MainMenuStrip1;
 		private Label UtilizationLabel;
 
-		private void FRIPpxrWdT()
+		private void InitializeComponent()
 		{
 			this.components = new Container();
 			this.MainToolbarButton1 = new ToolStripButton();

@@ -402,8 +402,8 @@ namespace LabelPrinting {
         internal string[] ReportFields;
         private static string dataFilePath;
         private string appDirectory;
-        private int fuaJAXAS83;
-        private float FASu0FNMAR;
+        private int maxSortOrder;
+        private float bestLastSheetWaste;
         private string currentFileName;
         private int exportIndex;
         internal string SelectedLayout;

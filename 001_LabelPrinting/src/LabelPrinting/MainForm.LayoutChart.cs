@@ -312,7 +312,7 @@ internal partial class MainForm : Form
                 Data.AltLineCells[i, j].Quantity = 0;
             }
         }
-        FASu0FNMAR = 0f;
+        bestLastSheetWaste = 0f;
         layoutProgress = new progress();
         layoutProgress.Button1.Enabled = false;
         SolveWorker.RunWorkerAsync();

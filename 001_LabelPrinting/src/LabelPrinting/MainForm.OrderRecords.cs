@@ -87,9 +87,9 @@ namespace LabelPrinting
             {
                 if (resultDataSet == null)
                 {                    
-                    string _DOLF_ed = string.Format(Resources2.StringTable.GetString(32028), rowsaffected);
+                    string selectSql = string.Format(Resources2.StringTable.GetString(32028), rowsaffected);
                     resultDataSet = new DataSet();
-                    OleDbDataAdapter adapter = new OleDbDataAdapter(_DOLF_ed, Configuration.Database.OpenConnection());
+                    OleDbDataAdapter adapter = new OleDbDataAdapter(selectSql, Configuration.Database.OpenConnection());
                     adapter.Fill(resultDataSet, Resources2.StringTable.GetString(32218));
                     var bindingSource = new BindingSource { DataSource = resultDataSet.Tables[Resources2.StringTable.GetString(32224)] };
                     ResultsDataGrid.DataSource = bindingSource;

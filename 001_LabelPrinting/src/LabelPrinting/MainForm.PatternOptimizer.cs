@@ -96,12 +96,12 @@ namespace LabelPrinting
 					return;
 				}
 			}
-			progressBar.Maximum = customers.Count * (fuaJAXAS83 + 1 + 2);
+			progressBar.Maximum = customers.Count * (maxSortOrder + 1 + 2);
 			progressBar.Value = 0;
-			var remainingItems = new ArrayList[fuaJAXAS83 + 2 + 1];
-			var remainingPieces = new ArrayList[fuaJAXAS83 + 2 + 1];
-			var results = new ArrayList[fuaJAXAS83 + 2 + 1];
-			var lastOrder = fuaJAXAS83;
+			var remainingItems = new ArrayList[maxSortOrder + 2 + 1];
+			var remainingPieces = new ArrayList[maxSortOrder + 2 + 1];
+			var results = new ArrayList[maxSortOrder + 2 + 1];
+			var lastOrder = maxSortOrder;
 			for (var order = 0; order <= lastOrder; order++)
 			{
 				remainingItems[order] = new ArrayList();
@@ -148,7 +148,7 @@ namespace LabelPrinting
 			var summaryRows = summary.Rows;
 			object[] firstRow = {0, best[0], best[1], results[0].Count};
 			summaryRows.Add(firstRow);
-			var lastCompared = fuaJAXAS83;
+			var lastCompared = maxSortOrder;
 			for (var order = 1; order <= lastCompared; order++)
 			{
 				var average = LookupHelper.ComputeWeightedAverage(results[order]);
@@ -160,22 +160,22 @@ namespace LabelPrinting
 					orderRows.Add(orderRow);
 				}
 			}
-			remainingItems[fuaJAXAS83 + 1] = new ArrayList();
+			remainingItems[maxSortOrder + 1] = new ArrayList();
 			var lastItemIndex1 = customers.Count - 1;
 			for (var i = 0; i <= lastItemIndex1; i++)
 			{
-				remainingItems[fuaJAXAS83 + 1].Add(((Parts.Item)customers[i]).Clone());
+				remainingItems[maxSortOrder + 1].Add(((Parts.Item)customers[i]).Clone());
 			}
-			remainingPieces[fuaJAXAS83 + 1] = new ArrayList();
+			remainingPieces[maxSortOrder + 1] = new ArrayList();
 			var lastPieceIndex1 = pieceList.Count - 1;
 			for (var i = 0; i <= lastPieceIndex1; i++)
 			{
-				remainingPieces[fuaJAXAS83 + 1].Add(((Geometry.Unit)pieceList[i]).Clone());
+				remainingPieces[maxSortOrder + 1].Add(((Geometry.Unit)pieceList[i]).Clone());
 			}
-			results[fuaJAXAS83 + 1] = new ArrayList();
-			while (remainingItems[fuaJAXAS83 + 1].Count != 0)
+			results[maxSortOrder + 1] = new ArrayList();
+			while (remainingItems[maxSortOrder + 1].Count != 0)
 			{
-				var optimizer = new CuttingPlanner.CuttingOptimizer(remainingPieces[fuaJAXAS83 + 1], remainingItems[fuaJAXAS83 + 1]);
+				var optimizer = new CuttingPlanner.CuttingOptimizer(remainingPieces[maxSortOrder + 1], remainingItems[maxSortOrder + 1]);
 				var options = optimizer;
 				options.SetCompletionThreshold(averageYield);
 				options.SetWasteTolerance(0d);
@@ -186,29 +186,29 @@ namespace LabelPrinting
 				{
 					break;
 				}
-				ApplyRoute(sheet, remainingItems[fuaJAXAS83 + 1], remainingPieces[fuaJAXAS83 + 1]);
-				results[fuaJAXAS83 + 1].Add(sheet);
-				if (remainingPieces[fuaJAXAS83 + 1].Count == 0)
+				ApplyRoute(sheet, remainingItems[maxSortOrder + 1], remainingPieces[maxSortOrder + 1]);
+				results[maxSortOrder + 1].Add(sheet);
+				if (remainingPieces[maxSortOrder + 1].Count == 0)
 				{
 					break;
 				}
 			}
-			remainingItems[fuaJAXAS83 + 2] = new ArrayList();
+			remainingItems[maxSortOrder + 2] = new ArrayList();
 			var lastItemIndex2 = customers.Count - 1;
 			for (var i = 0; i <= lastItemIndex2; i++)
 			{
-				remainingItems[fuaJAXAS83 + 2].Add(((Parts.Item)customers[i]).Clone());
+				remainingItems[maxSortOrder + 2].Add(((Parts.Item)customers[i]).Clone());
 			}
-			remainingPieces[fuaJAXAS83 + 2] = new ArrayList();
+			remainingPieces[maxSortOrder + 2] = new ArrayList();
 			var lastPieceIndex2 = pieceList.Count - 1;
 			for (var i = 0; i <= lastPieceIndex2; i++)
 			{
-				remainingPieces[fuaJAXAS83 + 2].Add(((Geometry.Unit)pieceList[i]).Clone());
+				remainingPieces[maxSortOrder + 2].Add(((Geometry.Unit)pieceList[i]).Clone());
 			}
-			results[fuaJAXAS83 + 2] = new ArrayList();
-			while (remainingItems[fuaJAXAS83 + 2].Count != 0)
+			results[maxSortOrder + 2] = new ArrayList();
+			while (remainingItems[maxSortOrder + 2].Count != 0)
 			{
-				var optimizer = new CuttingPlanner.CuttingOptimizer(remainingPieces[fuaJAXAS83 + 2], remainingItems[fuaJAXAS83 + 2]);
+				var optimizer = new CuttingPlanner.CuttingOptimizer(remainingPieces[maxSortOrder + 2], remainingItems[maxSortOrder + 2]);
 				var options = optimizer;
 				options.SetCompletionThreshold(0.9);
 				options.SetWasteTolerance(20d);
@@ -219,14 +219,14 @@ namespace LabelPrinting
 				{
 					break;
 				}
-				ApplyRoute(sheet, remainingItems[fuaJAXAS83 + 2], remainingPieces[fuaJAXAS83 + 2]);
-				results[fuaJAXAS83 + 2].Add(sheet);
-				if (remainingPieces[fuaJAXAS83 + 2].Count == 0)
+				ApplyRoute(sheet, remainingItems[maxSortOrder + 2], remainingPieces[maxSortOrder + 2]);
+				results[maxSortOrder + 2].Add(sheet);
+				if (remainingPieces[maxSortOrder + 2].Count == 0)
 				{
 					break;
 				}
 			}
-			var extra = fuaJAXAS83 + 1;
+			var extra = maxSortOrder + 1;
 			for (; extra < Enumerable.Count(results); extra++)
 			{
 				var average = LookupHelper.ComputeWeightedAverage(results[extra]);

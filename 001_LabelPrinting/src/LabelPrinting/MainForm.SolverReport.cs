@@ -11,7 +11,7 @@ namespace LabelPrinting
 {
     partial class MainForm
     {
-        private int AbsJNtTeUk;
+        private int loadedPartQuantity;
         private Grid BuildReportGrid2()
         {
             Font printFont = new Font(
@@ -312,7 +312,7 @@ namespace LabelPrinting
                                    StringTable.GetString(36074), 
                                    sourceGrid.Cell(imgCount + 1, 7).Text
                                });
-                AbsJNtTeUk = AbsJNtTeUk + Groups[imgCount].Quantity;
+                loadedPartQuantity = loadedPartQuantity + Groups[imgCount].Quantity;
             }
             if (imgCount == 0)
             {

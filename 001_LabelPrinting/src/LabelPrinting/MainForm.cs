@@ -291,7 +291,7 @@ namespace LabelPrinting
 			this.ReportMode = -1;
 			this.groupList = new ArrayList();
 			this.averageYield = 0.99;
-			this.fuaJAXAS83 = 4;
+			this.maxSortOrder = 4;
 			this.columnWidthIndex = 40000;
 			this.headerFont = new Font("Trebuchet MS", 12f, FontStyle.Bold);
 			this.bodyFont = new Font("Tahoma", 10.5f, FontStyle.Regular);
@@ -301,7 +301,7 @@ namespace LabelPrinting
 			{
 				try
 				{
-					this.FRIPpxrWdT();
+					this.InitializeComponent();
 					MainForm.Instance = this;
 				}
 				catch (Exception ex)
