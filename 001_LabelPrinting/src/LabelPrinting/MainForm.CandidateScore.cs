@@ -12,12 +12,12 @@ namespace LabelPrinting
 		internal void EvaluateCandidate(int b)
 		{
 			int[] pieceCounts = new int[checked(this.Data.Trim + 1)];
-			this.TotalReturns[b] = 0f;
-			this.CumulativeReturns[b] = 0f;
-			this.RiskWeights[b] = 0f;
+			this.CandidatePartAndOffcutArea[b] = 0f;
+			this.CandidatePartArea[b] = 0f;
+			this.CandidateSheetArea[b] = 0f;
 			this.Counts[b] = 0;
-			this.Exposures[b] = 0f;
-			this.RiskLimits[b] = 0f;
+			this.CandidateSheetPartArea[b] = 0f;
+			this.CandidateSheetYield[b] = 0f;
 			float lastStockWaste = 0f;
 			float lastStockUsed = 0f;
 			float lastStockArea = 0f;
@@ -31,7 +31,7 @@ namespace LabelPrinting
 				{
 					pieceCounts[k] = 0;
 				}
-				this.Exposures[b] = 0f;
+				this.CandidateSheetPartArea[b] = 0f;
 				this.Totals[b] = 0f;
 				int repeat = this.Data.LineCells[i, 2000].Id;
 				for (int j = 0; j <= 1999; j++)
@@ -43,7 +43,7 @@ namespace LabelPrinting
 					int pieceIndex = checked(this.Data.LineCells[i, j].Quantity - 1);
 					pieceCounts[pieceIndex] = checked(pieceCounts[pieceIndex] + repeat);
 					var pieceArea = checked(this.Data.ActivePieces[pieceIndex].Width * this.Data.ActivePieces[pieceIndex].Height);
-					this.Exposures[b] = pieceArea * repeat + this.Exposures[b];
+					this.CandidateSheetPartArea[b] = pieceArea * repeat + this.CandidateSheetPartArea[b];
 					if (i == lastStock)
 					{
 						lastStockWaste = pieceArea + lastStockWaste;
@@ -55,7 +55,7 @@ namespace LabelPrinting
 				if (!fromStock)
 				{
 					var sheetArea = checked(this.Data.PartInfos[sheetIndex].Width * this.Data.PartInfos[sheetIndex].Height);
-					this.RiskLimits[b] = this.Exposures[b] / repeat / sheetArea * 100f;
+					this.CandidateSheetYield[b] = this.CandidateSheetPartArea[b] / repeat / sheetArea * 100f;
 					if (i == lastStock)
 					{
 						lastStockWaste = sheetArea - lastStockWaste;
@@ -65,25 +65,25 @@ namespace LabelPrinting
 				else
 				{
 					var sheetArea = checked(this.Data.StockInfos[sheetIndex].X * this.Data.StockInfos[sheetIndex].Y);
-					this.RiskLimits[b] = this.Exposures[b] / repeat / sheetArea * 100f;
+					this.CandidateSheetYield[b] = this.CandidateSheetPartArea[b] / repeat / sheetArea * 100f;
 					if (i == lastStock)
 					{
 						lastStockWaste = sheetArea - lastStockWaste;
 						lastStockArea = sheetArea;
 					}
 				}
-				this.CumulativeReturns[b] = this.CumulativeReturns[b] + this.Exposures[b];
-				this.TotalReturns[b] = this.CumulativeReturns[b];
+				this.CandidatePartArea[b] = this.CandidatePartArea[b] + this.CandidateSheetPartArea[b];
+				this.CandidatePartAndOffcutArea[b] = this.CandidatePartArea[b];
 				if (!fromStock)
 				{
-					this.RiskWeights[b] = this.RiskWeights[b] + checked(this.Data.PartInfos[sheetIndex].Width * this.Data.PartInfos[sheetIndex].Height) * repeat;
+					this.CandidateSheetArea[b] = this.CandidateSheetArea[b] + checked(this.Data.PartInfos[sheetIndex].Width * this.Data.PartInfos[sheetIndex].Height) * repeat;
 				}
 				else
 				{
-					this.RiskWeights[b] = this.RiskWeights[b] + checked(this.Data.StockInfos[sheetIndex].X * this.Data.StockInfos[sheetIndex].Y) * repeat;
+					this.CandidateSheetArea[b] = this.CandidateSheetArea[b] + checked(this.Data.StockInfos[sheetIndex].X * this.Data.StockInfos[sheetIndex].Y) * repeat;
 				}
 			}
-			this.TotalReturns[b] = this.TotalReturns[b] + edgeTotal;
+			this.CandidatePartAndOffcutArea[b] = this.CandidatePartAndOffcutArea[b] + edgeTotal;
 			for (int i = 0; i <= lastStock; i = checked(i + 1))
 			{
 				for (int j = 0; j <= 1999; j++)
@@ -95,20 +95,20 @@ namespace LabelPrinting
 					this.Counts[b] = checked(this.Counts[b] + this.Data.LineCells[i, 2000].Id);
 				}
 			}
-			if (this.RiskWeights[b] > 0f)
+			if (this.CandidateSheetArea[b] > 0f)
 			{
-				float score = Conversions.ToSingle(Strings.Format(this.CumulativeReturns[b] / this.RiskWeights[b], Resources2.StringTable.GetString(25440)));
+				float score = Conversions.ToSingle(Strings.Format(this.CandidatePartArea[b] / this.CandidateSheetArea[b], Resources2.StringTable.GetString(25440)));
 				if (this.Data.StockCount > 1 & this.Data.LineCells[checked(this.Data.StockCount - 1), 2000].Id == 1)
 				{
-					this.NetReturns[b] = this.CumulativeReturns[b] - lastStockUsed;
-					this.NetRisks[b] = this.RiskWeights[b] - lastStockArea;
+					this.CandidateNetPartArea[b] = this.CandidatePartArea[b] - lastStockUsed;
+					this.CandidateNetSheetArea[b] = this.CandidateSheetArea[b] - lastStockArea;
 				}
 				else
 				{
-					this.NetReturns[b] = this.CumulativeReturns[b];
-					this.NetRisks[b] = this.RiskWeights[b];
+					this.CandidateNetPartArea[b] = this.CandidatePartArea[b];
+					this.CandidateNetSheetArea[b] = this.CandidateSheetArea[b];
 				}
-				float ratio = Conversions.ToSingle(Strings.Format(this.NetReturns[b] / this.NetRisks[b], Resources2.StringTable.GetString(25460)));
+				float ratio = Conversions.ToSingle(Strings.Format(this.CandidateNetPartArea[b] / this.CandidateNetSheetArea[b], Resources2.StringTable.GetString(25460)));
 				if (ratio > this.BestRatio & this.Mode == 0f)
 				{
 					this.BestRatio = ratio;
@@ -140,9 +140,9 @@ namespace LabelPrinting
 					}
 					this.Data.AltEdgeCells[0, 2].Value = edgeTotal;
 				}
-				if (score + edgeTotal / this.RiskWeights[b] / this.Period > this.BestRatio & this.Mode == 1f)
+				if (score + edgeTotal / this.CandidateSheetArea[b] / this.OffcutAreaDivisor > this.BestRatio & this.Mode == 1f)
 				{
-					this.BestRatio = score + edgeTotal / this.RiskWeights[b] / this.Period;
+					this.BestRatio = score + edgeTotal / this.CandidateSheetArea[b] / this.OffcutAreaDivisor;
 					this.bestLastSheetWaste = lastStockWaste;
 					this.BestIndex = b;
 					this.Data.Priority = this.Data.StockCount;

@@ -264,7 +264,7 @@ internal partial class MainForm : Form
             directionIndex = 0;
         }
         Mode = 0f;
-        Period = 2.5f;
+        OffcutAreaDivisor = 2.5f;
         if (fitToPage)
         {
             Mode = 0f;
@@ -277,16 +277,16 @@ internal partial class MainForm : Form
         {
             columnWidthScale = 0.1f;
         }
-        Exposures = new float[22];
-        CumulativeReturns = new float[22];
+        CandidateSheetPartArea = new float[22];
+        CandidatePartArea = new float[22];
         Counts = new int[22];
-        RiskLimits = new float[22];
-        RiskWeights = new float[22];
+        CandidateSheetYield = new float[22];
+        CandidateSheetArea = new float[22];
         Totals = new float[22];
-        TotalReturns = new float[22];
+        CandidatePartAndOffcutArea = new float[22];
         pieceOrder = new int[22];
-        NetReturns = new float[22];
-        NetRisks = new float[22];
+        CandidateNetPartArea = new float[22];
+        CandidateNetSheetArea = new float[22];
         barScales = new float[22];
         LoadReportData();
         for (int i = 0; i <= 999; i = checked(i + 1))

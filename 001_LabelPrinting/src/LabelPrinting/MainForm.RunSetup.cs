@@ -308,27 +308,27 @@ namespace LabelPrinting
 
 			layoutList.Clear();
 
-            Exposures = new float[20];             // NO BORRAR
+            CandidateSheetPartArea = new float[20];             // NO BORRAR
 
-            CumulativeReturns = new float[20];                // NO BORRAR
+            CandidatePartArea = new float[20];                // NO BORRAR
 
             Counts = new int[20];                     // NO BORRAR
 
             Totals = new float[20];            // NO BORRAR
 
-			TotalReturns = new float[20];               // NO BORRAR
+			CandidatePartAndOffcutArea = new float[20];               // NO BORRAR
 
             pieceOrder = new int[20];                    // NO BORRAR
 
             barScales = new float[20];            // NO BORRAR
 
-			NetReturns = new float[20];               // NO BORRAR
+			CandidateNetPartArea = new float[20];               // NO BORRAR
 
-            NetRisks = new float[20];                    // NO BORRAR
+            CandidateNetSheetArea = new float[20];                    // NO BORRAR
 
-            RiskLimits = new float[20];                 // NO BORRAR
+            CandidateSheetYield = new float[20];                 // NO BORRAR
 
-            RiskWeights = new float[20];                 // NO BORRAR
+            CandidateSheetArea = new float[20];                 // NO BORRAR
 
             stockSheets = new CutData.PartInfo[3];
 

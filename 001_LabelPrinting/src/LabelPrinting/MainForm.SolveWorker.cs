@@ -199,40 +199,40 @@ namespace LabelPrinting
 			bool flag = this.Mode == 0f;
 			if (flag)
 			{
-				bool flag2 = this.NetRisks[0] > 0f & this.NetReturns[0] > this.minUsage - 1f;
+				bool flag2 = this.CandidateNetSheetArea[0] > 0f & this.CandidateNetPartArea[0] > this.minUsage - 1f;
 				if (flag2)
 				{
-					bool flag3 = Conversions.ToDouble(Strings.Format(this.NetReturns[0] / this.NetRisks[0] * 100f, Resources2.StringTable.Get(36404))) > Conversion.Val(this.layoutProgress.labYhl1.Text);
+					bool flag3 = Conversions.ToDouble(Strings.Format(this.CandidateNetPartArea[0] / this.CandidateNetSheetArea[0] * 100f, Resources2.StringTable.Get(36404))) > Conversion.Val(this.layoutProgress.labYhl1.Text);
 					if (flag3)
 					{
-						this.layoutProgress.labYhlAndWaste.Text = Strings.Format(this.TotalReturns[0] / this.RiskWeights[0] * 100f, Resources2.StringTable.Get(36420));
-						if (this.NetRisks[0] > 0f)
+						this.layoutProgress.labYhlAndWaste.Text = Strings.Format(this.CandidatePartAndOffcutArea[0] / this.CandidateSheetArea[0] * 100f, Resources2.StringTable.Get(36420));
+						if (this.CandidateNetSheetArea[0] > 0f)
 						{
-							this.layoutProgress.labYhl1.Text = Strings.Format(this.NetReturns[0] / this.NetRisks[0] * 100f, Resources2.StringTable.Get(36436));
+							this.layoutProgress.labYhl1.Text = Strings.Format(this.CandidateNetPartArea[0] / this.CandidateNetSheetArea[0] * 100f, Resources2.StringTable.Get(36436));
 						}
-						this.layoutProgress.labYhl.Text = Strings.Format(this.CumulativeReturns[0] / this.RiskWeights[0] * 100f, Resources2.StringTable.Get(36452));
-						this.layoutProgress.labPartArea.Text = Strings.Format(this.CumulativeReturns[0] / 1000000f, Resources2.StringTable.Get(36468));
-						this.layoutProgress.labSheetArea.Text = Strings.Format(this.RiskWeights[0] / 1000000f, Resources2.StringTable.Get(36482));
+						this.layoutProgress.labYhl.Text = Strings.Format(this.CandidatePartArea[0] / this.CandidateSheetArea[0] * 100f, Resources2.StringTable.Get(36452));
+						this.layoutProgress.labPartArea.Text = Strings.Format(this.CandidatePartArea[0] / 1000000f, Resources2.StringTable.Get(36468));
+						this.layoutProgress.labSheetArea.Text = Strings.Format(this.CandidateSheetArea[0] / 1000000f, Resources2.StringTable.Get(36482));
 						this.layoutProgress.labPartCt.Text = Conversions.ToString(this.Counts[0]);
 					}
 					this.layoutProgress.Button1.Enabled = true;
 				}
 				for (int i = 1; i <= 21; i++)
 				{
-					bool flag4 = this.NetRisks[i] > 0f & this.NetReturns[i] > this.minUsage - 1f;
+					bool flag4 = this.CandidateNetSheetArea[i] > 0f & this.CandidateNetPartArea[i] > this.minUsage - 1f;
 					if (flag4)
 					{
-						bool flag5 = Conversions.ToDouble(Strings.Format(this.NetReturns[i] / this.NetRisks[i] * 100f, Resources2.StringTable.Get(36496))) > Conversion.Val(this.layoutProgress.labYhl1.Text) | this.CumulativeReturns[i] / this.RiskWeights[i] * 100f > Conversion.Val(this.layoutProgress.labYhl.Text);
+						bool flag5 = Conversions.ToDouble(Strings.Format(this.CandidateNetPartArea[i] / this.CandidateNetSheetArea[i] * 100f, Resources2.StringTable.Get(36496))) > Conversion.Val(this.layoutProgress.labYhl1.Text) | this.CandidatePartArea[i] / this.CandidateSheetArea[i] * 100f > Conversion.Val(this.layoutProgress.labYhl.Text);
 						if (flag5)
 						{
-							this.layoutProgress.labYhlAndWaste.Text = Strings.Format(this.TotalReturns[i] / this.RiskWeights[i] * 100f, Resources2.StringTable.Get(36512));
-							if (this.NetRisks[i] > 0f)
+							this.layoutProgress.labYhlAndWaste.Text = Strings.Format(this.CandidatePartAndOffcutArea[i] / this.CandidateSheetArea[i] * 100f, Resources2.StringTable.Get(36512));
+							if (this.CandidateNetSheetArea[i] > 0f)
 							{
-								this.layoutProgress.labYhl1.Text = Strings.Format(this.NetReturns[i] / this.NetRisks[i] * 100f, Resources2.StringTable.Get(36528));
+								this.layoutProgress.labYhl1.Text = Strings.Format(this.CandidateNetPartArea[i] / this.CandidateNetSheetArea[i] * 100f, Resources2.StringTable.Get(36528));
 							}
-							this.layoutProgress.labYhl.Text = Strings.Format(this.CumulativeReturns[i] / this.RiskWeights[i] * 100f, Resources2.StringTable.Get(36544));
-							this.layoutProgress.labPartArea.Text = Strings.Format(this.CumulativeReturns[i] / 1000000f, Resources2.StringTable.Get(36560));
-							this.layoutProgress.labSheetArea.Text = Strings.Format(this.RiskWeights[i] / 1000000f, Resources2.StringTable.Get(36574));
+							this.layoutProgress.labYhl.Text = Strings.Format(this.CandidatePartArea[i] / this.CandidateSheetArea[i] * 100f, Resources2.StringTable.Get(36544));
+							this.layoutProgress.labPartArea.Text = Strings.Format(this.CandidatePartArea[i] / 1000000f, Resources2.StringTable.Get(36560));
+							this.layoutProgress.labSheetArea.Text = Strings.Format(this.CandidateSheetArea[i] / 1000000f, Resources2.StringTable.Get(36574));
 							this.layoutProgress.labPartCt.Text = Conversions.ToString(this.Counts[i]);
 						}
 						this.layoutProgress.Button1.Enabled = true;
@@ -241,42 +241,42 @@ namespace LabelPrinting
 			}
 			else
 			{
-				bool flag6 = this.RiskWeights[0] > 0f & this.TotalReturns[0] > this.minUsage - 1f;
+				bool flag6 = this.CandidateSheetArea[0] > 0f & this.CandidatePartAndOffcutArea[0] > this.minUsage - 1f;
 				if (flag6)
 				{
-					bool flag7 = Conversions.ToDouble(Strings.Format((this.CumulativeReturns[0] + (this.TotalReturns[0] - this.CumulativeReturns[0]) / this.Period) / this.RiskWeights[0] * 100f, Resources2.StringTable.Get(36588))) > Conversion.Val(this.layoutProgress.textBox2.Text);
+					bool flag7 = Conversions.ToDouble(Strings.Format((this.CandidatePartArea[0] + (this.CandidatePartAndOffcutArea[0] - this.CandidatePartArea[0]) / this.OffcutAreaDivisor) / this.CandidateSheetArea[0] * 100f, Resources2.StringTable.Get(36588))) > Conversion.Val(this.layoutProgress.textBox2.Text);
 					if (flag7)
 					{
-						this.layoutProgress.textBox2.Text = Strings.Format((this.CumulativeReturns[0] + (this.TotalReturns[0] - this.CumulativeReturns[0]) / this.Period) / this.RiskWeights[0] * 100f, Resources2.StringTable.Get(36604));
-						this.layoutProgress.labYhlAndWaste.Text = Strings.Format(this.TotalReturns[0] / this.RiskWeights[0] * 100f, Resources2.StringTable.Get(36620));
-						if (this.NetRisks[0] > 0f)
+						this.layoutProgress.textBox2.Text = Strings.Format((this.CandidatePartArea[0] + (this.CandidatePartAndOffcutArea[0] - this.CandidatePartArea[0]) / this.OffcutAreaDivisor) / this.CandidateSheetArea[0] * 100f, Resources2.StringTable.Get(36604));
+						this.layoutProgress.labYhlAndWaste.Text = Strings.Format(this.CandidatePartAndOffcutArea[0] / this.CandidateSheetArea[0] * 100f, Resources2.StringTable.Get(36620));
+						if (this.CandidateNetSheetArea[0] > 0f)
 						{
-							this.layoutProgress.labYhl1.Text = Strings.Format(this.NetReturns[0] / this.NetRisks[0] * 100f, Resources2.StringTable.Get(36636));
+							this.layoutProgress.labYhl1.Text = Strings.Format(this.CandidateNetPartArea[0] / this.CandidateNetSheetArea[0] * 100f, Resources2.StringTable.Get(36636));
 						}
-						this.layoutProgress.labYhl.Text = Strings.Format(this.CumulativeReturns[0] / this.RiskWeights[0] * 100f, Resources2.StringTable.Get(36652));
-						this.layoutProgress.labPartArea.Text = Strings.Format(this.CumulativeReturns[0] / 1000000f, Resources2.StringTable.Get(36668));
-						this.layoutProgress.labSheetArea.Text = Strings.Format(this.RiskWeights[0] / 1000000f, Resources2.StringTable.Get(36682));
+						this.layoutProgress.labYhl.Text = Strings.Format(this.CandidatePartArea[0] / this.CandidateSheetArea[0] * 100f, Resources2.StringTable.Get(36652));
+						this.layoutProgress.labPartArea.Text = Strings.Format(this.CandidatePartArea[0] / 1000000f, Resources2.StringTable.Get(36668));
+						this.layoutProgress.labSheetArea.Text = Strings.Format(this.CandidateSheetArea[0] / 1000000f, Resources2.StringTable.Get(36682));
 						this.layoutProgress.labPartCt.Text = Conversions.ToString(this.Counts[0]);
 					}
 					this.layoutProgress.Button1.Enabled = true;
 				}
 				for (int j = 1; j <= 21; j++)
 				{
-					bool flag8 = this.RiskWeights[j] > 0f & this.TotalReturns[j] > this.minUsage - 1f;
+					bool flag8 = this.CandidateSheetArea[j] > 0f & this.CandidatePartAndOffcutArea[j] > this.minUsage - 1f;
 					if (flag8)
 					{
-						bool flag9 = Conversions.ToDouble(Strings.Format(this.CumulativeReturns[j] / this.RiskWeights[j] * 100f, Resources2.StringTable.Get(36696))) > Conversion.Val(this.layoutProgress.labYhl.Text) | this.NetReturns[j] / this.NetRisks[j] * 100f > Conversion.Val(this.layoutProgress.labYhl1.Text);
+						bool flag9 = Conversions.ToDouble(Strings.Format(this.CandidatePartArea[j] / this.CandidateSheetArea[j] * 100f, Resources2.StringTable.Get(36696))) > Conversion.Val(this.layoutProgress.labYhl.Text) | this.CandidateNetPartArea[j] / this.CandidateNetSheetArea[j] * 100f > Conversion.Val(this.layoutProgress.labYhl1.Text);
 						if (flag9)
 						{
-							this.layoutProgress.textBox2.Text = Strings.Format((this.CumulativeReturns[j] + (this.TotalReturns[j] - this.CumulativeReturns[j]) / this.Period) / this.RiskWeights[j] * 100f, Resources2.StringTable.Get(36712));
-							this.layoutProgress.labYhlAndWaste.Text = Strings.Format(this.TotalReturns[j] / this.RiskWeights[j] * 100f, Resources2.StringTable.Get(36728));
-							if (this.NetRisks[j] > 0f)
+							this.layoutProgress.textBox2.Text = Strings.Format((this.CandidatePartArea[j] + (this.CandidatePartAndOffcutArea[j] - this.CandidatePartArea[j]) / this.OffcutAreaDivisor) / this.CandidateSheetArea[j] * 100f, Resources2.StringTable.Get(36712));
+							this.layoutProgress.labYhlAndWaste.Text = Strings.Format(this.CandidatePartAndOffcutArea[j] / this.CandidateSheetArea[j] * 100f, Resources2.StringTable.Get(36728));
+							if (this.CandidateNetSheetArea[j] > 0f)
 							{
-								this.layoutProgress.labYhl1.Text = Strings.Format(this.NetReturns[j] / this.NetRisks[j] * 100f, Resources2.StringTable.Get(36744));
+								this.layoutProgress.labYhl1.Text = Strings.Format(this.CandidateNetPartArea[j] / this.CandidateNetSheetArea[j] * 100f, Resources2.StringTable.Get(36744));
 							}
-							this.layoutProgress.labYhl.Text = Strings.Format(this.CumulativeReturns[j] / this.RiskWeights[j] * 100f, Resources2.StringTable.Get(36760));
-							this.layoutProgress.labPartArea.Text = Strings.Format(this.CumulativeReturns[j] / 1000000f, Resources2.StringTable.Get(36776));
-							this.layoutProgress.labSheetArea.Text = Strings.Format(this.RiskWeights[j] / 1000000f, Resources2.StringTable.Get(36790));
+							this.layoutProgress.labYhl.Text = Strings.Format(this.CandidatePartArea[j] / this.CandidateSheetArea[j] * 100f, Resources2.StringTable.Get(36760));
+							this.layoutProgress.labPartArea.Text = Strings.Format(this.CandidatePartArea[j] / 1000000f, Resources2.StringTable.Get(36776));
+							this.layoutProgress.labSheetArea.Text = Strings.Format(this.CandidateSheetArea[j] / 1000000f, Resources2.StringTable.Get(36790));
 							this.layoutProgress.labPartCt.Text = Conversions.ToString(this.Counts[j]);
 						}
 						this.layoutProgress.Button1.Enabled = true;
