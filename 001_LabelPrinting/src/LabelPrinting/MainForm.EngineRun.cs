@@ -176,21 +176,21 @@ namespace LabelPrinting
 					progressBar.Value = 100 / steps * step;
 					System.Threading.Thread.Sleep(600);
 
-					if (currentFileName == "")
+					if (engineResult == "")
 					{
 						progressBar.Value = 100;
 						return;
 					}
 				}
 
-			} while (currentFileName == Resources2.StringTable.GetString(28460));
+			} while (engineResult == Resources2.StringTable.GetString(28460));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void RunCutting()
 		{
-			currentFileName = Resources2.StringTable.GetString(28466);
-			currentFileName = cutEngine.Execute();
+			engineResult = Resources2.StringTable.GetString(28466);
+			engineResult = cutEngine.Execute();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

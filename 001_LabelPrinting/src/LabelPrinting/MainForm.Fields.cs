@@ -404,7 +404,7 @@ namespace LabelPrinting {
         private string appDirectory;
         private int maxSortOrder;
         private float bestLastSheetWaste;
-        private string currentFileName;
+        private string engineResult;
         private int exportIndex;
         internal string SelectedLayout;
         internal string ColorScheme;
@@ -435,10 +435,10 @@ namespace LabelPrinting {
         private int firstRowIndex;
         private int PrintCounter;
         private Dictionary<int, List<string>> pageLabels;
-        private ArrayList customers;
-        private ArrayList pieceList;
+        private ArrayList partItems;
+        private ArrayList sheetUnits;
         private ArrayList itemList;
-        private ArrayList vehicleResults;
+        private ArrayList sheetResults;
         private ArrayList groupList;
         private double averageYield;
 

@@ -23,9 +23,9 @@ namespace LabelPrinting
 		[MethodImplAttribute(MethodImplOptions.NoInlining)]
 		private void RunOptimization()
 		{
-			if (currentFileName != "")
+			if (engineResult != "")
 			{
-				MessageBox.Show(currentFileName, Resources2.StringTable.GetString(28998), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+				MessageBox.Show(engineResult, Resources2.StringTable.GetString(28998), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				return;
 			}
 			RenderLayoutResults(cutEngine);

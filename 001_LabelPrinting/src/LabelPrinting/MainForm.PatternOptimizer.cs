@@ -26,21 +26,21 @@ namespace LabelPrinting
 			DateTime startTime = DateTime.Now;
 			try
 			{
-				customers = new ArrayList();
+				partItems = new ArrayList();
 				var row = 1;
 				for (; row < sourceGrid.Rows; row++)
 				{
 					if (sourceGrid.Cell(row, 1).Text != "")
 					{
-						customers.Add(new Parts.Item(row, sourceGrid.Cell(row, 4).Text, Convert.ToSingle(sourceGrid.Cell(row, 1).Text), Convert.ToSingle(sourceGrid.Cell(row, 2).Text), (int)Math.Round(Conversion.Val(sourceGrid.Cell(row, 3).Text)), sourceGrid.Cell(row, 7).BooleanValue, false));
+						partItems.Add(new Parts.Item(row, sourceGrid.Cell(row, 4).Text, Convert.ToSingle(sourceGrid.Cell(row, 1).Text), Convert.ToSingle(sourceGrid.Cell(row, 2).Text), (int)Math.Round(Conversion.Val(sourceGrid.Cell(row, 3).Text)), sourceGrid.Cell(row, 7).BooleanValue, false));
 					}
 				}
-				if (customers.Count == 0)
+				if (partItems.Count == 0)
 				{
 					Interaction.MsgBox(Resources2.StringTable.GetString(37660), MsgBoxStyle.Exclamation, Resources2.StringTable.GetString(37678));
 					return;
 				}
-				pieceList = new ArrayList();
+				sheetUnits = new ArrayList();
 				var infoRow = 1;
 				for (; infoRow < InfoGrid.Rows; infoRow++)
 				{
@@ -50,10 +50,10 @@ namespace LabelPrinting
 					}
 					if (InfoGrid.Cell(infoRow, 7).BooleanValue)
 					{
-						pieceList.Add(new Geometry.Unit(infoRow, InfoGrid.Cell(infoRow, 1).Text, Convert.ToSingle(InfoGrid.Cell(infoRow, 2).Text), Convert.ToSingle(InfoGrid.Cell(infoRow, 3).Text), Convert.ToInt32(InfoGrid.Cell(infoRow, 4).Text), 0f, 0f));
+						sheetUnits.Add(new Geometry.Unit(infoRow, InfoGrid.Cell(infoRow, 1).Text, Convert.ToSingle(InfoGrid.Cell(infoRow, 2).Text), Convert.ToSingle(InfoGrid.Cell(infoRow, 3).Text), Convert.ToInt32(InfoGrid.Cell(infoRow, 4).Text), 0f, 0f));
 					}
 				}
-				if (pieceList.Count == 0)
+				if (sheetUnits.Count == 0)
 				{
 					Interaction.MsgBox(Resources2.StringTable.GetString(37690), MsgBoxStyle.Exclamation, Resources2.StringTable.GetString(37708));
 					return;
@@ -67,16 +67,16 @@ namespace LabelPrinting
 				ProjectData.ClearProjectError();
 				return;
 			}
-			var lastItem = customers.Count - 1;
+			var lastItem = partItems.Count - 1;
 			for (var i = 0; i <= lastItem; i++)
 			{
-				var item = (Parts.Item)customers[i];
-				var lastPiece = pieceList.Count - 1;
+				var item = (Parts.Item)partItems[i];
+				var lastPiece = sheetUnits.Count - 1;
 				var p = 0;
 				Geometry.Unit piece;
 				for (; p <= lastPiece; p++)
 				{
-					piece = (Geometry.Unit)pieceList[p];
+					piece = (Geometry.Unit)sheetUnits[p];
 					if (item.GetRotatable())
 					{
 						if ((item.GetLength() > piece.GetWidth() || item.GetWidth() > piece.GetHeight()) && (item.GetLength() > piece.GetHeight() || item.GetWidth() > piece.GetWidth()))
@@ -90,13 +90,13 @@ namespace LabelPrinting
 						break;
 					}
 				}
-				if (p == pieceList.Count)
+				if (p == sheetUnits.Count)
 				{
 					MessageBox.Show(string.Format(Resources2.StringTable.GetString(37732), item.GetId()), Resources2.StringTable.GetString(37768), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					return;
 				}
 			}
-			progressBar.Maximum = customers.Count * (maxSortOrder + 1 + 2);
+			progressBar.Maximum = partItems.Count * (maxSortOrder + 1 + 2);
 			progressBar.Value = 0;
 			var remainingItems = new ArrayList[maxSortOrder + 2 + 1];
 			var remainingPieces = new ArrayList[maxSortOrder + 2 + 1];
@@ -105,16 +105,16 @@ namespace LabelPrinting
 			for (var order = 0; order <= lastOrder; order++)
 			{
 				remainingItems[order] = new ArrayList();
-				var lastCopy = customers.Count - 1;
+				var lastCopy = partItems.Count - 1;
 				for (var i = 0; i <= lastCopy; i++)
 				{
-					remainingItems[order].Add(((Parts.Item)customers[i]).Clone());
+					remainingItems[order].Add(((Parts.Item)partItems[i]).Clone());
 				}
 				remainingPieces[order] = new ArrayList();
-				var lastPieceCopy = pieceList.Count - 1;
+				var lastPieceCopy = sheetUnits.Count - 1;
 				for (var i = 0; i <= lastPieceCopy; i++)
 				{
-					remainingPieces[order].Add(((Geometry.Unit)pieceList[i]).Clone());
+					remainingPieces[order].Add(((Geometry.Unit)sheetUnits[i]).Clone());
 				}
 				results[order] = new ArrayList();
 				while (remainingItems[order].Count != 0)
@@ -161,16 +161,16 @@ namespace LabelPrinting
 				}
 			}
 			remainingItems[maxSortOrder + 1] = new ArrayList();
-			var lastItemIndex1 = customers.Count - 1;
+			var lastItemIndex1 = partItems.Count - 1;
 			for (var i = 0; i <= lastItemIndex1; i++)
 			{
-				remainingItems[maxSortOrder + 1].Add(((Parts.Item)customers[i]).Clone());
+				remainingItems[maxSortOrder + 1].Add(((Parts.Item)partItems[i]).Clone());
 			}
 			remainingPieces[maxSortOrder + 1] = new ArrayList();
-			var lastPieceIndex1 = pieceList.Count - 1;
+			var lastPieceIndex1 = sheetUnits.Count - 1;
 			for (var i = 0; i <= lastPieceIndex1; i++)
 			{
-				remainingPieces[maxSortOrder + 1].Add(((Geometry.Unit)pieceList[i]).Clone());
+				remainingPieces[maxSortOrder + 1].Add(((Geometry.Unit)sheetUnits[i]).Clone());
 			}
 			results[maxSortOrder + 1] = new ArrayList();
 			while (remainingItems[maxSortOrder + 1].Count != 0)
@@ -194,16 +194,16 @@ namespace LabelPrinting
 				}
 			}
 			remainingItems[maxSortOrder + 2] = new ArrayList();
-			var lastItemIndex2 = customers.Count - 1;
+			var lastItemIndex2 = partItems.Count - 1;
 			for (var i = 0; i <= lastItemIndex2; i++)
 			{
-				remainingItems[maxSortOrder + 2].Add(((Parts.Item)customers[i]).Clone());
+				remainingItems[maxSortOrder + 2].Add(((Parts.Item)partItems[i]).Clone());
 			}
 			remainingPieces[maxSortOrder + 2] = new ArrayList();
-			var lastPieceIndex2 = pieceList.Count - 1;
+			var lastPieceIndex2 = sheetUnits.Count - 1;
 			for (var i = 0; i <= lastPieceIndex2; i++)
 			{
-				remainingPieces[maxSortOrder + 2].Add(((Geometry.Unit)pieceList[i]).Clone());
+				remainingPieces[maxSortOrder + 2].Add(((Geometry.Unit)sheetUnits[i]).Clone());
 			}
 			results[maxSortOrder + 2] = new ArrayList();
 			while (remainingItems[maxSortOrder + 2].Count != 0)
@@ -246,12 +246,12 @@ namespace LabelPrinting
 			if (remainingItems[bestOrder].Count <= 0 || Interaction.MsgBox(Resources2.StringTable.GetString(37880), MsgBoxStyle.YesNo | MsgBoxStyle.Question, Resources2.StringTable.GetString(37930)) != MsgBoxResult.No)
 			{
 				itemList = new ArrayList();
-				vehicleResults = new ArrayList();
+				sheetResults = new ArrayList();
 				groupList = results[bestOrder];
-				var lastCustomer = customers.Count - 1;
+				var lastCustomer = partItems.Count - 1;
 				for (var i = 0; i <= lastCustomer; i++)
 				{
-					var consumable = new Parts.ConsumableItem((Parts.Item)customers[i]);
+					var consumable = new Parts.ConsumableItem((Parts.Item)partItems[i]);
 					var leftover = LookupHelper.FindById(consumable.GetId(), remainingItems[bestOrder]);
 					if (leftover == null)
 					{
@@ -263,17 +263,17 @@ namespace LabelPrinting
 					}
 					itemList.Add(consumable);
 				}
-				var lastUnit = pieceList.Count - 1;
+				var lastUnit = sheetUnits.Count - 1;
 				for (var i = 0; i <= lastUnit; i++)
 				{
-					var result = new Geometry.CountedUnit((Geometry.Unit)pieceList[i]);
-					vehicleResults.Add(result);
+					var result = new Geometry.CountedUnit((Geometry.Unit)sheetUnits[i]);
+					sheetResults.Add(result);
 				}
 				var lastGroup = groupList.Count - 1;
 				for (var i = 0; i <= lastGroup; i++)
 				{
 					var candidate = (Model.Candidate)groupList[i];
-					((Geometry.CountedUnit)LookupHelper.FindByKey(candidate.GetSheet().GetId(), vehicleResults)).AddCount(candidate.SheetCount(), candidate.Yield());
+					((Geometry.CountedUnit)LookupHelper.FindByKey(candidate.GetSheet().GetId(), sheetResults)).AddCount(candidate.SheetCount(), candidate.Yield());
 				}
 				ReportMode = 0;
 				RefreshGrids();
@@ -401,16 +401,16 @@ namespace LabelPrinting
 			i = sourceGrid.Rows;
 			sourceGrid.Rows = 1;
 			sourceGrid.Rows = i;
-			if (InfoGrid.Rows <= vehicleResults.Count + 1)
+			if (InfoGrid.Rows <= sheetResults.Count + 1)
 			{
-				InfoGrid.Rows = vehicleResults.Count + 5;
+				InfoGrid.Rows = sheetResults.Count + 5;
 			}
 			ReportText = "";
 			var grid = InfoGrid;
-			var lastResult = vehicleResults.Count - 1;
+			var lastResult = sheetResults.Count - 1;
 			for (i = 0; i <= lastResult; i++)
 			{
-				var unit = (Geometry.CountedUnit)vehicleResults[i];
+				var unit = (Geometry.CountedUnit)sheetResults[i];
 				grid.Cell(i + 1, 1).Text = unit.GetLabel();
 				grid.Cell(i + 1, 2).Text = Conversions.ToString(unit.GetWidth());
 				grid.Cell(i + 1, 3).Text = Conversions.ToString(unit.GetHeight());

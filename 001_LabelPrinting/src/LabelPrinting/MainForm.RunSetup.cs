@@ -422,7 +422,7 @@ namespace LabelPrinting
 
                 Control.CheckForIllegalCrossThreadCalls = false;
 
-                currentFileName = "1,2,3";
+                engineResult = "1,2,3";
 
                 try
                 {
