@@ -314,7 +314,7 @@ namespace LabelPrinting
 			// MainToolbarButton3
 			this.MainToolbarButton3.Name = "MainToolbarButton3";
 			this.MainToolbarButton3.Text = "Sheet lengths";
-			this.MainToolbarButton3.Click += new System.EventHandler(this.ShowSettingsDialog);
+			this.MainToolbarButton3.Click += new System.EventHandler(this.ShowSheetStockDialog);
 			// MainToolbarButton4
 			this.MainToolbarButton4.Name = "MainToolbarButton4";
 			this.MainToolbarButton4.Text = "Print preview";
@@ -860,11 +860,11 @@ namespace LabelPrinting
 			// ViewSettingsButton2
 			this.ViewSettingsButton2.Name = "ViewSettingsButton2";
 			this.ViewSettingsButton2.Text = "Sheet lengths";
-			this.ViewSettingsButton2.Click += new System.EventHandler(this.ShowSettingsDialog);
+			this.ViewSettingsButton2.Click += new System.EventHandler(this.ShowSheetStockDialog);
 			// ViewSettingsButton3
 			this.ViewSettingsButton3.Name = "ViewSettingsButton3";
 			this.ViewSettingsButton3.Text = "+10 rows";
-			this.ViewSettingsButton3.Click += new System.EventHandler(this.RefreshGridView);
+			this.ViewSettingsButton3.Click += new System.EventHandler(this.AddTenPartRows);
 			// CalculateButton
 			this.CalculateButton.Name = "CalculateButton";
 			this.CalculateButton.Text = "Calculate";
@@ -1107,14 +1107,14 @@ namespace LabelPrinting
 			this.KerfButton.Location = new Point(8, 20);
 			this.KerfButton.Size = new Size(110, 23);
 			this.KerfButton.Text = "Export parts";
-			this.KerfButton.Click += new System.EventHandler(this.OnExportMainGridClick);
+			this.KerfButton.Click += new System.EventHandler(this.OnInsertPartRowClick);
 			// KerfCheckBox
 			this.KerfCheckBox.Name = "KerfCheckBox";
 			this.KerfCheckBox.Location = new Point(124, 48);
 			this.KerfCheckBox.Size = new Size(120, 23);
 			this.KerfCheckBox.Text = "Reset parts";
 			this.KerfCheckBox.Appearance = Appearance.Button;
-			this.KerfCheckBox.Click += new System.EventHandler(this.OnPreviewMainGridClick);
+			this.KerfCheckBox.Click += new System.EventHandler(this.OnClearPartRowsClick);
 			// KerfNumericUpDown2
 			this.KerfNumericUpDown2.Name = "KerfNumericUpDown2";
 			this.KerfNumericUpDown2.Location = new Point(8, 132);
@@ -1138,14 +1138,14 @@ namespace LabelPrinting
 			this.KerfButton2.Location = new Point(124, 20);
 			this.KerfButton2.Size = new Size(110, 23);
 			this.KerfButton2.Text = "Export sheets";
-			this.KerfButton2.Click += new System.EventHandler(this.OnExportDetailGridClick);
+			this.KerfButton2.Click += new System.EventHandler(this.OnInsertSheetRowClick);
 			// KerfCheckBox2
 			this.KerfCheckBox2.Name = "KerfCheckBox2";
 			this.KerfCheckBox2.Location = new Point(250, 48);
 			this.KerfCheckBox2.Size = new Size(120, 23);
 			this.KerfCheckBox2.Text = "Reset sheets";
 			this.KerfCheckBox2.Appearance = Appearance.Button;
-			this.KerfCheckBox2.Click += new System.EventHandler(this.OnPreviewDetailGridClick);
+			this.KerfCheckBox2.Click += new System.EventHandler(this.OnClearSheetRowsClick);
 			// KerfNumericUpDown3
 			this.KerfNumericUpDown3.Name = "KerfNumericUpDown3";
 			this.KerfNumericUpDown3.Location = new Point(8, 160);
@@ -1169,7 +1169,7 @@ namespace LabelPrinting
 			this.KerfButton3.Location = new Point(240, 20);
 			this.KerfButton3.Size = new Size(110, 23);
 			this.KerfButton3.Text = "Delete part row";
-			this.KerfButton3.Click += new System.EventHandler(this.OnPrintMainGridClick);
+			this.KerfButton3.Click += new System.EventHandler(this.OnDeletePartRowClick);
 			// KerfCheckBox3
 			this.KerfCheckBox3.Name = "KerfCheckBox3";
 			this.KerfCheckBox3.Location = new Point(8, 76);
@@ -1209,7 +1209,7 @@ namespace LabelPrinting
 			this.KerfButton4.Location = new Point(8, 48);
 			this.KerfButton4.Size = new Size(110, 23);
 			this.KerfButton4.Text = "Delete sheet row";
-			this.KerfButton4.Click += new System.EventHandler(this.OnPrintDetailGridClick);
+			this.KerfButton4.Click += new System.EventHandler(this.OnDeleteSheetRowClick);
 			// KerfCheckBox4
 			this.KerfCheckBox4.Name = "KerfCheckBox4";
 			this.KerfCheckBox4.Location = new Point(134, 76);
@@ -1319,11 +1319,11 @@ namespace LabelPrinting
 			// ReportButton1
 			this.ReportButton1.Name = "ReportButton1";
 			this.ReportButton1.Text = "Add row";
-			this.ReportButton1.Click += new System.EventHandler(this.HandleExportClick);
+			this.ReportButton1.Click += new System.EventHandler(this.HandleInsertInputRowClick);
 			// ReportButton2
 			this.ReportButton2.Name = "ReportButton2";
 			this.ReportButton2.Text = "Delete row";
-			this.ReportButton2.Click += new System.EventHandler(this.HandlePasteClick);
+			this.ReportButton2.Click += new System.EventHandler(this.HandleDeleteInputRowClick);
 			// ReportButton3
 			this.ReportButton3.Name = "ReportButton3";
 			this.ReportButton3.Text = "Clear";

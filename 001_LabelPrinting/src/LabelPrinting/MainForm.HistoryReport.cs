@@ -217,12 +217,12 @@ namespace LabelPrinting
 			}
 		}
 
-		private void RefreshGrid()
+		private void ExecuteEngine()
 		{
 			RunCutting();
 		}
 
-		private void ReloadGrid()
+		private void ShowEngineProgress()
 		{
 			AnimateProgress();
 		}

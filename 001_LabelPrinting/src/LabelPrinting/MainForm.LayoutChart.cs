@@ -288,7 +288,7 @@ internal partial class MainForm : Form
         CandidateNetPartArea = new float[22];
         CandidateNetSheetArea = new float[22];
         barScales = new float[22];
-        LoadReportData();
+        LoadSolverInput();
         for (int i = 0; i <= 999; i = checked(i + 1))
         {
             if (Data.AltLineCells[i, 2001].Quantity <= 0)

@@ -17,27 +17,27 @@ namespace LabelPrinting
     {
         private Dictionary<int, List<string>> editedRows;
 
-        void OnExportMainGridClick(object sender, EventArgs e)
+        void OnInsertPartRowClick(object sender, EventArgs e)
         {
             InsertGridRow(sourceGrid);
         }
-        void OnPrintMainGridClick(object sender, EventArgs e)
+        void OnDeletePartRowClick(object sender, EventArgs e)
         {
             DeleteGridRow(sourceGrid);
         }
-        void OnExportDetailGridClick(object sender, EventArgs e)
+        void OnInsertSheetRowClick(object sender, EventArgs e)
         {
             InsertGridRow(InfoGrid);
         }
-        void OnPrintDetailGridClick(object sender, EventArgs e)
+        void OnDeleteSheetRowClick(object sender, EventArgs e)
         {
             DeleteGridRow(InfoGrid);
         }
-        void OnPreviewMainGridClick(object sender, EventArgs e)
+        void OnClearPartRowsClick(object sender, EventArgs e)
         {
             ResetGridRows(sourceGrid);
         }
-        void OnPreviewDetailGridClick(object sender, EventArgs e)
+        void OnClearSheetRowsClick(object sender, EventArgs e)
         {
             ResetGridRows(InfoGrid);
         }

@@ -173,7 +173,7 @@ namespace LabelPrinting
             frmAbout.Show();
         }
 
-        private void HandleOptionsClick(object sender, EventArgs e)
+        private void HandleSheetStockClick(object sender, EventArgs e)
         {
             OrderEntry.MainForm fSheetSet = new OrderEntry.MainForm(this);
             fSheetSet.ShowDialog();
@@ -185,12 +185,12 @@ namespace LabelPrinting
             ReportButton4.PerformClick();
         }
 
-        private void HandlePasteClick(object sender, EventArgs e)
+        private void HandleDeleteInputRowClick(object sender, EventArgs e)
 		{
 			DeleteGridRow(InputGrid);
 		}
 
-        private void HandleExportClick(object sender, EventArgs e)
+        private void HandleInsertInputRowClick(object sender, EventArgs e)
         {
             InsertGridRow(InputGrid);
         }

@@ -426,8 +426,8 @@ namespace LabelPrinting
 
                 try
                 {
-                    RefreshGrid();
-                    ReloadGrid();
+                    ExecuteEngine();
+                    ShowEngineProgress();
                 }
                 finally
                 {

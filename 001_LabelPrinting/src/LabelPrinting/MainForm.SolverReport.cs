@@ -275,7 +275,7 @@ namespace LabelPrinting
             return grid1;
         }
 
-        private void LoadReportData()
+        private void LoadSolverInput()
         {
             Groups = new CutData.PieceInfo[sourceGrid.Rows];
             sourceSegments = new CutData.PartInfo[InfoGrid.Rows];

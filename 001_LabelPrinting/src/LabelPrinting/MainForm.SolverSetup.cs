@@ -7,7 +7,7 @@ namespace LabelPrinting
 {
 	internal partial class MainForm : Form
 	{
-		internal void ComputeLayout()
+		internal void PrepareSolverData()
 		{
 			int num = 0;
 			this.Data.Spacing = this.cuttingOrder[0];

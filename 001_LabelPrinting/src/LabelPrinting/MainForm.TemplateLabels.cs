@@ -20,7 +20,7 @@ namespace LabelPrinting
     internal partial class MainForm : Form
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-		private void ShowSettingsDialog(object sender, EventArgs e)
+		private void ShowSheetStockDialog(object sender, EventArgs e)
 		{
 			using (global::OrderEntry.MainForm settingsForm = new global::OrderEntry.MainForm(this))
 			{
@@ -38,7 +38,7 @@ namespace LabelPrinting
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void RefreshGridView(object sender, EventArgs e)
+		private void AddTenPartRows(object sender, EventArgs e)
 		{
 			this.InsertGridRow(sourceGrid);
 			this.InsertGridRow(sourceGrid);

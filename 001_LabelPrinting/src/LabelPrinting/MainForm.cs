@@ -202,7 +202,7 @@ namespace LabelPrinting
 			{
 				try
 				{
-					this.ComputeLayout();
+					this.PrepareSolverData();
 					this.SortPieces();
 					this.Data.PartInfos = (CutPlanner.Engine.CutData.PartInfo[])Microsoft.VisualBasic.CompilerServices.Utils.CopyArray(this.Data.PartInfos, new CutPlanner.Engine.CutData.PartInfo[this.Data.Stocks + 1]);
 					this.Data.StockInfos = (CutPlanner.Engine.CutData.StockInfo[])Microsoft.VisualBasic.CompilerServices.Utils.CopyArray(this.Data.StockInfos, new CutPlanner.Engine.CutData.StockInfo[this.Data.Pieces + 1]);
