@@ -11,7 +11,7 @@ namespace LabelPrinting
 			CutPlanner.Engine.CutData.RectMargins area = default(CutPlanner.Engine.CutData.RectMargins);
 			this.candidateItems[1].Active = 0;
 			this.candidateItems[0].Active = 0;
-			if (part.Width >= this.elapsedTime & part.Height >= this.elapsedTime)
+			if (part.Width >= this.minOffcutSize & part.Height >= this.minOffcutSize)
 			{
 				this.candidateItems[0].Active = 1;
 				this.candidateItems[0].Width = part.Width;
@@ -74,11 +74,11 @@ namespace LabelPrinting
 							int columns = checked((int)System.Math.Round((double)Microsoft.VisualBasic.Conversion.Int((area.Width + this.kerfWidth) / (piece.Width + this.kerfWidth))));
 							int restHeight = checked((int)System.Math.Round((double)((area.Height + this.kerfWidth) % (piece.Height + this.kerfWidth))));
 							int restWidth = checked((int)System.Math.Round((double)((area.Width + this.kerfWidth) % (piece.Width + this.kerfWidth))));
-							if (this.directionIndex == 1 & restHeight >= this.columnWidthScale & restHeight <= this.cutHeight)
+							if (this.leftoverRangeCheck == 1 & restHeight >= this.leftoverRangeMin & restHeight <= this.leftoverRangeMax)
 							{
 								rows--;
 							}
-							if (this.directionIndex == 1 & restWidth >= this.columnWidthScale & restWidth <= this.cutHeight)
+							if (this.leftoverRangeCheck == 1 & restWidth >= this.leftoverRangeMin & restWidth <= this.leftoverRangeMax)
 							{
 								columns--;
 							}
@@ -119,15 +119,15 @@ namespace LabelPrinting
 									float ratio = pieceArea / (sheet.Width * sheet.Height);
 									float score = (checked((bestCount - count) * valueScale) + pieceArea) / (sheet.Width * sheet.Height);
 									float edgeScore = 0f;
-									if (restHeight >= this.elapsedTime & area.Width > this.elapsedTime)
+									if (restHeight >= this.minOffcutSize & area.Width > this.minOffcutSize)
 									{
 										edgeScore += area.Width * restHeight;
-										if (restWidth >= this.elapsedTime & area.Height - restHeight > this.elapsedTime)
+										if (restWidth >= this.minOffcutSize & area.Height - restHeight > this.minOffcutSize)
 										{
 											edgeScore += (area.Height - restHeight) * restWidth;
 										}
 									}
-									else if (restWidth >= this.elapsedTime & area.Height > this.elapsedTime)
+									else if (restWidth >= this.minOffcutSize & area.Height > this.minOffcutSize)
 									{
 										edgeScore += area.Height * restWidth;
 									}
@@ -143,14 +143,14 @@ namespace LabelPrinting
 										bestRatio = ratio;
 										usedArea = pieceArea;
 										bestEdgeScore = edgeScore;
-										if (restHeight >= this.elapsedTime & area.Width > this.elapsedTime)
+										if (restHeight >= this.minOffcutSize & area.Width > this.minOffcutSize)
 										{
 											this.candidateItems[0].Active = 1;
 											this.candidateItems[0].Width = area.Width;
 											this.candidateItems[0].Height = restHeight;
 											this.candidateItems[0].X = originX;
 											this.candidateItems[0].Y = originY + rows * (piece.Height + this.kerfWidth);
-											if (restWidth >= this.elapsedTime & area.Height - restHeight > this.elapsedTime)
+											if (restWidth >= this.minOffcutSize & area.Height - restHeight > this.minOffcutSize)
 											{
 												this.candidateItems[1].Active = 1;
 												this.candidateItems[1].Width = restWidth;
@@ -166,7 +166,7 @@ namespace LabelPrinting
 										else
 										{
 											this.candidateItems[0].Active = 0;
-											if (restWidth >= this.elapsedTime & area.Height > this.elapsedTime)
+											if (restWidth >= this.minOffcutSize & area.Height > this.minOffcutSize)
 											{
 												this.candidateItems[1].Active = 1;
 												this.candidateItems[1].Width = restWidth;
@@ -233,11 +233,11 @@ namespace LabelPrinting
 							int columns = checked((int)System.Math.Round((double)Microsoft.VisualBasic.Conversion.Int((area.Width + this.kerfWidth) / (piece.Height + this.kerfWidth))));
 							int restHeight = checked((int)System.Math.Round((double)((area.Height + this.kerfWidth) % (piece.Width + this.kerfWidth))));
 							int restWidth = checked((int)System.Math.Round((double)((area.Width + this.kerfWidth) % (piece.Height + this.kerfWidth))));
-							if (this.directionIndex == 1 & restHeight >= this.columnWidthScale & restHeight <= this.cutHeight)
+							if (this.leftoverRangeCheck == 1 & restHeight >= this.leftoverRangeMin & restHeight <= this.leftoverRangeMax)
 							{
 								rows--;
 							}
-							if (this.directionIndex == 1 & restWidth >= this.columnWidthScale & restWidth <= this.cutHeight)
+							if (this.leftoverRangeCheck == 1 & restWidth >= this.leftoverRangeMin & restWidth <= this.leftoverRangeMax)
 							{
 								columns--;
 							}
@@ -278,15 +278,15 @@ namespace LabelPrinting
 									float ratio = pieceArea / (sheet.Width * sheet.Height);
 									float score = (checked((bestCount - count) * valueScale) + pieceArea) / (sheet.Width * sheet.Height);
 									float edgeScore = 0f;
-									if (restHeight >= this.elapsedTime & area.Width > this.elapsedTime)
+									if (restHeight >= this.minOffcutSize & area.Width > this.minOffcutSize)
 									{
 										edgeScore += area.Width * restHeight;
-										if (restWidth >= this.elapsedTime & area.Height - restHeight > this.elapsedTime)
+										if (restWidth >= this.minOffcutSize & area.Height - restHeight > this.minOffcutSize)
 										{
 											edgeScore += (area.Height - restHeight) * restWidth;
 										}
 									}
-									else if (restWidth >= this.elapsedTime & area.Height > this.elapsedTime)
+									else if (restWidth >= this.minOffcutSize & area.Height > this.minOffcutSize)
 									{
 										edgeScore += area.Height * restWidth;
 									}
@@ -302,14 +302,14 @@ namespace LabelPrinting
 										bestRatio = ratio;
 										usedArea = pieceArea;
 										bestEdgeScore = edgeScore;
-										if (restHeight >= this.elapsedTime & area.Width > this.elapsedTime)
+										if (restHeight >= this.minOffcutSize & area.Width > this.minOffcutSize)
 										{
 											this.candidateItems[0].Active = 1;
 											this.candidateItems[0].Width = area.Width;
 											this.candidateItems[0].Height = restHeight;
 											this.candidateItems[0].X = originX;
 											this.candidateItems[0].Y = originY + rows * (piece.Width + this.kerfWidth);
-											if (restWidth >= this.elapsedTime & area.Height - restHeight > this.elapsedTime)
+											if (restWidth >= this.minOffcutSize & area.Height - restHeight > this.minOffcutSize)
 											{
 												this.candidateItems[1].Active = 1;
 												this.candidateItems[1].Width = restWidth;
@@ -325,7 +325,7 @@ namespace LabelPrinting
 										else
 										{
 											this.candidateItems[0].Active = 0;
-											if (restWidth >= this.elapsedTime & area.Height > this.elapsedTime)
+											if (restWidth >= this.minOffcutSize & area.Height > this.minOffcutSize)
 											{
 												this.candidateItems[1].Active = 1;
 												this.candidateItems[1].Width = restWidth;

@@ -20,7 +20,7 @@ namespace LabelPrinting
 			bestItems[2].Active = 0;
 			bestItems[3].Active = 0;
 
-			if (stock.Width >= elapsedTime & stock.Height >= elapsedTime)
+			if (stock.Width >= minOffcutSize & stock.Height >= minOffcutSize)
 			{
 				bestItems[0].Active = 1;
 				bestItems[0].Width = stock.Width;
@@ -92,11 +92,11 @@ namespace LabelPrinting
 						orderIndex = checked((int)Math.Round(Conversion.Int((currentSettings.Width + kerfWidth) / (Data.ActivePieces[lastPatternIndex].Width + kerfWidth))));
 						repeatCount = checked((int)Math.Round((currentSettings.Height + kerfWidth) % (Data.ActivePieces[lastPatternIndex].Height + kerfWidth)));
 						remainingCount = checked((int)Math.Round((currentSettings.Width + kerfWidth) % (Data.ActivePieces[lastPatternIndex].Width + kerfWidth)));
-						if (directionIndex == 1 & repeatCount >= columnWidthScale & repeatCount <= cutHeight)
+						if (leftoverRangeCheck == 1 & repeatCount >= leftoverRangeMin & repeatCount <= leftoverRangeMax)
 						{
 							rowCount = checked(rowCount - 1);
 						}
-						if (directionIndex == 1 & remainingCount >= columnWidthScale & remainingCount <= cutHeight)
+						if (leftoverRangeCheck == 1 & remainingCount >= leftoverRangeMin & remainingCount <= leftoverRangeMax)
 						{
 							orderIndex = checked(orderIndex - 1);
 						}
@@ -204,7 +204,7 @@ namespace LabelPrinting
 											while (loopIndex <= 1999);
 											sheetItems[0] = candidateItems[0];
 											sheetItems[1] = candidateItems[1];
-											if (remainingCount >= elapsedTime & currentSettings.Height - repeatCount >= elapsedTime)
+											if (remainingCount >= minOffcutSize & currentSettings.Height - repeatCount >= minOffcutSize)
 											{
 												sheetItems[3].Active = 0;
 												sheetItems[2].Active = 1;
@@ -214,7 +214,7 @@ namespace LabelPrinting
 												sheetItems[2].Y = stepY + 0f;
 											}
 										}
-										else if (repeatCount >= elapsedTime & currentSettings.Width >= elapsedTime)
+										else if (repeatCount >= minOffcutSize & currentSettings.Width >= minOffcutSize)
 										{
 											sheetItems[1].Active = 0;
 											sheetItems[0].Active = 1;
@@ -222,7 +222,7 @@ namespace LabelPrinting
 											sheetItems[0].Height = repeatCount;
 											sheetItems[0].X = stepX + 0f;
 											sheetItems[0].Y = stepY + rowCount * (Data.ActivePieces[lastPatternIndex].Height + kerfWidth);
-											if (remainingCount >= elapsedTime & currentSettings.Height - repeatCount >= elapsedTime)
+											if (remainingCount >= minOffcutSize & currentSettings.Height - repeatCount >= minOffcutSize)
 											{
 												sheetItems[3].Active = 0;
 												sheetItems[2].Active = 1;
@@ -241,7 +241,7 @@ namespace LabelPrinting
 										{
 											sheetItems[1].Active = 0;
 											sheetItems[0].Active = 0;
-											if (remainingCount >= elapsedTime & currentSettings.Height >= elapsedTime)
+											if (remainingCount >= minOffcutSize & currentSettings.Height >= minOffcutSize)
 											{
 												sheetItems[3].Active = 0;
 												sheetItems[2].Active = 1;
@@ -285,7 +285,7 @@ namespace LabelPrinting
 											while (loopIndex <= 1999);
 											sheetItems[2] = candidateItems[0];
 											sheetItems[3] = candidateItems[1];
-											if (repeatCount >= elapsedTime & currentSettings.Width - remainingCount >= elapsedTime)
+											if (repeatCount >= minOffcutSize & currentSettings.Width - remainingCount >= minOffcutSize)
 											{
 												sheetItems[1].Active = 0;
 												sheetItems[0].Active = 1;
@@ -295,7 +295,7 @@ namespace LabelPrinting
 												sheetItems[0].Y = stepY + rowCount * (Data.ActivePieces[lastPatternIndex].Height + kerfWidth);
 											}
 										}
-										else if (repeatCount >= elapsedTime & currentSettings.Width >= elapsedTime)
+										else if (repeatCount >= minOffcutSize & currentSettings.Width >= minOffcutSize)
 										{
 											sheetItems[1].Active = 0;
 											sheetItems[0].Active = 1;
@@ -303,7 +303,7 @@ namespace LabelPrinting
 											sheetItems[0].Height = repeatCount;
 											sheetItems[0].X = stepX + 0f;
 											sheetItems[0].Y = stepY + rowCount * (Data.ActivePieces[lastPatternIndex].Height + kerfWidth);
-											if (remainingCount >= elapsedTime & currentSettings.Height - repeatCount >= elapsedTime)
+											if (remainingCount >= minOffcutSize & currentSettings.Height - repeatCount >= minOffcutSize)
 											{
 												sheetItems[3].Active = 0;
 												sheetItems[2].Active = 1;
@@ -322,7 +322,7 @@ namespace LabelPrinting
 										{
 											sheetItems[1].Active = 0;
 											sheetItems[0].Active = 0;
-											if (remainingCount >= elapsedTime & currentSettings.Height >= elapsedTime)
+											if (remainingCount >= minOffcutSize & currentSettings.Height >= minOffcutSize)
 											{
 												sheetItems[3].Active = 0;
 												sheetItems[2].Active = 1;
@@ -338,7 +338,7 @@ namespace LabelPrinting
 											}
 										}
 									}
-									else if (repeatCount >= elapsedTime & currentSettings.Width >= elapsedTime)
+									else if (repeatCount >= minOffcutSize & currentSettings.Width >= minOffcutSize)
 									{
 										sheetItems[1].Active = 0;
 										sheetItems[0].Active = 1;
@@ -346,7 +346,7 @@ namespace LabelPrinting
 										sheetItems[0].Height = repeatCount;
 										sheetItems[0].X = stepX + 0f;
 										sheetItems[0].Y = stepY + rowCount * (Data.ActivePieces[lastPatternIndex].Height + kerfWidth);
-										if (remainingCount >= elapsedTime & currentSettings.Height - repeatCount >= elapsedTime)
+										if (remainingCount >= minOffcutSize & currentSettings.Height - repeatCount >= minOffcutSize)
 										{
 											sheetItems[3].Active = 0;
 											sheetItems[2].Active = 1;
@@ -365,7 +365,7 @@ namespace LabelPrinting
 									{
 										sheetItems[1].Active = 0;
 										sheetItems[0].Active = 0;
-										if (remainingCount >= elapsedTime & currentSettings.Height >= elapsedTime)
+										if (remainingCount >= minOffcutSize & currentSettings.Height >= minOffcutSize)
 										{
 											sheetItems[3].Active = 0;
 											sheetItems[2].Active = 1;
@@ -471,11 +471,11 @@ namespace LabelPrinting
 											int colsLeft = checked((int)Math.Round(Conversion.Int((stockSheets[0].Width + kerfWidth) / (Data.ActivePieces[pieceNo].Width + kerfWidth))));
 											float restLeftHeight = (stockSheets[0].Height + kerfWidth) % (Data.ActivePieces[pieceNo].Height + kerfWidth);
 											float restLeftWidth = (stockSheets[0].Width + kerfWidth) % (Data.ActivePieces[pieceNo].Width + kerfWidth);
-											if (directionIndex == 1 & restLeftHeight >= columnWidthScale & restLeftHeight <= cutHeight)
+											if (leftoverRangeCheck == 1 & restLeftHeight >= leftoverRangeMin & restLeftHeight <= leftoverRangeMax)
 											{
 												rowsLeft = checked(rowsLeft - 1);
 											}
-											if (directionIndex == 1 & restLeftWidth >= columnWidthScale & restLeftWidth <= cutHeight)
+											if (leftoverRangeCheck == 1 & restLeftWidth >= leftoverRangeMin & restLeftWidth <= leftoverRangeMax)
 											{
 												colsLeft = checked(colsLeft - 1);
 											}
@@ -533,11 +533,11 @@ namespace LabelPrinting
 											int colsRight = checked((int)Math.Round(Conversion.Int(stockSheets[1].Width / (Data.ActivePieces[pieceNo].Width + kerfWidth))));
 											float restRightHeight = stockSheets[1].Height % (Data.ActivePieces[pieceNo].Height + kerfWidth);
 											float restRightWidth = stockSheets[1].Width % (Data.ActivePieces[pieceNo].Width + kerfWidth);
-											if (directionIndex == 1 & restRightHeight >= columnWidthScale & restRightHeight <= cutHeight)
+											if (leftoverRangeCheck == 1 & restRightHeight >= leftoverRangeMin & restRightHeight <= leftoverRangeMax)
 											{
 												rowsRight = checked(rowsRight - 1);
 											}
-											if (directionIndex == 1 & restRightWidth >= columnWidthScale & restRightWidth <= cutHeight)
+											if (leftoverRangeCheck == 1 & restRightWidth >= leftoverRangeMin & restRightWidth <= leftoverRangeMax)
 											{
 												colsRight = checked(colsRight - 1);
 											}
@@ -598,7 +598,7 @@ namespace LabelPrinting
 										}
 										pieceIndex = checked(pieceIndex + 1);
 									}
-									if (stockSheets[0].Width >= elapsedTime & stockSheets[0].Height >= elapsedTime)
+									if (stockSheets[0].Width >= minOffcutSize & stockSheets[0].Height >= minOffcutSize)
 									{
 										sheetItems[1].Active = 0;
 										sheetItems[0].Active = 1;
@@ -612,7 +612,7 @@ namespace LabelPrinting
 										sheetItems[1].Active = 0;
 										sheetItems[0].Active = 0;
 									}
-									if (stockSheets[1].Width >= elapsedTime & stockSheets[1].Height >= elapsedTime)
+									if (stockSheets[1].Width >= minOffcutSize & stockSheets[1].Height >= minOffcutSize)
 									{
 										sheetItems[3].Active = 0;
 										sheetItems[2].Active = 1;
@@ -757,11 +757,11 @@ namespace LabelPrinting
 						orderIndex = checked((int)Math.Round(Conversion.Int((currentSettings.Width + kerfWidth) / (Data.ActivePieces[lastPatternIndex].Height + kerfWidth))));
 						repeatCount = checked((int)Math.Round((currentSettings.Height + kerfWidth) % (Data.ActivePieces[lastPatternIndex].Width + kerfWidth)));
 						remainingCount = checked((int)Math.Round((currentSettings.Width + kerfWidth) % (Data.ActivePieces[lastPatternIndex].Height + kerfWidth)));
-						if (directionIndex == 1 & repeatCount >= columnWidthScale & repeatCount <= cutHeight)
+						if (leftoverRangeCheck == 1 & repeatCount >= leftoverRangeMin & repeatCount <= leftoverRangeMax)
 						{
 							rowCount = checked(rowCount - 1);
 						}
-						if (directionIndex == 1 & remainingCount >= columnWidthScale & remainingCount <= cutHeight)
+						if (leftoverRangeCheck == 1 & remainingCount >= leftoverRangeMin & remainingCount <= leftoverRangeMax)
 						{
 							orderIndex = checked(orderIndex - 1);
 						}
@@ -869,7 +869,7 @@ namespace LabelPrinting
 											while (loopIndex <= 1999);
 											sheetItems[0] = candidateItems[0];
 											sheetItems[1] = candidateItems[1];
-											if (remainingCount >= elapsedTime & currentSettings.Height - repeatCount >= elapsedTime)
+											if (remainingCount >= minOffcutSize & currentSettings.Height - repeatCount >= minOffcutSize)
 											{
 												sheetItems[3].Active = 0;
 												sheetItems[2].Active = 1;
@@ -879,7 +879,7 @@ namespace LabelPrinting
 												sheetItems[2].Y = stepY + 0f;
 											}
 										}
-										else if (repeatCount >= elapsedTime & currentSettings.Width >= elapsedTime)
+										else if (repeatCount >= minOffcutSize & currentSettings.Width >= minOffcutSize)
 										{
 											sheetItems[1].Active = 0;
 											sheetItems[0].Active = 1;
@@ -887,7 +887,7 @@ namespace LabelPrinting
 											sheetItems[0].Height = repeatCount;
 											sheetItems[0].X = stepX + 0f;
 											sheetItems[0].Y = stepY + rowCount * (Data.ActivePieces[lastPatternIndex].Width + kerfWidth);
-											if (remainingCount >= elapsedTime & currentSettings.Height - repeatCount >= elapsedTime)
+											if (remainingCount >= minOffcutSize & currentSettings.Height - repeatCount >= minOffcutSize)
 											{
 												sheetItems[3].Active = 0;
 												sheetItems[2].Active = 1;
@@ -906,7 +906,7 @@ namespace LabelPrinting
 										{
 											sheetItems[1].Active = 0;
 											sheetItems[0].Active = 0;
-											if (remainingCount >= elapsedTime & currentSettings.Height >= elapsedTime)
+											if (remainingCount >= minOffcutSize & currentSettings.Height >= minOffcutSize)
 											{
 												sheetItems[3].Active = 0;
 												sheetItems[2].Active = 1;
@@ -950,7 +950,7 @@ namespace LabelPrinting
 											while (loopIndex <= 1999);
 											sheetItems[2] = candidateItems[0];
 											sheetItems[3] = candidateItems[1];
-											if (repeatCount >= elapsedTime & currentSettings.Width - remainingCount >= elapsedTime)
+											if (repeatCount >= minOffcutSize & currentSettings.Width - remainingCount >= minOffcutSize)
 											{
 												sheetItems[1].Active = 0;
 												sheetItems[0].Active = 1;
@@ -960,7 +960,7 @@ namespace LabelPrinting
 												sheetItems[0].Y = stepY + rowCount * (Data.ActivePieces[lastPatternIndex].Width + kerfWidth);
 											}
 										}
-										else if (repeatCount >= elapsedTime & currentSettings.Width >= elapsedTime)
+										else if (repeatCount >= minOffcutSize & currentSettings.Width >= minOffcutSize)
 										{
 											sheetItems[1].Active = 0;
 											sheetItems[0].Active = 1;
@@ -968,7 +968,7 @@ namespace LabelPrinting
 											sheetItems[0].Height = repeatCount;
 											sheetItems[0].X = stepX + 0f;
 											sheetItems[0].Y = stepY + rowCount * (Data.ActivePieces[lastPatternIndex].Width + kerfWidth);
-											if (remainingCount >= elapsedTime & currentSettings.Height - repeatCount >= elapsedTime)
+											if (remainingCount >= minOffcutSize & currentSettings.Height - repeatCount >= minOffcutSize)
 											{
 												sheetItems[3].Active = 0;
 												sheetItems[2].Active = 1;
@@ -987,7 +987,7 @@ namespace LabelPrinting
 										{
 											sheetItems[1].Active = 0;
 											sheetItems[0].Active = 0;
-											if (remainingCount >= elapsedTime & currentSettings.Height >= elapsedTime)
+											if (remainingCount >= minOffcutSize & currentSettings.Height >= minOffcutSize)
 											{
 												sheetItems[3].Active = 0;
 												sheetItems[2].Active = 1;
@@ -1003,7 +1003,7 @@ namespace LabelPrinting
 											}
 										}
 									}
-									else if (repeatCount >= elapsedTime & currentSettings.Width >= elapsedTime)
+									else if (repeatCount >= minOffcutSize & currentSettings.Width >= minOffcutSize)
 									{
 										sheetItems[1].Active = 0;
 										sheetItems[0].Active = 1;
@@ -1011,7 +1011,7 @@ namespace LabelPrinting
 										sheetItems[0].Height = repeatCount;
 										sheetItems[0].X = stepX + 0f;
 										sheetItems[0].Y = stepY + rowCount * (Data.ActivePieces[lastPatternIndex].Width + kerfWidth);
-										if (remainingCount >= elapsedTime & currentSettings.Height - repeatCount >= elapsedTime)
+										if (remainingCount >= minOffcutSize & currentSettings.Height - repeatCount >= minOffcutSize)
 										{
 											sheetItems[3].Active = 0;
 											sheetItems[2].Active = 1;
@@ -1030,7 +1030,7 @@ namespace LabelPrinting
 									{
 										sheetItems[1].Active = 0;
 										sheetItems[0].Active = 0;
-										if (remainingCount >= elapsedTime & currentSettings.Height >= elapsedTime)
+										if (remainingCount >= minOffcutSize & currentSettings.Height >= minOffcutSize)
 										{
 											sheetItems[3].Active = 0;
 											sheetItems[2].Active = 1;
@@ -1136,11 +1136,11 @@ namespace LabelPrinting
 											int colsLeft = checked((int)Math.Round(Conversion.Int((stockSheets[0].Width + kerfWidth) / (Data.ActivePieces[pieceNo].Height + kerfWidth))));
 											float restLeftHeight = (stockSheets[0].Height + kerfWidth) % (Data.ActivePieces[pieceNo].Width + kerfWidth);
 											float restLeftWidth = (stockSheets[0].Width + kerfWidth) % (Data.ActivePieces[pieceNo].Height + kerfWidth);
-											if (directionIndex == 1 & restLeftHeight >= columnWidthScale & restLeftHeight <= cutHeight)
+											if (leftoverRangeCheck == 1 & restLeftHeight >= leftoverRangeMin & restLeftHeight <= leftoverRangeMax)
 											{
 												rowsLeft = checked(rowsLeft - 1);
 											}
-											if (directionIndex == 1 & restLeftWidth >= columnWidthScale & restLeftWidth <= cutHeight)
+											if (leftoverRangeCheck == 1 & restLeftWidth >= leftoverRangeMin & restLeftWidth <= leftoverRangeMax)
 											{
 												colsLeft = checked(colsLeft - 1);
 											}
@@ -1199,11 +1199,11 @@ namespace LabelPrinting
 											int colsRight = checked((int)Math.Round(Conversion.Int(stockSheets[1].Width / (Data.ActivePieces[pieceNo].Height + kerfWidth))));
 											float restRightHeight = stockSheets[1].Height % (Data.ActivePieces[pieceNo].Width + kerfWidth);
 											float restRightWidth = stockSheets[1].Width % (Data.ActivePieces[pieceNo].Height + kerfWidth);
-											if (directionIndex == 1 & restRightHeight >= columnWidthScale & restRightHeight <= cutHeight)
+											if (leftoverRangeCheck == 1 & restRightHeight >= leftoverRangeMin & restRightHeight <= leftoverRangeMax)
 											{
 												rowsRight = checked(rowsRight - 1);
 											}
-											if (directionIndex == 1 & restRightWidth >= columnWidthScale & restRightWidth <= cutHeight)
+											if (leftoverRangeCheck == 1 & restRightWidth >= leftoverRangeMin & restRightWidth <= leftoverRangeMax)
 											{
 												colsRight = checked(colsRight - 1);
 											}
@@ -1265,7 +1265,7 @@ namespace LabelPrinting
 										}
 										pieceIndex = checked(pieceIndex + 1);
 									}
-									if (stockSheets[0].Width >= elapsedTime & stockSheets[0].Height >= elapsedTime)
+									if (stockSheets[0].Width >= minOffcutSize & stockSheets[0].Height >= minOffcutSize)
 									{
 										sheetItems[1].Active = 0;
 										sheetItems[0].Active = 1;
@@ -1279,7 +1279,7 @@ namespace LabelPrinting
 										sheetItems[1].Active = 0;
 										sheetItems[0].Active = 0;
 									}
-									if (stockSheets[1].Width >= elapsedTime & stockSheets[1].Height >= elapsedTime)
+									if (stockSheets[1].Width >= minOffcutSize & stockSheets[1].Height >= minOffcutSize)
 									{
 										sheetItems[3].Active = 0;
 										sheetItems[2].Active = 1;

@@ -270,9 +270,9 @@ namespace LabelPrinting {
         private float minUsage;
         private int rowCount;
         private int columnCount;
-        private int directionIndex;
-        private float columnWidthScale;
-        private float cutHeight;
+        private int leftoverRangeCheck;
+        private float leftoverRangeMin;
+        private float leftoverRangeMax;
         private float Mode;
         private float OffcutAreaDivisor;
         private int firstPatternIndex;
@@ -309,7 +309,7 @@ namespace LabelPrinting {
         private CutData.CutEdge[] cutResults;
         private CutData.CutEdge[] resultItems;
         private CutData.CutEdge[] pendingItems;
-        private float elapsedTime;
+        private float minOffcutSize;
         private float firstSheetCount;
 
         private progress layoutProgress;
@@ -413,7 +413,7 @@ namespace LabelPrinting {
         internal bool[] checkedFlags;
 
         private FlexCell.Grid previewGrid;
-        private bool isRunning;
+        private bool avoidLeftoverRange;
         private bool fitToPage;
         private float leftMargin;
         private float panOffsetX;

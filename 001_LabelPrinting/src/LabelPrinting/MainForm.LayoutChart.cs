@@ -253,15 +253,15 @@ internal partial class MainForm : Form
             return;
         }
         Data.Gap = 1;
-        elapsedTime = 0f;
+        minOffcutSize = 0f;
         Data.Priority = 0;
-        if (isRunning)
+        if (avoidLeftoverRange)
         {
-            directionIndex = 1;
+            leftoverRangeCheck = 1;
         }
         else
         {
-            directionIndex = 0;
+            leftoverRangeCheck = 0;
         }
         Mode = 0f;
         OffcutAreaDivisor = 2.5f;
@@ -273,9 +273,9 @@ internal partial class MainForm : Form
         {
             Mode = 1f;
         }
-        if (columnWidthScale == 0f)
+        if (leftoverRangeMin == 0f)
         {
-            columnWidthScale = 0.1f;
+            leftoverRangeMin = 0.1f;
         }
         CandidateSheetPartArea = new float[22];
         CandidatePartArea = new float[22];

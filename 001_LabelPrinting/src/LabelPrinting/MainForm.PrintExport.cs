@@ -137,9 +137,9 @@ namespace LabelPrinting
                 this.reportTitle = settings.SelectSingleNode(Resources2.StringTable.GetString(34022)).InnerText;
                 this.SelectedLayout = settings.SelectSingleNode(Resources2.StringTable.GetString(34076)).InnerText;
                 this.ColorScheme = settings.SelectSingleNode(Resources2.StringTable.GetString(34144)).InnerText;
-                this.columnWidthScale = Convert.ToSingle(settings.SelectSingleNode(Resources2.StringTable.GetString(34214)).InnerText);
-                this.cutHeight = Convert.ToSingle(settings.SelectSingleNode(Resources2.StringTable.GetString(34274)).InnerText);
-                this.isRunning = Convert.ToBoolean(settings.SelectSingleNode(Resources2.StringTable.GetString(34334)).InnerText);
+                this.leftoverRangeMin = Convert.ToSingle(settings.SelectSingleNode(Resources2.StringTable.GetString(34214)).InnerText);
+                this.leftoverRangeMax = Convert.ToSingle(settings.SelectSingleNode(Resources2.StringTable.GetString(34274)).InnerText);
+                this.avoidLeftoverRange = Convert.ToBoolean(settings.SelectSingleNode(Resources2.StringTable.GetString(34334)).InnerText);
                 this.fitToPage = settings.SelectSingleNode(Resources2.StringTable.GetString(34394)).InnerText == Resources2.StringTable.GetString(34450);
                 this.leftMargin = Convert.ToSingle(settings.SelectSingleNode(Resources2.StringTable.GetString(34456)).InnerText);
                 this.panOffsetX = Convert.ToSingle(settings.SelectSingleNode(Resources2.StringTable.GetString(34508)).InnerText);

@@ -19,7 +19,7 @@ namespace LabelPrinting
 			cutResults[5].Active = 0;
 			cutResults[6].Active = 0;
 			cutResults[7].Active = 0;
-			if (region.Width >= elapsedTime & region.Height >= elapsedTime)
+			if (region.Width >= minOffcutSize & region.Height >= minOffcutSize)
 			{
 				cutResults[0].Active = 1;
 				cutResults[0].Width = region.Width;
@@ -105,7 +105,7 @@ namespace LabelPrinting
 								parts[2].Height = (float)(area.Height - count * (Data.ActivePieces[pieceIndex].Height + kerfWidth));
 								parts[2].Weight = 0f;
 								parts[2].Cost = (float)(count * (Data.ActivePieces[pieceIndex].Height + kerfWidth));
-								if (directionIndex == 0 | (parts[1].Width < columnWidthScale | parts[1].Width > cutHeight) & (parts[1].Height < columnWidthScale | parts[1].Height > cutHeight) & (parts[2].Width < columnWidthScale | parts[2].Width > cutHeight) & (parts[2].Height < columnWidthScale | parts[2].Height > cutHeight))
+								if (leftoverRangeCheck == 0 | (parts[1].Width < leftoverRangeMin | parts[1].Width > leftoverRangeMax) & (parts[1].Height < leftoverRangeMin | parts[1].Height > leftoverRangeMax) & (parts[2].Width < leftoverRangeMin | parts[2].Width > leftoverRangeMax) & (parts[2].Height < leftoverRangeMin | parts[2].Height > leftoverRangeMax))
 								{
 									resultItems[0].Active = 0;
 									resultItems[1].Active = 0;
@@ -115,7 +115,7 @@ namespace LabelPrinting
 									resultItems[5].Active = 0;
 									resultItems[6].Active = 0;
 									resultItems[7].Active = 0;
-									if (parts[1].Width >= elapsedTime & parts[1].Height >= elapsedTime)
+									if (parts[1].Width >= minOffcutSize & parts[1].Height >= minOffcutSize)
 									{
 										resultItems[0].Active = 1;
 										resultItems[0].Width = parts[1].Width;
@@ -123,7 +123,7 @@ namespace LabelPrinting
 										resultItems[0].X = parts[1].Weight;
 										resultItems[0].Y = parts[1].Cost;
 									}
-									if (parts[2].Width >= elapsedTime & parts[2].Height >= elapsedTime)
+									if (parts[2].Width >= minOffcutSize & parts[2].Height >= minOffcutSize)
 									{
 										resultItems[4].Active = 1;
 										resultItems[4].Width = parts[2].Width;
@@ -399,7 +399,7 @@ namespace LabelPrinting
 								parts[2].Height = area.Height;
 								parts[2].Weight = (float)(count * (Data.ActivePieces[pieceIndex].Height + kerfWidth));
 								parts[2].Cost = 0f;
-								if (directionIndex == 0 | (parts[1].Width < columnWidthScale | parts[1].Width > cutHeight) & (parts[1].Height < columnWidthScale | parts[1].Height > cutHeight) & (parts[2].Width < columnWidthScale | parts[2].Width > cutHeight) & (parts[2].Height < columnWidthScale | parts[2].Height > cutHeight))
+								if (leftoverRangeCheck == 0 | (parts[1].Width < leftoverRangeMin | parts[1].Width > leftoverRangeMax) & (parts[1].Height < leftoverRangeMin | parts[1].Height > leftoverRangeMax) & (parts[2].Width < leftoverRangeMin | parts[2].Width > leftoverRangeMax) & (parts[2].Height < leftoverRangeMin | parts[2].Height > leftoverRangeMax))
 								{
 									resultItems[0].Active = 0;
 									resultItems[1].Active = 0;
@@ -409,7 +409,7 @@ namespace LabelPrinting
 									resultItems[5].Active = 0;
 									resultItems[6].Active = 0;
 									resultItems[7].Active = 0;
-									if (parts[1].Width >= elapsedTime & parts[1].Height >= elapsedTime)
+									if (parts[1].Width >= minOffcutSize & parts[1].Height >= minOffcutSize)
 									{
 										resultItems[0].Active = 1;
 										resultItems[0].Width = parts[1].Width;
@@ -417,7 +417,7 @@ namespace LabelPrinting
 										resultItems[0].X = parts[1].Weight;
 										resultItems[0].Y = parts[1].Cost;
 									}
-									if (parts[2].Width >= elapsedTime & parts[2].Height >= elapsedTime)
+									if (parts[2].Width >= minOffcutSize & parts[2].Height >= minOffcutSize)
 									{
 										resultItems[4].Active = 1;
 										resultItems[4].Width = parts[2].Width;
@@ -695,7 +695,7 @@ namespace LabelPrinting
 								parts[2].Height = (float)(area.Height - count * (Data.ActivePieces[pieceIndex].Width + kerfWidth));
 								parts[2].Weight = 0f;
 								parts[2].Cost = (float)(count * (Data.ActivePieces[pieceIndex].Width + kerfWidth));
-								if (directionIndex == 0 | (parts[1].Width < columnWidthScale | parts[1].Width > cutHeight) & (parts[1].Height < columnWidthScale | parts[1].Height > cutHeight) & (parts[2].Width < columnWidthScale | parts[2].Width > cutHeight) & (parts[2].Height < columnWidthScale | parts[2].Height > cutHeight))
+								if (leftoverRangeCheck == 0 | (parts[1].Width < leftoverRangeMin | parts[1].Width > leftoverRangeMax) & (parts[1].Height < leftoverRangeMin | parts[1].Height > leftoverRangeMax) & (parts[2].Width < leftoverRangeMin | parts[2].Width > leftoverRangeMax) & (parts[2].Height < leftoverRangeMin | parts[2].Height > leftoverRangeMax))
 								{
 									resultItems[0].Active = 0;
 									resultItems[1].Active = 0;
@@ -705,7 +705,7 @@ namespace LabelPrinting
 									resultItems[5].Active = 0;
 									resultItems[6].Active = 0;
 									resultItems[7].Active = 0;
-									if (parts[1].Width >= elapsedTime & parts[1].Height >= elapsedTime)
+									if (parts[1].Width >= minOffcutSize & parts[1].Height >= minOffcutSize)
 									{
 										resultItems[0].Active = 1;
 										resultItems[0].Width = parts[1].Width;
@@ -713,7 +713,7 @@ namespace LabelPrinting
 										resultItems[0].X = parts[1].Weight;
 										resultItems[0].Y = parts[1].Cost;
 									}
-									if (parts[2].Width >= elapsedTime & parts[2].Height >= elapsedTime)
+									if (parts[2].Width >= minOffcutSize & parts[2].Height >= minOffcutSize)
 									{
 										resultItems[4].Active = 1;
 										resultItems[4].Width = parts[2].Width;
@@ -981,7 +981,7 @@ namespace LabelPrinting
 								parts[2].Height = area.Height;
 								parts[2].Weight = (float)(count * (Data.ActivePieces[pieceIndex].Width + kerfWidth));
 								parts[2].Cost = 0f;
-								if (directionIndex == 0 | (parts[1].Width < columnWidthScale | parts[1].Width > cutHeight) & (parts[1].Height < columnWidthScale | parts[1].Height > cutHeight) & (parts[2].Width < columnWidthScale | parts[2].Width > cutHeight) & (parts[2].Height < columnWidthScale | parts[2].Height > cutHeight))
+								if (leftoverRangeCheck == 0 | (parts[1].Width < leftoverRangeMin | parts[1].Width > leftoverRangeMax) & (parts[1].Height < leftoverRangeMin | parts[1].Height > leftoverRangeMax) & (parts[2].Width < leftoverRangeMin | parts[2].Width > leftoverRangeMax) & (parts[2].Height < leftoverRangeMin | parts[2].Height > leftoverRangeMax))
 								{
 									resultItems[0].Active = 0;
 									resultItems[1].Active = 0;
@@ -991,7 +991,7 @@ namespace LabelPrinting
 									resultItems[5].Active = 0;
 									resultItems[6].Active = 0;
 									resultItems[7].Active = 0;
-									if (parts[1].Width >= elapsedTime & parts[1].Height >= elapsedTime)
+									if (parts[1].Width >= minOffcutSize & parts[1].Height >= minOffcutSize)
 									{
 										resultItems[0].Active = 1;
 										resultItems[0].Width = parts[1].Width;
@@ -999,7 +999,7 @@ namespace LabelPrinting
 										resultItems[0].X = parts[1].Weight;
 										resultItems[0].Y = parts[1].Cost;
 									}
-									if (parts[2].Width >= elapsedTime & parts[2].Height >= elapsedTime)
+									if (parts[2].Width >= minOffcutSize & parts[2].Height >= minOffcutSize)
 									{
 										resultItems[4].Active = 1;
 										resultItems[4].Width = parts[2].Width;

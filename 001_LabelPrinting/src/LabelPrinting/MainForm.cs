@@ -349,9 +349,9 @@ namespace LabelPrinting
 				this.SelectedLayout = xmlDocument.SelectSingleNode("/yntStaticcnn/HYpedobymu").InnerText;
 				this.ColorScheme = xmlDocument.SelectSingleNode("/yntStaticcnn/HvEfpevisy").InnerText;
 				this.kerf = System.Convert.ToSingle(xmlDocument.SelectSingleNode("/yntStaticcnn/HZooveytGHIk").InnerText);
-				this.columnWidthScale = System.Convert.ToSingle(xmlDocument.SelectSingleNode("/yntStaticcnn/HreJylWxIss").InnerText);
-				this.cutHeight = System.Convert.ToSingle(xmlDocument.SelectSingleNode("/yntStaticcnn/HcoaDowphox").InnerText);
-				this.isRunning = System.Convert.ToBoolean(xmlDocument.SelectSingleNode("/yntStaticcnn/HelNImokLoblj").InnerText);
+				this.leftoverRangeMin = System.Convert.ToSingle(xmlDocument.SelectSingleNode("/yntStaticcnn/HreJylWxIss").InnerText);
+				this.leftoverRangeMax = System.Convert.ToSingle(xmlDocument.SelectSingleNode("/yntStaticcnn/HcoaDowphox").InnerText);
+				this.avoidLeftoverRange = System.Convert.ToBoolean(xmlDocument.SelectSingleNode("/yntStaticcnn/HelNImokLoblj").InnerText);
 				this.fitToPage = (xmlDocument.SelectSingleNode("/yntStaticcnn/HfFjTOrdEntog").InnerText == "OK");
 				bool flag2 = this.reportTitle == "";
 				if (flag2)
