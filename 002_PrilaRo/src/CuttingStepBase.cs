@@ -102,13 +102,7 @@ public class CuttingStepBase : GuillotineSheetLayout
 			}
 			if (!fits)
 			{
-				int number;
-				if (!int.TryParse(piece.GetId(), out number))
-				{
-					number = i;
-				}
-				number++;
-				errorMessage = string.Format("成品序号{0}尺寸超过了原板大小", number.ToString());
+				errorMessage = string.Format("成品序号{0}尺寸超过了原板大小", PieceNumber(piece, i).ToString());
 				return false;
 			}
 		}

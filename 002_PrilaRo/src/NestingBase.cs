@@ -167,16 +167,20 @@ public abstract class NestingBase {
 		for (int i = 0; i < this.GetParts().GetCount(); i++) {
 			Piece piece = (Piece)this.GetParts().GetItem(i);
 			if ((!piece.CanRotate() && piece.GetWidth() > limit) || (piece.CanRotate() && piece.GetWidth() > limit && piece.GetHeight() > limit)) {
-				int num;
-				if (!int.TryParse(piece.GetId(), out num)) {
-					num = i;
-				}
-				num++;
-				this.errorMessage = string.Format("{0},成品id{1}不能排板", reason, num);
+				this.errorMessage = string.Format("{0},成品id{1}不能排板", reason, PieceNumber(piece, i));
 				return false;
 			}
 		}
 		return true;
+	}
+	// the number a message gives a piece: its id + 1, or its position + 1 when the id is no number
+	protected static int PieceNumber(Piece piece, int index)
+	{
+		int id;
+		if (!int.TryParse(piece.GetId(), out id)) {
+			id = index;
+		}
+		return id + 1;
 	}
 	protected virtual bool ValidatePieceSizes()
 	{

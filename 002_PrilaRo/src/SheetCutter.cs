@@ -21,7 +21,7 @@ public sealed class SheetCutter : StripNesting
 				int height = this.rectangles[i].height;
 				if ((width > this.sheetLength & width > this.GetStripEnd()) | height > this.sheetLength)
 				{
-					int number = int.Parse(((Piece)this.GetParts().GetItem(i)).GetId()) + 1;
+					int number = PieceNumber((Piece)this.GetParts().GetItem(i), i);
 					this.errorMessage = string.Format("成品序号{0}尺寸超过原板大小。", number.ToString());
 					return false;
 				}
