@@ -33,11 +33,11 @@ public class SortedMultiSet<T> where T : IComparable<T>
             }
             else if (typeof(T) == typeof(ulong))
             {
-                sentinel = (T)(object)ulong.MinValue;
+                sentinel = (T)(object)ulong.MaxValue;
             }
             else if (typeof(T) == typeof(uint))
             {
-                sentinel = (T)(object)uint.MinValue;
+                sentinel = (T)(object)uint.MaxValue;
             }
             else if (typeof(T) == typeof(short))
             {

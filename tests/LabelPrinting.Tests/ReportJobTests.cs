@@ -228,7 +228,7 @@ namespace LabelPrinting.Tests
 
         // labels of a run three to a row: title, size, count (with the layout line or sheet), part, barcode of the size;
         // GenerateLabels2 QR codes on 5 rows a label, OnGenerateClick Code39 on 6; by layout, or by the part list (the same
-        // in every mode; sorted by width: shelves first, each part's name read from the row's place before the sort)
+        // in every mode; sorted by width: shelves first, each with its own part's name)
         [Theory]
         [InlineData("ModeRadioButton1", "GenerateLabels2", "600:400", "{1(5)} Ln:1", "600:400", "{2(2)} Ln:1")]
         [InlineData("ModeRadioButton2", "GenerateLabels2", "600:400", "〈1(5)〉 Ln:1", "600:400", "〈2(2)〉 Ln:1")]
@@ -238,6 +238,8 @@ namespace LabelPrinting.Tests
         [InlineData("ModeRadioButton3", "OnGenerateClick", "600×400", "[1(5)] Ln:1", "600:400", "[2(2)] Ln:1")]
         [InlineData("ModeRadioButton1", "GenerateLabels2", "300:200", "(1/2) #1#", "300@200", "(5/5) #1#")]
         [InlineData("ModeRadioButton1", "OnGenerateClick", "300:200", "(1/2) #1#", "300@200", "(5/5) #1#")]
+        [InlineData("ModeRadioButton3", "GenerateLabels2", "300:200", "(1/2) #1#", "300@200", "(5/5) #1#")]
+        [InlineData("ModeRadioButton2", "OnGenerateClick", "300:200", "(1/2) #1#", "300@200", "(5/5) #1#")]
         public void LabelsOfARunCarryEachPartsSizeCountAndBarcode(string mode, string handler, string size, string first, string code, string seventh)
         {
             bool byLayout = first.Contains("Ln:"), qr = handler == "GenerateLabels2";
@@ -257,7 +259,7 @@ namespace LabelPrinting.Tests
             Assert.Equal(new[] { "Kitchen", size, first, code, seventh }, new[] { text(1, 1), text(2, 1), text(count, countCol), text(height - 1, 1), text(2 * height + count, countCol) });
             string[] parts = { text(3, 1), text(2 * height + 3, 1) };   // of the first and the seventh label
             Assert.All(parts, p => Assert.Contains(p, new[] { "Door", "Shelf" }));
-            Assert.Equal(byLayout ? new[] { "Door", "Shelf" } : parts, parts);
+            Assert.Equal(byLayout ? new[] { "Door", "Shelf" } : new[] { "Shelf", "Door" }, parts);
             // the first label's barcode, read back from the screen; the preview shows all labels on one page
             Assert.Equal(code, Read(labels, height - 1, 1, 2, qr ? BarcodeFormat.QR_CODE : BarcodeFormat.CODE_39));
             Call("OnPreviewClick");

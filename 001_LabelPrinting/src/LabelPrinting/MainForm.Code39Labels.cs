@@ -16,7 +16,7 @@ namespace LabelPrinting {
                 var parts = partsText.Split(' ');
                 var partCount = parts.Length;
                 var quantity = Int32.Parse(SplitGrid.Cell(row, 3).Text);
-                var index = row - 1;
+                var index = Int32.Parse(SplitGrid.Cell(row, 0).Text) - 1;
                 sizeText = SplitGrid.Cell(row, 1).Text + ":" + SplitGrid.Cell(row, 2).Text;
                 for (Int32 i = 0; i < partCount - 1; i++) {
                     if (!counters.ContainsKey(index)) counters.Add(index, 0);
@@ -214,6 +214,8 @@ namespace LabelPrinting {
                     }
                 }
             } else {
+                // each row keeps its part's number through the sort
+                for (Int32 row = 1; row < SplitGrid.Rows; row++) if (SplitGrid.Cell(row, 0).Text == "") SplitGrid.Cell(row, 0).Text = row.ToString();
                 if (SplitGrid.Rows > 2) {
                     SplitGrid.Range(1, 1, SplitGrid.Rows - 1, SplitGrid.Cols - 1).SelectCells();
                     SplitGrid.Selection.Sort(4, FlexCell.SortTypeEnum.Numeric, FlexCell.SortEnum.Ascending);

@@ -232,6 +232,14 @@ namespace LabelPrinting
             }
             else
             {
+                // each row keeps its part's number through the sort
+                for (int row = 1; row < SplitGrid.Rows; row++)
+                {
+                    if (SplitGrid.Cell(row, 0).Text == "")
+                    {
+                        SplitGrid.Cell(row, 0).Text = row.ToString();
+                    }
+                }
                 if (SplitGrid.Rows > 2)
                 {
                     SplitGrid.Range(1, 1, SplitGrid.Rows - 1, SplitGrid.Cols - 1).SelectCells();
@@ -272,7 +280,7 @@ namespace LabelPrinting
                         string[] pieces = SplitGrid.Cell(row, 4).Text.Split(' ');
                         int pieceCount = pieces.Length;
                         int quantity = int.Parse(SplitGrid.Cell(row, 3).Text);
-                        int itemIndex = row - 1;
+                        int itemIndex = int.Parse(SplitGrid.Cell(row, 0).Text) - 1;
                         sizeText = SplitGrid.Cell(row, 1).Text + Resources2.StringTable.GetString(39648) + SplitGrid.Cell(row, 2).Text;
                         for (int pieceIndex = 0; pieceIndex < pieceCount - 1; pieceIndex++)
                         {

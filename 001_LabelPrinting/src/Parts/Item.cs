@@ -251,6 +251,7 @@ namespace Parts
         {
             System.IO.BinaryWriter writer = output;
             writer.Write(id);
+            writer.Write(label);
             writer.Write(length);
             writer.Write(width);
             writer.Write(count);
@@ -266,6 +267,7 @@ namespace Parts
         {
             System.IO.BinaryReader reader = input;
             id = reader.ReadInt32();
+            label = reader.ReadString();
             length = reader.ReadSingle();
             width = reader.ReadSingle();
             count = reader.ReadInt32();
