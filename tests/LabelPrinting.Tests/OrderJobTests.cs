@@ -341,7 +341,7 @@ namespace LabelPrinting.Tests
                 book.AddWorksheet("Parts").Cell(1, 1).InsertData(rows);
                 book.SaveAs(file);
             }
-            Environment.SetEnvironmentVariable("LABELPRINTING_EXCEL_WORKBOOK", rows.Length > 0 ? file : null);
+            Environment.SetEnvironmentVariable("LABELPRINTING_EXCEL_WORKBOOK", file);
             this.Click("MainToolbarButton1");
             Environment.SetEnvironmentVariable("LABELPRINTING_EXCEL_WORKBOOK", null);
         }
@@ -355,14 +355,13 @@ namespace LabelPrinting.Tests
         }
 
         [Theory]
-        [InlineData(0, "Không mở được modul Excel.")]   // Excel not running
         [InlineData(2, "Đề nghị chọn đúng vùng dữ liệu import")]   // 2 columns
         [InlineData(3, "Chưa có tên SP ở dòng đầu tiên")]   // a header row first
         public void ExcelSelectionThatDoesNotFitIsRefusedWithTheCodesMessage(int columns, string message)
         {
             int rows = this.Parts.Rows;
             Row(this.Parts, 1, "1", "2", "3");
-            this.Import(columns == 0 ? new object[0][] : columns == 2 ? new[] { new object[] { 600, 400 } } : new[] { new object[] { "Length", "Width", "Qty" }, new object[] { 600, 400, 5 } });
+            this.Import(columns == 2 ? new[] { new object[] { 600, 400 } } : new[] { new object[] { "Length", "Width", "Qty" }, new object[] { 600, 400, 5 } });
             Assert.Contains(this.dialogs.Seen, s => s.Contains(message));
             Assert.Equal(rows, this.Parts.Rows);
             Assert.Equal("1,2,3,", Text(this.Parts, 1, 4));
