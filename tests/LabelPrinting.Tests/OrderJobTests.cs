@@ -332,7 +332,7 @@ namespace LabelPrinting.Tests
             }
         }
 
-        // Clicks the import with the Excel stand-in's active workbook holding these rows (no workbook when none).
+        // Clicks the import with the Excel stand-in's active workbook holding these rows.
         private void Import(params object[][] rows)
         {
             string file = this.database.FileName + ".xlsx";
